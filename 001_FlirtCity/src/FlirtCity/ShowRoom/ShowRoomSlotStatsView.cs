@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace FlirtCity.ShowRoom
+{
+	/// <summary>
+	/// Holds no logic.
+	/// </summary>
+	public class ShowRoomSlotStatsView : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+
+namespace House.DrawerSystem
+{
+    /// <summary>
+    /// Draws a wall as a two-colour gradient material plus an optional tinted pattern sprite.
+    /// </summary>
+    public class HouseWallDrawer : HouseSlotDrawer
+    {
+        public MeshRenderer meshRenderer;
+        public tk2dBaseSprite patternSprite;
+
+        public event System.Action OnDrawFinished;
+
+        Material materialInstance;
+
+        public override void Init()
+        {
+            // Copies the shared material so colour changes affect only this wall, not every
+            // renderer sharing it.
+            materialInstance = new Material(meshRenderer.sharedMaterial);
+            meshRenderer.sharedMaterial = materialInstance;
+        }
+
+        /// <example>
+        /// {"id":2102,"top_color":[253,197,113],"bottom_color":[201,108,9],"pattern_name":"4","pattern_color":[137,64,36]}
+        /// </example>
+        public override void Draw(Furniture item)
+        {
+            Wall wall = item as Wall;
+
+            if (wall == null)
+            {
+                Debug.LogException(new System.Exception("Item is not a wall" + item.id));
+                return;
+            }
+
+            // Color takes 0 to 1 floats, so colour values are passed as given; 253 is not scaled
+            // down to about 0.99.
+            materialInstance.SetColor("_TopColor", new Color(wall.topColor[0], wall.topColor[1], wall.topColor[2]));
+            materialInstance.SetColor("_BottomColor", new Color(wall.bottomColor[0], wall.bottomColor[1], wall.bottomColor[2]));
+            
+            // An empty or zero pattern name means no pattern, so the sprite stays hidden.
+            if (StringUtils.IsEmptyOrZero(wall.patternName))
+            {
+                patternSprite.gameObject.SetActive(false);
+            } else
+            {
+                CollectionManager.DrawImage(patternSprite, wall.patternName, OnDrawEnd, false);
+                patternSprite.color = new Color(wall.patternColor[0], wall.patternColor[1], wall.patternColor[2]);
+            }
+        }
+
+        void OnDrawEnd(tk2dBaseSprite sprite)
+        {
+            // The pattern becomes visible only once its image has loaded.
+            sprite.gameObject.SetActive(true);
+
+            if (OnDrawFinished != null)
+            {
+                OnDrawFinished();
+            }
+        }
+
+        public override void Reset()
+        {
+            // Any pending pattern load is cancelled so it cannot show the sprite after the reset.
+            CollectionManager.CancelSprite(patternSprite);
+            patternSprite.gameObject.SetActive(false);
+
+            // White and red are the idle colours shown when no wall is drawn.
+            materialInstance.SetColor("_TopColor", Color.white);
+            materialInstance.SetColor("_BottomColor", Color.red);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace QuestHelp
+{
+	/// <summary>
+	/// Targets a free slot in the storage window's active bank tab.
+	/// </summary>
+	public class QHFreeBankSlot : QHCustomWidgetTap
+	{
+		public QHFreeBankSlot()
+		{
+		}
+		
+		public override GameObject GetWidget()
+		{
+			// Expects the active tab to be a bank tab.
+			BankTab tab = winSystem.StorageWindow.instance.tabsLogic.activeTab as BankTab;
+			Bank.View.BankSlot slot = tab.FindFreeSlot();
+			if ( slot == null )
+				return null;
+			return slot.GetWidgetToSelect();
+		}
+		
+		public override bool CanStart()
+		{
+			// Can start only while a free bank slot exists.
+			return GetWidget() != null;
+		}
+	}
+}

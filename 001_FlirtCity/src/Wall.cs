@@ -1,0 +1,57 @@
+using System;
+
+/// <summary>
+/// Wallpaper or floor. Colours are RGB float triples that default to white { 1, 1, 1 }.
+/// </summary>
+[Serializable]
+public class Wall : Furniture
+{
+	public float[]	topColor	= { 1, 1, 1 };
+	public float[]	bottomColor	= { 1, 1, 1 };
+
+	public string		patternName		= string.Empty;
+	public float[]	patternColor	= { 1, 1, 1 };
+
+	public Wall()
+	{
+	}
+
+	/// <summary>
+	/// Child names not listed here are ignored. float.Parse uses the current culture and throws on
+	/// a non-numeric component.
+	/// </summary>
+	public override void ParseResources (ItemResourceData data)
+	{
+		foreach (var child in data.IterateChilds())
+		{
+			switch (child.name)
+			{
+			case "topColor":
+				topColor = new float[] { float.Parse(child["r"]), float.Parse(child["g"]), float.Parse(child["b"]) };
+				break;
+			case "bottomColor":
+				bottomColor = new float[] { float.Parse(child["r"]), float.Parse(child["g"]), float.Parse(child["b"]) };
+				break;
+			case "pattern":
+				foreach (var patternChild in child.IterateChilds())
+				{
+					switch(patternChild.name)
+					{
+					case "clip":
+						patternName = patternChild.value;
+						break;
+					case "color":
+						patternColor = new float[] { float.Parse(patternChild["r"]), float.Parse(patternChild["g"]), float.Parse(patternChild["b"]) };
+						break;
+					}
+				}
+
+				break;
+
+			case "icon":
+				resourse.icon = child.value;
+				break;
+			}
+		}
+	}
+}

@@ -1,0 +1,168 @@
+using UnityEngine;
+
+public static class TransformUtils
+{
+    /// <summary>
+    /// Преобразовать точку из одних координат в другие.
+    /// </summary>
+    public static Vector3 ConvertPoint(Vector3 p, Transform fromTrans, Transform toTrans)
+    {
+        p = fromTrans.TransformPoint(p);
+        return toTrans.InverseTransformPoint(p);
+    }
+
+    public static Vector3 ConvertPoint(Vector3 p, Camera fromCam, Camera toCam)
+    {
+        var screenP = fromCam.WorldToScreenPoint(p);
+        return toCam.ScreenToWorldPoint(screenP);
+    }
+
+    /// <summary>
+    /// Преобразовать границы из одних координат в другие.
+    /// </summary>
+    public static Bounds ConvertBounds(Bounds b, Transform fromTrans, Transform toTrans)
+    {
+        var min = ConvertPoint(b.min, fromTrans, toTrans);
+        var max = ConvertPoint(b.max, fromTrans, toTrans);
+        b.SetMinMax(min, max);
+        return b;
+    }
+
+    /// <summary>
+    /// Преобразовать границы из локальных координат в локальные координаты другого объекта.
+    /// </summary>
+    public static Bounds ConvertBounds(Bounds b, Transform toTrans)
+    {
+        var min = toTrans.InverseTransformPoint(b.min);
+        var max = toTrans.InverseTransformPoint(b.max);
+        b.SetMinMax(min, max);
+        return b;
+    }
+
+    public static void Reset(this Transform t)
+    {
+        t.localPosition = Vector3.zero;
+        t.localRotation = Quaternion.identity;
+        t.localScale    = Vector3.one;
+    }
+
+    public static void SetRotation2D(this Transform t, float rot)
+    {
+        t.localRotation = Quaternion.Euler(0, 0, rot);
+    }
+
+    public static void SetPos2D(this Transform t, float x, float y)
+    {
+        var v = t.localPosition;
+        v.x   = x;
+        v.y   = y;
+        t.localPosition = v;
+    }
+
+    public static void SetGlobalPos2D(this Transform t, float x, float y)
+    {
+        var v = t.position;
+        v.x   = x;
+        v.y   = y;
+        t.position = v;
+    }
+
+    public static void Scale(this Transform t, float value)
+    {
+        t.localScale *= value;
+    }
+
+    public static void Flip(this Transform t, bool flipX, bool flipY)
+    {
+        var scale = t.localScale;
+        if (flipX) {
+            scale.x = -Mathf.Abs(scale.x);
+        }
+        else {
+            scale.x = Mathf.Abs(scale.x);
+        }
+
+        if (flipY) {
+            scale.y = -Mathf.Abs(scale.y);
+        }
+        else {
+            scale.y = Mathf.Abs(scale.y);
+        }
+
+        t.localScale = scale;
+    }
+
+    public static void SetScaleX(this Transform t, float value)
+    {
+        var scale = t.localScale;
+        scale.x   = value;
+        t.localScale = scale;
+    }
+
+    public static void SetScaleY(this Transform t, float value)
+    {
+        var scale = t.localScale;
+        scale.y   = value;
+        t.localScale = scale;
+    }
+
+    public static void SetScaleXY(this Transform a_t, float a_value)
+    {
+        SetScaleXY(a_t, a_value, a_value);
+    }
+
+    public static void SetScaleXY(this Transform a_t, float a_x, float a_y)
+    {
+        var scale = a_t.localScale;
+        scale.x   = a_x;
+        scale.y   = a_y;
+        a_t.localScale = scale;
+    }
+
+    public static void SetPosX(this Transform t, float value)
+    {
+        var pos = t.localPosition;
+        pos.x   = value;
+        t.localPosition = pos;
+    }
+
+    public static void SetGlobalPosX(this Transform t, float value)
+    {
+        var pos = t.position;
+        pos.x   = value;
+        t.position = pos;
+    }
+
+    public static void SetPosY(this Transform t, float value)
+    {
+        var pos = t.localPosition;
+        pos.y   = value;
+        t.localPosition = pos;
+    }
+
+    public static void SetGlobalPosY(this Transform t, float value)
+    {
+        var pos = t.position;
+        pos.y   = value;
+        t.position = pos;
+    }
+
+    public static void SetPosZ(this Transform t, float value)
+    {
+        var pos = t.localPosition;
+        pos.z   = value;
+        t.localPosition = pos;
+    }
+
+    public static int GetHierarchyDepth(this Transform t)
+    {
+        var result = 0;
+        while (t.parent != null)
+        {
+            t = t.parent;
+            result++;
+        }
+
+        return result;
+    }
+}
