@@ -48,7 +48,7 @@ public class CitySceneLogic : ObjectsLoadingManager, IPushableViewController
 		
 		// A finished office job scrolls the city to its button so the player sees the ready sign.
 		if (Singleton<Office>.instance.workIsReady) {
-			cameraScroller.ScrollTo("OfficeButton");
+			cameraScroller.ScrollTo("OfficeButton", null);
 		}
 		
         buffPanelSceneLogic.Init();

@@ -8,7 +8,7 @@ public class Consumable : PackItem
 	public string energySpeedUp = string.Empty;
 	public bool golden;
 
-	public bool IsFit(Item.E_ItemType neededType, bool needPack)
+	public bool IsFit(Item.E_ItemType neededType, bool needPack = false)
 	{
 		if(type != neededType)
 			return false;

@@ -1,4 +1,5 @@
 using calc;
+using UnityEngine;
 
 
 /// <summary>

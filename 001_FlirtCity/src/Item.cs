@@ -88,6 +88,10 @@ public class Item
     public int id;
 
     public E_ItemType type;
+    /// <summary>
+    /// The type as the server names it; the shop configs are keyed by it.
+    /// </summary>
+    public string typeName;
 
     [System.NonSerialized]
     public resource_t resourse;
@@ -642,7 +646,8 @@ public class Item
 
 		bankCard = (string)data["bankCard"];
 
-        type = ParseType((string)data["type"]);
+        typeName = (string)data["type"];
+        type = ParseType(typeName);
         label = (string)data["name"];
         name = (string)data["resourse"];
         visible = data["visible"].Value == "1";

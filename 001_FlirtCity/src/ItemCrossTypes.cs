@@ -26,7 +26,7 @@ public class ItemCrossTypes : Singleton<ItemCrossTypes>
 		foreach (KeyValuePair<string, JSONNode> item in json)
 		{
 			Item.E_ItemType type = Item.ParseType(item.Key);
-			if (type == Item.E_ItemType.NONE)
+			if (type == Item.E_ItemType.EIT_NONE)
 			{
 				continue;
 			}
@@ -34,7 +34,7 @@ public class ItemCrossTypes : Singleton<ItemCrossTypes>
 			foreach (JSONNode child in item.Value.Childs)
 			{
 				Item.E_ItemType crossType = Item.ParseType(child.Value);
-				if (crossType != type && crossType != Item.E_ItemType.NONE)
+				if (crossType != type && crossType != Item.E_ItemType.EIT_NONE)
 				{
 					types.Add(crossType);
 				}

@@ -18,14 +18,14 @@ public class NewSignWrapper : MonoBehaviour
 		UpdateData();
 		// Refreshes when items are viewed or a new level arrives. OnDestroy removes both handlers,
 		// so no callback reaches a destroyed object.
-		Singleton<global::User.User>.instance.newItemsInfo.OnNewItemsViewed += UpdateData;
-		Singleton<global::User.User>.instance.newItemsInfo.OnReceiveNewLevel += UpdateData;
+		Singleton<global::User>.instance.newItemsInfo.OnNewItemsViewed += UpdateData;
+		Singleton<global::User>.instance.newItemsInfo.OnReceiveNewLevel += UpdateData;
 	}
 
 	private void OnDestroy()
 	{
-		Singleton<global::User.User>.instance.newItemsInfo.OnNewItemsViewed -= UpdateData;
-		Singleton<global::User.User>.instance.newItemsInfo.OnReceiveNewLevel -= UpdateData;
+		Singleton<global::User>.instance.newItemsInfo.OnNewItemsViewed -= UpdateData;
+		Singleton<global::User>.instance.newItemsInfo.OnReceiveNewLevel -= UpdateData;
 	}
 
 	protected virtual int CalculateItems()
@@ -33,7 +33,7 @@ public class NewSignWrapper : MonoBehaviour
 		int num = 0;
 		for (int i = 0; i < itemTypes.Length; i++)
 		{
-			num += Singleton<global::User.User>.instance.newItemsInfo.GetItemsCount(itemTypes[i]);
+			num += Singleton<global::User>.instance.newItemsInfo.GetItemsCount(itemTypes[i]);
 		}
 		return num;
 	}

@@ -18,7 +18,7 @@ public class NewSignWrapperWithLevel : NewSignWrapper
             // below min, the count is 0.
             for (int j = minLevel; j < maxLevel + 1; j++)
             {
-                num += Singleton<global::User.User>.instance.newItemsInfo.GetItemsCount(itemTypes[i], j);
+                num += Singleton<global::User>.instance.newItemsInfo.GetItemsCount(itemTypes[i], j);
             }
         }
         return num;

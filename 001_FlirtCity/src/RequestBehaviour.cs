@@ -317,7 +317,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         m_Communicator.SetHandler((int)req, handler);
     }
 
-    public void Send(Requests req, IGetRequestAnswer sender, params object[] par)
+    public void Send(Requests req, IGetRequestAnswer sender = null, params object[] par)
     {
         // A Send made before init is silently dropped rather than queued.
         if (m_Communicator != null)
@@ -326,7 +326,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         }
     }
 
-	public void SendSeveral(IGetRequestAnswer sender, RequestFormat[] requests)
+	public void SendSeveral(IGetRequestAnswer sender, params RequestFormat[] requests)
 	{
 		m_Communicator.SendSeveral(sender, requests);
 	}
@@ -970,7 +970,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         Singleton<User>.instance.abTests.ParseABTests(response["body"]);
     }
 
-    public void SendReadyRequest(Requests req, string data, IGetRequestAnswer sender)
+    public void SendReadyRequest(Requests req, string data, IGetRequestAnswer sender = null)
     {
         m_Communicator.SendReadyRequest(req, data, sender);
     }

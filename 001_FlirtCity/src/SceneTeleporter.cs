@@ -272,7 +272,7 @@ public class SceneTeleporter : Singleton<SceneTeleporter>
 
     private void LoadLevel(string a_level, SHData a_openData, bool forceGo)
     {
-        SceneData.E_Name sceneName = SceneData.E_Name.NONE;
+        SceneData.E_Name sceneName = SceneData.E_Name.Undefined;
         if (!StringUtils.TryParseEnum(a_level, out sceneName))
         {
             Debug.LogError("[SceneTeleporter] unknown level name: " + a_level);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Utils;
 using botDrawerSystem;
-using Settings;
+
 using Models;
 
 /// <summary>

@@ -9,6 +9,11 @@ public class ShopXMLLoader
 
     private ShopXMLData m_XMLData;
 
+	/// <summary>
+	/// True once every config of the last Load has been parsed.
+	/// </summary>
+	public bool isLoaded { get; private set; }
+
 	
 	// Singleton
 	private ShopXMLLoader()
@@ -31,7 +36,14 @@ public class ShopXMLLoader
 	{
 		// Each call replaces all previously loaded data with a fresh instance.
 		m_XMLData = new ShopXMLData();
-		m_XMLData.Load(new XMLConfigLoader(), onLoadComplete);
+		isLoaded = false;
+		// Items that arrived before the configs get their drawing data once the configs are in.
+		m_XMLData.Load(new XMLConfigLoader(), () =>
+		{
+			isLoaded = true;
+			Shop.Instance.ApplyResources();
+			SaveCalls.Call(onLoadComplete);
+		});
 	}
 
 	public ItemResourceData GetItem(ShopXMLData.EType type, string name, string itemType, bool sex)

@@ -1,5 +1,5 @@
 using UnityEngine;
-using FlirtCity.Shop;
+using FlirtCity.ShopNS;
 
 /// <summary>
 /// Header of a showroom slot: set icon, name, owned/total count and a row of hearts.

@@ -13,7 +13,7 @@ public class SocialConnect : Singleton<SocialConnect>, IDataContainer
             Debug.LogWarning("[SocialConnect] already social user");
             return;
         }
-        winSystem.WinHelper.ShowSocialConnectWindow();
+        winSystem.WinHelper.ShowSocialConnectWindow(false);
     }
 
     public void ShowLater()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Social;
 
 public class SocialGroupButtonsVK : SocialGroupButtons
 {
@@ -33,8 +34,8 @@ public class SocialGroupButtonsVK : SocialGroupButtons
     }
 	
 	public void OnOurGroupClick() {
-        SingletonBehaviour<RalviTraUtils.RequestBehaviour>.instance.Send(
-            RalviTraUtils.RequestBehaviour.Requests.taskGo2Url, 
+        SingletonBehaviour<RequestBehaviour>.instance.Send(
+            RequestBehaviour.Requests.taskGo2Url, 
             null,
             VKGroups.GetGroupURL(OUR_GROUP_ID)
         );

@@ -38,6 +38,7 @@ public class TargetChooseInfo : MonoBehaviour {
 	
 	bool _inited = false;
 	int _index;
+	public int index { get { return _index; } }
 	Action<int> _onClick;
 	
 	public event Action<TargetChooseInfo> OnSelectAnimStart;

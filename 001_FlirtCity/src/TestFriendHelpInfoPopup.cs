@@ -18,12 +18,12 @@ public class TestFriendHelpInfoPopup : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(1f);
 		infoPopup.transform.SetPosY(100f);
-		infoPopup.Show("100");
+		infoPopup.Show("100", null);
 		yield return new WaitForSeconds(2f);
 		infoPopup.transform.SetPosY(0f);
 		// The position changes straight after this Show without a wait, so the two changes happen
 		// in the same frame.
-		infoPopup.Show("0.0");
+		infoPopup.Show("0.0", null);
 		infoPopup.transform.SetPosY(-100f);
 		while (true)
 		{

@@ -84,13 +84,13 @@ public class WheelOfFortuneSlot : MonoBehaviour
 			        // Throws if the value is not an integer; only an id that parses but has no
 			        // shop item is logged.
 			        int itemID = int.Parse(slot.value.value);
-				    Shop.Item item = Shop.Instance.GetItemById(itemID);
+				    Item item = Shop.Instance.GetItemById(itemID);
 				    if (item != null)
 				    {
 						ItemView view = ItemView.ShowItemIcon(item,
 					                        iconHolder,
 					                        iconPrefab,
-					                        item.type.Equals(Shop.Item.E_ItemType.EIT_BUFFS) ? BUFF_SCALE : ITEM_SCALE,
+					                        item.type.Equals(Item.E_ItemType.EIT_BUFFS) ? BUFF_SCALE : ITEM_SCALE,
 					                        1,
 					                        MAX_SIZE);
 						// An icon still drawing would add its widgets after this method rebuilds

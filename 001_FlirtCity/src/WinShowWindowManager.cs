@@ -74,7 +74,7 @@ public class WinShowWindowManager : MonoBehaviour
     {
         if (postedSuccessful)
         {
-            RequestBehaviour.instance.Send(RequestBehaviour.Requests.publishWinPhoto);
+            RequestBehaviour.instance.Send(RequestBehaviour.Requests.publishWinPhoto, null);
         }
         // Exit runs whether or not posting worked; only a successful post is reported.
         Exit();

@@ -19,7 +19,7 @@ public class ThreadPriorityWrapper : Singleton<ThreadPriorityWrapper>
 		UpdatePriority();
 	}
 
-	public void RemovePriority(string label, bool strict)
+	public void RemovePriority(string label, bool strict = true)
 	{
 		bool isRemoved = mPriorities.Remove(label);
 		if (isRemoved == false)

@@ -39,6 +39,16 @@ public static class TransformUtils
         return b;
     }
 
+    /// <summary>
+    /// Puts the transform under the parent object on the parent's layer, at unit scale.
+    /// </summary>
+    public static void AddTo(this Transform t, GameObject parent)
+    {
+        t.parent = parent.transform;
+        t.gameObject.layer = parent.layer;
+        t.localScale = Vector3.one;
+    }
+
     public static void Reset(this Transform t)
     {
         t.localPosition = Vector3.zero;

@@ -52,7 +52,7 @@ namespace Bank
 
 		public UserResource[] GetBuyingResources()
 		{
-			if(mResourceType == UserResource.EType.none)
+			if(mResourceType == UserResource.EType.Undefined)
 			{
 				return null;
 			}

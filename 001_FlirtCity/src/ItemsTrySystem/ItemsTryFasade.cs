@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Core;
 using SimpleJSON;
-using User;
 
 namespace ItemsTrySystem
 {
@@ -125,7 +124,7 @@ namespace ItemsTrySystem
 
             if (tryedItems.setBuffs.TryGetValue(ItemId, out itemBuff))
                     return itemBuff;
-            return new List<setBuff_t>();
+            return new List<User.setBuff_t>();
         }
         
         

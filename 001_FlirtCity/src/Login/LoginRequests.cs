@@ -157,10 +157,10 @@ namespace Login
                 return;
             }
             Singleton<FCLocalization>.instance.OnLocaleChanged -= OnLocaleLoaded;
-            Singleton<global::User.User>.instance.playerData.SetID(body["user_id"]);
-            Singleton<global::User.User>.instance.isTester = body["is_tester"].AsInt == 1;
+            Singleton<global::User>.instance.playerData.SetID(body["user_id"]);
+            Singleton<global::User>.instance.isTester = body["is_tester"].AsInt == 1;
             // Tester accounts stop statistics tracking, when the statistics manager exists.
-            if (Singleton<global::User.User>.instance.isTester && ResourceSingletonBehaviour<StatisticsManager>.instance != null)
+            if (Singleton<global::User>.instance.isTester && ResourceSingletonBehaviour<StatisticsManager>.instance != null)
             {
                 ResourceSingletonBehaviour<StatisticsManager>.instance.StopTracking();
             }

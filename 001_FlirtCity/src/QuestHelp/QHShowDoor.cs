@@ -14,7 +14,7 @@ namespace QuestHelp
 		{
 			string showName = a_json["name"].Value;
 			bool parsed = StringUtils.TryParseEnum( showName, out _showType );
-			// On a failed parse the error is logged; CanStart then rejects the INVALID type.
+			// On a failed parse the error is logged; CanStart then rejects the undefined type.
 			if ( !parsed )
 				Debug.LogError( "[QHShowDoor] can't parse show type: " + showName );
 		}
@@ -27,7 +27,7 @@ namespace QuestHelp
 		
 		public override bool CanStart()
 		{
-			if ( _showType == ShowTypeSelectSceneLogic.EShowType.INVALID )
+			if ( _showType == ShowTypeSelectSceneLogic.EShowType.undefined )
 				return false;
 			// Offered only while that show's door is open.
 			return ShowTypeSelectSceneLogic.IsDoorOpened( _showType );

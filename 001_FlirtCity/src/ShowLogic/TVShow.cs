@@ -194,7 +194,7 @@ namespace ShowLogic {
             jsonData["reward_exp"] = GetExpReward(withADShowing).ToString();
             jsonData["target_level"] = target.level.ToString();
 
-            SingletonBehaviour<RequestBehaviour>.instance.SendReadyRequest(RequestBehaviour.Requests.receiveShowBonus, jsonData.ToString());
+            SingletonBehaviour<RequestBehaviour>.instance.SendReadyRequest(RequestBehaviour.Requests.receiveShowBonus, jsonData.ToString(), null);
         }
 
         public int GetShowType() {

@@ -7,6 +7,7 @@ namespace SoundsSystem
     {
         #region Fields
         private EventSounds mEventSounds;
+        private bool mEventSoundsInited;
 	    private Dictionary <E_InteractEvents , AudioClip> mInteractHandlers;
         #endregion
 
@@ -49,6 +50,13 @@ namespace SoundsSystem
         /// </summary>
         public void ScheduleSound(E_InteractEvents sound)
         {
+            // EventSounds registers with GameModel, so it starts on first use rather than in Init,
+            // which runs while GameModel is being built.
+            if (!mEventSoundsInited)
+            {
+                mEventSoundsInited = true;
+                mEventSounds.Init();
+            }
             mEventSounds.ScheduleSound(sound);
         }
         #endregion

@@ -346,13 +346,13 @@ namespace botDrawerSystem
 
             if (sex)
             {
-                chestIndex = (int) BotDrawerDefines.E_Slots_male.ES_Grud;
-                censorIndex = (int) BotDrawerDefines.E_Slots_male.ES_Grud_CENSOR;
+                chestIndex = (int) BotDrawerDefines.E_Slots_male.ES_part_body;
+                censorIndex = (int) BotDrawerDefines.E_Slots_male.ES_censoredTop;
             }
             else
             {
-                chestIndex = (int) BotDrawerDefines.E_Slots.ES_Grud;
-                censorIndex = (int) BotDrawerDefines.E_Slots.ES_Grud_CENSOR;
+                chestIndex = (int) BotDrawerDefines.E_Slots.ES_part_body;
+                censorIndex = (int) BotDrawerDefines.E_Slots.ES_censoredTop;
             }
 
             // Логика такая:
@@ -510,7 +510,7 @@ namespace botDrawerSystem
         {
             if (sex)
             {
-                if (slotIndex == (int) BotDrawerDefines.E_Slots_male.ES_Grud_CENSOR)
+                if (slotIndex == (int) BotDrawerDefines.E_Slots_male.ES_censoredTop)
                 {
                     return false;
                 }
@@ -525,7 +525,7 @@ namespace botDrawerSystem
             }
             else
             {
-                if (slotIndex == (int)BotDrawerDefines.E_Slots.ES_Grud_CENSOR)
+                if (slotIndex == (int)BotDrawerDefines.E_Slots.ES_censoredTop)
                 {
                     return false;
                 }
@@ -592,30 +592,30 @@ namespace botDrawerSystem
 
             if (sex)
             {
-                m_drawing.TurnOnSlot((int) BotDrawerDefines.E_Slots_male.ES_Grud_CENSOR);
+                m_drawing.TurnOnSlot((int) BotDrawerDefines.E_Slots_male.ES_censoredTop);
                 // sex is already decided in each branch, so the ternary here always gives that
                 // branch's value.
                 clip = (sex ? "m" : "f") + "_cape_1";
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_Grud_CENSOR, clip, sex, false);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_censoredTop, clip, sex, false);
             }
             else
             {
-                m_drawing.TurnOnSlot((int)BotDrawerDefines.E_Slots.ES_Grud_CENSOR);
+                m_drawing.TurnOnSlot((int)BotDrawerDefines.E_Slots.ES_censoredTop);
                 clip = (sex ? "m" : "f") + "_cape_1";
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_Grud_CENSOR, clip, sex, false);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_censoredTop, clip, sex, false);
             }
 
             clip = (sex ? "m" : "f") + "_salon_model";
 
             if (sex)
             {
-                m_drawing.TurnOnSlot((int) BotDrawerDefines.E_Slots_male.ES_Chest);
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_Chest, clip, sex, false);
+                m_drawing.TurnOnSlot((int) BotDrawerDefines.E_Slots_male.ES_part_body);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_part_body, clip, sex, false);
             }
             else
             {
-                m_drawing.TurnOnSlot((int) BotDrawerDefines.E_Slots.ES_Chest);
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_Chest, clip, sex, false);
+                m_drawing.TurnOnSlot((int) BotDrawerDefines.E_Slots.ES_part_body);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_part_body, clip, sex, false);
             }
         }
 
@@ -701,18 +701,18 @@ namespace botDrawerSystem
             if (sex)
             {
                 clip = "bot_m-body_head";
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_Body_Head, clip, sex, false);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_part_head, clip, sex, false);
 
                 clip = "bot_m_ear";
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_Ear, clip, sex, false);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots_male.ES_part_ear, clip, sex, false);
             }
             else
             {
                 clip = "bot_f-body_head";
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_Body_Head, clip, sex, false);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_part_head, clip, sex, false);
 
                 clip = "bot_f_ear";
-                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_Ear, clip, sex, false);
+                m_drawing.DrawItem((int)BotDrawerDefines.E_Slots.ES_part_ear, clip, sex, false);
             }
         }
 

@@ -24,7 +24,7 @@ namespace tutorial {
                 holeRects.Add(convertToHoleRect(data[i]));
             }
 
-            var split = math.AreaSplit.Split(m_Area, holeRects);
+            var split = math.AreaSplit.Split(m_Area, holeRects, true);
 
             // add needed views
             while (split.Count > m_Views.Count) {

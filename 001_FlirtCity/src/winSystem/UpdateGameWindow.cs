@@ -1,4 +1,3 @@
-using Settings;
 using UnityEngine;
 
 namespace winSystem

@@ -1,4 +1,3 @@
-using Shop;
 using System;
 using UnityEngine;
 

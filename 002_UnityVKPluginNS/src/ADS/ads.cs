@@ -34,6 +34,13 @@ namespace ADS
         public string appID;                                         // Will be appear in dev dashboard when administering ZONE ID
         public Dictionary<string, string> zoneIDs;  //zoneName -> zoneID mapping for all Zones in dev's account
         public bool V4VCMode;
+        public int priority;                                         // Order among the ad networks; 0 is asked first
+
+        public AdColonyAdsInfo(string userId, string appVersion, string appID, Dictionary<string, string> zoneIDs, bool V4VCMode, int priority)
+            : this(userId, appVersion, appID, zoneIDs, V4VCMode)
+        {
+            this.priority = priority;
+        }
 
         public AdColonyAdsInfo(string userId, string appVersion, string appID, Dictionary<string, string> zoneIDs, bool V4VCMode)
         {
@@ -50,14 +57,24 @@ namespace ADS
         #region IAdsImplementation
         public event System.Action<string> OnAdsStarted;
         public event System.Action<bool, string> OnAdsFinished;
+
+        public AdColonyAdsImplementation()
+        {
+        }
+
+        public AdColonyAdsImplementation(AdColonyAdsInfo info)
+        {
+            mInfo = info;
+        }
+
         public void Init(AdsImplInfo info)
         {
             AdColony.OnVideoStarted += OnAdsStartedCall;
             AdColony.OnVideoFinished += OnAdsFinishedCall;
             AdColony.OnV4VCResult += OnV4VCResult;
             
-            // info must be an AdColonyAdsInfo; otherwise mInfo is null and the next line throws.
-            mInfo = (info as AdColonyAdsInfo);
+            // A null info keeps the one given to the constructor.
+            mInfo = (info as AdColonyAdsInfo) ?? mInfo;
             
             List<string> listZoneID = new List<string>();
             // Several zone names may map to one zone ID; each ID is configured only once.

@@ -28,7 +28,7 @@ namespace Utils
             return result;
         }
 
-        public static Texture2D CreateTextureFrom(RenderTexture renderTexture, Rect? captureRect)
+        public static Texture2D CreateTextureFrom(RenderTexture renderTexture, Rect? captureRect = null)
         {
             Rect screenshotRect;
             if (captureRect != null) {
@@ -95,7 +95,7 @@ namespace Utils
 
         public static byte[] ScreenCapture(
             Camera screenshotCamera,
-            Rect? captureRect,
+            Rect? captureRect = null,
             int screenshotW = -1,
             int screenshotH = -1)
         {

@@ -57,7 +57,7 @@ public class AreaSplit {
 		}
         bool success = Mathf.Approximately(sumArea,
 		                                   RectHelper.GetArea(m_Area));
-		Debug.Log("[AreaSplit] Test successfully passed. Sum area: " + sumArea);
+		UnityEngine.Debug.Log("[AreaSplit] Test successfully passed. Sum area: " + sumArea);
 	}
 	
 	public class AreaPiece {

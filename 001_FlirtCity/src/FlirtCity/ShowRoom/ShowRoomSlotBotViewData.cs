@@ -1,4 +1,4 @@
-using FlirtCity.Shop;
+using FlirtCity.ShopNS;
 using ItemsTrySystem;
 using Slots;
 using UnityEngine;

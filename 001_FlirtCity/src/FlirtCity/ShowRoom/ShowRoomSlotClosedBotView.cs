@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using FlirtCity.Shop;
+using FlirtCity.ShopNS;
 using UnityEngine;
 using ItemsTrySystem;	
 

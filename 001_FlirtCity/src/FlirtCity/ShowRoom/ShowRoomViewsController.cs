@@ -1,4 +1,4 @@
-using FlirtCity.Shop;
+using FlirtCity.ShopNS;
 using UnityEngine;
 
 namespace FlirtCity.ShowRoom

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UnityVKPluginNS.SimpleJSON;
+using SimpleJSON;
 
 using VK = UnityVKPluginNS.VKSdk;
 using VKResponse = UnityVKPluginNS.VKResponse;

@@ -1,5 +1,5 @@
 using System;
-using UnityVKPluginNS.SimpleJSON;
+using SimpleJSON;
 using UnityEngine;
 
 using VKError = UnityVKPluginNS.VKError;

@@ -38,7 +38,7 @@ namespace Social.VkontakteNS
 			VKParseUtils.OnRequestComplete(response, error, "[VKPermissionsCommand]", Parse, () => OnRequestCompleted());
 		}
 		
-		private void Parse(UnityVKPluginNS.SimpleJSON.JSONNode json)
+		private void Parse(SimpleJSON.JSONNode json)
 		{
 			// The API returns one integer whose bits stand for the granted permissions.
 			int permissionsBitMask = json.AsInt;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UnityVKPluginNS.SimpleJSON;
+using SimpleJSON;
 using UnityEngine;
 
 using VK = UnityVKPluginNS.VKSdk;

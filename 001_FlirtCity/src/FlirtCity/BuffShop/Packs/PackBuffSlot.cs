@@ -89,7 +89,7 @@ public class PackBuffSlot : MonoBehaviour
             return;
 
         // items
-        TopPanelChangeAnimHelper.AnimItems(buyAnimationPosition, items);
+        TopPanelChangeAnimHelper.AnimItems(buyAnimationPosition, items, null);
 
         // green price
         TopPanelChangeAnimHelper.AnimItemPrice(buyAnimationPosition, mItem);

@@ -39,11 +39,11 @@ public class PackBuffTab : BaseBuffTab
         get { return false; }
     }
 
-    protected override string storageButtonLabelKey {
+    public override string storageButtonLabelKey {
         get { return string.Empty; }
     }
 
-    protected override Action storageButtonAction {
+    public override Action storageButtonAction {
         get { return null; }
     }
 

@@ -43,7 +43,7 @@ namespace FlirtCity.Tops.Game
 			if (_place <= 0)
 				return false;
 			
-			JSONObject rewObject = jsonData["reward"].AsObject;
+			JSONClass rewObject = jsonData["reward"].AsObject;
 			_reward = UserResource.ParseKeyValuePairs(rewObject);
 
 			return true;

@@ -70,7 +70,7 @@ namespace Show.View.Main
                 mIsAd = false;
                 if (Settings.adVideoCheatsEnabled.Contains(mCheat.id))
                 {
-                    mIsAd = mAdsManager.AskToShowAD("CheatInShow");
+                    mIsAd = mAdsManager.AskToShowAD("CheatInShow", false);
                 }
 
                 ammoHolder.SetActive(false);

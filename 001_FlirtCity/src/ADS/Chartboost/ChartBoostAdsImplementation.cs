@@ -1,0 +1,52 @@
+using System;
+
+namespace ADS.Chartboost
+{
+	/// <summary>
+	/// The Chartboost video network. Its SDK is not part of this build, so it never has an ad:
+	/// every zone is unavailable and a show request is refused without events.
+	/// </summary>
+	public class ChartBoostAdsImplementation : IAdsImplementation
+	{
+		public event Action<string> OnAdsStarted;
+		public event Action<bool, string> OnAdsFinished;
+
+		private readonly int mPriority;
+		private bool mInited;
+
+		public ChartBoostAdsImplementation(int priority)
+		{
+			mPriority = priority;
+		}
+
+		public int priority
+		{
+			get { return mPriority; }
+		}
+
+		public void Init(AdsImplInfo info)
+		{
+			mInited = true;
+		}
+
+		public void Clear()
+		{
+			mInited = false;
+		}
+
+		public bool showingInProgress
+		{
+			get { return false; }
+		}
+
+		public bool IsAdsAvailable(string zoneName)
+		{
+			return false;
+		}
+
+		public bool ShowAds(string zoneName)
+		{
+			return false;
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The street of shops: each door opens at a player level; the camera scrolls to a door by its
+/// drag object.
+/// </summary>
+public class ChooseShopSceneLogic : MonoBehaviour
+{
+	[Serializable]
+	public class Door
+	{
+		public Transform dragCameraObj;
+		public Collider doorCollider;
+		public int unlockLevel;
+	}
+
+	public Door[] Doors;
+
+	/// <summary>
+	/// The door opened last at the user's level (the highest unlock level reached): its collider's
+	/// object for a tap, else its camera drag object. Null when no door is open.
+	/// </summary>
+	public GameObject GetLastOpenedDoor(bool needColliderObject)
+	{
+		int level = Singleton<User>.instance.playerData.level;
+		Door last = null;
+		foreach (Door door in Doors)
+		{
+			if (door.unlockLevel <= level && (last == null || door.unlockLevel >= last.unlockLevel))
+			{
+				last = door;
+			}
+		}
+
+		if (last == null)
+		{
+			return null;
+		}
+		return needColliderObject && last.doorCollider != null ? last.doorCollider.gameObject : last.dragCameraObj.gameObject;
+	}
+}

@@ -1,0 +1,4 @@
+public static class Delegates
+{
+	public delegate bool BoolDelegate();
+}

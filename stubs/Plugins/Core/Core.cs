@@ -1,0 +1,4 @@
+// Stands in for the "Core" namespace of an outside helper library: game files name it in using lines only.
+namespace Core
+{
+}

@@ -1,0 +1,35 @@
+// Stand-in for the Google Analytics (v3) plug-in component: it keeps the sessions and screens it is given in a list.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GoogleAnalyticsV3 : MonoBehaviour
+{
+	public string androidTrackingCode;
+	public string IOSTrackingCode;
+	public string otherTrackingCode;
+	public string bundleVersion;
+
+	private readonly List<string> mEvents = new List<string>();
+	private bool mSessionStarted;
+
+	/// <summary>What was logged, in order: "session start", "session stop" and "screen: name".</summary>
+	public List<string> loggedEvents { get { return mEvents; } }
+	public bool sessionStarted { get { return mSessionStarted; } }
+
+	public void StartSession()
+	{
+		mSessionStarted = true;
+		mEvents.Add("session start");
+	}
+
+	public void StopSession()
+	{
+		mSessionStarted = false;
+		mEvents.Add("session stop");
+	}
+
+	public void LogScreen(string title)
+	{
+		mEvents.Add("screen: " + title);
+	}
+}
