@@ -42,11 +42,12 @@ public class CloseShopPresenter : IShopPresenter
 		return mShop.GetItemsToBuy(addFreeItems);
 	}
 
+	/// <summary>
+	/// The window closes itself after a purchase, so no update is raised here.
+	/// </summary>
 	public bool BuyAllItems()
 	{
-		bool bought = mShop.BuyAllTriedItems();
-		SaveCalls.Call(OnUpdate);
-		return bought;
+		return mShop.BuyAllTriedItems();
 	}
 
 	public void ClearItems()

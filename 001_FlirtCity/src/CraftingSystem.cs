@@ -11,6 +11,14 @@ public class CraftingSystem
 
 	public event System.Action OnUpdate;
 
+	/// <summary>
+	/// Registers the craft-complete notifications, which read the crafts of this system.
+	/// </summary>
+	public CraftingSystem()
+	{
+		CraftNotification.Init();
+	}
+
 	public bool hasCompletedCraft
 	{
 		get

@@ -30,8 +30,38 @@ public class JobSlot : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Starts the job here and on the server; the reply's work data sets the real end time.
+	/// </summary>
 	public void OnStartWorkClick()
 	{
+		if (Singleton<Office>.instance.hasActiveWork)
+		{
+			return;
+		}
 		Singleton<Office>.instance.StartWork(job);
+		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.workStart, null, job.id);
+	}
+
+	/// <summary>
+	/// Takes the pay of the finished job; the reply carries the money.
+	/// </summary>
+	public void OnTakeMoneyClick()
+	{
+		if (Singleton<Office>.instance.activeWorkId == job.id && Singleton<Office>.instance.workIsReady)
+		{
+			SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.receiveWorkBonus, null, job.id);
+		}
+	}
+
+	/// <summary>
+	/// Finishes the running job at once for its gold price.
+	/// </summary>
+	public void OnSpeedUpClick()
+	{
+		if (Singleton<Office>.instance.activeWorkId == job.id && !Singleton<Office>.instance.workIsReady)
+		{
+			SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.workSpeedUp, null, job.id);
+		}
 	}
 }

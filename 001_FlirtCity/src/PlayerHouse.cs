@@ -97,17 +97,29 @@ public class PlayerHouse
 	}
 
 	/// <summary>
-	/// Asks the server to open a room for its price; the reply carries the new room state.
+	/// Asks the server to open a room for its price; the reply carries the new room state. False
+	/// (nothing sent) when the room is open already or the user lacks the money, which opens the
+	/// not-enough-money window.
 	/// </summary>
-	public void BuyRoom(PlayerRoom.E_RoomTypes type)
+	public bool BuyRoom(PlayerRoom.E_RoomTypes type)
 	{
 		if (IsUnlocked(type) || type == PlayerRoom.E_RoomTypes.Undefined)
 		{
-			return;
+			return false;
+		}
+
+		UserResource price = GetRoomInfo(type).price;
+		int gold = price.type == UserResource.EType.Gold ? price.delta : 0;
+		int silver = price.type == UserResource.EType.Silver ? price.delta : 0;
+		RequestFormat request = new RequestFormat(RequestBehaviour.Requests.buyRoom, new object[] { type.ToString() });
+		if (!Singleton<User>.instance.CheckMoney(gold, silver, request))
+		{
+			return false;
 		}
 
 		mPendingPurchase = type;
 		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.buyRoom, null, type.ToString());
+		return true;
 	}
 
 	public void Reset()

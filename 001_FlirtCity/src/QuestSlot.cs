@@ -107,7 +107,7 @@ public class QuestSlot : MonoBehaviour
 
                 Debug.Log(e.Message);
 
-                SingletonBehaviour<RalviTraUtils.RequestBehaviour>.instance.Send(
+                SingletonBehaviour<RequestBehaviour>.instance.Send(
                     RequestBehaviour.Requests.getActiveQuests
                 );
             }

@@ -322,6 +322,21 @@ public class Quests : Singleton<Quests>, IDataContainer
 	{
 		SaveCalls.Call(OnQuestInRewardState, id);
 	}
+
+	/// <summary>
+	/// Takes a completed quest's reward: the server pays it and the quest leaves the list.
+	/// </summary>
+	public bool ReceiveReward(Data quest)
+	{
+		if (quest == null || !quest.completed || !mQuests.ContainsKey(quest.id))
+		{
+			return false;
+		}
+		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.receiveQuestBonus, null, quest.id);
+		mQuests.Remove(quest.id);
+		HideQuest(quest.id);
+		return true;
+	}
 	
 	public Data GetQuest(int id)
 	{
@@ -450,7 +465,7 @@ public class Quests : Singleton<Quests>, IDataContainer
 
 	private void AddQuestInvoker(Data quest)
 	{
-		for (int i = 0; i > mQuestWindowInvokers.Count; ++i)
+		for (int i = 0; i < mQuestWindowInvokers.Count; ++i)
 		{
 			if (mQuestWindowInvokers[i].GetQuest().id == quest.id)
 			{

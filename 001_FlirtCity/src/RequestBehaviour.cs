@@ -341,7 +341,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
 		m_Communicator.ClearSender(sender);
 	}
 	
-    public void SendMinorReadyRequest(Requests req, string data, IGetRequestAnswer sender)
+    public void SendMinorReadyRequest(Requests req, string data, IGetRequestAnswer sender = null)
     {
         m_Communicator.SendMinorReadyRequest(req, data, sender);
     }

@@ -56,6 +56,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	protected int mShopId;
 	private Func<Transform> mTabsInstanceGetter;
 	private CloseShopPresenter mClosePresenter;
+	private RequestCounter mRequests;
 	private bool mInited;
 
 	public ShopTabsContent tabsContent { get; private set; }
@@ -80,6 +81,8 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	protected override void OnSceneLoadFinish()
 	{
 		mModel = new BotDrawerData(player);
+		mRequests = new RequestCounter(true);
+		mRequests.OnRequestsCompleted += OnUserChanged;
 		// The scene's history part may choose the tab, the shop or the tutorial before the tabs
 		// are built.
 		Singleton<SceneTeleporter>.instance.OnSceneHistoryObjectLoaded(this);
@@ -137,6 +140,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		}
 		Singleton<User>.instance.tryedItemsFasade.OnUpdate -= OnTriedItemsUpdate;
 		Singleton<User>.instance.OnResourcesChange -= OnUserChanged;
+		mRequests.Clear();
 	}
 
 	protected virtual EState GetStartState()
@@ -234,6 +238,23 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 			tabsLogic.emptyTabLabel.SetActive(items.Count == 0);
 		}
 		slotsController.ShowItems(items);
+		MarkSeen(items);
+	}
+
+	/// <summary>
+	/// Items shown in a tab count as seen, so their "new" marks clear, as in the house shop.
+	/// </summary>
+	private static void MarkSeen(List<Item> items)
+	{
+		UserNewItemsInfo newItems = Singleton<User>.instance.newItemsInfo;
+		foreach (Item item in items)
+		{
+			UserNewItemsInfo.E_Type type = newItems.ItemTypeToNewItemType(item.type);
+			if (newItems.IsNew(type, item.id))
+			{
+				newItems.RemoveItem(type, item.id);
+			}
+		}
 	}
 
 	public IEnumerable<Item> GetDisplayedItems()
@@ -279,12 +300,12 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	}
 
 	/// <summary>
-	/// The server's answer is the truth: the model is rebuilt from the player's items with the
-	/// tried items kept on.
+	/// The server's answer is the truth: once no request of this shop is pending, the model is
+	/// rebuilt from the player's items with the tried items kept on.
 	/// </summary>
 	private void OnUserChanged()
 	{
-		if (mModel.IsMatch(player))
+		if (mRequests.inProgress || mModel.IsMatch(player))
 		{
 			return;
 		}
@@ -490,7 +511,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 			return false;
 		}
 		mModel.BuyItem(item);
-		Send(RequestBehaviour.Requests.itemBuy, item.id);
+		mRequests.Send(RequestBehaviour.Requests.itemBuy, item.id);
 		OnModelChanged(false);
 		return true;
 	}
@@ -516,7 +537,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		{
 			mModel.BuyItem(item);
 		}
-		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.itemsBuy, null);
+		mRequests.Send(RequestBehaviour.Requests.itemsBuy);
 		OnModelChanged(false);
 		return true;
 	}
@@ -533,7 +554,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	{
 		mModel.ClearTriedItems();
 		Singleton<User>.instance.ClearTriedItems();
-		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.clearTriedItems, null);
+		mRequests.Send(RequestBehaviour.Requests.clearTriedItems);
 		OnModelChanged(false);
 	}
 
@@ -545,9 +566,9 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		}
 	}
 
-	protected static void Send(RequestBehaviour.Requests request, int itemId)
+	protected void Send(RequestBehaviour.Requests request, int itemId)
 	{
-		SingletonBehaviour<RequestBehaviour>.instance.Send(request, null, itemId);
+		mRequests.Send(request, itemId);
 	}
 
 	#endregion
@@ -574,11 +595,20 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	#region leaving
 
 	/// <summary>
-	/// Back press: with tried items not bought, the basket window opens and the scene stays.
+	/// Back press: with tried items to pay for, the basket window opens and the scene stays.
 	/// </summary>
 	protected virtual bool TryCloseShop()
 	{
-		if (closeWindow == null || GetItemsToBuy(false).Count == 0)
+		if (GetItemsToBuy(false).Count == 0)
+		{
+			// Free tried items cost nothing, so they are kept without asking.
+			if (GetItemsToBuy(true).Count > 0)
+			{
+				BuyAllTriedItems();
+			}
+			return false;
+		}
+		if (closeWindow == null)
 		{
 			return false;
 		}

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using ShowLogic;
 using Show.View.Main;
@@ -6,8 +5,8 @@ using Show.View.Main.Animations;
 using Show.View.TargetSelect;
 
 /// <summary>
-/// Logic of the show scene (tagged "GameController"): hands the presenters to the scene's views,
-/// shows the quiz phrases, and ends the show with the end animation and the win or lose window.
+/// Logic of the show scene (tagged "GameController"): hands the presenters to the scene's views
+/// (the quiz phrases included) and ends the show with the end animation and the win or lose window.
 /// Views left unset are skipped; without an animation controller the end animation counts as
 /// finished at once.
 /// </summary>
@@ -24,11 +23,10 @@ public class ShowSceneLogic : MonoBehaviour
 	public TVShowTurnView turnView;
 	public NoActTipView noActTipView;
 	public TVShowPostEffectView postEffectView;
-	public QuizButtonContainer quizButtons;
+	public TVShowPhrasesController phrasesController;
 
 	TVShowPresenter mPresenter;
 	MainShowPresenter mMSPresenter;
-	QuizShowPresenter mQuizPresenter;
 
 	public int winnerIndex { get; private set; }
 
@@ -50,14 +48,9 @@ public class ShowSceneLogic : MonoBehaviour
 		if (noActTipView != null) noActTipView.Init(mMSPresenter);
 		if (postEffectView != null) postEffectView.Init(mMSPresenter);
 
-		mMSPresenter.OnShowEndAnimFinish += OnShowEndAnimFinish;
+		if (phrasesController != null) phrasesController.Init(mMSPresenter);
 
-		mQuizPresenter = mMSPresenter as QuizShowPresenter;
-		if (mQuizPresenter != null)
-		{
-			mQuizPresenter.OnUpdatePhraseBtns += UpdatePhraseButtons;
-			mQuizPresenter.OnGetPoints += ShowPhrasePoints;
-		}
+		mMSPresenter.OnShowEndAnimFinish += OnShowEndAnimFinish;
 
 		show.ShowSceneLoaded(loadingManager);
 	}
@@ -77,13 +70,9 @@ public class ShowSceneLogic : MonoBehaviour
 		if (noActTipView != null) noActTipView.Destroy();
 		if (postEffectView != null) postEffectView.Destroy();
 		if (targetSelectView != null) targetSelectView.Clear();
+		if (phrasesController != null) phrasesController.Destroy();
 
 		mMSPresenter.OnShowEndAnimFinish -= OnShowEndAnimFinish;
-		if (mQuizPresenter != null)
-		{
-			mQuizPresenter.OnUpdatePhraseBtns -= UpdatePhraseButtons;
-			mQuizPresenter.OnGetPoints -= ShowPhrasePoints;
-		}
 	}
 
 	/// <summary>
@@ -92,38 +81,21 @@ public class ShowSceneLogic : MonoBehaviour
 	public void ShowFinish(int winnerId)
 	{
 		winnerIndex = winnerId;
-		mMSPresenter.PlayEndAnim();
+		MainShowPresenter presenter = Singleton<TVShow>.instance.GetMSPresenter();
+		presenter.PlayEndAnim();
 
-		if (mainAnimController == null)
-			mMSPresenter.ShowEndAnimFinish();
+		if (mainAnimController != null)
+			return;
+
+		// Nothing plays the end animation: it counts as finished.
+		if (mMSPresenter == presenter)
+			presenter.ShowEndAnimFinish();
+		else
+			OnShowEndAnimFinish();
 	}
 
 	void OnShowEndAnimFinish()
 	{
-		Singleton<TVShow>.instance.OnShowFinishWindow(mMSPresenter.userWonShow);
-	}
-
-	void UpdatePhraseButtons(bool show)
-	{
-		if (quizButtons == null)
-			return;
-
-		if (!show)
-		{
-			quizButtons.Hide();
-			return;
-		}
-
-		string[] ids = mQuizPresenter.GetMessagesIds();
-		string[] phrases = new string[ids.Length];
-		for (int i = 0; i < ids.Length; i++)
-			phrases[i] = mQuizPresenter.GetMessage(ids[i]);
-		quizButtons.Show(ids, phrases, mQuizPresenter.ChoosePhrase);
-	}
-
-	void ShowPhrasePoints(Dictionary<string, int> points)
-	{
-		if (quizButtons != null)
-			quizButtons.ShowPoints(points);
+		Singleton<TVShow>.instance.OnShowFinishWindow(Singleton<TVShow>.instance.GetMSPresenter().userWonShow);
 	}
 }

@@ -29,6 +29,17 @@ public class TrainingRoom : Singleton<TrainingRoom>, IDataContainer
 			data.priceTicket = json["priceTicket"].AsInt;
 			return data;
 		}
+
+		/// <summary>
+		/// The player has the silver and gold; tickets are needed only when no gold is paid.
+		/// </summary>
+		public bool CanTrain()
+		{
+			User user = Singleton<User>.instance;
+			if (user.coin < priceSilver || user.gold < priceGold)
+				return false;
+			return priceGold > 0 || user.tickets >= priceTicket;
+		}
 	}
 
 	private List<Data> mTrainings = new List<Data>();

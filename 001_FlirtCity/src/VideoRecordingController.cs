@@ -144,7 +144,11 @@ public class VideoRecordingController : MonoBehaviour
     {
         GameObject recorderGO = null;
 
-        recorderGO = GameObjectUtils.AddChild(gameObject, androidRecorderPrefab, true, true);
+        // Without a recorder prefab (no recorder on this device) there is nothing to instantiate.
+        if (androidRecorderPrefab != null)
+        {
+            recorderGO = GameObjectUtils.AddChild(gameObject, androidRecorderPrefab, true, true);
+        }
 
         if (recorderGO == null)
         {

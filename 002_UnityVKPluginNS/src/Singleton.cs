@@ -5,6 +5,16 @@ public class Singleton<T> where T : class, new()
 {
 	private static T sInstance;
 
+	/// <summary>
+	/// A subclass registers itself here, before its own constructor body runs, so code that the
+	/// constructor calls and that asks for instance gets this object instead of making another.
+	/// </summary>
+	protected Singleton()
+	{
+		if (sInstance == null)
+			sInstance = this as T;
+	}
+
 	public static T instance
 	{
 		get

@@ -61,14 +61,20 @@ public class Timer : Singleton<Timer>
 		mEntries.Add(new Entry { call = a_call, dueTime = Time.time + Mathf.Max(a_delay, 0f), interval = a_interval });
 	}
 
-	/// <summary>Follows the current dispatcher, which is made anew after the old one is destroyed.</summary>
+	/// <summary>
+	/// Follows the current dispatcher, which is made anew after the old one is destroyed; the calls
+	/// pending on the destroyed one are dropped with it.
+	/// </summary>
 	private void Hook()
 	{
 		EventDispatcher dispatcher = SingletonBehaviour<EventDispatcher>.instance;
 		if (ReferenceEquals(dispatcher, mDispatcher))
 			return;
 		if (!ReferenceEquals(mDispatcher, null))
+		{
 			mDispatcher.OnUpdate -= Tick;
+			mEntries.Clear();
+		}
 		mDispatcher = dispatcher;
 		mDispatcher.OnUpdate += Tick;
 	}

@@ -14,7 +14,6 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<Action> s_Pollers = new List<Action>();
-		internal static readonly List<AsyncOperation> s_SceneLoads = new List<AsyncOperation>();
 		static bool s_InFrame;
 
 		/// <summary>When true, an exception thrown by a message method or coroutine is rethrown out of Step
@@ -26,10 +25,9 @@ namespace UnityEngine
 		internal static void Register(MonoBehaviour mb) { s_Behaviours.Add(mb); }
 		internal static void AddPoller(Action poll) { s_Pollers.Add(poll); }
 		internal static void RemovePoller(Action poll) { s_Pollers.Remove(poll); }
-		internal static int PollerCount { get { return s_Pollers.Count; } }
 
-		/// <summary>Runs one frame: pending network results, Start, Update, Invokes, coroutines, LateUpdate,
-		/// end-of-frame coroutines, then the destroys and scene loads asked for.</summary>
+		/// <summary>Runs one frame: pending network results, Start, FixedUpdate, Update, Invokes, coroutines, Start of the
+		/// behaviours added meanwhile, LateUpdate, OnGUI, end-of-frame coroutines, then the destroys and scene loads asked for.</summary>
 		public static void Step(float deltaTime = 1f / 30f)
 		{
 			if (s_InFrame) throw new InvalidOperationException("EngineLoop.Step called inside a frame");
@@ -42,12 +40,16 @@ namespace UnityEngine
 
 				RunStarts();
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+					if (mb.m_Started && mb.m_EnabledLive && !mb.m_Destroyed) Messages.Invoke(mb, "FixedUpdate", null);
+				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 					if (mb.m_Started && mb.m_EnabledLive && !mb.m_Destroyed) Messages.Invoke(mb, "Update", null);
 				RunInvokes();
 				ResumeCoroutines(false);
 				RunStarts();
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 					if (mb.m_Started && mb.m_EnabledLive && !mb.m_Destroyed) Messages.Invoke(mb, "LateUpdate", null);
+				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+					if (mb.m_Started && mb.m_EnabledLive && !mb.m_Destroyed) Messages.Invoke(mb, "OnGUI", null);
 				ResumeCoroutines(true);
 				EndOfFrame();
 			}
@@ -74,13 +76,18 @@ namespace UnityEngine
 				GameObject go = o as GameObject;
 				if (go != null && !go.m_Destroyed && go.transform.parent == null) go.DestroyNow();
 			}
-			foreach (Object o in Object.s_Live.ToArray()) if (!(o is Component)) o.DestroyNow();
+			foreach (Object o in Object.s_Live.ToArray()) if (!o.m_Destroyed) o.DestroyNow();
 			Object.s_Live.Clear();
-			s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Pollers.Clear(); s_SceneLoads.Clear();
+			s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Pollers.Clear();
 			s_InFrame = false;
+			NetRequest.AbortAll();
 			Time.ResetClock();
 			SceneManager.ResetScenes();
 			Input.ResetInput();
+			Resources.Clear();
+			Application.ResetApp();
+			AndroidJavaObject.calls.Clear();
+			AndroidJavaObject.staticFields.Clear();
 		}
 
 		// While requests are on the wire, a frame lasts at least deltaTime of real time, so engine time
@@ -111,6 +118,7 @@ namespace UnityEngine
 				if (d.Key) d.Key.DestroyNow();
 			}
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
+			Object.CompactLive();
 			SceneManager.ProcessLoads();
 		}
 
@@ -191,13 +199,10 @@ namespace UnityEngine
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return s_DeltaTime; } }
-		public static float unscaledTime { get { return s_Real; } }
 		public static float realtimeSinceStartup { get { return s_Real; } }
-		public static float timeSinceLevelLoad { get { return s_Time - SceneManager.s_LoadTime; } }
 		public static int frameCount { get { return s_Frame; } }
-		public static float timeScale = 1f;
+		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
 	public class YieldInstruction { }
@@ -207,14 +212,7 @@ namespace UnityEngine
 		internal readonly float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_End;
-		public WaitForSecondsRealtime(float time) { m_End = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_End; } }
-	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -223,19 +221,6 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
 	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_P;
-		public WaitUntil(Func<bool> predicate) { m_P = predicate; }
-		public override bool keepWaiting { get { return !m_P(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_P;
-		public WaitWhile(Func<bool> predicate) { m_P = predicate; }
-		public override bool keepWaiting { get { return m_P(); } }
-	}
-
 	/// <summary>A running coroutine: a stack of enumerators (a yielded IEnumerator runs nested) and what it waits for.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -313,15 +298,8 @@ namespace UnityEngine
 		internal float m_Progress;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : m_Progress; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed;
-		internal void Complete()
-		{
-			if (m_Done) return;
-			m_Done = true; m_Progress = 1f;
-			if (completed != null) completed(this);
-		}
+		internal void Complete() { m_Done = true; m_Progress = 1f; }
 	}
 }
 
@@ -334,13 +312,6 @@ namespace UnityEngine.SceneManagement
 		internal string m_Name; internal int m_Index;
 		public string name { get { return m_Name; } }
 		public int buildIndex { get { return m_Index; } }
-		public bool isLoaded { get { return m_Name != null; } }
-		public bool IsValid() { return m_Name != null; }
-		public int rootCount { get { return 0; } }
-		public static bool operator ==(Scene a, Scene b) { return a.m_Name == b.m_Name; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Name != b.m_Name; }
-		public override bool Equals(object o) { return o is Scene && (Scene)o == this; }
-		public override int GetHashCode() { return m_Name == null ? 0 : m_Name.GetHashCode(); }
 	}
 
 	/// <summary>Scenes have no content here: loading one ends the objects not kept by DontDestroyOnLoad
@@ -351,13 +322,9 @@ namespace UnityEngine.SceneManagement
 		static readonly List<Pending> s_Pending = new List<Pending>();
 		static readonly List<string> s_Names = new List<string>();
 		static Scene s_Active = new Scene { m_Name = "Start", m_Index = 0 };
-		internal static float s_LoadTime;
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCount { get { return 1; } }
 		public static Scene GetActiveScene() { return s_Active; }
 
 		public static void LoadScene(string sceneName) { Queue(Named(sceneName), LoadSceneMode.Single); }
@@ -368,7 +335,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(Named(sceneName), mode); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(Indexed(sceneBuildIndex), LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(Indexed(sceneBuildIndex), mode); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
 
 		static Scene Named(string n)
 		{
@@ -397,16 +363,12 @@ namespace UnityEngine.SceneManagement
 				s_Pending.Remove(p);
 				if (p.mode == LoadSceneMode.Single)
 				{
-					Scene old = s_Active;
 					foreach (Object o in Object.s_Live.ToArray())
 					{
 						GameObject go = o as GameObject;
 						if (go != null && !go.m_Destroyed && go.transform.parent == null && !go.m_DontDestroy) go.DestroyNow();
 					}
 					s_Active = p.scene;
-					s_LoadTime = Time.time;
-					if (sceneUnloaded != null) sceneUnloaded(old);
-					if (activeSceneChanged != null) activeSceneChanged(old, s_Active);
 				}
 				if (sceneLoaded != null) sceneLoaded(p.scene, p.mode);
 				p.op.Complete();
@@ -417,7 +379,6 @@ namespace UnityEngine.SceneManagement
 		{
 			s_Pending.Clear();
 			s_Active = new Scene { m_Name = "Start", m_Index = 0 };
-			s_LoadTime = 0;
 		}
 	}
 }

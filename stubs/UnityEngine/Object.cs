@@ -6,13 +6,11 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -23,16 +21,6 @@ namespace UnityEngine
 	}
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
-	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-
 	/// <summary>Base of every engine object. A destroyed object compares equal to null and converts to false.</summary>
 	public class Object
 	{
@@ -40,13 +28,13 @@ namespace UnityEngine
 		internal static readonly List<Object> s_Live = new List<Object>();
 		internal bool m_Destroyed;
 		internal bool m_DontDestroy;
-		readonly int m_Id;
+		int m_Id;
 		string m_Name;
 
-		public Object() { m_Id = ++s_NextId; s_Live.Add(this); }
+		// Scene objects (GameObjects and components) are listed for Find*; destroyed ones leave the list at the end of the frame.
+		public Object() { m_Id = ++s_NextId; if (this is GameObject || this is Component) s_Live.Add(this); }
 
 		public virtual string name { get { return m_Name ?? ""; } set { m_Name = value; } }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() { return m_Id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other) { return other is Object ? this == (Object)other : (other == null && m_Destroyed); }
@@ -75,10 +63,9 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			obj.DestroyNow();
 		}
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
-		internal virtual void DestroyNow() { m_Destroyed = true; s_Live.Remove(this); }
+		internal virtual void DestroyNow() { m_Destroyed = true; }
+		internal static void CompactLive() { s_Live.RemoveAll(o => o.m_Destroyed); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -107,7 +94,6 @@ namespace UnityEngine
 				Component c = o as Component;
 				if (c != null) go = c.gameObject;
 				if (go != null && !go.activeInHierarchy) continue;
-				Behaviour b = o as Behaviour;
 				res.Add(o);
 			}
 			return res.ToArray();
@@ -131,14 +117,9 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
 
+		internal virtual Object CloneAsset() { return ShallowCopy(); }
 		internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.RegisterCopy(); return o; }
-		void RegisterCopy() { typeof(Object).GetField("m_Id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, ++s_NextId); m_Destroyed = false; m_DontDestroy = false; s_Live.Add(this); }
-	}
-
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		void RegisterCopy() { m_Id = ++s_NextId; m_Destroyed = false; m_DontDestroy = false; }
 	}
 
 	/// <summary>Copies objects the way Instantiate does: the hierarchy, its components and their serialized fields
@@ -152,7 +133,7 @@ namespace UnityEngine
 			GameObject srcGo = original as GameObject;
 			Component srcComp = original as Component;
 			if (srcComp != null) srcGo = srcComp.gameObject;
-			if (srcGo == null) return original.ShallowCopy();
+			if (srcGo == null) return original.CloneAsset();
 
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(srcGo, map);
@@ -213,39 +194,66 @@ namespace UnityEngine
 			return Activator.CreateInstance(t, true);
 		}
 
+		static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// Engine components copy all their state; script fields copy as the engine serializes them: public or
+		// [SerializeField] fields (auto-property backing fields too), not [NonSerialized], of a serializable type.
 		static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
 		{
-			for (Type t = src.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
+				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized) continue;
-					if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					f.SetValue(dst, Remap(f.GetValue(src), map));
+					if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (!engine)
+					{
+						if (f.IsNotSerialized || !Serializable(f.FieldType)) continue;
+						if (!f.IsPublic && !f.Name.EndsWith("k__BackingField") && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
+					}
+					f.SetValue(dst, Remap(f.GetValue(src), map, 0));
 				}
 			}
 		}
 
-		static object Remap(object v, Dictionary<Object, Object> map)
+		static bool Serializable(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsSerializable;
+		}
+
+		static object Remap(object v, Dictionary<Object, Object> map, int depth)
 		{
 			if (v == null) return null;
 			Object o = v as Object;
 			if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : v; }
+			Type vt = v.GetType();
+			if (vt.IsPrimitive || vt.IsEnum || v is string || depth > 7) return v;
 			Array arr = v as Array;
 			if (arr != null)
 			{
 				Array na = (Array)arr.Clone();
-				if (arr.Rank == 1) for (int i = 0; i < na.Length; i++) na.SetValue(Remap(arr.GetValue(i), map), i);
+				if (arr.Rank == 1 && !vt.GetElementType().IsPrimitive)
+					for (int i = 0; i < na.Length; i++) na.SetValue(Remap(arr.GetValue(i), map, depth + 1), i);
 				return na;
 			}
-			Type vt = v.GetType();
 			if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				IList src = (IList)v;
 				IList nl = (IList)Activator.CreateInstance(vt);
-				foreach (object e in src) nl.Add(Remap(e, map));
+				foreach (object e in (IList)v) nl.Add(Remap(e, map, depth + 1));
 				return nl;
+			}
+			if (vt.IsClass && vt.IsSerializable && !vt.IsGenericType)
+			{
+				// a plain serializable class is copied by value, as the engine does
+				object copy = s_MemberwiseClone.Invoke(v, null);
+				for (Type t = vt; t != null && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+							f.SetValue(copy, Remap(f.GetValue(v), map, depth + 1));
+				return copy;
 			}
 			return v;
 		}
@@ -278,10 +286,7 @@ namespace UnityEngine
 		public int layer { get; set; }
 		string m_Tag = "Untagged";
 		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
-		public bool CompareTag(string t) { return m_Tag == t; }
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool activeInHierarchy
 		{
 			get
@@ -354,12 +359,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type)
 		{
 			List<Component> res = new List<Component>();
@@ -367,9 +366,7 @@ namespace UnityEngine
 			return res.ToArray();
 		}
 		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			Component[] all = GetComponentsInChildren(type, includeInactive);
@@ -392,8 +389,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return Cast<T>(GetComponentsInChildren(typeof(T), false)); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 
 		public Component GetComponentInParent(Type type)
 		{
@@ -401,7 +396,6 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
 		public Component[] GetComponentsInParent(Type type, bool includeInactive)
 		{
 			List<Component> res = new List<Component>();
@@ -412,7 +406,6 @@ namespace UnityEngine
 			}
 			return res.ToArray();
 		}
-		public T[] GetComponentsInParent<T>() { return Cast<T>(GetComponentsInParent(typeof(T), false)); }
 		public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }
 
 		internal static T[] Cast<T>(Component[] a)
@@ -447,12 +440,6 @@ namespace UnityEngine
 			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
 			foreach (Transform ch in m_Transform.ChildList()) ch.gameObject.BroadcastMessage(methodName, parameter, options);
 		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.DontRequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			for (Transform t = m_Transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
 		// ---- finding ----
 		public static GameObject Find(string name)
 		{
@@ -516,15 +503,11 @@ namespace UnityEngine
 		public Transform transform { get { return m_GameObject != null ? m_GameObject.transform : null; } }
 		public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }
 
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
-		public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
 		public Component GetComponentInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentInChildren(t, includeInactive); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
@@ -532,13 +515,9 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
-		public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
 		public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public Component[] GetComponentsInParent(Type t) { return m_GameObject.GetComponentsInParent(t); }
 		public Component[] GetComponentsInParent(Type t, bool includeInactive) { return m_GameObject.GetComponentsInParent(t, includeInactive); }
-		public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
@@ -549,8 +528,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
 
 		internal virtual void Activate() { m_Awoken = true; }
 		internal virtual void Deactivate() { }
@@ -610,7 +587,6 @@ namespace UnityEngine
 	{
 		internal bool m_Started;
 		internal bool m_InLoop;
-		public bool useGUILayout { get; set; }
 
 		internal override void OnAwake()
 		{
@@ -657,7 +633,6 @@ namespace UnityEngine
 			if (m_GameObject == null || !m_GameObject.activeInHierarchy) return null;
 			return EngineLoop.StartCoroutine(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
@@ -671,17 +646,16 @@ namespace UnityEngine
 		public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	/// <summary>Finds and calls the engine's message methods by name (any visibility, base classes too).</summary>
 	static class Messages
 	{
-		static readonly Dictionary<string, MethodInfo> s_Cache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> s_Cache = new Dictionary<(Type, string, bool), MethodInfo>();
 
 		internal static MethodInfo Find(Type type, string name, bool withArg)
 		{
-			string key = type.AssemblyQualifiedName + "|" + name + "|" + withArg;
+			(Type, string, bool) key = (type, name, withArg);
 			MethodInfo res;
 			if (s_Cache.TryGetValue(key, out res)) return res;
 			MethodInfo fallback = null;
@@ -706,7 +680,13 @@ namespace UnityEngine
 		{
 			MethodInfo m = Find(mb.GetType(), name, arg != null);
 			if (m == null) return false;
-			object[] args = m.GetParameters().Length == 1 ? new[] { arg } : null;
+			ParameterInfo[] ps = m.GetParameters();
+			object[] args = null;
+			if (ps.Length == 1)
+			{
+				Type pt = ps[0].ParameterType;
+				args = new[] { arg == null && pt.IsValueType ? Activator.CreateInstance(pt) : arg };
+			}
 			try
 			{
 				object r = m.Invoke(mb, args);

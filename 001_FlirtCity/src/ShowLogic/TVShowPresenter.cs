@@ -109,7 +109,14 @@ namespace ShowLogic
 
 			mState = EState.TargetSelect;
 			mServerOperations.GetTargets(type);
-			mServerOperations.GetFriendTargets(type);
+		}
+
+		/// <summary>
+		/// Friends of the other sex that can be chosen instead of the offered rivals.
+		/// </summary>
+		public void RequestFriendTargets()
+		{
+			mServerOperations.GetFriendTargets(showType);
 		}
 
 		public void OnShowSceneLoadFinish(TVShowObjectLoadingManager loadingManager)

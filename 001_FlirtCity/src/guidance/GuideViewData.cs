@@ -32,14 +32,20 @@ namespace guidance
 		}
 
 		/// <summary>
-		/// An arrow, when given, is pointed at the widget's box collider.
+		/// An arrow, when given, is pointed at the widget's box collider; a widget without one gets
+		/// no arrow. A missing widget is not added.
 		/// </summary>
 		public void AddWidget(GameObject widget, GuideArrow.Data arrow)
 		{
-			m_Widgets.Add(widget);
-			if (arrow != null)
+			if (widget == null)
 			{
-				arrow.SetWidget(widget.GetComponent<BoxCollider>());
+				return;
+			}
+			m_Widgets.Add(widget);
+			BoxCollider box = widget.GetComponent<BoxCollider>();
+			if (arrow != null && box != null)
+			{
+				arrow.SetWidget(box);
 				m_ArrowData.Add(arrow);
 			}
 		}

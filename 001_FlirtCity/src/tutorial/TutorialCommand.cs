@@ -6,11 +6,15 @@ namespace tutorial
 {
 	/// <summary>
 	/// Base of the tutorial's steps: each has its view data (with the step's "message", when
-	/// there is one) and finishes as done through tryToComplete.
+	/// there is one) and finishes as done through tryToComplete, which reports the step's "step"
+	/// name (when given) to the server.
 	/// </summary>
 	public abstract class TutorialCommand : GuideCommand
 	{
 		private const string KEY_MESSAGE = "message";
+		private const string KEY_STEP = "step";
+
+		private string mStepName;
 
 		protected CommandViewData _viewData;
 
@@ -43,6 +47,10 @@ namespace tutorial
 			{
 				_viewData.messageData = MessageData.Parse(json[KEY_MESSAGE]);
 			}
+			if (JsonUtils.HasKey(json, KEY_STEP))
+			{
+				mStepName = json[KEY_STEP].Value;
+			}
 		}
 
 		protected override void clear()
@@ -51,6 +59,10 @@ namespace tutorial
 
 		protected void tryToComplete()
 		{
+			if (!string.IsNullOrEmpty(mStepName))
+			{
+				SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.tutorialStep, null, mStepName);
+			}
 			finish(true);
 		}
 	}

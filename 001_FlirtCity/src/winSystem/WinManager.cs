@@ -251,8 +251,8 @@ namespace winSystem
 			if (window != null) window.Terminate();
 			if (wasOpen)
 			{
-				SaveCalls.Call(OnContainerHidden, window);
-				SaveCalls.Call(OnWindowClosed, window != null ? window.windowType : BaseWindow.EType.None);
+				if (window != null) SaveCalls.Call(OnContainerHidden, window);
+				SaveCalls.Call(OnWindowClosed, window.windowType);
 			}
 		}
 
@@ -383,8 +383,9 @@ namespace winSystem
 			{
 				if (mOpened[i] == null)
 				{
+					BaseWindow.EType type = mOpened[i].windowType;
 					mOpened.RemoveAt(i);
-					SaveCalls.Call(OnWindowClosed, BaseWindow.EType.None);
+					SaveCalls.Call(OnWindowClosed, type);
 				}
 			}
 			mClosing.RemoveAll(w => w == null);

@@ -77,9 +77,9 @@ public static class GameObjectUtils
 	}
 
 	/// <summary>
-	/// The first T on the object tagged so, or null.
+	/// The first T (a component or an interface of one) on the object tagged so, or null.
 	/// </summary>
-	public static T GetObjectWithTag<T>(string tag) where T : Component
+	public static T GetObjectWithTag<T>(string tag) where T : class
 	{
 		GameObject go = GameObject.FindWithTag(tag);
 		return go != null ? go.GetComponent<T>() : null;
@@ -88,7 +88,7 @@ public static class GameObjectUtils
 	/// <summary>
 	/// The nearest T on the transform or one of its parents.
 	/// </summary>
-	public static T FindComponentInParents<T>(Transform start) where T : Component
+	public static T FindComponentInParents<T>(Transform start) where T : class
 	{
 		for (Transform t = start; t != null; t = t.parent)
 		{

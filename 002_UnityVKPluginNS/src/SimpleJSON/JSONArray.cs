@@ -47,28 +47,6 @@ namespace SimpleJSON
             mList.Add(ReferenceEquals(aItem, null) ? JSONData.CreateNull() : aItem);
         }
 
-        public override JSONNode Remove(int aIndex)
-        {
-            if (aIndex < 0 || aIndex >= mList.Count)
-                return null;
-            JSONNode node = mList[aIndex];
-            mList.RemoveAt(aIndex);
-            return node;
-        }
-
-        public override JSONNode Remove(JSONNode aNode)
-        {
-            for (int i = 0; i < mList.Count; i++)
-            {
-                if (ReferenceEquals(mList[i], aNode))
-                {
-                    mList.RemoveAt(i);
-                    return aNode;
-                }
-            }
-            return null;
-        }
-
         public override IEnumerable<JSONNode> Childs
         {
             get

@@ -70,23 +70,6 @@ namespace SimpleJSON
             return node;
         }
 
-        public override JSONNode Remove(int aIndex)
-        {
-            if (aIndex < 0 || aIndex >= mOrder.Count)
-                return null;
-            return Remove(mOrder[aIndex]);
-        }
-
-        public override JSONNode Remove(JSONNode aNode)
-        {
-            for (int i = 0; i < mOrder.Count; i++)
-            {
-                if (ReferenceEquals(mDict[mOrder[i]], aNode))
-                    return Remove(mOrder[i]);
-            }
-            return null;
-        }
-
         public override JSONNode GetValueOrNull(string aKey)
         {
             JSONNode node;
@@ -101,17 +84,16 @@ namespace SimpleJSON
             return aKey != null && mDict.TryGetValue(aKey, out aNode);
         }
 
-        public IEnumerable<string> Keys
-        {
-            get { return mOrder.ToArray(); }
-        }
-
         public override IEnumerable<JSONNode> Childs
         {
             get
             {
                 foreach (string key in mOrder.ToArray())
-                    yield return mDict[key];
+                {
+                    JSONNode node;
+                    if (mDict.TryGetValue(key, out node))
+                        yield return node;
+                }
             }
         }
 

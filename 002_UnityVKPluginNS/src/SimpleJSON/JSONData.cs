@@ -26,19 +26,9 @@ namespace SimpleJSON
             AsInt = aValue;
         }
 
-        public JSONData(long aValue)
-        {
-            AsLong = aValue;
-        }
-
         public JSONData(float aValue)
         {
             AsFloat = aValue;
-        }
-
-        public JSONData(double aValue)
-        {
-            AsDouble = aValue;
         }
 
         public JSONData(bool aValue)
@@ -64,11 +54,6 @@ namespace SimpleJSON
             return new JSONData(aText, JSONBinaryTag.DoubleValue, false);
         }
 
-        public JSONBinaryTag Tag
-        {
-            get { return mTag; }
-        }
-
         internal override bool IsNullLike
         {
             get { return mIsNull; }
@@ -89,18 +74,6 @@ namespace SimpleJSON
         {
             get { return base.AsInt; }
             set { Set(value.ToString(CultureInfo.InvariantCulture), JSONBinaryTag.IntValue); }
-        }
-
-        public override long AsLong
-        {
-            get { return base.AsLong; }
-            set { Set(value.ToString(CultureInfo.InvariantCulture), JSONBinaryTag.IntValue); }
-        }
-
-        public override double AsDouble
-        {
-            get { return base.AsDouble; }
-            set { Set(FormatNumber(value), JSONBinaryTag.DoubleValue); }
         }
 
         public override float AsFloat
@@ -131,14 +104,6 @@ namespace SimpleJSON
             mValue = aText;
             mTag = aTag;
             mIsNull = false;
-        }
-
-        private static string FormatNumber(double aValue)
-        {
-            // JSON has no NaN or infinity; they are written as 0.
-            if (double.IsNaN(aValue) || double.IsInfinity(aValue))
-                return "0";
-            return aValue.ToString("R", CultureInfo.InvariantCulture);
         }
 
         internal override void WriteTo(StringBuilder aSb, string aIndent)

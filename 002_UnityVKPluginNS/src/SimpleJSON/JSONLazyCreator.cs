@@ -88,21 +88,9 @@ namespace SimpleJSON
             set { Set(new JSONData(value)); }
         }
 
-        public override long AsLong
-        {
-            get { return 0; }
-            set { Set(new JSONData(value)); }
-        }
-
         public override float AsFloat
         {
             get { return 0f; }
-            set { Set(new JSONData(value)); }
-        }
-
-        public override double AsDouble
-        {
-            get { return 0.0; }
             set { Set(new JSONData(value)); }
         }
 

@@ -50,16 +50,6 @@ namespace SimpleJSON
             return null;
         }
 
-        public virtual JSONNode Remove(int aIndex)
-        {
-            return null;
-        }
-
-        public virtual JSONNode Remove(JSONNode aNode)
-        {
-            return aNode;
-        }
-
         public virtual IEnumerable<JSONNode> Childs
         {
             get { yield break; }
@@ -107,36 +97,17 @@ namespace SimpleJSON
             set { Value = value.ToString(CultureInfo.InvariantCulture); }
         }
 
-        public virtual long AsLong
+        private double ValueAsDouble()
         {
-            get
-            {
-                long l;
-                if (long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
-                    return l;
-                double d;
-                if (double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-                    return (long)d;
-                return 0;
-            }
-            set { Value = value.ToString(CultureInfo.InvariantCulture); }
-        }
-
-        public virtual double AsDouble
-        {
-            get
-            {
-                double d;
-                if (double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-                    return d;
-                return 0.0;
-            }
-            set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
+            double d;
+            if (double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+                return d;
+            return 0.0;
         }
 
         public virtual float AsFloat
         {
-            get { return (float)AsDouble; }
+            get { return (float)ValueAsDouble(); }
             set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
         }
 

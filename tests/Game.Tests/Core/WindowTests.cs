@@ -1,0 +1,130 @@
+using UnityEngine;
+using winSystem;
+using Xunit;
+
+namespace Game.Tests.Core
+{
+    /// <summary>
+    /// Windows and dialogs: WinHelper opens a modal dialog through the WinManager, a button runs its
+    /// action and closes the dialog through its open/close animation, and further windows queue.
+    /// The stand-in has no animation clips, so the animation's end events are sent as the clip would.
+    /// </summary>
+    [Collection("Engine")]
+    public class WindowTests
+    {
+        static WinManager Fresh()
+        {
+            EngineLoop.Reset();
+            WinManager wm = Singleton<WinManager>.instance;
+            wm.Restart();
+            return wm;
+        }
+
+        static ModalDialog Dialog(WinManager wm)
+        {
+            return (ModalDialog)wm.GetWindow(BaseWindow.EType.ModalDialog);
+        }
+
+        [Fact]
+        public void ModalDialogShowsTextAndButtons()
+        {
+            WinManager wm = Fresh();
+            WinHelper.ShowInfoMessageWithAction("ET_TEXT", "ET_OK", () => { }, "ET_CANCEL", () => { });
+            Assert.True(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+            ModalDialog dlg = Dialog(wm);
+            Assert.True(dlg.gameObject.activeSelf);
+            Assert.Equal("ET_TEXT", dlg.textLabel.text);
+            Assert.Equal("ET_OK", dlg.button1.label.text);
+            Assert.True(dlg.button2.gameObject.activeSelf);
+            Assert.Equal("ET_CANCEL", dlg.button2.label.text);
+            Assert.Same(dlg, wm.GetActiveWindow());
+        }
+
+        [Fact]
+        public void ButtonRunsActionAndClosesAfterAnimation()
+        {
+            WinManager wm = Fresh();
+            int clicks = 0, closed = 0;
+            wm.OnWindowClosed += t => closed++;
+            WinHelper.ShowInfoMessageWithAction("ET_TEXT", "ET_OK", () => clicks++);
+            ModalDialog dlg = Dialog(wm);
+            Assert.False(dlg.button2.gameObject.activeSelf);
+            Animator animator = dlg.GetComponent<Animator>();
+            Assert.True(animator.GetBool("Show"));
+            dlg.SendMessage("OnOpenAnimationFinished");
+
+            dlg.button1.OnClick();
+            dlg.button1.OnClick();
+            Assert.Equal(1, clicks);
+            Assert.True(animator.GetBool("Hide"));
+            Assert.False(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+            Assert.Equal(0, closed);
+            Assert.True(dlg.gameObject.activeSelf);
+
+            dlg.SendMessage("OnCloseAnimationFinished");
+            Assert.Equal(1, closed);
+            Assert.False(dlg.gameObject.activeSelf);
+            Assert.Null(dlg.GetInfo());
+        }
+
+        [Fact]
+        public void SecondDialogWaitsForTheFirst()
+        {
+            WinManager wm = Fresh();
+            WinHelper.ShowInfoMessage("ET_FIRST");
+            WinHelper.ShowInfoMessage("ET_SECOND");
+            ModalDialog dlg = Dialog(wm);
+            Assert.Equal("ET_FIRST", dlg.textLabel.text);
+            Assert.Equal(1, wm.QueuedWindowsCount);
+
+            dlg.button1.OnClick();
+            dlg.SendMessage("OnCloseAnimationFinished");
+            Assert.True(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+            Assert.Equal("ET_SECOND", dlg.textLabel.text);
+            Assert.Equal(0, wm.QueuedWindowsCount);
+        }
+
+        [Fact]
+        public void SameDialogAgainReplacesTheWaitingOne()
+        {
+            WinManager wm = Fresh();
+            WinHelper.ShowInfoMessage("ET_FIRST");
+            WinHelper.ShowInfoMessage("ET_SECOND");
+            WinHelper.ShowInfoMessage("ET_SECOND");
+            Assert.Equal(1, wm.QueuedWindowsCount);
+        }
+
+        [Fact]
+        public void BackButtonPressesTheButtonThatOnlyCloses()
+        {
+            WinManager wm = Fresh();
+            bool yes = false;
+            WinHelper.ShowInfoMessageWithAction("ET_Q", "ET_NO", null, ModalDialogButtonData.EColor.Green,
+                "ET_YES", () => yes = true, ModalDialogButtonData.EColor.Red);
+            Assert.True(wm.CloseActiveWindow());
+            Assert.False(yes);
+            Assert.False(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+        }
+
+        [Fact]
+        public void CommonWindowWaitsUntilNoWindowIsOpen()
+        {
+            WinManager wm = Fresh();
+            WinHelper.ShowInfoMessage("ET_FIRST");
+            wm.ShowWindow(new EmptyWindowInfo(BaseWindow.EType.RateUsWindow, true));
+            Assert.False(wm.IsWindowOpened(BaseWindow.EType.RateUsWindow));
+            Assert.Equal(1, wm.QueuedWindowsCount);
+        }
+
+        [Fact]
+        public void BlockedTypeShowsWhenUnblocked()
+        {
+            WinManager wm = Fresh();
+            wm.BlockWindowShowing(BaseWindow.EType.ModalDialog);
+            WinHelper.ShowInfoMessage("ET_FIRST");
+            Assert.False(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+            wm.UnblockWindowShowing(BaseWindow.EType.ModalDialog);
+            Assert.True(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A fresh engine and GameServer stand-in for one test, with the host map pointing at it.</summary>
+    public sealed class TestEnv : IDisposable
+    {
+        public GameServer.Server Server { get; private set; }
+
+        public TestEnv(bool createdPlayer = false)
+        {
+            EngineLoop.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Server = new GameServer.Server(port);
+            Server.State.Created = createdPlayer;
+            Server.Start();
+            Environment.SetEnvironmentVariable("GAME_HOST_MAP", Server.HostMap);
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Server.Dispose();
+        }
+    }
+}
