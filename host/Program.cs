@@ -1,22 +1,33 @@
-// The start: plays the engine's part for the start scene. It creates the objects the scene's
-// StartSceneBehavior names (its sections and the loading slider), runs the frame loop and prints the
-// log, until the first screen waits for a tap.
+// The start: plays the engine's part for the start scene. It creates the objects the scene holds
+// (StartSceneBehavior with the sections its fields name, the loading slider, the first-session dialog
+// and the prefabs the code loads by name), runs the frame loop and prints the log, until the first
+// screen waits for a tap.
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using winSystem;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
 		float maxSeconds = args.Length > 0 ? float.Parse(args[0]) : 120f;
-		StartSceneBehavior start = CreateStartScene();
-		Debug.Log("[Host] start scene created");
-		bool waiting = EngineLoop.RunUntil(() => WaitsForTap(start), maxSeconds);
-		Debug.Log(waiting ? "[Host] the first screen waits for a tap: " + Describe(start) : "[Host] no screen waits for a tap after " + maxSeconds + " s");
+		StartSceneBehavior start = StartGame();
+		Singleton<WinManager>.instance.OnWindowOpened += type => Debug.Log("[Host] window opened: " + type);
+		bool waiting = EngineLoop.RunUntil(() => WaitingScreen(start) != null, maxSeconds);
+		Debug.Log(waiting ? "[Host] the first screen waits for a tap: " + WaitingScreen(start) : "[Host] no screen waits for a tap after " + maxSeconds + " s");
 		return waiting ? 0 : 1;
 	}
 
-	/// <summary>The start scene as the engine would load it: the behaviour gets its fields before Awake.</summary>
+	/// <summary>Registers the prefabs and scene contents the code asks for, then loads the start scene.</summary>
+	public static StartSceneBehavior StartGame()
+	{
+		RegisterPrefabs();
+		SceneManager.sceneLoaded += OnSceneLoaded;
+		return CreateStartScene();
+	}
+
+	/// <summary>The start scene as the engine loads it: the behaviour gets its fields before Awake.</summary>
 	public static StartSceneBehavior CreateStartScene()
 	{
 		var scene = new GameObject("StartScene");
@@ -27,11 +38,72 @@ public static class Program
 		start.loadingBackground = Child(scene, "LoadingBackground");
 		start.initLoadingView = Child(scene, "InitLoadingView");
 		start.cityViewPrefab = new GameObject("FirstSessionCityView");
-		start.cityViewPrefab.SetActive(false);
+		var scroller = Child(start.cityViewPrefab, "Scroller");
+		scroller.tag = "CameraScroller";
+		var camera = Child(start.cityViewPrefab, "Camera");
+		camera.AddComponent<UICamera>();
+		scroller.AddComponent<CameraScroller>().movableCamera = camera.AddComponent<MovingCamera>();
 		start.loadingProgress = Child(start.loadingSection, "LoadingSlider").AddComponent<UISlider>();
 		start.loginToFBSection.SetActive(false);
+		var dialog = Child(scene, "FirstSessionDialog").AddComponent<FirstSessionDialog>();
+		dialog.messageLabel = Child(dialog.gameObject, "Message").AddComponent<UILabel>();
+		dialog.buttonsView = Child(dialog.gameObject, "Buttons");
+		dialog.notNowButton = Child(dialog.gameObject, "NotNow");
+		dialog.chooseAvatarView = Child(dialog.gameObject, "ChooseAvatar");
+		dialog.extendedView = Child(dialog.gameObject, "Extended");
+		dialog.loadingView = Child(dialog.gameObject, "Loading");
+		Singleton<WinManager>.instance.RegisterWindow(dialog);
 		scene.SetActive(true);
 		return start;
+	}
+
+	/// <summary>The screen that waits for a tap, if any: the login buttons or an open window.</summary>
+	public static string WaitingScreen(StartSceneBehavior start)
+	{
+		if (start && start.loginToFBSection.activeInHierarchy) return "login buttons";
+		BaseWindow window = Singleton<WinManager>.instance.GetActiveWindow();
+		return window != null ? window.windowType.ToString() : null;
+	}
+
+	static void RegisterPrefabs()
+	{
+		var statistics = Prefab("StatisticsManager").AddComponent<StatisticsManager>();
+		statistics.googleAnalytics = statistics.gameObject.AddComponent<GoogleAnalyticsV3>();
+		statistics.flurryWrapper = statistics.gameObject.AddComponent<FlurryWrapper>();
+		Resources.Add("StatisticsManager", statistics);
+
+		var loading = Prefab("LoadingCarRoot").AddComponent<LoadingCarRoot>();
+		loading.car = Child(loading.gameObject, "Car").transform;
+		loading.alphaView = Child(loading.gameObject, "Alpha").AddComponent<UIWidget>();
+		loading.hintPrefab = Prefab("Hint").transform;
+		loading.sceneNameObj = Child(loading.gameObject, "SceneName");
+		loading.sceneNameLabel = loading.sceneNameObj.AddComponent<UILabel>();
+		Resources.Add("LoadingCarRoot", loading);
+	}
+
+	/// <summary>The contents of the scenes the code's start path loads.</summary>
+	static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
+	{
+		Debug.Log("[Host] scene loaded: " + scene.name);
+		if (scene.name == "LoadingScene")
+			new GameObject("SceneLoader").AddComponent<SceneLoader>();
+		if (scene.name == "LoadBundles")
+		{
+			var go = new GameObject("LoadBundlesScene");
+			go.SetActive(false);
+			var bundles = go.AddComponent<LoadBundlesScene>();
+			bundles.progressBar = Child(go, "Bar").AddComponent<UISlider>();
+			bundles.view = Child(go, "View");
+			bundles.progressLabel = Child(go, "Label").AddComponent<UILabel>();
+			go.SetActive(true);
+		}
+	}
+
+	static GameObject Prefab(string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go;
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -39,17 +111,5 @@ public static class Program
 		var go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
 		return go;
-	}
-
-	/// <summary>A screen waits for a tap: the login buttons, or a window the game has opened.</summary>
-	public static bool WaitsForTap(StartSceneBehavior start)
-	{
-		return Describe(start) != null;
-	}
-
-	static string Describe(StartSceneBehavior start)
-	{
-		if (start && start.loginToFBSection.activeInHierarchy) return "login buttons";
-		return null;
 	}
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The wish buttons shown when visiting a friend's house: one per wish, with the friend's chosen
-/// wish flagged. Clicks go to the help logic; its messages show in a pooled popup.
+/// wish flagged. Clicks go to the help logic; its messages show in a pooled popup. The buttons
+/// follow the inbox's help data.
 /// </summary>
 public class BaseHelpButtonsController : MonoBehaviour, IHelpView
 {
@@ -29,6 +30,15 @@ public class BaseHelpButtonsController : MonoBehaviour, IHelpView
 		foreach (var slot in _slots)
 		{
 			slot.onButtonClick = OnButtonClick;
+		}
+		Singleton<Inbox>.instance.OnChange += UpdateView;
+	}
+
+	protected void OnDestroy()
+	{
+		if (_logicController != null)
+		{
+			Singleton<Inbox>.instance.OnChange -= UpdateView;
 		}
 	}
 

@@ -36,23 +36,17 @@ public class CraftPresenter
 	}
 
 	/// <summary>
-	/// A device at rest opens the craft window, a finished one gives its product, a running one
-	/// offers the speed-up.
+	/// A finished device gives its product; otherwise the craft window opens (start at rest,
+	/// speed-up while crafting).
 	/// </summary>
 	public void OnDeviceClick(Furniture device)
 	{
-		switch (GetState(device.id))
+		if (GetState(device.id) == CraftingObject.FurnitureState.Finished)
 		{
-			case CraftingObject.FurnitureState.Idle:
-				winSystem.WinHelper.ShowCraft(device, CraftingSystem.GetCraftType(device), GetResources(device), this);
-				break;
-			case CraftingObject.FurnitureState.InProgress:
-				SpeedUp(device);
-				break;
-			case CraftingObject.FurnitureState.Finished:
-				Receive(device);
-				break;
+			Receive(device);
+			return;
 		}
+		winSystem.WinHelper.ShowCraft(device, CraftingSystem.GetCraftType(device), GetResources(device), this);
 	}
 
 	public void StartCraft(Furniture device)

@@ -54,7 +54,7 @@ public class CraftingObject
 	}
 
 	/// <summary>
-	/// The product's shop name, or the device's own name when the product is not an item.
+	/// The product's shown name (its label), or the device's when the product is not an item.
 	/// </summary>
 	public string name
 	{
@@ -66,11 +66,11 @@ public class CraftingObject
 				Item item = Shop.Instance.GetItemById(id);
 				if (item != null)
 				{
-					return item.name;
+					return item.label;
 				}
 			}
 			Item device = Shop.Instance.GetItemById(furnitureId);
-			return device != null ? device.name : string.Empty;
+			return device != null ? device.label : string.Empty;
 		}
 	}
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lock on a show door: shows the level that opens the door while the player is below it, and
-/// plays the unlock once the level is reached.
+/// plays the unlock once the level is reached. A lock whose unlock was already played stays
+/// away on later visits.
 /// </summary>
 public class DoorLock : MonoBehaviour
 {
@@ -11,7 +12,6 @@ public class DoorLock : MonoBehaviour
 	public UnityEngine.Animation unlockAnimation;
 
 	int mUnlockLevel;
-	Camera mCamera;
 	bool mAnimate;
 
 	public bool isLocked { get; private set; }
@@ -19,15 +19,27 @@ public class DoorLock : MonoBehaviour
 	public void Init(int unlockLevel, Camera camera, bool animate)
 	{
 		mUnlockLevel = unlockLevel;
-		mCamera = camera;
 		mAnimate = animate;
 		isLocked = true;
 
 		if (levelLabel != null)
 			levelLabel.text = unlockLevel.ToString();
+
+		if (PlayerPrefs.GetInt(prefsKey, 0) == 1 && Singleton<User>.instance.playerData.level >= mUnlockLevel)
+		{
+			isLocked = false;
+			gameObject.SetActive(false);
+			return;
+		}
+
 		gameObject.SetActive(true);
 		if (lockedView != null)
 			lockedView.SetActive(true);
+	}
+
+	string prefsKey
+	{
+		get { return "DoorLockOpened_" + mUnlockLevel; }
 	}
 
 	/// <summary>
@@ -39,10 +51,14 @@ public class DoorLock : MonoBehaviour
 			return;
 
 		isLocked = false;
-		if (mAnimate && unlockAnimation != null)
-			unlockAnimation.Play();
+		PlayerPrefs.SetInt(prefsKey, 1);
+		PlayerPrefs.Save();
 		if (lockedView != null)
 			lockedView.SetActive(false);
-		gameObject.SetActive(false);
+		// With an animation the lock plays its opening; without one it goes at once.
+		if (mAnimate && unlockAnimation != null)
+			unlockAnimation.Play();
+		else
+			gameObject.SetActive(false);
 	}
 }

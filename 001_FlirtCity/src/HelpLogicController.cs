@@ -28,7 +28,8 @@ public class HelpLogicController
 		}
 
 		Singleton<Social.SNManager>.instance.network.SendHelp(friend.id, helpIndex);
-		mView.UpdateView();
+		// Today's help is spent at once; the server's next events confirm it.
+		Singleton<Inbox>.instance.friendsHelp.SetHelped(friend.systemId, helpIndex);
 		return true;
 	}
 }

@@ -5,7 +5,7 @@ using SimpleJSON;
 /// The user's inbox: messages from friends (the "Inbox" events) and the help the user gave friends
 /// today (the "FriendHelp" events).
 /// </summary>
-public class Inbox : Singleton<Inbox>, IDataContainer
+public class Inbox : Singleton<Inbox>, IDataContainer, IInboxData
 {
 	/// <summary>
 	/// Who the user helped today and with which skill; a friend can be helped once a day, with the

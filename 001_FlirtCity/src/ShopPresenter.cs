@@ -106,15 +106,18 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		{
 			buttonsBehavier.Init(TryCloseShop);
 		}
+		// The scene's own windows are the ones the window manager shows for their types.
 		if (unlockWindow != null)
 		{
 			unlockWindow.Init(this);
+			Singleton<winSystem.WinManager>.instance.RegisterWindow(unlockWindow);
 		}
 		if (closeWindow != null)
 		{
 			mClosePresenter = new CloseShopPresenter(this);
 			closeWindow.SetPresenter(mClosePresenter);
 			closeWindow.OnExit += ExitShop;
+			Singleton<winSystem.WinManager>.instance.RegisterWindow(closeWindow);
 		}
 
 		Singleton<User>.instance.tryedItemsFasade.OnUpdate += OnTriedItemsUpdate;
@@ -141,6 +144,14 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		Singleton<User>.instance.tryedItemsFasade.OnUpdate -= OnTriedItemsUpdate;
 		Singleton<User>.instance.OnResourcesChange -= OnUserChanged;
 		mRequests.Clear();
+		if (unlockWindow != null)
+		{
+			Singleton<winSystem.WinManager>.instance.UnregisterWindow(unlockWindow);
+		}
+		if (closeWindow != null)
+		{
+			Singleton<winSystem.WinManager>.instance.UnregisterWindow(closeWindow);
+		}
 	}
 
 	protected virtual EState GetStartState()

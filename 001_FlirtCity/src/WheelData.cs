@@ -31,6 +31,16 @@ public class WheelData : Singleton<WheelData>, IDataContainer
 	public WheelData()
 	{
 		winIndex = -1;
+		SingletonBehaviour<RequestBehaviour>.instance.SetHandler(RequestBehaviour.Requests.getWheelContent, json => ParseContent(json["body"]));
+	}
+
+	/// <summary>
+	/// Asks for the paid wheel's sectors; the reply's body is the list ParseContent reads.
+	/// </summary>
+	public void RequestContent()
+	{
+		isDailyBonus = false;
+		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.getWheelContent, null);
 	}
 
 	/// <summary>

@@ -103,6 +103,13 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>A section of the seed file (a copy), or an empty object.</summary>
+        public JsonNode Data(string key)
+        {
+            var node = State.Data[key];
+            return node == null ? new JsonObject() : node.DeepClone();
+        }
+
         /// <summary>The answer to a request whose reply carries the whole user record.</summary>
         public JsonObject CurrentUser()
         {

@@ -4,12 +4,14 @@ namespace winSystem
 {
 	/// <summary>
 	/// What a house device crafts, the raws it needs and how many of each the user has; the start
-	/// button starts the craft.
+	/// button starts the craft, and while it runs the speed-up button finishes it for gold.
 	/// </summary>
 	public class CraftWindow : BaseWindow
 	{
 		public UILabel productLabel;
 		public UILabel resourcesLabel;
+		public GameObject startButton;
+		public GameObject speedUpButton;
 
 		private CraftWindowInfo mInfo;
 
@@ -21,6 +23,15 @@ namespace winSystem
 		protected override void onShow(BaseWindowInfo info)
 		{
 			mInfo = info as CraftWindowInfo;
+			bool crafting = mInfo.craftPresenter.GetState(mInfo.device.id) == CraftingObject.FurnitureState.InProgress;
+			if (startButton != null)
+			{
+				startButton.SetActive(!crafting);
+			}
+			if (speedUpButton != null)
+			{
+				speedUpButton.SetActive(crafting);
+			}
 			if (productLabel != null)
 			{
 				productLabel.text = mInfo.craftItem.value;
@@ -42,6 +53,13 @@ namespace winSystem
 			CraftWindowInfo info = mInfo;
 			Close();
 			info.craftPresenter.StartCraft(info.device);
+		}
+
+		public void OnSpeedUpClick()
+		{
+			CraftWindowInfo info = mInfo;
+			Close();
+			info.craftPresenter.SpeedUp(info.device);
 		}
 	}
 }
