@@ -577,8 +577,15 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		}
 	}
 
+	/// <summary>
+	/// In character creation the look stays local: the chosen appearance is sent once at the end.
+	/// </summary>
 	protected void Send(RequestBehaviour.Requests request, int itemId)
 	{
+		if (characterCreationMode)
+		{
+			return;
+		}
 		mRequests.Send(request, itemId);
 	}
 

@@ -10,9 +10,20 @@ namespace GameServer
         /// <summary>The whole seed file; "user" is the player's record as getCurrentUser returns it.</summary>
         public JsonObject Data { get; private set; }
 
+        /// <summary>Reads player.json, then each data/*.json beside it: their keys are added, and "user" keys join the user.</summary>
         public static PlayerState Load(string file)
         {
             var state = new PlayerState { Data = (JsonObject)JsonNode.Parse(File.ReadAllText(file)) };
+            string dir = Path.Combine(Path.GetDirectoryName(file), "data");
+            string[] parts = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.json") : new string[0];
+            Array.Sort(parts, StringComparer.Ordinal);
+            foreach (string part in parts)
+                foreach (var kv in (JsonObject)JsonNode.Parse(File.ReadAllText(part)))
+                {
+                    var target = kv.Key == "user" ? (JsonObject)kv.Value : new JsonObject { [kv.Key] = kv.Value.DeepClone() };
+                    foreach (var field in target)
+                        (kv.Key == "user" ? state.User : state.Data)[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+                }
             state.Created = state.Data["created"] != null && (bool)state.Data["created"];
             return state;
         }

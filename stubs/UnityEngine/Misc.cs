@@ -258,7 +258,7 @@ namespace UnityEngine
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 	}
 
-	// ---- immediate-mode GUI: nothing is drawn, buttons are never pressed ----
+	// ---- immediate-mode GUI: nothing is drawn; buttons and fields answer only what a test simulates ----
 	public class GUIStyle { }
 	public class GUISkin : Object { public GUIStyle box { get; } = new GUIStyle(); }
 	public sealed class GUILayoutOption { }
@@ -270,9 +270,15 @@ namespace UnityEngine
 		public static void EndArea() { }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		static readonly List<string> s_Clicks = new List<string>();
+		/// <summary>A click on the button with this label, seen at its next Button call.</summary>
+		public static void SimulateButtonClick(string text) { s_Clicks.Add(text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return s_Clicks.Remove(text); }
 		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+		static readonly Queue<string> s_Typed = new Queue<string>();
+		/// <summary>Text typed by a test: the next TextField calls answer these, one each, in order.</summary>
+		public static void SimulateTyping(params string[] texts) { foreach (string t in texts) s_Typed.Enqueue(t); }
+		public static string TextField(string text, params GUILayoutOption[] options) { return s_Typed.Count > 0 ? s_Typed.Dequeue() : text; }
 	}
 
 	// ---- Android bridge: no Java here; every call is recorded so tests can read them back ----

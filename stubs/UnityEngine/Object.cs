@@ -216,6 +216,19 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine's serializer does for a new component: serialized arrays and lists are empty, not null.
+		internal static void InitSerializedCollections(Object c)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null || !Serializable(f.FieldType)) continue;
+					if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0) continue;
+					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
+		}
+
 		static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
@@ -346,6 +359,7 @@ namespace UnityEngine
 					if (req != null && GetComponent(req) == null) AddComponent(req);
 			if (componentType == typeof(Transform)) return m_Transform;
 			Component c = (Component)Cloner.CreateInstance(componentType);
+			Cloner.InitSerializedCollections(c);
 			AttachRaw(c);
 			if (m_LiveActive) c.Activate();
 			return c;
