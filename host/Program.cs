@@ -14,6 +14,8 @@ public static class Program
 		float maxSeconds = args.Length > 0 ? float.Parse(args[0]) : 120f;
 		StartSceneBehavior start = StartGame();
 		Singleton<WinManager>.instance.OnWindowOpened += type => Debug.Log("[Host] window opened: " + type);
+		GameEventsDispatcher.OnHermitWayChosen += () => Debug.Log("[Host] login path: anonymous (hermit)");
+		GameEventsDispatcher.OnUserLoginIn += real => Debug.Log("[Host] logged in, social network: " + real);
 		bool waiting = EngineLoop.RunUntil(() => WaitingScreen(start) != null, maxSeconds);
 		Debug.Log(waiting ? "[Host] the first screen waits for a tap: " + WaitingScreen(start) : "[Host] no screen waits for a tap after " + maxSeconds + " s");
 		return waiting ? 0 : 1;
@@ -22,9 +24,16 @@ public static class Program
 	/// <summary>Registers the prefabs and scene contents the code asks for, then loads the start scene.</summary>
 	public static StartSceneBehavior StartGame()
 	{
-		RegisterPrefabs();
-		SceneManager.sceneLoaded += OnSceneLoaded;
+		RegisterScenes();
 		return CreateStartScene();
+	}
+
+	/// <summary>The prefabs the code loads by name and the contents of the scenes it loads (a restart reloads GameStart).</summary>
+	public static void RegisterScenes()
+	{
+		RegisterPrefabs();
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+		SceneManager.sceneLoaded += OnSceneLoaded;
 	}
 
 	/// <summary>The start scene as the engine loads it: the behaviour gets its fields before Awake.</summary>
@@ -37,12 +46,7 @@ public static class Program
 		start.loginToFBSection = Child(scene, "LoginSection");
 		start.loadingBackground = Child(scene, "LoadingBackground");
 		start.initLoadingView = Child(scene, "InitLoadingView");
-		start.cityViewPrefab = new GameObject("FirstSessionCityView");
-		var scroller = Child(start.cityViewPrefab, "Scroller");
-		scroller.tag = "CameraScroller";
-		var camera = Child(start.cityViewPrefab, "Camera");
-		camera.AddComponent<UICamera>();
-		scroller.AddComponent<CameraScroller>().movableCamera = camera.AddComponent<MovingCamera>();
+		start.cityViewPrefab = CityViewPrefab();
 		start.loadingProgress = Child(start.loadingSection, "LoadingSlider").AddComponent<UISlider>();
 		start.loginToFBSection.SetActive(false);
 		var dialog = Child(scene, "FirstSessionDialog").AddComponent<FirstSessionDialog>();
@@ -85,6 +89,8 @@ public static class Program
 	static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
 	{
 		Debug.Log("[Host] scene loaded: " + scene.name);
+		if (scene.name == "GameStart")
+			CreateStartScene();
 		if (scene.name == "LoadingScene")
 			new GameObject("SceneLoader").AddComponent<SceneLoader>();
 		if (scene.name == "LoadBundles")
@@ -97,12 +103,42 @@ public static class Program
 			bundles.progressLabel = Child(go, "Label").AddComponent<UILabel>();
 			go.SetActive(true);
 		}
+		if (scene.name == "CharacterCreation")
+		{
+			var go = new GameObject("CharacterCreationScene");
+			go.SetActive(false);
+			var logic = go.AddComponent<CharacterCreationSceneLogic>();
+			logic.viewBlocker = Child(go, "ViewBlocker");
+			logic.cityViewPrefab = CityViewPrefab();
+			var view = Child(go, "NewPlayerView");
+			view.SetActive(false);
+			logic.newPlayerView = view.AddComponent<NewPlayerView>();
+			logic.newPlayerView.botDrawerContainer = Child(view, "Drawer");
+			logic.newPlayerView.botDrawerPrefab = Prefab("PlayerBotDrawer").AddComponent<botDrawerSystem.PlayerBotDrawer>();
+			logic.newPlayerView.backSprite = Child(view, "Back").AddComponent<tk2dSprite>();
+			view.SetActive(true);
+			go.SetActive(true);
+		}
 	}
 
+	/// <summary>The city backdrop the first session and character creation show: a scroller tagged for FirstSessionCityView.</summary>
+	static GameObject CityViewPrefab()
+	{
+		var city = new GameObject("FirstSessionCityView");
+		var scroller = Child(city, "Scroller");
+		scroller.tag = "CameraScroller";
+		var camera = Child(city, "Camera");
+		camera.AddComponent<UICamera>();
+		scroller.AddComponent<CameraScroller>().movableCamera = camera.AddComponent<MovingCamera>();
+		return city;
+	}
+
+	/// <summary>An asset the code instantiates: inactive, and not ended by scene loads.</summary>
 	static GameObject Prefab(string name)
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
+		UnityEngine.Object.DontDestroyOnLoad(go);
 		return go;
 	}
 

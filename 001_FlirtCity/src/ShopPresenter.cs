@@ -143,7 +143,11 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		}
 		Singleton<User>.instance.tryedItemsFasade.OnUpdate -= OnTriedItemsUpdate;
 		Singleton<User>.instance.OnResourcesChange -= OnUserChanged;
-		mRequests.Clear();
+		// Answers still on the way must not reach a shop that is gone.
+		if (mRequests.inProgress)
+		{
+			mRequests.Clear();
+		}
 		if (unlockWindow != null)
 		{
 			Singleton<winSystem.WinManager>.instance.UnregisterWindow(unlockWindow);

@@ -41,12 +41,12 @@ public abstract class TopPanelResourceComponent : TopPanelComponent
 			return;
 		}
 		Singleton<User>.instance.OnResourcesChange -= RefreshViews;
-		var manager = ResourceSingletonBehaviour<TopPanelChangeAnimManager>.instance;
-		foreach (var view in mViews)
+		// A manager already gone (scene teardown) is not made again just to unregister.
+		if (ResourceSingletonBehaviour<TopPanelChangeAnimManager>.exists)
 		{
-			if (manager != null)
+			foreach (var view in mViews)
 			{
-				manager.UnregisterResourceView(view);
+				ResourceSingletonBehaviour<TopPanelChangeAnimManager>.instance.UnregisterResourceView(view);
 			}
 		}
 		Clear();

@@ -26,6 +26,7 @@ public class CsvParser : IParser
     		mDictionary = new Dictionary<string, string>();
 			while (csvReader.ReadRow(row))
 			{
+				if (row.Count == 0) continue; // an empty line holds no phrase
 				// The key is column 0 trimmed and the value is column 1. A repeated key or a row
 				// with one column throws.
 				mDictionary.Add(row[0].Trim(), row[1]);

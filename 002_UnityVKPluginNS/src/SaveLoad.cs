@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using System.Runtime.Serialization.Formatters.Binary;
+using System.Runtime.Serialization;
 using System.IO;
 
 public static class SaveLoad
@@ -12,8 +12,9 @@ public static class SaveLoad
 		{
 			Debug.Log( "Writing Stream to Disk. File name: " + resultPath );
 			var fileStream = File.Open( resultPath, FileMode.Create );
-			var binaryFormatter = new BinaryFormatter();
-			binaryFormatter.Serialize( fileStream, obj );
+			// This runtime has no BinaryFormatter: the type's name, then the object as its data contract.
+			new BinaryWriter( fileStream ).Write( obj.GetType().AssemblyQualifiedName );
+			new DataContractSerializer( obj.GetType() ).WriteObject( fileStream, obj );
 			fileStream.Close();
 		}
 		catch ( Exception ex )
@@ -31,8 +32,8 @@ public static class SaveLoad
 			if ( File.Exists( resultPath ) == true )
 			{
 				var fileStream = File.Open( resultPath, FileMode.Open, FileAccess.Read );
-				var binaryFormatter = new BinaryFormatter();
-				object obj = binaryFormatter.Deserialize( fileStream );
+				Type type = Type.GetType( new BinaryReader( fileStream ).ReadString(), true );
+				object obj = new DataContractSerializer( type ).ReadObject( fileStream );
 				fileStream.Close();
 				return obj;
 			}

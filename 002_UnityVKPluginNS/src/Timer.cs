@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -82,7 +83,8 @@ public class Timer : Singleton<Timer>
 	private void Tick()
 	{
 		float now = Time.time;
-		Entry[] entries = mEntries.ToArray();
+		// Calls due in the same frame run in the order they fell due (a stable sort keeps adding order for ties).
+		Entry[] entries = mEntries.OrderBy(e => e.dueTime).ToArray();
 		foreach (Entry e in entries)
 		{
 			if (e.removed || now < e.dueTime)

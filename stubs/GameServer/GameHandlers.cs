@@ -40,6 +40,9 @@ namespace GameServer
             "sysExceptionClient", "isSwearingText", "setStartUserAppearance", "socialConnectAnonimous"
         };
 
+        // Each area's running things as events (private methods "JsonArray <Name>Events()", e.g. BuffEvents).
+        private readonly List<Func<JsonArray>> mEventSources = new List<Func<JsonArray>>();
+
         private readonly Dictionary<string, Func<Call, JsonObject>> mHandlers = new Dictionary<string, Func<Call, JsonObject>>();
 
         public GameHandlers(PlayerState state)
@@ -51,6 +54,9 @@ namespace GameServer
                 if (m.ReturnType == typeof(JsonObject) && p.Length == 1 && p[0].ParameterType == typeof(Call))
                     mHandlers[m.Name] = (Func<Call, JsonObject>)m.CreateDelegate(typeof(Func<Call, JsonObject>), this);
             }
+            foreach (var m in typeof(GameHandlers).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                if (m.Name.EndsWith("Events") && m.ReturnType == typeof(JsonArray) && m.GetParameters().Length == 0)
+                    mEventSources.Add((Func<JsonArray>)m.CreateDelegate(typeof(Func<JsonArray>), this));
         }
 
         public PlayerState State { get; private set; }
@@ -71,10 +77,10 @@ namespace GameServer
                 var call = new Call { Name = (string)r["name"], Data = r["data"] == null ? null : r["data"].DeepClone(), State = State, HasSession = hasSession };
                 Received.Add(call.Name);
                 Func<Call, JsonObject> handler;
-                if (!mHandlers.TryGetValue(call.Name ?? "", out handler))
-                    answers.Add(Error(404, "unknown request " + call.Name));
-                else if (!State.Created && !sNoUserNeeded.Contains(call.Name))
+                if (!State.Created && !sNoUserNeeded.Contains(call.Name ?? ""))
                     answers.Add(new JsonObject { ["status"] = "new_user", ["body"] = new JsonObject() });
+                else if (!mHandlers.TryGetValue(call.Name ?? "", out handler))
+                    answers.Add(Error(404, "unknown request " + call.Name));
                 else
                     answers.Add(handler(call));
                 if (call.Name == "startSession")
@@ -110,10 +116,20 @@ namespace GameServer
             return node == null ? new JsonObject() : node.DeepClone();
         }
 
-        /// <summary>The answer to a request whose reply carries the whole user record.</summary>
+        /// <summary>
+        /// The answer to a request whose reply carries the whole user record, with the events of every
+        /// area: the client rebuilds its crafts, buffs and house drops from each reply's events, so a
+        /// reply carrying some events must carry them all.
+        /// </summary>
         public JsonObject CurrentUser()
         {
-            return Ok(State.User.DeepClone());
+            var user = (JsonObject)State.User.DeepClone();
+            var events = new JsonArray();
+            foreach (var source in mEventSources)
+                foreach (var e in source())
+                    events.Add(e == null ? null : e.DeepClone());
+            user["events"] = events;
+            return Ok(user);
         }
     }
 }

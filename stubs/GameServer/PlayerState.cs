@@ -10,7 +10,7 @@ namespace GameServer
         /// <summary>The whole seed file; "user" is the player's record as getCurrentUser returns it.</summary>
         public JsonObject Data { get; private set; }
 
-        /// <summary>Reads player.json, then each data/*.json beside it: their keys are added, and "user" keys join the user.</summary>
+        /// <summary>Reads player.json, then merges each data/*.json beside it (so areas can add to the same section).</summary>
         public static PlayerState Load(string file)
         {
             var state = new PlayerState { Data = (JsonObject)JsonNode.Parse(File.ReadAllText(file)) };
@@ -18,14 +18,25 @@ namespace GameServer
             string[] parts = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.json") : new string[0];
             Array.Sort(parts, StringComparer.Ordinal);
             foreach (string part in parts)
-                foreach (var kv in (JsonObject)JsonNode.Parse(File.ReadAllText(part)))
-                {
-                    var target = kv.Key == "user" ? (JsonObject)kv.Value : new JsonObject { [kv.Key] = kv.Value.DeepClone() };
-                    foreach (var field in target)
-                        (kv.Key == "user" ? state.User : state.Data)[field.Key] = field.Value == null ? null : field.Value.DeepClone();
-                }
+                Merge(state.Data, (JsonObject)JsonNode.Parse(File.ReadAllText(part)));
             state.Created = state.Data["created"] != null && (bool)state.Data["created"];
             return state;
+        }
+
+        /// <summary>Objects merge key by key, arrays are joined (e.g. each area's shop "items"), other values replace.</summary>
+        private static void Merge(JsonObject into, JsonObject from)
+        {
+            foreach (var kv in from)
+            {
+                var old = into[kv.Key];
+                if (old is JsonObject && kv.Value is JsonObject)
+                    Merge((JsonObject)old, (JsonObject)kv.Value);
+                else if (old is JsonArray && kv.Value is JsonArray)
+                    foreach (var item in (JsonArray)kv.Value)
+                        ((JsonArray)old).Add(item == null ? null : item.DeepClone());
+                else
+                    into[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
+            }
         }
 
         /// <summary>False until createUser: a new device gets the new-user answer.</summary>

@@ -276,6 +276,11 @@ namespace UnityEngine
 				TextAsset t = LoadText(path);
 				if (t != null) return t;
 			}
+			if (systemTypeInstance == typeof(RuntimeAnimatorController))
+			{
+				TextAsset t = LoadText(path);
+				if (t != null) return RuntimeAnimatorController.FromText(t.text);
+			}
 			Object blank = Blank(systemTypeInstance);
 			if (blank != null) blank.name = Path.GetFileName(path);
 			return blank;
@@ -366,7 +371,23 @@ namespace UnityEngine
 	}
 
 	// ---- animation ----
-	public class RuntimeAnimatorController : Object { }
+	/// <summary>Clips are art and missing here. A controller loaded from a text resource of "Trigger=Message" lines
+	/// stands for clips whose end sends that animation event: setting the trigger sends the message next frame.</summary>
+	public class RuntimeAnimatorController : Object
+	{
+		internal readonly Dictionary<string, string> m_TriggerEvents = new Dictionary<string, string>();
+
+		internal static RuntimeAnimatorController FromText(string text)
+		{
+			RuntimeAnimatorController c = new RuntimeAnimatorController();
+			foreach (string line in text.Split('\n'))
+			{
+				string[] kv = line.Trim().Split('=');
+				if (kv.Length == 2) c.m_TriggerEvents[kv[0].Trim()] = kv[1].Trim();
+			}
+			return c;
+		}
+	}
 
 	public struct AnimatorStateInfo
 	{
@@ -383,7 +404,21 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public bool isInitialized { get { return runtimeAnimatorController != null && isActiveAndEnabled; } }
 
-		public void SetTrigger(string name) { m_Params[name] = true; }
+		public void SetTrigger(string name)
+		{
+			m_Params[name] = true;
+			string message;
+			if (runtimeAnimatorController == null || !runtimeAnimatorController.m_TriggerEvents.TryGetValue(name, out message)) return;
+			int frame = Time.frameCount;
+			Action send = null;
+			send = () =>
+			{
+				if (Time.frameCount == frame) return;
+				EngineLoop.RemovePoller(send);
+				if (this) gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+			};
+			EngineLoop.AddPoller(send);
+		}
 		public void ResetTrigger(string name) { m_Params.Remove(name); }
 		public void SetBool(string name, bool v) { m_Params[name] = v; }
 		public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && v is bool && (bool)v; }

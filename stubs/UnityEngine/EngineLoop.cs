@@ -84,6 +84,7 @@ namespace UnityEngine
 			Time.ResetClock();
 			SceneManager.ResetScenes();
 			Input.ResetInput();
+			GUILayout.ResetInput();
 			Resources.Clear();
 			Application.ResetApp();
 			AndroidJavaObject.calls.Clear();

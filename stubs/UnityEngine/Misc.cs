@@ -279,6 +279,7 @@ namespace UnityEngine
 		/// <summary>Text typed by a test: the next TextField calls answer these, one each, in order.</summary>
 		public static void SimulateTyping(params string[] texts) { foreach (string t in texts) s_Typed.Enqueue(t); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return s_Typed.Count > 0 ? s_Typed.Dequeue() : text; }
+		internal static void ResetInput() { s_Clicks.Clear(); s_Typed.Clear(); }
 	}
 
 	// ---- Android bridge: no Java here; every call is recorded so tests can read them back ----

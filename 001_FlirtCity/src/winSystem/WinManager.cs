@@ -125,6 +125,7 @@ namespace winSystem
 		{
 			if (mShowingNext) return;
 			mShowingNext = true;
+			Cleanup();
 			try
 			{
 				bool shown = true;

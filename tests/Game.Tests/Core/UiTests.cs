@@ -159,6 +159,9 @@ namespace Game.Tests.Core
             Assert.Null(gold.GetComponentInChildren<AnimatedHint>());
             AnimatedHint next = energy.GetComponentInChildren<AnimatedHint>();
             Assert.Equal("ET_ENERGY", next.GetComponentInChildren<UILabel>().text);
+            next.Hide();
+            next.SendMessage("OnAnimaitonStart");
+            Assert.False(next.isShowing);
         }
 
         [Fact]

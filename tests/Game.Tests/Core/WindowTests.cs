@@ -10,8 +10,13 @@ namespace Game.Tests.Core
     /// The stand-in has no animation clips, so the animation's end events are sent as the clip would.
     /// </summary>
     [Collection("Engine")]
-    public class WindowTests
+    public class WindowTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            Singleton<WinManager>.instance.Restart();
+        }
+
         static WinManager Fresh()
         {
             EngineLoop.Reset();
