@@ -114,7 +114,10 @@ public static class Program
 			view.SetActive(false);
 			logic.newPlayerView = view.AddComponent<NewPlayerView>();
 			logic.newPlayerView.botDrawerContainer = Child(view, "Drawer");
-			logic.newPlayerView.botDrawerPrefab = Prefab("PlayerBotDrawer").AddComponent<botDrawerSystem.PlayerBotDrawer>();
+			var drawer = Prefab("PlayerBotDrawer").AddComponent<botDrawerSystem.PlayerBotDrawer>();
+			drawer.slotPrefab = Prefab("Slot");
+			drawer.slotPrefab.AddComponent<tk2dSprite>();
+			logic.newPlayerView.botDrawerPrefab = drawer;
 			logic.newPlayerView.backSprite = Child(view, "Back").AddComponent<tk2dSprite>();
 			view.SetActive(true);
 			go.SetActive(true);
