@@ -16,8 +16,6 @@ public class AchievementsProgress
 	}
 
 	private Dictionary<int, Entry> mEntries = new Dictionary<int, Entry>();
-	// Achievements whose reward request waits for the server's reply (a new Parse).
-	private HashSet<int> mRequested = new HashSet<int>();
 
 	public event System.Action OnUpdate;
 
@@ -38,7 +36,6 @@ public class AchievementsProgress
 	public void Parse(JSONNode json)
 	{
 		mEntries.Clear();
-		mRequested.Clear();
 		for (int i = 0; i < json.Count; i++)
 		{
 			ParseEntry(json[i]);
@@ -113,16 +110,14 @@ public class AchievementsProgress
 
 	/// <summary>
 	/// Takes the oldest pending reward: the server is asked for it and it counts as taken. False
-	/// when there was none, or when a reward of this achievement was asked for and the player data
-	/// has not come back since (one reward per reply).
+	/// when there was none.
 	/// </summary>
 	public bool RewardReceived(int id)
 	{
-		if (!HasReward(id) || mRequested.Contains(id))
+		if (!HasReward(id))
 		{
 			return false;
 		}
-		mRequested.Add(id);
 		Entry entry = mEntries[id];
 		entry.rewarded++;
 		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.receiveAchievementBonus, null, id);

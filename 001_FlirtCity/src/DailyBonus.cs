@@ -16,8 +16,6 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 
 	private List<DayReward_t> mDays = new List<DayReward_t>();
 
-	public event System.Action OnUpdate;
-
 	/// <summary>
 	/// Index of the current day in the row; -1 while no daily bonus runs.
 	/// </summary>
@@ -27,11 +25,6 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 	/// The current day's bonus can be taken.
 	/// </summary>
 	public bool isCompleted { get; private set; }
-
-	public int dayCount
-	{
-		get { return mDays.Count; }
-	}
 
 	public DailyBonus()
 	{
@@ -60,7 +53,6 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 	{
 		days = data["day"].AsInt;
 		isCompleted = completed;
-		SaveCalls.Call(OnUpdate);
 	}
 
 	/// <summary>
@@ -78,21 +70,6 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 	public DayReward_t GetActiveDayReward()
 	{
 		return GetDayReward(days);
-	}
-
-	/// <summary>
-	/// Asks for the current day's bonus; the reply is the updated user.
-	/// </summary>
-	public bool Receive()
-	{
-		if (!isCompleted)
-		{
-			return false;
-		}
-		isCompleted = false;
-		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.receiveDailyBonus, null);
-		SaveCalls.Call(OnUpdate);
-		return true;
 	}
 
 	public void Reset()

@@ -21,6 +21,7 @@ public class UserBuffsManager
 	public void Init()
 	{
 		mTimeToUpdate = UPDATE_PERIOD;
+		new BuffNotification().Init();
 	}
 
 	public void Add(User.Buff buff)

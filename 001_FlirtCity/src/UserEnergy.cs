@@ -99,10 +99,10 @@ public class UserEnergy
 			return;
 
 		// Covers ticks missed during pauses: 400 seconds overdue with a 300-second period adds 2
-		// energy.
+		// energy, never past the maximum.
 		int newEngergyCount = Mathf.CeilToInt(Mathf.Abs(timeToNextEnergy) / Settings.timeEnergy);
 		
-		energy += newEngergyCount;
+		energy = Mathf.Min(maxEnergy, energy + newEngergyCount);
 		// The leftover fraction is dropped; the next period starts fresh now.
 		timeToNextEnergy = Settings.timeEnergy;
 		newEnergyStartTime = Time.realtimeSinceStartup;

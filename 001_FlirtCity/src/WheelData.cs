@@ -1,11 +1,9 @@
-using System;
 using System.Collections.Generic;
 using SimpleJSON;
 
 /// <summary>
-/// The wheel of fortune: its sectors (each a prize) and the sector the last spin won (-1 before a
-/// spin). A paid spin asks the server for the winning sector; the daily bonus wheel comes with its
-/// sectors and winner in the "DailyBonusWheel" event.
+/// The wheel of fortune: its sectors (each a prize, from "getWheelContent" or the "DailyBonusWheel"
+/// event) and the sector the last spin won (-1 before a spin, from "getWheelWinBonusId" or the event).
 /// </summary>
 public class WheelData : Singleton<WheelData>, IDataContainer
 {
@@ -16,17 +14,7 @@ public class WheelData : Singleton<WheelData>, IDataContainer
 
 	private List<Slot> mSlots = new List<Slot>();
 
-	public event Action OnContentChanged;
-	public event Action<int> OnWinSector;
-
 	public int winIndex { get; private set; }
-
-	public bool isDailyBonus { get; private set; }
-
-	public int slotCount
-	{
-		get { return mSlots.Count; }
-	}
 
 	public WheelData()
 	{
@@ -35,22 +23,15 @@ public class WheelData : Singleton<WheelData>, IDataContainer
 	}
 
 	/// <summary>
-	/// Asks for the paid wheel's sectors; the reply's body is the list ParseContent reads.
-	/// </summary>
-	public void RequestContent()
-	{
-		isDailyBonus = false;
-		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.getWheelContent, null);
-	}
-
-	/// <summary>
-	/// A sector past the parsed ones is an empty prize.
+	/// A sector past the parsed ones is an empty prize (of no type, so the sector shows nothing).
 	/// </summary>
 	public Slot GetSlotData(int index)
 	{
 		if (index < 0 || index >= mSlots.Count)
 		{
-			return new Slot();
+			Slot empty = new Slot();
+			empty.value = new UserResource(UserResource.EType.Undefined, string.Empty);
+			return empty;
 		}
 		return mSlots[index];
 	}
@@ -69,56 +50,22 @@ public class WheelData : Singleton<WheelData>, IDataContainer
 			mSlots.Add(slot);
 		}
 		winIndex = -1;
-		SaveCalls.Call(OnContentChanged);
-	}
-
-	/// <summary>
-	/// A paid spin: the reply names the winning sector.
-	/// </summary>
-	public void Spin()
-	{
-		isDailyBonus = false;
-		winIndex = -1;
-		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.getWheelWinBonusId, null);
 	}
 
 	public void OnGetWinSector(int sector)
 	{
 		winIndex = sector;
-		SaveCalls.Call(OnWinSector, sector);
 	}
 
 	public void DailyBonus(JSONNode wheel, int winSector)
 	{
 		ParseContent(wheel);
-		isDailyBonus = true;
 		OnGetWinSector(winSector);
-	}
-
-	/// <summary>
-	/// The prize of the last spin; an empty prize before any spin.
-	/// </summary>
-	public UserResource GetWinPrize()
-	{
-		return GetSlotData(winIndex).value.ConvertIntoPrize();
-	}
-
-	/// <summary>
-	/// Takes the daily bonus wheel's prize; the reply is the updated user.
-	/// </summary>
-	public void ReceiveDailyBonus()
-	{
-		if (isDailyBonus && winIndex >= 0)
-		{
-			SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.receiveDailyBonusWheel, null);
-			isDailyBonus = false;
-		}
 	}
 
 	public void Reset()
 	{
 		mSlots.Clear();
 		winIndex = -1;
-		isDailyBonus = false;
 	}
 }

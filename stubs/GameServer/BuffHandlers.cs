@@ -230,6 +230,17 @@ namespace GameServer
                 .SelectMany(a => a.OfType<JsonObject>()).FirstOrDefault(card => Str(card, "id") == id);
         }
 
+        /// <summary>The bank's offer for missing money: the cheapest card of that currency that covers the amount.</summary>
+        public JsonObject settingsNeedMoney(Call c)
+        {
+            string currency = c.Arg("currency") == "silver" ? "silver" : "gold";
+            int amount = Int(c.Data, "amount");
+            var cards = (Data("bankCards")[currency] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+                .Where(card => Int(card, "final") >= amount).OrderBy(card => Int(card, "final"));
+            var offer = cards.FirstOrDefault();
+            return Ok(new JsonObject { ["amount"] = amount, ["currency"] = currency, ["card"] = offer == null ? "" : Str(offer, "id") });
+        }
+
         /// <summary>Real-money purchases: the store's payment can't be verified here (billing is never paid), so nothing is credited.</summary>
         public JsonObject buyCoins(Call c) { return Error(ErrBadPayment, "payment not verified"); }
         public JsonObject itemBuyInApp(Call c) { return Error(ErrBadPayment, "payment not verified"); }

@@ -123,6 +123,7 @@ namespace GameServer
         /// </summary>
         public JsonObject CurrentUser()
         {
+            RefreshTriedData();
             var user = (JsonObject)State.User.DeepClone();
             var events = new JsonArray();
             foreach (var source in mEventSources)

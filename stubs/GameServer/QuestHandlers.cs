@@ -8,7 +8,7 @@ namespace GameServer
     public partial class GameHandlers
     {
         /// <summary>The quests the player has not been rewarded for (Data.quests), as Quests.ParseQuestData reads them.</summary>
-        private JsonArray ActiveQuests
+        private JsonArray QuestList
         {
             get
             {
@@ -17,45 +17,51 @@ namespace GameServer
             }
         }
 
-        private JsonArray UserList(string key)
+        private JsonArray QuestUserList(string key)
         {
             if (!(State.User[key] is JsonArray)) State.User[key] = new JsonArray();
             return (JsonArray)State.User[key];
         }
 
-        private static bool TaskDone(JsonNode task) { return (string)task["complete"] == "1"; }
+        private static bool QuestTaskDone(JsonNode task) { return (string)task["complete"] == "1"; }
 
-        private static bool QuestDone(JsonNode quest) { return quest["tasks"].AsArray().All(TaskDone); }
+        private static bool QuestDone(JsonNode quest) { return quest["tasks"].AsArray().All(QuestTaskDone); }
 
-        private JsonNode FindQuest(int id)
+        private JsonNode QuestById(int id)
         {
-            return ActiveQuests.FirstOrDefault(q => (int)q["id"] == id);
+            return QuestList.FirstOrDefault(q => (int)q["id"] == id);
+        }
+
+        /// <summary>A QuestComplete event for each active quest whose tasks are all done, until its reward is taken.</summary>
+        private JsonArray QuestEvents()
+        {
+            var events = new JsonArray();
+            foreach (var quest in QuestList.Where(QuestDone))
+                events.Add(new JsonObject { ["class"] = "QuestComplete", ["data"] = new JsonObject { ["quest_id"] = (int)quest["id"] } });
+            return events;
         }
 
         public JsonObject getActiveQuests(Call c)
         {
-            return Ok(ActiveQuests.DeepClone());
+            return Ok(QuestList.DeepClone());
         }
 
-        /// <summary>A completed quest pays its bonuses once and leaves the list (with its QuestComplete event).</summary>
+        /// <summary>A completed quest pays its bonuses once and leaves the list.</summary>
         public JsonObject receiveQuestBonus(Call c)
         {
             int id;
-            JsonNode quest = int.TryParse(c.Value, out id) ? FindQuest(id) : null;
+            JsonNode quest = int.TryParse(c.Value, out id) ? QuestById(id) : null;
             if (quest == null) return Error(404, "no such active quest");
             if (!QuestDone(quest)) return Error(400, "quest not completed");
-            State.Silver += Bonus(quest, "bonus_silver");
-            State.Gold += Bonus(quest, "bonus_gold");
-            State.User["exp"] = (int)State.User["exp"] + Bonus(quest, "bonus_exp");
-            State.User["tickets"] = (int)State.User["tickets"] + Bonus(quest, "bonus_tickets");
-            ActiveQuests.Remove(quest);
-            var events = UserList("events");
-            foreach (var e in events.Where(e => (string)e["class"] == "QuestComplete" && (int)e["data"]["quest_id"] == id).ToList())
-                events.Remove(e);
+            State.Silver += QuestBonus(quest, "bonus_silver");
+            State.Gold += QuestBonus(quest, "bonus_gold");
+            State.User["exp"] = (int)State.User["exp"] + QuestBonus(quest, "bonus_exp");
+            State.User["tickets"] = (int)State.User["tickets"] + QuestBonus(quest, "bonus_tickets");
+            QuestList.Remove(quest);
             return CurrentUser();
         }
 
-        private static int Bonus(JsonNode quest, string key)
+        private static int QuestBonus(JsonNode quest, string key)
         {
             int value;
             return quest[key] != null && int.TryParse(quest[key].ToString(), out value) ? value : 0;
@@ -63,17 +69,17 @@ namespace GameServer
 
         /// <summary>
         /// A task not yet done is done for its skip_cost in gold. The body is the gold left; the task's
-        /// new state goes in extraData, and a quest whose last task it was gets its QuestComplete event
-        /// (a getCurrentUser callback, as the server sends events).
+        /// new state goes in extraData, and when it was the quest's last task the user record with its
+        /// QuestComplete event follows as a getCurrentUser callback.
         /// </summary>
         public JsonObject skipTask(Call c)
         {
             int id;
             int.TryParse(c.Value, out id);
-            JsonNode quest = ActiveQuests.FirstOrDefault(q => q["tasks"].AsArray().Any(t => (int)t["id"] == id));
+            JsonNode quest = QuestList.FirstOrDefault(q => q["tasks"].AsArray().Any(t => (int)t["id"] == id));
             if (quest == null) return Error(404, "no such task");
             JsonNode task = quest["tasks"].AsArray().First(t => (int)t["id"] == id);
-            if (TaskDone(task)) return Error(400, "task already complete");
+            if (QuestTaskDone(task)) return Error(400, "task already complete");
             if (!Pay(0, (int)task["skip_cost"])) return Error(102, "insufficient gold");
             task["progress"] = (int)task["turns"];
             task["complete"] = "1";
@@ -82,10 +88,7 @@ namespace GameServer
                 ["tasks"] = new JsonArray(new JsonObject { ["id"] = id, ["progress"] = (int)task["turns"], ["turns"] = (int)task["turns"], ["complete"] = "1" })
             };
             if (QuestDone(quest))
-            {
-                UserList("events").Add(new JsonObject { ["class"] = "QuestComplete", ["data"] = new JsonObject { ["quest_id"] = (int)quest["id"] } });
                 extra["callbacks"] = new JsonArray(new JsonObject { ["command"] = "getCurrentUser", ["result"] = CurrentUser() });
-            }
             var answer = Ok(State.Gold);
             answer["extraData"] = extra;
             return answer;
@@ -102,17 +105,17 @@ namespace GameServer
         /// <summary>The tutorial steps the player has passed, in order (user "tutorialSteps").</summary>
         public JsonObject tutorialStep(Call c)
         {
-            UserList("tutorialSteps").Add(c.Value);
+            QuestUserList("tutorialSteps").Add(c.Value);
             return Ok();
         }
 
-        public JsonObject tutorialUseShop(Call c) { return TutorialUse("shop"); }
-        public JsonObject tutorialUseSalon(Call c) { return TutorialUse("salon"); }
+        public JsonObject tutorialUseShop(Call c) { return TutorialUsed("shop"); }
+        public JsonObject tutorialUseSalon(Call c) { return TutorialUsed("salon"); }
 
         /// <summary>The tutorial's shop or salon visit is kept once (user "tutorialUsed").</summary>
-        private JsonObject TutorialUse(string place)
+        private JsonObject TutorialUsed(string place)
         {
-            var used = UserList("tutorialUsed");
+            var used = QuestUserList("tutorialUsed");
             if (!used.Any(u => (string)u == place)) used.Add(place);
             return CurrentUser();
         }

@@ -79,6 +79,11 @@ namespace GameServer
                         answer = Encoding.UTF8.GetBytes("Microsoft NCSI");
                         type = "text/plain";
                     }
+                    else if (path.StartsWith("/bundles/"))
+                    {
+                        answer = Game.Bundle(path.Substring("/bundles/".Length));
+                        type = "text/plain";
+                    }
                     else if (path.EndsWith(".jpg") || path.EndsWith(".png"))
                     {
                         answer = BlankImage;

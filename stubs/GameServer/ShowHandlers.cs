@@ -41,7 +41,7 @@ namespace GameServer
         public JsonObject getShowTargets(Call c)
         {
             int type = ShowTypeOf(c.Value);
-            if (type < 1) return Error(0, "unknown show type");
+            if (type < 1) return Error(ErrRefused, "unknown show type");
             var me = State.User;
             int level = IntOf(me["level"]);
             bool male = (string)me["sex"] == "m";
@@ -60,7 +60,7 @@ namespace GameServer
         public JsonObject getShowFriendTargets(Call c)
         {
             int type = ShowTypeOf(c.Value);
-            if (type < 1) return Error(0, "unknown show type");
+            if (type < 1) return Error(ErrRefused, "unknown show type");
             bool male = (string)State.User["sex"] == "m";
             var friends = (ShowData()["friends"] as JsonArray ?? new JsonArray()).Select(f => (string)f).ToList();
             var answer = new JsonArray();
@@ -73,11 +73,11 @@ namespace GameServer
         {
             int type = ShowTypeOf(c.Arg("type"));
             var offer = mShowOffers.FirstOrDefault(o => (string)o.Player["id"] == c.Arg("target"));
-            if (type < 1 || offer == null) return Error(0, "no such target");
-            if (IntOf(State.User["level"]) < ShowParam("showLevelsByType", type)) return Error(0, "level too low");
-            int cost = ShowParam("showEnergyCost", type);
-            if (Energy < cost) return Error(0, "not enough energy");
-            Energy -= cost;
+            if (type < 1 || offer == null) return Error(ErrNotFound, "no such target");
+            if (IntOf(State.User["level"]) < ShowParam("showLevelsByType", type)) return Error(ErrRefused, "level too low");
+            int cost = ShowParam("showEnergyCost", type), energy = Energy();
+            if (energy < cost) return Error(ErrRefused, "not enough energy");
+            SetEnergy(energy - cost, (long)State.Data["energyTime"], EnergyPeriod);
 
             bool male = (string)State.User["sex"] == "m";
             int level = IntOf(State.User["level"]);
@@ -93,7 +93,7 @@ namespace GameServer
 
             var body = new JsonObject
             {
-                ["energy"] = new JsonObject { ["energy"] = Energy },
+                ["energy"] = State.User["energy"].DeepClone(),
                 ["messages"] = ShowData()[type == 5 ? "quiz" : "messages"].DeepClone(),
                 ["opponents"] = new JsonArray(show.Seats.Select(s => (JsonNode)s.DeepClone()).ToArray()),
                 ["actions"] = new JsonArray(
@@ -109,20 +109,20 @@ namespace GameServer
         /// <summary>The user's turn: a skill id, or in the quiz "-" and the chosen phrase; the rivals answer.</summary>
         public JsonObject getShowTurn(Call c)
         {
-            if (mShow == null || mShow.Finished) return Error(0, "no active show");
+            if (mShow == null || mShow.Finished) return Error(ErrRefused, "no active show");
             string value = c.Value;
             var actions = new JsonArray();
             if (mShow.Type == 5)
             {
-                if (!value.StartsWith("-")) return Error(0, "quiz turn needs a phrase");
+                if (!value.StartsWith("-")) return Error(ErrRefused, "quiz turn needs a phrase");
                 int skill = QuizSkillOf(value.Substring(1));
-                if (skill < 1) return Error(0, "unknown phrase");
+                if (skill < 1) return Error(ErrRefused, "unknown phrase");
                 actions.Add(QuizAction(0, skill, value.Substring(1)));
             }
             else
             {
                 int skill;
-                if (!int.TryParse(value, out skill) || skill < 1 || skill > 3) return Error(0, "unknown skill");
+                if (!int.TryParse(value, out skill) || skill < 1 || skill > 3) return Error(ErrRefused, "unknown skill");
                 actions.Add(SkillAction(0, skill));
             }
             PlayRivalsAndTurn(actions);
@@ -132,24 +132,29 @@ namespace GameServer
         /// <summary>A cheat (super action) used by the user, bought first when "buy" is 1; each cheat once a show.</summary>
         public JsonObject superAction(Call c)
         {
-            if (mShow == null || mShow.Finished) return Error(0, "no active show");
+            if (mShow == null || mShow.Finished) return Error(ErrRefused, "no active show");
             int id;
             int.TryParse(c.Arg("id"), out id);
             var cheat = ShopItems().FirstOrDefault(i => IntOf(i["id"]) == id && (string)i["type"] == "super_actions");
-            if (cheat == null) return Error(0, "unknown cheat");
-            if (mShow.UsedCheats.Contains(id)) return Error(0, "cheat already used");
-            if (c.Arg("buy") == "1")
-            {
-                if (!Pay(IntOf(cheat["priceIngame"]), IntOf(cheat["priceReal"]))) return Error(0, "not enough money");
-            }
-            else if (!TakeFromStore(id))
-                return Error(0, "cheat not in store");
-            mShow.UsedCheats.Add(id);
-
+            if (cheat == null) return Error(ErrNotFound, "unknown cheat");
+            if (mShow.UsedCheats.Contains(id)) return Error(ErrRefused, "cheat already used");
             var effects = cheat["effects"] as JsonObject ?? new JsonObject();
             string effect = effects.Select(e => e.Key).FirstOrDefault() ?? "";
             string effectValue = effect == "" ? "" : effects[effect].ToString();
             int percent = LeadingInt(effectValue);
+            if (effect != "score" && effect != "petard" && (effect != "kill" || Enumerable.Range(1, mShow.Seats.Count - 1).All(i => mShow.Out[i])))
+                return Error(ErrRefused, "cheat has no effect here");
+            if (c.Arg("buy") == "1")
+            {
+                var unpaid = PayFor(cheat);
+                if (unpaid != null) return unpaid;
+            }
+            else if (Stored(id.ToString()) < 1)
+                return Error(ErrRefused, "cheat not in store");
+            else
+                AddToStore(id.ToString(), -1);
+            mShow.UsedCheats.Add(id);
+
             var answer = new JsonObject { ["canUseAgain"] = false };
             string actionType;
             switch (effect)
@@ -176,7 +181,6 @@ namespace GameServer
                     int victim = -1;
                     for (int i = 1; i < mShow.Seats.Count; i++)
                         if (!mShow.Out[i] && (victim < 0 || mShow.Scores[i] > mShow.Scores[victim])) victim = i;
-                    if (victim < 0) return Error(0, "no rival left");
                     mShow.Out[victim] = true;
                     mShow.Scores[victim] = 0;
                     answer["victimId"] = (string)mShow.Seats[victim]["id"];
@@ -201,7 +205,7 @@ namespace GameServer
                     break;
                 }
                 default:
-                    return Error(0, "cheat has no effect");
+                    return Error(ErrRefused, "cheat has no effect here");
             }
             var action = new JsonObject
             {
@@ -214,7 +218,7 @@ namespace GameServer
         /// <summary>The rest of the show is played out at once (each player plays its best skill); it costs nothing.</summary>
         public JsonObject speedUpShow(Call c)
         {
-            if (mShow == null || mShow.Finished) return Error(0, "no active show");
+            if (mShow == null || mShow.Finished) return Error(ErrRefused, "no active show");
             var actions = new JsonArray();
             while (!mShow.Finished)
             {
@@ -235,7 +239,7 @@ namespace GameServer
         /// <summary>Credits the finished show's reward once (doubled only where the client says an ad was watched and it was).</summary>
         public JsonObject receiveShowBonus(Call c)
         {
-            if (mShow == null || !mShow.Finished || mShow.Rewarded) return Error(0, "no show reward");
+            if (mShow == null || !mShow.Finished || mShow.Rewarded) return Error(ErrRefused, "no show reward");
             mShow.Rewarded = true;
             State.Silver += mShow.RewardSilver;
             State.User["exp"] = IntOf(State.User["exp"]) + mShow.RewardExp;
@@ -279,7 +283,7 @@ namespace GameServer
 
         // ---- rules ----
 
-        private ShowOffer Offer(JsonObject player, int type, int difficulty, List<ShowOffer> offers)
+        private JsonObject Offer(JsonObject player, int type, int difficulty, List<ShowOffer> offers)
         {
             // A harder target and a richer show type pay more.
             float bonus = ShowParamFloat("showBonusesByType", type, 1f);
@@ -427,31 +431,6 @@ namespace GameServer
             return (string)answers[Math.Min(answers.Count - 1, points * answers.Count / max)];
         }
 
-        private bool TakeFromStore(int id)
-        {
-            var store = State.User["store"] as JsonObject;
-            if (store == null || IntOf(store[id.ToString()]) <= 0) return false;
-            int left = IntOf(store[id.ToString()]) - 1;
-            if (left > 0) store[id.ToString()] = left;
-            else store.Remove(id.ToString());
-            return true;
-        }
-
-        /// <summary>The user's energy; the record keeps it as the client reads it ({"energy": n}) or bare.</summary>
-        private int Energy
-        {
-            get
-            {
-                var e = State.User["energy"];
-                return e is JsonObject ? IntOf(e["energy"]) : IntOf(e);
-            }
-            set
-            {
-                if (State.User["energy"] is JsonObject) State.User["energy"]["energy"] = value;
-                else State.User["energy"] = value;
-            }
-        }
-
         private JsonObject ShowData() { return Data("show") as JsonObject ?? new JsonObject(); }
 
         private IEnumerable<JsonObject> ShowPlayers()
@@ -459,13 +438,9 @@ namespace GameServer
             return (ShowData()["players"] as JsonArray ?? new JsonArray()).OfType<JsonObject>();
         }
 
-        /// <summary>The shop's items: the catalogue's, and the show's cheats (data show.cheats) where the catalogue lacks them.</summary>
         private List<JsonObject> ShopItems()
         {
-            var items = (Data("shop")["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
-            foreach (var cheat in (ShowData()["cheats"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
-                if (!items.Any(i => IntOf(i["id"]) == IntOf(cheat["id"]))) items.Add(cheat);
-            return items;
+            return (Data("shop")["items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();
         }
 
         private static JsonArray Skills(JsonObject player)

@@ -27,15 +27,37 @@ namespace GameServer
             switch (method)
             {
                 case "users.get": response = social["me"].DeepClone(); break;
-                case "apps.getFriendsList": response = social["friends"].DeepClone(); break;
+                case "apps.getFriendsList": response = FriendsList(social, query); break;
                 case "account.getAppPermissions": response = social["permissions"].DeepClone(); break;
                 case "groups.isMember": response = social["groupMember"].DeepClone(); break;
                 case "groups.join": social["groupMember"] = 1; response = 1; break;
-                case "apps.sendRequest": response = 1; break;
+                case "apps.sendRequest": response = SendRequest(social, query); break;
                 case "apps.deleteAppRequests": response = 1; break;
                 default: return Fail(3, "Unknown method passed");
             }
             return new JsonObject { ["response"] = response }.ToJsonString();
+        }
+
+        /// <summary>type=invite: the friends to invite (data social.inviteFriends, users with names and photos);
+        /// else the friends who have the app, as bare ids unless extended=1.</summary>
+        private static JsonNode FriendsList(JsonObject social, NameValueCollection query)
+        {
+            if (query["type"] == "invite" && social["inviteFriends"] != null)
+                return social["inviteFriends"].DeepClone();
+            var list = social["friends"].DeepClone();
+            if (query["extended"] != "1" && list["items"] is JsonArray)
+                for (int i = 0; i < list["items"].AsArray().Count; i++)
+                    if (list["items"][i] is JsonObject) list["items"][i] = list["items"][i]["id"].DeepClone();
+            return list;
+        }
+
+        /// <summary>An app request or invite to one user, kept in social.sentRequests; 1 = sent.</summary>
+        private static JsonNode SendRequest(JsonObject social, NameValueCollection query)
+        {
+            if (string.IsNullOrEmpty(query["user_id"])) return 0;
+            if (!(social["sentRequests"] is JsonArray)) social["sentRequests"] = new JsonArray();
+            social["sentRequests"].AsArray().Add(new JsonObject { ["user_id"] = query["user_id"], ["type"] = query["type"], ["name"] = query["name"], ["key"] = query["key"] });
+            return 1;
         }
 
         private static string Fail(int code, string message)

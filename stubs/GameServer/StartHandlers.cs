@@ -27,15 +27,20 @@ namespace GameServer
             });
         }
 
+        /// <summary>A token per device; a device in Data.bannedDevices is refused.</summary>
         public JsonObject getAnonymousToken(Call c)
         {
+            var banned = State.Data["bannedDevices"] as JsonArray;
+            if (banned != null)
+                foreach (var d in banned)
+                    if ((string)d == c.Arg("device_id")) return Error(403, "device banned");
             return Ok(new JsonObject { ["token"] = "anon-" + c.Arg("device_id") });
         }
 
         /// <summary>"virgin" until the social account has progress of its own (Data.socialAccount).</summary>
         public JsonObject getSocialAccountStatus(Call c)
         {
-            var account = Data("socialAccount") as JsonObject;
+            var account = State.Data["socialAccount"] as JsonObject;
             if (account == null) return Ok(new JsonObject { ["account_status"] = "virgin" });
             return Ok(new JsonObject { ["account_status"] = "account_has_progress", ["data"] = account.DeepClone() });
         }
@@ -44,6 +49,7 @@ namespace GameServer
         public JsonObject joinToVirginSocialAccount(Call c)
         {
             State.Token = c.Arg("social_token");
+            Register(c);
             return CurrentUser();
         }
 
@@ -51,6 +57,7 @@ namespace GameServer
         public JsonObject joinToSocialAccountWithProgress(Call c)
         {
             State.Token = c.Arg("social_token");
+            Register(c);
             State.Data.Remove("socialAccount");
             return CurrentUser();
         }
@@ -75,17 +82,23 @@ namespace GameServer
         public JsonObject createUser(Call c)
         {
             State.Created = true;
-            var data = c.Data as JsonObject;
-            if (data != null)
-                foreach (var kv in data)
-                    State.User[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
+            Register(c);
             return CurrentUser();
         }
 
-        /// <summary>The bundle config: bundles can't exist here, so the list is empty.</summary>
+        /// <summary>The registration data (UserToRegister.GetRegisterData) into the user record's fields (Player.Parse).</summary>
+        private void Register(Call c)
+        {
+            string[,] fields = { { "first_name", "nameFirst" }, { "last_name", "nameLast" }, { "photo_url", "avatar" },
+                { "sex", "sex" }, { "email", "email" }, { "birthday", "birthday" }, { "social_id", "social_id" } };
+            for (int i = 0; i < fields.GetLength(0); i++)
+                if (c.Arg(fields[i, 0]) != "") State.User[fields[i, 1]] = c.Arg(fields[i, 0]);
+        }
+
+        /// <summary>The bundle config: the text configs the seed data ships (ShopHandlers.BundleMetas).</summary>
         public JsonObject sysMetaInfoMobile(Call c)
         {
-            return Ok(new JsonObject());
+            return Ok(BundleMetas());
         }
 
         /// <summary>Client reports and tracking: kept in the log the server prints.</summary>
@@ -102,7 +115,6 @@ namespace GameServer
         }
 
         // The start batch's catalogue requests answer their section of the seed file.
-        public JsonObject getShop(Call c) { return Ok(Data("shop")); }
         public JsonObject getParameters(Call c) { return Ok(Data("parameters")); }
         public JsonObject getBots(Call c) { return Ok(Data("bots")); }
         public JsonObject getABTests(Call c) { return Ok(Data("abTests")); }
@@ -110,11 +122,7 @@ namespace GameServer
         public JsonObject getNewVersion(Call c) { return Ok(Data("newVersion")); }
         public JsonObject getHelpContent(Call c) { return Ok(Data("helpContent")); }
 
-        public JsonObject clearTriedItems(Call c)
-        {
-            State.User["triedItems"] = new JsonArray();
-            return CurrentUser();
-        }
+        // videoAdSlots, videoAdReset, getUsers (also in the start batch): SocialHandlers.cs.
 
         public JsonObject getCurrentUser(Call c)
         {

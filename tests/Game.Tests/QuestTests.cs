@@ -31,12 +31,19 @@ namespace Game.Tests
         /// <summary>A logged-in player: the user record and the active quests, parsed as the program does.</summary>
         static TestEnv LoggedIn()
         {
-            var env = new TestEnv(createdPlayer: true);
+            return LoggedIn(new TestEnv(createdPlayer: true));
+        }
+
+        static TestEnv LoggedIn(TestEnv env)
+        {
             Singleton<WinManager>.instance.Restart();
             Singleton<User>.instance.Reset();
             Singleton<Quests>.instance.Reset();
             Send(RequestBehaviour.Requests.getCurrentUser);
             Send(RequestBehaviour.Requests.getActiveQuests);
+            bool icons = false;
+            CollectionManager.Init(() => icons = true);
+            Assert.True(EngineLoop.RunUntil(() => icons, 10f));
             return env;
         }
 
@@ -52,6 +59,114 @@ namespace Game.Tests
             return Child(parent, name).AddComponent<T>();
         }
 
+        static void Wait(float seconds)
+        {
+            EngineLoop.RunUntil(() => false, seconds);
+        }
+
+        /// <summary>A finger pressed and lifted on the widget, as the UI camera reports it.</summary>
+        static void Tap(string widget)
+        {
+            GameObject go = GameObject.Find(widget);
+            UICamera.Notify(go, "OnPress", true);
+            UICamera.Notify(go, "OnPress", false);
+        }
+
+        /// <summary>A tappable widget (its box collider is what the guide arrow points at).</summary>
+        static GameObject Widget(string name, float x, float y)
+        {
+            var go = new GameObject(name);
+            go.transform.localPosition = new Vector3(x, y, 0);
+            go.AddComponent<BoxCollider>().size = new Vector3(100, 40, 1);
+            return go;
+        }
+
+        // Quest help data as QHManager.Load reads it: macros with arguments, scenarios by shortcut.
+        const string Help = @"{
+            'macros': {
+                'tap': { 'arguments': ['widget', 'pos=top'], 'commands': [ { 'type': 'widget_tap', 'widget': '[widget]', 'arrow': { 'pos': '[pos]' } } ] },
+                'nothing': { 'arguments': [], 'commands': [] } },
+            'scenarios': {
+                'work': [
+                    { 'type': 'check_control_panel_opening', 'widget': 'ControlPanel', 'cases': [
+                        { 'name': 'tap', 'arguments': { 'widget': 'PanelButton' } }, { 'name': 'nothing', 'arguments': {} } ] },
+                    { 'type': 'macro', 'name': 'tap', 'arguments': { 'widget': 'OfficeButton', 'pos': 'left' } },
+                    { 'type': 'wait_for_scene', 'name': 'OfficeScene' },
+                    { 'type': 'scroll_to_object', 'name': 'WorkBuilding' },
+                    { 'type': 'widget_tap', 'widget': 'WorkSlot' } ],
+                'lost': [ { 'type': 'widget_tap', 'widget': 'NoSuchButton' }, { 'type': 'widget_tap', 'widget': 'OfficeButton' } ],
+                'slow': [ { 'type': 'widget_tap', 'widget': 'OfficeButton', 'max_time': 2 } ] } }";
+
+        static QuestHelp.QHManager Help(System.Action<bool> onFinish)
+        {
+            QuestHelp.QHManager qh = QuestHelp.QHManager.instance;
+            qh.Load(SimpleJSON.JSON.Parse(Help.Replace('\'', '"')));
+            qh.OnScenarioFinished += onFinish;
+            return qh;
+        }
+
+        /// <summary>The city's control panel (hidden) and the office button.</summary>
+        static CityControllPanel City()
+        {
+            var go = new GameObject("ControlPanel");
+            go.SetActive(false);
+            var panel = go.AddComponent<CityControllPanel>();
+            panel.panelContent = Child(go, "Content");
+            go.SetActive(true);
+            Widget("PanelButton", -500, -300);
+            Widget("OfficeButton", 200, 100);
+            return panel;
+        }
+
+        /// <summary>The office scene's content, made when the engine loads it: the scroller with the work building, and a work slot.</summary>
+        static void OfficeContent(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (scene.name != "OfficeScene") return;
+            var city = new GameObject("OfficeView");
+            var scroller = Child(city, "Scroller");
+            scroller.tag = "CameraScroller";
+            scroller.AddComponent<CameraScroller>().movableCamera = Child(city, "Camera").AddComponent<MovingCamera>();
+            Child(scroller, "WorkBuilding").transform.localPosition = new Vector3(800, 0, 0);
+            Widget("WorkSlot", 0, 0);
+        }
+
+        /// <summary>A quest window prefab (Resources/Windows/type): labels, task slots with skip buttons, a reward panel.</summary>
+        static void QuestWindowPrefab<T>(BaseWindow.EType type) where T : QuestWindow
+        {
+            var window = new GameObject(type.ToString());
+            window.SetActive(false);
+            var quest = window.AddComponent<T>();
+            quest.nameLabel = Add<UILabel>(window, "Name");
+            quest.timerLabel = Add<UILabel>(window, "Timer");
+            quest.timerView = quest.timerLabel.gameObject;
+            quest.slotsContainerGrid = Add<UIGrid>(window, "Tasks");
+            quest.rewardRoot = Child(window, "Rewards");
+            quest.back = Add<UISprite>(window, "Back");
+            quest.windowHeight = new[] { 100, 200, 300 };
+            var task = new GameObject("TaskSlot");
+            task.SetActive(false);
+            quest.prefab = task.AddComponent<TaskSlot>();
+            quest.prefab.progressLabel = Add<UILabel>(task, "Progress");
+            quest.prefab.skipButton = Child(task, "Skip");
+            var reward = new GameObject("RewardPanel");
+            reward.SetActive(false);
+            quest.rewardPrefab = reward.AddComponent<RewardPanel>();
+            var rewardSlot = new GameObject("RewardSlot").AddComponent<QuestRewardSlot>();
+            rewardSlot.gameObject.SetActive(false);
+            rewardSlot.ammoLabel = Add<UILabel>(rewardSlot.gameObject, "Ammo");
+            rewardSlot.iconSprite = Add<UISprite>(rewardSlot.gameObject, "Icon");
+            rewardSlot.iconHolder = Child(rewardSlot.gameObject, "Holder");
+            rewardSlot.separatorSprite = Child(rewardSlot.gameObject, "Separator");
+            quest.rewardPrefab.slotPrefab = rewardSlot;
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + type, quest);
+        }
+
+        static T Opened<T>(BaseWindow.EType type) where T : BaseWindow
+        {
+            Assert.True(Singleton<WinManager>.instance.IsWindowOpened(type), type + " is not open");
+            return (T)Singleton<WinManager>.instance.GetWindow(type);
+        }
+
         /// <summary>The city's quest panel: a QuestsWindowController over a QuestPanelSceneLogic with its slot prefab.</summary>
         static QuestsWindowController QuestScene()
         {
@@ -60,6 +175,9 @@ namespace Game.Tests
             prefab.AddComponent<Animator>();
             var slot = prefab.AddComponent<QuestSlot>();
             slot.icon = Add<tk2dSprite>(prefab, "Icon");
+            var icons = new GameObject("Icons").AddComponent<tk2dSpriteCollectionData>();
+            icons.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank" } };
+            slot.icon.Collection = icons;
             slot.newQuestView = Child(prefab, "New");
             slot.timerLabel = Add<UILabel>(prefab, "Timer");
             slot.timerView = slot.timerLabel.gameObject;
@@ -83,26 +201,8 @@ namespace Game.Tests
             controller.SlotPanel = panel;
             root.SetActive(true);
 
-            var window = new GameObject("QuestWindow");
-            window.SetActive(false);
-            var quest = window.AddComponent<QuestWindow>();
-            quest.nameLabel = Add<UILabel>(window, "Name");
-            quest.timerLabel = Add<UILabel>(window, "Timer");
-            quest.timerView = quest.timerLabel.gameObject;
-            quest.slotsContainerGrid = Add<UIGrid>(window, "Tasks");
-            quest.rewardRoot = Child(window, "Rewards");
-            quest.back = Add<UISprite>(window, "Back");
-            quest.windowHeight = new[] { 100, 200, 300 };
-            var task = new GameObject("TaskSlot");
-            task.SetActive(false);
-            quest.prefab = task.AddComponent<TaskSlot>();
-            quest.prefab.progressLabel = Add<UILabel>(task, "Progress");
-            quest.prefab.skipButton = Child(task, "Skip");
-            var reward = new GameObject("RewardPanel");
-            reward.SetActive(false);
-            quest.rewardPrefab = reward.AddComponent<RewardPanel>();
-            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.QuestWindow, quest);
-
+            QuestWindowPrefab<QuestWindow>(BaseWindow.EType.QuestWindow);
+            QuestWindowPrefab<QuestCompleteWindow>(BaseWindow.EType.QuestComplete);
             EngineLoop.Step();
             return controller;
         }
@@ -123,13 +223,112 @@ namespace Game.Tests
                 controller.OpenQuest(first);
                 var window = (QuestWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.QuestWindow);
                 Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.QuestWindow));
-                Assert.Equal("Q_FIRST_WARDROBE", window.nameLabel.text.ToUpperInvariant() == window.nameLabel.text ? "Q_FIRST_WARDROBE" : window.nameLabel.text);
+                Assert.Equal("Q_FIRST_WARDROBE", window.nameLabel.text);
+                Assert.Equal(new[] { "20", "150", "2" }, window.rewardRoot.GetComponentsInChildren<QuestRewardSlot>().Select(r => r.ammoLabel.text));
                 TaskSlot[] tasks = window.slotsContainerGrid.GetComponentsInChildren<TaskSlot>();
                 Assert.Equal(new[] { "1/1", "1/3" }, tasks.Select(t => t.progressLabel.text));
                 Assert.Equal(new[] { false, true }, tasks.Select(t => t.skipButton.activeSelf));
                 EngineLoop.Step();
                 Assert.Contains("trackQuestOpen", env.Server.Game.Received);
                 Assert.False(first.newQuest);
+            }
+        }
+        [Fact]
+        public void SkippedTaskCostsItsPriceAndCompletesTheQuest()
+        {
+            using (var env = LoggedIn())
+            {
+                QuestsWindowController controller = QuestScene();
+                Quests.Data first = Singleton<Quests>.instance.GetQuest(1);
+                controller.OpenQuest(first);
+                TaskSlot skipped = Opened<QuestWindow>(BaseWindow.EType.QuestWindow).slotsContainerGrid.GetComponentsInChildren<TaskSlot>()[1];
+                skipped.OnSkipClick();
+                Assert.True(EngineLoop.RunUntil(() => first.completed, 10f));
+                Assert.Equal(15, Singleton<User>.instance.gold);
+                Assert.Equal(15, env.Server.State.Gold);
+                Assert.True(first.tasks[1].complete);
+                // The quest window gives way to the completion window.
+                EngineLoop.Step();
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.QuestWindow));
+                Assert.Same(first, Opened<QuestCompleteWindow>(BaseWindow.EType.QuestComplete).quest);
+            }
+        }
+
+        [Fact]
+        public void CompletedQuestRewardIsReceivedOnce()
+        {
+            using (var env = new TestEnv(createdPlayer: true))
+            {
+                // The server has seen quest 1's last task done: the user record carries its QuestComplete event.
+                env.Server.State.Data["quests"][0]["tasks"][1]["complete"] = "1";
+                LoggedIn(env);
+                QuestsWindowController controller = QuestScene();
+                Quests.Data first = Singleton<Quests>.instance.GetQuest(1);
+                Assert.True(first.completed);
+                controller.OpenQuest(first);
+                Opened<QuestCompleteWindow>(BaseWindow.EType.QuestComplete).OnGetRewardClick();
+                Assert.True(EngineLoop.RunUntil(() => Singleton<User>.instance.coin == 1150, 10f));
+                Assert.Equal(22, Singleton<User>.instance.gold);
+                Assert.Null(Singleton<Quests>.instance.GetQuest(1));
+                Assert.Equal(new[] { "2" }, controller.SlotPanel.questSlotsContainerGrid.GetChildList().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+
+                // Taken once: the client no longer asks, and the server refuses a second ask.
+                Assert.False(Singleton<Quests>.instance.ReceiveReward(first));
+                Send(RequestBehaviour.Requests.receiveQuestBonus, 1);
+                Assert.Equal(2, env.Server.Game.Received.Count(r => r == "receiveQuestBonus"));
+                Assert.Equal(1150, env.Server.State.Silver);
+            }
+        }
+
+        [Fact]
+        public void OpenedQuestsAreKeptInTheHistoryForTheNextLogin()
+        {
+            using (var env = LoggedIn())
+            {
+                QuestsWindowController controller = QuestScene();
+                controller.OpenQuest(Singleton<Quests>.instance.GetQuest(1));
+                Assert.True(EngineLoop.RunUntil(() => env.Server.Game.Received.Contains("updateUserData"), 10f));
+                EngineLoop.Step();
+
+                LoggedIn(env);
+                Assert.False(Singleton<Quests>.instance.GetQuest(1).newQuest);
+                Assert.True(Singleton<Quests>.instance.GetQuest(2).newQuest);
+            }
+        }
+        [Fact]
+        public void QuestHelpScenarioRunsItsCommandsInOrderAndEnds()
+        {
+            using (var env = new TestEnv(createdPlayer: true))
+            {
+                Program.RegisterScenes();
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += OfficeContent;
+                try
+                {
+                    bool? ended = null;
+                    QuestHelp.QHManager qh = Help(t => ended = t);
+                    CityControllPanel panel = City();
+                    qh.RunShortcut(1, "work");
+                    // The panel is hidden: the switch runs the macro that points at its button first.
+                    Wait(0.5f);
+                    Tap("PanelButton");
+                    panel.TogglePanel();
+                    Wait(0.5f);
+                    Tap("OfficeButton");
+                    Singleton<SceneTeleporter>.instance.GoByShortcut("work");
+                    Assert.True(EngineLoop.RunUntil(() => GameObject.Find("WorkSlot") != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 30f));
+                    // Scrolled to the work building, then waits on the work slot.
+                    Wait(2f);
+                    Assert.True(qh.inProgress);
+                    Assert.Equal(800f, Object.FindObjectOfType<MovingCamera>().transform.position.x, 0);
+                    Tap("WorkSlot");
+                    Assert.True(EngineLoop.RunUntil(() => ended != null, 5f));
+                    Assert.False(ended.Value);
+                    Assert.False(qh.inProgress);
+                }
+                finally
+                {
+                    UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OfficeContent;
+                }
             }
         }
     }

@@ -1,4 +1,5 @@
-using System.Linq;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using winSystem;
 using Xunit;
@@ -7,29 +8,85 @@ namespace Game.Tests
 {
     /// <summary>
     /// The start (issue 4): the host's start scene against the GameServer stand-in, through the game's
-    /// own classes. Each test begins with the game's restart (GameModel.RestartGame resets the data
-    /// containers and reloads GameStart), as the game does after a logout.
+    /// own classes. Each test begins with the game's own restart (GameModel.RestartGame resets the data
+    /// containers and reloads GameStart, whose contents the host creates), as after a logout.
     /// </summary>
     [Collection("Engine")]
     public class StartTests
     {
-        static StartSceneBehavior Start()
+        /// <summary>A returning player is past the tutorial (level 3) and kept its anonymous token on the device.</summary>
+        static StartSceneBehavior Start(TestEnv env, bool returningHermit = false)
         {
+            if (returningHermit)
+            {
+                env.Server.State.User["level"] = 3;
+                PlayerPrefs.SetInt("isHermit", 1);
+                PlayerPrefs.SetString("anonymousToken", "anon-returning");
+            }
             Program.RegisterScenes();
             GameModel.RestartGame();
             EngineLoop.RunUntil(() => Object.FindObjectOfType<StartSceneBehavior>() != null, 1f);
             return Object.FindObjectOfType<StartSceneBehavior>();
         }
 
+        static WinManager Windows { get { return Singleton<WinManager>.instance; } }
+
         static FirstSessionDialog Dialog()
         {
-            return (FirstSessionDialog)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.FirstSessionDialog);
+            return (FirstSessionDialog)Windows.GetWindow(BaseWindow.EType.FirstSessionDialog);
         }
 
-        static bool InCity()
+        static bool InScene(string name)
         {
             SceneTeleporter t = Singleton<SceneTeleporter>.instance;
-            return t.IsCurrentScene(new[] { "City" }) && !t.loadingInProgress;
+            return t.IsCurrentScene(new[] { name }) && !t.loadingInProgress;
+        }
+
+        static bool InCity() { return InScene("City"); }
+
+        /// <summary>The player fills the plug-in's mock login screen (IMGUI) with a token and a user id.</summary>
+        static void VKMockLogin(string token, string userId)
+        {
+            GUILayout.SimulateTyping(token, userId);
+            GUILayout.SimulateButtonClick("login");
+        }
+
+        static bool WaitDialog()
+        {
+            return EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog), 30f);
+        }
+
+        [Fact]
+        public void StartRunsSettingsSessionDataAndLocalizationBeforeTheFirstScreen()
+        {
+            using (var env = new TestEnv())
+            {
+                StartSceneBehavior start = Start(env);
+                Assert.True(start.initLoadingView.activeSelf);
+                Assert.Equal(0f, start.loadingProgress.value);
+                Assert.True(WaitDialog());
+                Assert.False(start.initLoadingView.activeSelf);
+                Assert.Equal("http://game-server.example", Communication.RequestURL.serverURL);
+                List<string> got = env.Server.Game.Received;
+                Assert.Equal("startSession", got[0]);
+                Assert.Equal("sysMetaInfoMobile", got[1]);
+                Assert.False(Singleton<GameModel>.instance.dataManager.isBundlesLoading);
+                Assert.Equal("ru", Singleton<FCLocalization>.instance.loadedLocale);
+                Assert.True(Singleton<FCLocalization>.instance.HasStr("ET_SOCIAL_FS_ASK_FOR_LOGIN"));
+            }
+        }
+
+        [Fact]
+        public void ServerDownShowsTheConnectionErrorWithRestart()
+        {
+            using (var env = new TestEnv())
+            {
+                env.Server.Dispose();
+                StartSceneBehavior start = Start(env);
+                Assert.True(EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.ModalDialog), 30f));
+                Assert.True(start.initLoadingView.activeSelf);
+                Assert.False(Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog));
+            }
         }
 
         [Fact]
@@ -37,9 +94,9 @@ namespace Game.Tests
         {
             using (var env = new TestEnv())
             {
-                Start();
-                Assert.True(EngineLoop.RunUntil(() => Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.FirstSessionDialog), 30f));
-                Assert.Equal("ET_SOCIAL_FS_ASK_FOR_LOGIN", Dialog().messageLabel.text);
+                Start(env);
+                Assert.True(WaitDialog());
+                Assert.Equal(Singleton<FCLocalization>.instance.GetStr("ET_SOCIAL_FS_ASK_FOR_LOGIN"), Dialog().messageLabel.text);
                 Dialog().OnNotNowClick();
                 Assert.True(Dialog().chooseAvatarView.activeSelf);
                 Dialog().OnChooseFemaleClick();
@@ -48,10 +105,137 @@ namespace Game.Tests
                 Assert.False(Singleton<User>.instance.playerData.sex);
                 creation.CreateCharacter();
                 Assert.True(EngineLoop.RunUntil(InCity, 30f));
-                var got = env.Server.Game.Received;
+                List<string> got = env.Server.Game.Received;
                 Assert.True(got.IndexOf("getAnonymousToken") < got.IndexOf("login") && got.IndexOf("login") < got.IndexOf("createUser"));
                 Assert.Contains("setStartUserAppearance", got);
-                Assert.Equal("1001", Singleton<User>.instance.playerData.id);
+                Assert.Equal("anon-" + SystemInfo.deviceUniqueIdentifier, PlayerPrefs.GetString("anonymousToken"));
+            }
+        }
+
+        [Fact]
+        public void ReturningPlayerLogsInWithTheStoredTokenAndReachesCity()
+        {
+            using (var env = new TestEnv(true))
+            {
+                StartSceneBehavior start = Start(env, returningHermit: true);
+                UISlider slider = start.loadingProgress;
+                var values = new List<float>();
+                Assert.True(EngineLoop.RunUntil(() => { if (values.Count == 0 || values[values.Count - 1] != slider.value) values.Add(slider.value); return InCity(); }, 30f));
+                Assert.Equal(new[] { 0f, 0.2f, 0.5f, 1f }, values);
+                List<string> got = env.Server.Game.Received;
+                Assert.DoesNotContain("getAnonymousToken", got);
+                Assert.True(got.IndexOf("login") < got.IndexOf("getShop") && got.IndexOf("getShop") < got.IndexOf("getCurrentUser"));
+                Assert.Equal("anon-returning", env.Server.State.Token);
+                Assert.False(Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog));
+            }
+        }
+
+        [Fact]
+        public void FailedLoginShowsTheLoginButtonsAgain()
+        {
+            using (var env = new TestEnv(true))
+            {
+                PlayerPrefs.SetInt("isHermit", 1);
+                env.Server.State.Data["bannedDevices"] = new JsonArray(SystemInfo.deviceUniqueIdentifier);
+                StartSceneBehavior start = Start(env);
+                Assert.True(EngineLoop.RunUntil(() => start.loginToFBSection.activeSelf, 30f));
+                start.LoginToFB();
+                Assert.False(start.loginToFBSection.activeSelf);
+                Assert.True(EngineLoop.RunUntil(() => start.loginToFBSection.activeSelf, 30f));
+                Assert.True(Windows.IsWindowOpened(BaseWindow.EType.ModalDialog));
+                Assert.DoesNotContain("login", env.Server.Game.Received);
+            }
+        }
+
+        [Fact]
+        public void SocialLoginOnFirstSessionCopiesTheProfileAndReachesCity()
+        {
+            using (var env = new TestEnv())
+            {
+                Start(env);
+                Assert.True(WaitDialog());
+                Dialog().OnLoginClick();
+                VKMockLogin("vk-token-1", "1001");
+                var creation = default(CharacterCreationSceneLogic);
+                Assert.True(EngineLoop.RunUntil(() => (creation = Object.FindObjectOfType<CharacterCreationSceneLogic>()) != null && env.Server.State.Created, 30f));
+                Assert.Equal("vk-token-1", env.Server.State.Token);
+                Assert.Equal("Anna", Singleton<User>.instance.playerData.name);
+                Assert.Equal("f", (string)env.Server.State.User["sex"]);
+                Assert.False(Singleton<User>.instance.playerData.sex);
+                creation.CreateCharacter();
+                Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                Assert.True(Singleton<Social.SNManager>.instance.socialNetworkMode);
+                Assert.Equal(1, PlayerPrefs.GetInt("joinedToSocialNetwork", 0));
+            }
+        }
+
+        [Fact]
+        public void AnonymousPlayerJoinsAVirginSocialAccount()
+        {
+            using (var env = new TestEnv(true))
+            {
+                Start(env, returningHermit: true);
+                Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                Singleton<SocialConnect>.instance.Connect();
+                VKMockLogin("vk-token-1", "1001");
+                Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("joinedToSocialNetwork", 0) == 1, 30f));
+                Assert.Contains("joinToVirginSocialAccount", env.Server.Game.Received);
+                Assert.Equal("vk-token-1", env.Server.State.Token);
+                Assert.True(Singleton<Social.SNManager>.instance.socialNetworkMode);
+            }
+        }
+
+        static JsonObject SocialProgress()
+        {
+            return new JsonObject
+            {
+                ["player_data"] = new JsonObject { ["id"] = "1001", ["level"] = 7, ["moneyGame"] = 500, ["moneyReal"] = 5, ["exp"] = 70 },
+                ["social_user"] = new JsonObject { ["last_update_time"] = "1700000000" },
+                ["hermit_user"] = new JsonObject { ["last_update_time"] = "1700000500" }
+            };
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void MergeWindowKeepsTheChosenProgress(bool keepAnonymous)
+        {
+            using (var env = new TestEnv(true))
+            {
+                env.Server.State.Data["socialAccount"] = SocialProgress();
+                Start(env, returningHermit: true);
+                Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                Singleton<SocialConnect>.instance.Connect();
+                VKMockLogin("vk-token-1", "1001");
+                Assert.True(EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.MergeAccounts), 30f));
+                var window = (MergeAccountsWindow)Windows.GetWindow(BaseWindow.EType.MergeAccounts);
+                if (keepAnonymous) window.OnClickAnonymous(); else window.OnClickSocial();
+                Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetInt("joinedToSocialNetwork", 0) == 1, 30f));
+                Assert.Null(env.Server.State.Data["socialAccount"]);
+                Assert.Equal(keepAnonymous ? 3 : 7, (int)env.Server.State.User["level"]);
+                Assert.Contains(keepAnonymous ? "joinToSocialAccountWithProgress" : "clearHermitProgress", env.Server.Game.Received);
+            }
+        }
+
+        [Fact]
+        public void LogoutRestartsToTheStartScene()
+        {
+            using (var env = new TestEnv())
+            {
+                Start(env);
+                Assert.True(WaitDialog());
+                Dialog().OnLoginClick();
+                VKMockLogin("vk-token-1", "1001");
+                var creation = default(CharacterCreationSceneLogic);
+                Assert.True(EngineLoop.RunUntil(() => (creation = Object.FindObjectOfType<CharacterCreationSceneLogic>()) != null && env.Server.State.Created, 30f));
+                creation.CreateCharacter();
+                Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                StartSceneBehavior old = Object.FindObjectOfType<StartSceneBehavior>();
+                Singleton<GameModel>.instance.Logout();
+                StartSceneBehavior start = null;
+                Assert.True(EngineLoop.RunUntil(() => (start = Object.FindObjectOfType<StartSceneBehavior>()) != null && start.loginToFBSection.activeSelf, 30f));
+                Assert.Equal("GameStart", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.False(Singleton<Social.SNManager>.instance.network.isSessionValid);
             }
         }
     }

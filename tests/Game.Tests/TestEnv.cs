@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,8 @@ namespace Game.Tests
         public TestEnv(bool createdPlayer = false)
         {
             EngineLoop.Reset();
+            // The plug-in's VK SDK (a static) keeps its engine object and login; the reset engine needs a new one.
+            typeof(UnityVKPluginNS.VKSdk).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -132,7 +132,7 @@ namespace ActionEventNS
                     // Only the currency that matches the card's pay type is charged; the other
                     // stays 0.
                     int goldPrice = mCard.payType == BankCard.EPayType.gold ? realPrice : 0;
-                    int silverPrice = mCard.payType == BankCard.EPayType.money ? realPrice : 0;
+                    int silverPrice = mCard.payType == BankCard.EPayType.silver ? realPrice : 0;
 
                     RequestFormat _askToSaveFormat = new RequestFormat(
                         RequestBehaviour.Requests.buyPromo,

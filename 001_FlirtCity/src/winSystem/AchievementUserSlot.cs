@@ -53,7 +53,6 @@ public class AchievementUserSlot : AchievementSlot
 			}
 
 			TopPanelChangeAnimHelper.AnimMoney(rewardButton, cash, gold, null);
-			m_Progress.RewardReceived(m_Data.id);
 			UpdateData(true);
 		}
 	}

@@ -8,7 +8,7 @@ namespace winSystem
 	/// </summary>
 	public class BuyEnergyWindow : BaseWindow, IGetRequestAnswer
 	{
-		const string AD_KEY = "ShowEnergy";
+		const string AD_KEY = ADS.FCAdsConsts.ENERGY;
 
 		public BuffSlotTypeContainer energyTab;
 		public EnergyAdSlot adSlot;

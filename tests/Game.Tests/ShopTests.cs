@@ -1,0 +1,365 @@
+using System;
+using System.Linq;
+using Slots;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using winSystem;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Cloth shop, basket, wardrobe and beauty shop (issue 6): a logged-in player (the real
+    /// RequestBehaviour against the GameServer stand-in, data/shop.json), the shop configs downloaded
+    /// as the bundles DataManager loads, and the shop scene built when the teleporter loads it, as the
+    /// engine would. Items: 7001/7002 skirts (f), 7003 blouse, 7004 gold top, 7005 level-2 dress,
+    /// 7101 trousers (m), 7201/7202 eyes (7201 worn), 7211/7212 skin colours (7211 worn).
+    /// </summary>
+    [Collection("Engine")]
+    public class ShopTests : IDisposable
+    {
+        static Type sPresenter;
+        static ShopPresenter sShop;
+
+        public void Dispose()
+        {
+            SceneManager.sceneLoaded -= OnShopScene;
+            Singleton<WinManager>.instance.Restart();
+            sShop = null;
+        }
+
+        static RequestBehaviour Requests { get { return SingletonBehaviour<RequestBehaviour>.instance; } }
+        static User User { get { return Singleton<User>.instance; } }
+        static Item Cloth(int id) { return Shop.Instance.GetClothById(id); }
+        static Item Organ(int id) { return Shop.Instance.GetOrganById(id); }
+
+        static void Send(RequestBehaviour.Requests req, params object[] par)
+        {
+            Requests.Send(req, null, par);
+            Settle();
+        }
+
+        /// <summary>Steps until every request sent is answered and parsed.</summary>
+        static void Settle()
+        {
+            Assert.True(EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f), "no answer");
+            EngineLoop.Step();
+        }
+
+        /// <summary>A logged-in player with the catalogue and the shop configs, as the start leaves them.</summary>
+        static TestEnv LoggedIn(Action<GameServer.PlayerState> seed = null)
+        {
+            var env = new TestEnv(createdPlayer: true);
+            if (seed != null) seed(env.Server.State);
+            Program.RegisterScenes();
+            Singleton<WinManager>.instance.Restart();
+            Singleton<SceneTeleporter>.instance.Clear();
+            User.Reset();
+            Send(RequestBehaviour.Requests.getCurrentUser);
+            Send(RequestBehaviour.Requests.getShop, Shop.Instance.version);
+            var data = new DataManager();
+            data.Init(env.Server.State.GameServerUrl);
+            Assert.True(EngineLoop.RunUntil(() => data.isInited && ShopXMLLoader.Instance.isLoaded, 10f), "configs not loaded");
+            return env;
+        }
+
+        static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        static GameObject Prefab(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>Goes to a shop by the game's shortcut; the loaded scene holds the presenter of type P.</summary>
+        static P Open<P>(string shortcut) where P : ShopPresenter
+        {
+            sPresenter = typeof(P);
+            SceneManager.sceneLoaded -= OnShopScene;
+            SceneManager.sceneLoaded += OnShopScene;
+            Singleton<SceneTeleporter>.instance.GoByShortcut(shortcut);
+            Assert.True(EngineLoop.RunUntil(() => sShop != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f), "shop not loaded");
+            Settle();
+            return (P)sShop;
+        }
+
+        /// <summary>The shop scene's contents: tabs, slots, the character drawing and the scene's windows.</summary>
+        static void OnShopScene(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "ClothShop" && scene.name != "BeautyShop") return;
+            var root = new GameObject(scene.name);
+            root.SetActive(false);
+            var tabs = Add<ShopTabsLogic>(root, "Tabs");
+            var tabPanel = Add<TabPanel>(Prefab("TabPanel"), "Panel");
+            tabPanel.scrollPanel = new GameObject("Scroll").transform;
+            tabPanel.scrollPanel.SetParent(tabPanel.transform, false);
+            tabPanel.cursorTweener = Add<TweenPosition>(tabPanel.gameObject, "Cursor");
+            tabs.tabIconsObjectPrefab = tabPanel;
+            tabs.emptyTabLabel = new GameObject("Empty");
+            tabs.emptyTabLabel.transform.SetParent(root.transform, false);
+            var icons = Add<UIGrid>(Prefab("TabIcons"), "Icons");
+            for (int i = 0; i < 7; i++) Add<TabIcon>(icons.gameObject, "Icon" + i).transform.localPosition = new Vector3(0, -10 * i, 0);
+
+            var presenter = (ShopPresenter)root.AddComponent(sPresenter);
+            presenter.shopParams = new ShopPresenter.ShopParams { TabIconsPrefab = icons };
+            presenter.tabsLogic = tabs;
+            presenter.slotsController = Slots<ShopSlotContainer>(root, "Slots", out presenter.slotsGrid);
+            var icon = Add<ClothIcon>(Prefab("ClothIcon"), "Icon");
+            icon.SpritePrefab = Add<tk2dSprite>(Prefab("Sprite"), "Sprite").gameObject;
+            presenter.iconPrefab = icon;
+
+            var drawer = Prefab("Drawer");
+            drawer.transform.SetParent(root.transform, false);
+            drawer.SetActive(true);
+            // The drawing's slot sprite starts on the body collection's blank sprite.
+            var body = new GameObject("BodyCollection").AddComponent<tk2dSpriteCollectionData>();
+            body.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };
+            var slot = new GameObject("DrawerSlot");
+            slot.AddComponent<tk2dSprite>().Collection = body;
+            presenter.botDrawer = drawer.AddComponent<botDrawerSystem.UserBotDrawer>();
+            presenter.botDrawer.slotPrefab = slot;
+
+            var close = new GameObject("CloseWindow");
+            close.SetActive(false);
+            close.transform.SetParent(root.transform, false);
+            var window = close.AddComponent<ShopCloseWindow>();
+            window.slotsController = Slots<ShopCloseSlotContainer>(close, "CloseSlots", out window.slotsContainer);
+            window.buyAllTable = Add<UITable>(close, "BuyAll");
+            window.bottomButtonsTable = Add<UITable>(close, "Bottom");
+            window.buyAllSilverSection = new GameObject("Silver");
+            window.buyAllGoldSection = new GameObject("Gold");
+            window.buyAllSilverLabel = Add<UILabel>(close, "SilverLabel");
+            window.buyAllGoldLabel = Add<UILabel>(close, "GoldLabel");
+            window.bucketButton = new GameObject("Bucket");
+            presenter.closeWindow = window;
+            presenter.buttonsBehavier = Add<ShopButtonsBehavier>(root, "Buttons");
+
+            var organs = presenter as OrganShopPresenter;
+            if (organs != null)
+            {
+                var view = Add<SkinColorView>(root, "SkinColors");
+                view.skinColorSlotPrefab = Add<SkinColorSlot>(Prefab("SkinSlot"), "Slot");
+                view.backSprite = Add<UISprite>(view.gameObject, "Back");
+                view.backTween = view.backSprite.gameObject.AddComponent<TweenHeight>();
+                view.skinColorSelect = Add<SkinColorSelect>(view.gameObject, "Select");
+                view.skinColorSelect.positionTweener = view.skinColorSelect.gameObject.AddComponent<TweenPosition>();
+                view.slotsContainer = Add<UIGrid>(view.gameObject, "Grid");
+                organs.skinColorView = view;
+            }
+            root.SetActive(true);
+            sShop = presenter;
+        }
+
+        static C Slots<C>(GameObject parent, string name, out SlotsContainer grid) where C : SlotContainer
+        {
+            var slots = Add<C>(parent, name);
+            slots.slotPrefab = Add<UIWidget>(Prefab("SlotPrefab"), "Slot").gameObject.AddComponent<BaseNGUISlot>();
+            slots.slotContentPrefab = Add<ShopSlotContent>(Prefab("ContentPrefab"), "Content");
+            slots.visibleRowsCount = 3;
+            slots.slotsInRow = 3;
+            slots.contentBank = new GameObject("Bank");
+            slots.mPanel = Add<UIPanel>(slots.gameObject, "Panel");
+            slots.mScroll = slots.mPanel.gameObject.AddComponent<UIScrollView>();
+            slots.ScrollView = slots.mScroll;
+            var one = Add<OneGridSlotsContainer>(parent, name + "Grid");
+            one.grid = one.gameObject.AddComponent<UIGrid>();
+            grid = one;
+            return slots;
+        }
+
+        /// <summary>A tap on a tab icon.</summary>
+        static void Tab(ShopPresenter shop, int index)
+        {
+            var panel = shop.tabsLogic.GetComponentInChildren<TabPanel>();
+            panel.GetIcon(index).SendMessage("OnClick");
+            Assert.True(EngineLoop.RunUntil(() => !panel.cursorTweener.enabled, 2f), "tab not opened");
+        }
+
+        /// <summary>The slots the open tab shows.</summary>
+        static ShopSlotContent[] Shown(SlotsContainer grid)
+        {
+            return ((OneGridSlotsContainer)grid).grid.GetComponentsInChildren<ShopSlotContent>(true);
+        }
+
+        static ShopSlotContent SlotOf(ShopPresenter shop, int id)
+        {
+            return Shown(shop.slotsGrid).First(s => s.GetItem() != null && s.GetItem().id == id);
+        }
+
+        /// <summary>The character drawing shows an item when the sprite of each of its parts is on.</summary>
+        static bool Drawn(ShopPresenter shop, Item item)
+        {
+            var sprites = shop.botDrawer.GetSpritesForItem(item);
+            return sprites.Length > 0 && sprites.All(s => s != null && s.gameObject.activeSelf);
+        }
+
+        static int[] Ids(GameServer.PlayerState state, string key)
+        {
+            return ((System.Text.Json.Nodes.JsonArray)state.User[key]).Select(n => (int)n).ToArray();
+        }
+
+        [Fact]
+        public void ClothShopListsTriesDrawsAndBuys()
+        {
+            using (var env = LoggedIn())
+            {
+                var shop = Open<ShopPresenter>("shop/bottom");
+                // The female player's skirts; the men's trousers are not listed.
+                Assert.Equal(new[] { 7001, 7002 }, Shown(shop.slotsGrid).Select(s => s.GetItem().id).OrderBy(i => i));
+                // The level-2 dress waits for its level.
+                Assert.DoesNotContain(shop.tabsContent.GetTabContent(2), i => i.id == 7005);
+
+                shop.OnSlotClick(SlotOf(shop, 7001));
+                Settle();
+                Assert.True(shop.IsDisplayed(Cloth(7001)));
+                Assert.True(Drawn(shop, Cloth(7001)));
+                Assert.Equal(100, User.tryedItems.tryedCostSilver);
+                Assert.Equal(User.playerData.GetTotalSkill(2) + 2, User.tryedItems.tryedSkills[2] + User.playerData.GetTotalSkill(2));
+
+                shop.OnSlotButtonClick(SlotOf(shop, 7001));
+                Settle();
+                Assert.Equal(900, User.coin);
+                Assert.Equal(900, env.Server.State.Silver);
+                Assert.Contains(7001, User.playerData.equipedItemsIds);
+                Assert.True(shop.IsEquped(Cloth(7001)));
+                Assert.True(Drawn(shop, Cloth(7001)));
+            }
+        }
+
+        [Fact]
+        public void ClothShopWithoutEnoughMoneyOpensNotEnoughMoney()
+        {
+            using (var env = LoggedIn(s => s.Gold = 2))
+            {
+                var shop = Open<ShopPresenter>("shop/top");
+                shop.OnSlotButtonClick(SlotOf(shop, 7004));
+                Settle();
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NotEnoughMoney));
+                var window = (NotEnoughMoney)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.NotEnoughMoney);
+                Assert.Equal((int)RequestBehaviour.Requests.itemBuy, window.buyRequest.index);
+                Assert.False(shop.IsOwn(Cloth(7004)));
+                Assert.DoesNotContain("itemBuy", env.Server.Game.Received);
+                Assert.Equal(2, env.Server.State.Gold);
+            }
+        }
+
+        [Fact]
+        public void BasketBuysTriedItemsTogetherOrClearsThem()
+        {
+            using (var env = LoggedIn())
+            {
+                var shop = Open<ShopPresenter>("shop/bottom");
+                shop.OnSlotClick(SlotOf(shop, 7002));
+                Tab(shop, 1);
+                shop.OnSlotClick(SlotOf(shop, 7003));
+                Settle();
+                Assert.Equal(270, User.tryedItems.tryedCostSilver);
+                // Leaving with tried items opens the basket with them.
+                shop.buttonsBehavier.WillPopCurrensScene();
+                Assert.False(shop.buttonsBehavier.ShouldPopCurrentScene());
+                EngineLoop.Step();
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.ClothShopCloseWindow));
+                Assert.Equal(2, Shown(shop.closeWindow.slotsContainer).Length);
+                Assert.Equal("270", shop.closeWindow.buyAllSilverLabel.text);
+
+                shop.closeWindow.BuyAll();
+                Settle();
+                Assert.Equal(730, env.Server.State.Silver);
+                Assert.Equal(730, User.coin);
+                Assert.Contains(7002, User.playerData.equipedItemsIds);
+                Assert.Contains(7003, User.playerData.equipedItemsIds);
+                Assert.Empty(shop.GetItemsToBuy(true));
+
+                // Tried again and cleared: nothing bought, the look is the worn one.
+                Tab(shop, 0);
+                shop.OnSlotClick(SlotOf(shop, 7001));
+                Settle();
+                shop.ClearTriedItems();
+                Settle();
+                Assert.False(shop.IsDisplayed(Cloth(7001)));
+                Assert.Empty(User.tryedItems.tryedItemsIds);
+                Assert.Equal(730, env.Server.State.Silver);
+            }
+        }
+
+        [Fact]
+        public void WardrobePutsOnTakesOffAndSells()
+        {
+            using (var env = LoggedIn(s => { s.User["appearance"].AsArray().Add(7001); s.User["inventory"] = new System.Text.Json.Nodes.JsonArray(7003); }))
+            {
+                var shop = Open<WardrobeShopPresenter>("shop/wardrobe");
+                Assert.Equal(ShopPresenter.EState.TryOn, shop.GetState());
+                var skirt = Cloth(7001);
+                shop.OnSlotClick(SlotOf(shop, 7001));
+                Settle();
+                Assert.DoesNotContain(7001, Ids(env.Server.State, "appearance"));
+                Assert.Contains(7001, User.playerData.inventoryItemsIds);
+                Assert.False(Drawn(shop, skirt));
+
+                Tab(shop, 1);
+                shop.OnSlotClick(SlotOf(shop, 7003));
+                Settle();
+                Assert.Contains(7003, User.playerData.equipedItemsIds);
+                Assert.True(Drawn(shop, Cloth(7003)));
+
+                shop.ToggleSellMode(true);
+                shop.OnSlotButtonClick(SlotOf(shop, 7003));
+                var sell = Singleton<WinManager>.instance.GetActiveWindow();
+                Assert.Equal(BaseWindow.EType.SellItemWindow, sell.windowType);
+                sell.SendMessage("OnSellClick");
+                Settle();
+                Assert.False(shop.IsOwn(Cloth(7003)));
+                Assert.Equal(1060, env.Server.State.Silver);
+                Assert.Equal(1060, User.coin);
+            }
+        }
+
+        [Fact]
+        public void BeautyShopChangesOrgansAndSkinAndBuysThem()
+        {
+            using (var env = LoggedIn())
+            {
+                var shop = Open<OrganShopPresenter>("appearance");
+                Assert.Equal(ShopPresenter.EState.OrganShop, shop.GetState());
+                Assert.Equal(new[] { 7211, 7212 }, shop.GetSkinTabContent().Select(i => i.id).OrderBy(i => i));
+                shop.OnSlotClick(SlotOf(shop, 7202));
+                var skin = shop.skinColorView.slotsContainer.GetComponentsInChildren<SkinColorSlot>(true).First(s => s.GetItem().id == 7212);
+                skin.OnSlotClick();
+                Settle();
+                Assert.True(shop.IsDisplayed(Organ(7202)));
+                Assert.False(shop.IsDisplayed(Organ(7201)));
+                Assert.True(shop.IsDisplayed(Organ(7212)));
+                Assert.True(Drawn(shop, Organ(7202)));
+                Assert.Equal(110, User.tryedItems.tryedCostSilver);
+
+                Assert.True(shop.BuyAllTriedItems());
+                Settle();
+                Assert.Equal(new[] { 7202, 7212 }, Ids(env.Server.State, "appearance").Where(i => i > 7200).OrderBy(i => i));
+                Assert.Equal(890, User.coin);
+            }
+        }
+
+        [Fact]
+        public void NewItemSignsClearOnceSeen()
+        {
+            using (var env = LoggedIn(s => s.User["level"] = 2))
+            {
+                GameEventsDispatcher.DispatchLevelUp(2);
+                var news = User.newItemsInfo;
+                Assert.True(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
+                var shop = Open<ShopPresenter>("shop/bottom");
+                Assert.True(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
+                Tab(shop, 2);
+                Assert.Contains(Shown(shop.slotsGrid), s => s.GetItem() != null && s.GetItem().id == 7005);
+                Assert.False(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
+                Assert.Equal(0, news.GetItemsCount(UserNewItemsInfo.E_Type.FullClothes));
+            }
+        }
+    }
+}
