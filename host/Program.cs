@@ -12,12 +12,17 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		float maxSeconds = args.Length > 0 ? float.Parse(args[0]) : 120f;
-		StartSceneBehavior start = StartGame();
+		RegisterScenes();
+		Communication.RequestURL.OnInitComplete += () => Debug.Log("[Host] game server: " + Communication.RequestURL.serverURL);
+		Singleton<GameModel>.instance.OnGameReadyToStart += () => Debug.Log("[Host] data and texts (" + Singleton<FCLocalization>.instance.loadedLocale
+			+ ") loaded; device state " + FirstSessionData.GetCurrentState() + " chooses the login path");
 		Singleton<WinManager>.instance.OnWindowOpened += type => Debug.Log("[Host] window opened: " + type);
-		GameEventsDispatcher.OnHermitWayChosen += () => Debug.Log("[Host] login path: anonymous (hermit)");
-		GameEventsDispatcher.OnUserLoginIn += real => Debug.Log("[Host] logged in, social network: " + real);
+		GameEventsDispatcher.OnUserLoginIn += real => Debug.Log("[Host] logged in: " + Singleton<Social.SNManager>.instance.network.name);
+		StartSceneBehavior start = CreateStartScene();
 		bool waiting = EngineLoop.RunUntil(() => WaitingScreen(start) != null, maxSeconds);
-		Debug.Log(waiting ? "[Host] the first screen waits for a tap: " + WaitingScreen(start) : "[Host] no screen waits for a tap after " + maxSeconds + " s");
+		var dialog = Singleton<WinManager>.instance.GetActiveWindow() as FirstSessionDialog;
+		Debug.Log(waiting ? "[Host] the first screen waits for a tap: " + WaitingScreen(start) + (dialog != null ? " \"" + dialog.messageLabel.text + "\"" : "")
+			: "[Host] no screen waits for a tap after " + maxSeconds + " s");
 		return waiting ? 0 : 1;
 	}
 

@@ -1,14 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Switches the game's language from inside the game: the choice is kept on the device, and the
-/// game restarts so the login sends it and the new texts load.
+/// Switches the game's language from inside the game: the choice is kept on the device and told
+/// to the server (which names the player's language at login), then the game restarts so the new
+/// texts load.
 /// </summary>
 public static class FCLocalizationGameSwitcher
 {
 	public static void SwitchLocaleFromGame(SystemLanguage language)
 	{
-		Singleton<LocalizationManager>.instance.SetLocale(language);
-		GameModel.RestartGame();
+		LocalizationManager manager = Singleton<LocalizationManager>.instance;
+		manager.SetLocale(language);
+		RequestBehaviour requests = SingletonBehaviour<RequestBehaviour>.instance;
+		requests.Send(RequestBehaviour.Requests.changeLanguage, null, manager.currentLocaleObject.id);
+		requests.WaitForAllRequestsComplete(GameModel.RestartGame);
 	}
 }

@@ -20,6 +20,8 @@ public static class LevelUpEvents
 		int a_level = a_json["level"].AsInt;
 		NewLevelInfo message = new NewLevelInfo(a_level, list);
 		Singleton<WinManager>.instance.ShowWindow(message);
+		// The level's listeners (new items, the rating window) hear of it here, where the client learns it.
+		GameEventsDispatcher.DispatchLevelUp(a_level);
 	}
 
 	private static void AddReward(List<UserResource> a_rewards, JSONNode a_json, string a_key, UserResource.EType a_type)

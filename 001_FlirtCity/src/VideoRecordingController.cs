@@ -108,7 +108,8 @@ public class VideoRecordingController : MonoBehaviour
             mRecorderInstance = null;
         }
 
-        mShowPresenter.OnPresenterStateUpdate -= UpdateState;
+        if (mShowPresenter != null)
+            mShowPresenter.OnPresenterStateUpdate -= UpdateState;
 
         // Kill possible delayed calls
         Timer.instance.Remove(OnVideoRecordingStopped);

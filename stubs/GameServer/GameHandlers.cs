@@ -124,11 +124,12 @@ namespace GameServer
         public JsonObject CurrentUser()
         {
             RefreshTriedData();
-            var user = (JsonObject)State.User.DeepClone();
             var events = new JsonArray();
             foreach (var source in mEventSources)
                 foreach (var e in source())
                     events.Add(e == null ? null : e.DeepClone());
+            // The record after the events, which may change it (a level reached).
+            var user = (JsonObject)State.User.DeepClone();
             user["events"] = events;
             return Ok(user);
         }

@@ -375,12 +375,12 @@ namespace GameServer
             return new JsonArray(rewards.Select(r => (JsonNode)new JsonObject { ["class"] = "TopReward", ["data"] = r.DeepClone() }).ToArray());
         }
 
-        /// <summary>Every won place waiting pays its reward, once.</summary>
+        /// <summary>Every won place (place 1 or more) waiting pays its reward, once.</summary>
         public JsonObject topsReceiveReward(Call c)
         {
             var rewards = State.Data["topRewards"] as JsonArray;
             if (rewards == null || rewards.Count == 0) return Error(400, "no top reward");
-            foreach (var r in rewards)
+            foreach (var r in rewards.Where(r => ProgressInt(r["place"]) > 0))
                 foreach (var kv in (JsonObject)r["reward"])
                     ProgressCredit(kv.Key, ProgressInt(kv.Value));
             State.Data.Remove("topRewards");

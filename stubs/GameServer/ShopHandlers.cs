@@ -110,8 +110,8 @@ namespace GameServer
                 look.RemoveAll(w => Conflicts(ShopItem(w), item));
                 look.Add(id);
             }
-            var skills = (State.User["skills"] as JsonArray ?? new JsonArray()).Select(n => int.Parse(n.ToString())).ToArray();
-            var add = (State.User["skillsAdd"] as JsonArray ?? new JsonArray()).Select(n => int.Parse(n.ToString())).ToArray();
+            var skills = (State.User["skills"] as JsonArray ?? new JsonArray()).Select(IntOf).ToArray();
+            var add = (State.User["skillsAdd"] as JsonArray ?? new JsonArray()).Select(IntOf).ToArray();
             var newSkills = new JsonArray();
             for (int k = 0; k < skills.Length; k++)
                 newSkills.Add(skills[k] + (k < add.Length ? add[k] : 0) + Bonus(look, "skill" + (k + 1) + "Bonus") - Bonus(worn, "skill" + (k + 1) + "Bonus"));

@@ -35,6 +35,9 @@ namespace GameServer
             public int RewardExp;
         }
 
+        // The client's codes (RequestErrorHandler): energy short, no show running.
+        private const int ErrNoEnergy = 104, ErrShowNotFound = 701;
+
         private readonly List<ShowOffer> mShowOffers = new List<ShowOffer>();
         private ShowGame mShow;
 
@@ -76,7 +79,7 @@ namespace GameServer
             if (type < 1 || offer == null) return Error(ErrNotFound, "no such target");
             if (IntOf(State.User["level"]) < ShowParam("showLevelsByType", type)) return Error(ErrRefused, "level too low");
             int cost = ShowParam("showEnergyCost", type), energy = Energy();
-            if (energy < cost) return Error(ErrRefused, "not enough energy");
+            if (energy < cost) return Error(ErrNoEnergy, "not enough energy");
             SetEnergy(energy - cost, (long)State.Data["energyTime"], EnergyPeriod);
 
             bool male = (string)State.User["sex"] == "m";
@@ -109,7 +112,7 @@ namespace GameServer
         /// <summary>The user's turn: a skill id, or in the quiz "-" and the chosen phrase; the rivals answer.</summary>
         public JsonObject getShowTurn(Call c)
         {
-            if (mShow == null || mShow.Finished) return Error(ErrRefused, "no active show");
+            if (mShow == null || mShow.Finished) return Error(ErrShowNotFound, "no active show");
             string value = c.Value;
             var actions = new JsonArray();
             if (mShow.Type == 5)
@@ -132,7 +135,7 @@ namespace GameServer
         /// <summary>A cheat (super action) used by the user, bought first when "buy" is 1; each cheat once a show.</summary>
         public JsonObject superAction(Call c)
         {
-            if (mShow == null || mShow.Finished) return Error(ErrRefused, "no active show");
+            if (mShow == null || mShow.Finished) return Error(ErrShowNotFound, "no active show");
             int id;
             int.TryParse(c.Arg("id"), out id);
             var cheat = ShopItems().FirstOrDefault(i => IntOf(i["id"]) == id && (string)i["type"] == "super_actions");
@@ -218,7 +221,7 @@ namespace GameServer
         /// <summary>The rest of the show is played out at once (each player plays its best skill); it costs nothing.</summary>
         public JsonObject speedUpShow(Call c)
         {
-            if (mShow == null || mShow.Finished) return Error(ErrRefused, "no active show");
+            if (mShow == null || mShow.Finished) return Error(ErrShowNotFound, "no active show");
             var actions = new JsonArray();
             while (!mShow.Finished)
             {
@@ -236,10 +239,11 @@ namespace GameServer
             return Ok(TurnBody(actions));
         }
 
-        /// <summary>Credits the finished show's reward once (doubled only where the client says an ad was watched and it was).</summary>
+        /// <summary>Credits the finished show's reward once: the reward the server counted, not the one the client names
+        /// (the client doubles it after an ad, and no ad network has an ad here).</summary>
         public JsonObject receiveShowBonus(Call c)
         {
-            if (mShow == null || !mShow.Finished || mShow.Rewarded) return Error(ErrRefused, "no show reward");
+            if (mShow == null || !mShow.Finished || mShow.Rewarded) return Error(ErrShowNotFound, "no show reward");
             mShow.Rewarded = true;
             State.Silver += mShow.RewardSilver;
             State.User["exp"] = IntOf(State.User["exp"]) + mShow.RewardExp;
@@ -248,31 +252,33 @@ namespace GameServer
             return CurrentUser();
         }
 
-        /// <summary>The show room's sets of the user's sex tried on: appearance, skills, energy and price with the set.</summary>
+        /// <summary>The show room's sets of the user's sex tried on: each set's items take the place of the worn items of
+        /// their types; the skills, energy and price with the set.</summary>
         public JsonObject setsTry(Call c)
         {
             bool male = (string)State.User["sex"] == "m";
+            var shop = ShopItems();
             var body = new JsonObject();
-            var skills = Skills(State.User);
-            foreach (var set in ShopItems().Where(i => IntOf(i["set"]) > 0 && ((string)i["sex"] == "m") == male).GroupBy(i => IntOf(i["set"])))
+            foreach (var set in shop.Where(i => IntOf(i["set"]) > 0 && ((string)i["sex"] == "m") == male).GroupBy(i => IntOf(i["set"])))
             {
-                var appearance = new JsonArray();
-                foreach (var id in (State.User["appearance"] as JsonArray ?? new JsonArray())) appearance.Add(id.DeepClone());
-                int[] add = new int[3];
-                int energy = 0, silver = 0, gold = 0;
-                foreach (var item in set)
+                var types = set.Select(i => (string)i["type"]).ToList();
+                var worn = (State.User["appearance"] as JsonArray ?? new JsonArray()).Select(IntOf)
+                    .Select(id => shop.FirstOrDefault(i => IntOf(i["id"]) == id) ?? new JsonObject { ["id"] = id }).ToList();
+                var taken = worn.Where(i => types.Contains((string)i["type"])).ToList();
+                var skills = Skills(State.User);
+                int energy = IntOf(State.User["maxEnergy"]), silver = 0, gold = 0;
+                foreach (var item in set.Concat(taken))
                 {
-                    appearance.Add(IntOf(item["id"]));
-                    for (int k = 0; k < 3; k++) add[k] += IntOf(item["skill" + (k + 1) + "Bonus"]);
-                    energy += IntOf(item["energyBonus"]);
-                    silver += IntOf(item["priceIngame"]);
-                    gold += IntOf(item["priceReal"]);
+                    int sign = taken.Contains(item) ? -1 : 1;
+                    for (int k = 0; k < 3; k++) skills[k] = IntOf(skills[k]) + sign * IntOf(item["skill" + (k + 1) + "Bonus"]);
+                    energy += sign * IntOf(item["energyBonus"]);
+                    if (sign > 0) { silver += IntOf(item["priceIngame"]); gold += IntOf(item["priceReal"]); }
                 }
                 body[set.Key.ToString()] = new JsonObject
                 {
-                    ["new_appearance"] = appearance,
-                    ["new_skills"] = new JsonArray(Enumerable.Range(0, 3).Select(k => (JsonNode)(IntOf(skills[k]) + add[k])).ToArray()),
-                    ["new_maxEnergy"] = IntOf(State.User["maxEnergy"]) + energy,
+                    ["new_appearance"] = new JsonArray(worn.Except(taken).Concat(set).Select(i => (JsonNode)IntOf(i["id"])).ToArray()),
+                    ["new_skills"] = skills,
+                    ["new_maxEnergy"] = energy,
                     ["new_profitBonus"] = 100,
                     ["ingame_cost"] = silver,
                     ["outgame_cost"] = gold

@@ -16,6 +16,12 @@ namespace GameServer
             return (JsonObject)State.Data[key];
         }
 
+        private static long SocialLong(JsonNode node)
+        {
+            long value;
+            return node != null && long.TryParse(node.ToString(), out value) ? value : 0;
+        }
+
         /// <summary>The game records of the players the server knows (data social.players), by social id.</summary>
         private JsonNode SocialPlayer(string socialId)
         {
@@ -48,7 +54,7 @@ namespace GameServer
             if (!int.TryParse(c.Arg("skill"), out skill) || skill < 1 || skill > 3) return Error(400, "no such skill");
             var helped = SocialState("friendHelp");
             string key = friend["system_id"].ToString();
-            if (helped[key] != null && (long)helped[key]["day"] == PlayerState.Now / 86400) return Error(400, "already helped today");
+            if (helped[key] != null && SocialLong(helped[key]["day"]) == PlayerState.Now / 86400) return Error(400, "already helped today");
             helped[key] = new JsonObject { ["skill"] = skill, ["day"] = PlayerState.Now / 86400 };
             return CurrentUser();
         }
@@ -58,11 +64,11 @@ namespace GameServer
             var events = new JsonArray();
             long today = PlayerState.Now / 86400;
             foreach (var kv in SocialState("friendHelp"))
-                if ((long)kv.Value["day"] == today)
-                    events.Add(new JsonObject { ["class"] = "FriendHelp", ["data"] = new JsonObject { ["systemId"] = int.Parse(kv.Key), ["skill"] = (int)kv.Value["skill"] } });
+                if (SocialLong(kv.Value["day"]) == today)
+                    events.Add(new JsonObject { ["class"] = "FriendHelp", ["data"] = new JsonObject { ["systemId"] = int.Parse(kv.Key), ["skill"] = SocialLong(kv.Value["skill"]) } });
             // The rate-us question is asked while "rateUs.askAt" has come and the player has not answered for good.
             var rate = SocialState("rateUs");
-            if (rate["askAt"] != null && (string)rate["status"] != "rate" && (string)rate["status"] != "dontShow" && (long)rate["askAt"] <= PlayerState.Now)
+            if (rate["askAt"] != null && (string)rate["status"] != "rate" && (string)rate["status"] != "dontShow" && SocialLong(rate["askAt"]) <= PlayerState.Now)
                 events.Add(new JsonObject { ["class"] = "RateUs", ["data"] = new JsonObject() });
             return events;
         }
@@ -89,7 +95,7 @@ namespace GameServer
             string id = c.Value != "" ? c.Value : c.Arg("id");
             if (SocialPlayer(id) == null) return Error(404, "not a player");
             var reminded = SocialState("reminders");
-            if (reminded[id] != null && (long)reminded[id] == PlayerState.Now / 86400) return Error(400, "already reminded today");
+            if (reminded[id] != null && SocialLong(reminded[id]) == PlayerState.Now / 86400) return Error(400, "already reminded today");
             reminded[id] = PlayerState.Now / 86400;
             return Ok();
         }
@@ -132,7 +138,7 @@ namespace GameServer
         public JsonObject videoAdShowing(Call c)
         {
             var slot = SocialAds()[c.Arg("name")];
-            if (slot == null || (string)slot["status"] != "available" || (int)slot["limit"] <= 0) return Error(400, "no ad slot");
+            if (slot == null || (string)slot["status"] != "available" || SocialLong(slot["limit"]) <= 0) return Error(400, "no ad slot");
             slot["status"] = "showing";
             return Ok();
         }
@@ -142,7 +148,7 @@ namespace GameServer
         {
             var slot = SocialAds()[c.Arg("name")];
             if (slot == null || (string)slot["status"] != "showing") return Error(400, "no ad showing");
-            int limit = (int)slot["limit"] - 1;
+            long limit = SocialLong(slot["limit"]) - 1;
             slot["limit"] = limit;
             slot["status"] = limit > 0 ? "available" : "unavailable";
             return Ok();
@@ -153,7 +159,7 @@ namespace GameServer
         {
             foreach (var kv in SocialAds())
                 if ((string)kv.Value["status"] == "showing")
-                    kv.Value["status"] = (int)kv.Value["limit"] > 0 ? "available" : "unavailable";
+                    kv.Value["status"] = SocialLong(kv.Value["limit"]) > 0 ? "available" : "unavailable";
             return Ok();
         }
 

@@ -40,9 +40,11 @@ namespace Game.Tests
             EngineLoop.Step();
         }
 
+        /// <summary>The player logged in with 2 of 10 energy and what the seed adds.</summary>
         static TestEnv LoggedIn(Action<GameServer.PlayerState> seed = null)
         {
             var env = new TestEnv(createdPlayer: true);
+            env.Server.State.User["energy"] = new JsonObject { ["energy"] = 2, ["nextAfter"] = 30 };
             if (seed != null) seed(env.Server.State);
             // The game's data as a restart leaves it (User.Reset), then the login's answers.
             Player.Reset();
@@ -121,6 +123,7 @@ namespace Game.Tests
             {
                 // The top panel's energy button leads here: the shop opens on the tab the shortcut names.
                 Program.RegisterScenes();
+                Singleton<SceneTeleporter>.instance.Clear();
                 Singleton<SceneTeleporter>.instance.GoByShortcut("BuffShop/energy");
                 Assert.True(EngineLoop.RunUntil(() => !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f));
                 var packs = Make<PackBuffTab>("packs");
@@ -290,6 +293,10 @@ namespace Game.Tests
                     slot.OnBuyClick();
                     Assert.True(EngineLoop.RunUntil(() => failed == 1, 5f));
                     EngineLoop.Step();
+                    var result = (PurchaseResultWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.PurchaseResultWindow);
+                    Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.PurchaseResultWindow));
+                    Assert.False(result.success);
+                    Assert.Null(result.boughtResources);
                     Assert.Equal(0, paid);
                     Assert.Equal(gold, Player.gold);
                     Assert.Equal(gold, env.Server.State.Gold);

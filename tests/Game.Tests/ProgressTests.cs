@@ -86,6 +86,23 @@ namespace Game.Tests
             return go;
         }
 
+        /// <summary>Gives each named field of the component a child of its type (an object, a transform or a component).</summary>
+        static T Wire<T>(T c, params string[] fields) where T : Component
+        {
+            foreach (string name in fields)
+            {
+                FieldInfo f = c.GetType().GetField(name);
+                GameObject child = Child(c.gameObject, name);
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? (object)child.transform : child.AddComponent(f.FieldType));
+            }
+            return c;
+        }
+
+        static int Gain(UserResource prize, UserResource.EType type)
+        {
+            return prize.type == type ? int.Parse(prize.value) : 0;
+        }
+
         static T Opened<T>(BaseWindow.EType type) where T : BaseWindow
         {
             Assert.True(Singleton<WinManager>.instance.IsWindowOpened(type), type + " is not open");
@@ -95,49 +112,39 @@ namespace Game.Tests
         /// <summary>The achievements window prefab: the player's container with its slot prefab (icon, stars, sections).</summary>
         static void AchievementsWindowPrefab()
         {
-            var go = Prefab("Achievements");
-            var window = go.AddComponent<AchievementsWindow>();
-            window.scrollView = go.AddComponent<UIScrollView>();
-            window.userSlotContainer = Add<AchievementsUserContainer>(go, "User");
+            var window = Wire(Prefab("Achievements").AddComponent<AchievementsWindow>(), "scrollView", "userSlotContainer", "friendSlotContainer");
             window.userSlotContainer.grid = window.userSlotContainer.gameObject.AddComponent<UIGrid>();
-            window.friendSlotContainer = Add<AchievementsContainer>(go, "Friend");
-            window.friendSlotContainer.grid = window.friendSlotContainer.gameObject.AddComponent<UIGrid>();
-
-            var slotGo = Prefab("Slot");
-            var slot = slotGo.AddComponent<AchievementUserSlot>();
-            slot.nameLabel = Add<UILabel>(slotGo, "Name");
-            slot.descriptionLabel = Add<UILabel>(slotGo, "Description");
-            slot.iconContainer = Child(slotGo, "Icon");
-            slot.back = Add<UISprite>(slotGo, "Back");
-            slot.progressSection = Child(slotGo, "Progress");
-            slot.rewardSection = Child(slotGo, "Reward");
-            slot.rewardButton = Child(slotGo, "RewardButton").transform;
-            slot.finishedSection = Child(slotGo, "Finished");
-            slot.progressLabel = Add<UILabel>(slotGo, "ProgressLabel");
-            slot.ProgressBar = Add<UISlider>(slotGo, "Bar");
-            slot.rewardElement = Child(slotGo, "RewardElement");
-            slot.rewardAmmoLabel = Add<UILabel>(slotGo, "Ammo");
-            slot.rewardIcon = Add<UISprite>(slotGo, "RewardIcon");
-            slot.animator = slotGo.AddComponent<Animator>();
-            slot.shineSprite = Child(slotGo, "Shine");
-            slot.timer = Add<BaseTimerView>(slotGo, "Timer");
+            var slot = Wire(Prefab("Slot").AddComponent<AchievementUserSlot>(), "nameLabel", "descriptionLabel", "iconContainer", "back",
+                "progressSection", "rewardSection", "rewardButton", "finishedSection", "progressLabel", "ProgressBar", "rewardElement",
+                "rewardAmmoLabel", "rewardIcon", "animator", "shineSprite", "timer", "fxManager");
             slot.timer.timerLabel = slot.timer.gameObject.AddComponent<UILabel>();
             slot.timer.gameObject.SetActive(false);
-            slot.fxManager = slotGo.AddComponent<AchievementUserSlotFXManager>();
-            slot.fxManager.passiveFxRoot = Child(slotGo, "Fx");
-            slot.fxManager.passiveFxPrefab = Prefab("PassiveFx");
-
-            var icon = Prefab("AchievementIcon").AddComponent<AchievementIconView>();
-            icon.iconSprite = Add<tk2dSprite>(icon.gameObject, "Sprite");
-            icon.starsContainer = Add<UIGrid>(icon.gameObject, "Stars");
-            icon.starPrefab = Prefab("Star").AddComponent<AchievementStar>();
-            icon.starPrefab.fxAnimation = icon.starPrefab.gameObject.AddComponent<Animation>();
-            icon.starPrefab.fxRoot = Child(icon.starPrefab.gameObject, "Root");
-            icon.starPrefab.fxPrefab = Prefab("StarFx");
-            slot.iconPrefab = icon;
+            Wire(slot.fxManager, "passiveFxRoot", "passiveFxPrefab");
+            slot.iconPrefab = Wire(Prefab("AchievementIcon").AddComponent<AchievementIconView>(), "iconSprite", "starsContainer");
+            slot.iconPrefab.starPrefab = Wire(Prefab("Star").AddComponent<AchievementStar>(), "fxAnimation", "fxRoot", "fxPrefab");
             window.userSlotContainer.prefab = slot;
-            window.friendSlotContainer.prefab = slot;
             Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.Achievements, window);
+        }
+
+        /// <summary>The achievements from the server in the player's achievements window: its slots in order.</summary>
+        static AchievementUserSlot[] OpenAchievements()
+        {
+            Send(RequestBehaviour.Requests.getAchivements);
+            bool icons = false;
+            CollectionManager.Init(() => icons = true);
+            Assert.True(EngineLoop.RunUntil(() => icons, 10f));
+            AchievementsWindowPrefab();
+            Singleton<WinManager>.instance.ShowWindow(new AchievementsInfo(Me.playerData, true));
+            EngineLoop.RunUntil(() => false, 2f);
+            var window = Opened<AchievementsWindow>(BaseWindow.EType.Achievements);
+            return window.userSlotContainer.grid.GetComponentsInChildren<AchievementUserSlot>();
+        }
+
+        static void Click(System.Action click)
+        {
+            click();
+            EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
+            EngineLoop.Step();
         }
 
         [Fact]
@@ -145,15 +152,7 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.getAchivements);
-                bool icons = false;
-                CollectionManager.Init(() => icons = true);
-                Assert.True(EngineLoop.RunUntil(() => icons, 10f));
-                AchievementsWindowPrefab();
-                Singleton<WinManager>.instance.ShowWindow(new AchievementsInfo(Me.playerData, true));
-                EngineLoop.RunUntil(() => false, 2f);
-                var window = Opened<AchievementsWindow>(BaseWindow.EType.Achievements);
-                var slots = window.userSlotContainer.grid.GetComponentsInChildren<AchievementUserSlot>();
+                AchievementUserSlot[] slots = OpenAchievements();
                 // The hidden achievement is not listed; the one with a reward waiting comes first.
                 Assert.Equal(new[] { "Stylist", "Showwoman" }, slots.Select(s => s.nameLabel.text));
                 Assert.True(slots[0].rewardSection.activeSelf);
@@ -164,12 +163,8 @@ namespace Game.Tests
                 Assert.Equal(1, stars());
 
                 int silver = env.Server.State.Silver;
-                slots[0].GetReward();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                EngineLoop.Step();
-                slots[0].GetReward();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                EngineLoop.Step();
+                Click(slots[0].GetReward);
+                Click(slots[0].GetReward);
                 Assert.Single(env.Server.Game.Received, "receiveAchievementBonus");
                 Assert.Equal(silver + 200, env.Server.State.Silver);
                 Assert.Equal(silver + 200, Me.coin);
@@ -177,20 +172,6 @@ namespace Game.Tests
                 Assert.Equal("35/60", slots[0].progressLabel.text);
                 Assert.Equal(2, stars());
             }
-        }
-
-        static DailyBonusSlot DaySlot()
-        {
-            var go = new GameObject("Day");
-            var slot = go.AddComponent<DailyBonusSlot>();
-            slot.backSprite = Add<UISprite>(go, "Back");
-            slot.arrowSprite = Add<UISprite>(go, "Arrow");
-            slot.dayLanguagelabel = Add<UILabel>(go, "Day");
-            slot.ticketsLabel = Add<UILabel>(go, "Tickets");
-            slot.goldLabel = Add<UILabel>(go, "Gold");
-            slot.sunLight = Child(go, "Sun");
-            slot.doneCheck = Child(go, "Done");
-            return slot;
         }
 
         [Fact]
@@ -202,7 +183,7 @@ namespace Game.Tests
                 DailyBonus bonus = Singleton<DailyBonus>.instance;
                 Assert.Equal(0, bonus.days);
                 Assert.True(bonus.isCompleted);
-                DailyBonusSlot slot = DaySlot();
+                var slot = Wire(new GameObject("Day").AddComponent<DailyBonusSlot>(), "backSprite", "arrowSprite", "dayLanguagelabel", "ticketsLabel", "goldLabel", "sunLight", "doneCheck");
                 slot.UpdateView(bonus.days, true, false);
                 Assert.Equal("+5", slot.ticketsLabel.text);
 
@@ -234,26 +215,16 @@ namespace Game.Tests
             var sectors = go.AddComponent<WheelSectors>();
             sectors.SectorNum = 8;
             for (int i = 0; i < 8; i++)
-            {
-                var slot = Add<WheelOfFortuneSlot>(go, "Sector" + i);
-                slot.icon = Add<UISprite>(slot.gameObject, "Icon");
-                slot.ammoLabel = Add<UILabel>(slot.gameObject, "Ammo");
-                slot.iconHolder = Child(slot.gameObject, "Holder");
-                slot.jackpotIconPrefab = Prefab("Jackpot").AddComponent<tk2dSprite>();
-                slot.spinTicketsIconPrefab = Prefab("Spins").AddComponent<tk2dSprite>();
-            }
+                Wire(Add<WheelOfFortuneSlot>(go, "Sector" + i), "icon", "ammoLabel", "iconHolder", "jackpotIconPrefab", "spinTicketsIconPrefab");
             sectors.slotFxManager = new GameObject("Fx").AddComponent<WOFSlotFXManager>();
             rotation = go.AddComponent<WheelRotation>();
-            rotation.AccelerationTime = 0.5f;
-            rotation.RotationTime = 0.5f;
-            rotation.StopTime = 0.5f;
+            rotation.AccelerationTime = rotation.RotationTime = rotation.StopTime = 0.5f;
             rotation.RotationSpeed = 360f;
-            var pawlGo = Prefab("Pawl");
-            pawl = pawlGo.AddComponent<WheelPawl>();
+            pawl = Prefab("Pawl").AddComponent<WheelPawl>();
             pawl.Sectors = sectors;
             pawl.Start = new WheelPawl.RotationPoint { WheelAngle = 0f, StickerAngle = 0f };
             pawl.End = new WheelPawl.RotationPoint { WheelAngle = 20f, StickerAngle = 30f };
-            pawlGo.SetActive(true);
+            pawl.gameObject.SetActive(true);
             return sectors;
         }
 
@@ -292,34 +263,22 @@ namespace Game.Tests
 
                 // The sector's prize is credited (a jackpot as gold), and the spin is used.
                 UserResource prize = Singleton<WheelData>.instance.GetSlotData(win).value.ConvertIntoPrize();
-                int value = int.Parse(prize.value);
-                Assert.Equal(silver + (prize.type == UserResource.EType.Silver ? value : 0), Me.coin);
-                Assert.Equal(gold + (prize.type == UserResource.EType.Gold ? value : 0), Me.gold);
-                Assert.Equal(tickets + (prize.type == UserResource.EType.Tickets ? value : 0), Me.tickets);
-                int spins = prize.type == UserResource.EType.WheelSpins ? value : 0;
+                gold += Gain(prize, UserResource.EType.Gold);
+                Assert.Equal(new[] { silver + Gain(prize, UserResource.EType.Silver), gold, tickets + Gain(prize, UserResource.EType.Tickets) }, new[] { Me.coin, Me.gold, Me.tickets });
+                int spins = Gain(prize, UserResource.EType.WheelSpins);
                 Assert.Equal(spins, Me.turnCountInWOF);
 
                 Send(RequestBehaviour.Requests.buyWheelSpins, 3);
-                Assert.Equal(spins + 3, Me.turnCountInWOF);
-                Assert.Equal(env.Server.State.Gold, Me.gold);
-                Assert.Equal(gold + (prize.type == UserResource.EType.Gold ? value : 0) - 6, Me.gold);
+                Assert.Equal(new[] { spins + 3, gold - 6 }, new[] { Me.turnCountInWOF, Me.gold });
             }
         }
 
         /// <summary>The office scene: one job slot per job with its start and take-the-pay buttons.</summary>
         static OfficeSceneLogic OfficeScene()
         {
-            var go = new GameObject("Office");
-            go.SetActive(false);
+            var go = Prefab("Office");
             var office = go.AddComponent<OfficeSceneLogic>();
-            office.slots = new JobSlot[3];
-            for (int i = 0; i < 3; i++)
-            {
-                var slot = Add<JobSlot>(go, "Job" + i);
-                slot.startWorkButton = Add<UIButton>(slot.gameObject, "Start");
-                slot.takeMoneyButton = Child(slot.gameObject, "Take");
-                office.slots[i] = slot;
-            }
+            office.slots = Enumerable.Range(0, 3).Select(i => Wire(Add<JobSlot>(go, "Job" + i), "startWorkButton", "takeMoneyButton")).ToArray();
             go.SetActive(true);
             EngineLoop.Step();
             return office;
@@ -375,27 +334,12 @@ namespace Game.Tests
 
         static void AwardWindowPrefab()
         {
-            var go = Prefab("TopAward");
-            var window = go.AddComponent<TIAwardWindow>();
-            window.iconRoot = Child(go, "IconRoot");
-            window.iconPrefab = Prefab("Icon");
-            window.title = Add<UILabel>(go, "Title");
-            window.challengeName = Add<UILabel>(go, "Challenge");
-            window.placeValueLabels = new[] { Add<UILabel>(go, "Place") };
-            window.placeValueTables = new[] { Add<UITable>(go, "PlaceTable") };
-            window.buttonLabel = Add<UILabel>(go, "Button");
-            window.rewardRoot = Child(go, "Rewards");
-            var reward = Prefab("RewardPanel");
-            window.rewardPrefab = reward.AddComponent<RewardPanel>();
-            var rewardSlot = Prefab("RewardSlot").AddComponent<QuestRewardSlot>();
-            rewardSlot.ammoLabel = Add<UILabel>(rewardSlot.gameObject, "Ammo");
-            rewardSlot.iconSprite = Add<UISprite>(rewardSlot.gameObject, "Icon");
-            rewardSlot.iconHolder = Child(rewardSlot.gameObject, "Holder");
-            rewardSlot.separatorSprite = Child(rewardSlot.gameObject, "Separator");
-            window.rewardPrefab.slotPrefab = rewardSlot;
-            window.hasRewardView = Child(go, "HasReward");
-            window.noRewardView = Child(go, "NoReward");
-            window.locObject = go.AddComponent<LocalizationObject>();
+            var window = Wire(Prefab("TopAward").AddComponent<TIAwardWindow>(), "iconRoot", "iconPrefab", "title", "challengeName",
+                "buttonLabel", "rewardRoot", "rewardPrefab", "hasRewardView", "noRewardView", "locObject");
+            window.placeValueLabels = new[] { Add<UILabel>(window.gameObject, "Place") };
+            window.placeValueTables = new[] { Add<UITable>(window.gameObject, "PlaceTable") };
+            window.rewardPrefab.gameObject.SetActive(false);
+            window.rewardPrefab.slotPrefab = Wire(Prefab("RewardSlot").AddComponent<QuestRewardSlot>(), "ammoLabel", "iconSprite", "iconHolder", "separatorSprite");
             Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.TopAwardWindow, window);
         }
 
@@ -426,10 +370,7 @@ namespace Game.Tests
                 Assert.Equal(30, challenge.secondCategory.user.rewardValue);
 
                 // The challenge's timer counts its time left.
-                var timerGo = new GameObject("Timer");
-                var timer = timerGo.AddComponent<TIChallengeTimer>();
-                timer.timerView = Child(timerGo, "View");
-                timer.timerLabel = Add<UILabel>(timerGo, "Label");
+                var timer = Wire(new GameObject("Timer").AddComponent<TIChallengeTimer>(), "timerView", "timerLabel");
                 var desc = (TLChallengeCategoryDesc)challenge.desc;
                 timer.SetData(desc, new TGCategoryPresenter());
                 Assert.True(timer.timerView.activeSelf);
@@ -456,7 +397,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AchievementRewardsAreTakenOneLevelPerCallInOrderAndTheServerPaysEachOnce()
+        public void AchievementRewardsAreTakenOneLevelPerClickInOrderAndTheServerPaysEachOnce()
         {
             using (var env = LoggedIn())
             {
@@ -464,24 +405,25 @@ namespace Game.Tests
                 entry["progress"] = 70;
                 entry["level"] = 3;
                 Send(RequestBehaviour.Requests.getCurrentUser);
-                AchievementsProgress progress = Me.playerData.achievements;
-                Assert.Equal(2, progress.GetActiveReward(1));
+                AchievementUserSlot slot = OpenAchievements()[0];
                 int silver = env.Server.State.Silver, gold = env.Server.State.Gold;
+                Assert.Equal("200", slot.rewardAmmoLabel.text);
 
-                Assert.True(progress.RewardReceived(1));
-                Assert.Equal(3, progress.GetActiveReward(1));
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                Assert.True(progress.RewardReceived(1));
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                EngineLoop.Step();
-                Assert.False(progress.HasReward(1));
-                Assert.False(progress.RewardReceived(1));
+                // Two levels wait: each click takes the oldest one.
+                Click(slot.GetReward);
+                Assert.Equal(new[] { silver + 200, gold }, new[] { Me.coin, Me.gold });
+                Assert.True(slot.rewardSection.activeSelf);
+                Assert.Equal("5", slot.rewardAmmoLabel.text);
+                Assert.Equal("coin_gold_phone", slot.rewardIcon.spriteName);
+                Click(slot.GetReward);
+                Click(slot.GetReward);
                 Assert.Equal(new[] { silver + 200, gold + 5 }, new[] { Me.coin, Me.gold });
+                Assert.Equal(2, env.Server.Game.Received.Count(r => r == "receiveAchievementBonus"));
+                Assert.Equal("70/100", slot.progressLabel.text);
 
                 // A repeated request is refused and pays nothing.
                 Send(RequestBehaviour.Requests.receiveAchievementBonus, 1);
                 Assert.Equal(new[] { silver + 200, gold + 5 }, new[] { env.Server.State.Silver, env.Server.State.Gold });
-                Assert.Equal(3, progress.GetAchievementLevel(1));
             }
         }
 
@@ -510,9 +452,7 @@ namespace Game.Tests
                 int coin = Me.coin, tickets = Me.tickets;
                 Send(RequestBehaviour.Requests.receiveDailyBonusWheel);
                 Send(RequestBehaviour.Requests.receiveDailyBonusWheel);
-                int value = int.Parse(prize.value);
-                Assert.Equal(coin + (prize.type == UserResource.EType.Silver ? value : 0), Me.coin);
-                Assert.Equal(tickets + (prize.type == UserResource.EType.Tickets ? value : 0), Me.tickets);
+                Assert.Equal(new[] { coin + Gain(prize, UserResource.EType.Silver), tickets + Gain(prize, UserResource.EType.Tickets) }, new[] { Me.coin, Me.tickets });
                 Assert.Null(env.Server.State.Data["dailyWheel"]);
             }
         }
@@ -571,14 +511,11 @@ namespace Game.Tests
                 award.OnCollectButtonClick();
                 EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
                 Assert.Null(env.Server.State.Data["topRewards"]);
+                int gold = env.Server.State.Gold;
                 Send(RequestBehaviour.Requests.topsReceiveReward);
-                Assert.Single(env.Server.Game.Received, "topsReceiveReward");
+                Assert.Equal(gold, env.Server.State.Gold);
 
-                var timerGo = new GameObject("Timer");
-                var timer = timerGo.AddComponent<TIChallengeTimer>();
-                timer.timerView = Child(timerGo, "View");
-                timer.noTimerView = Child(timerGo, "NoTimer");
-                timer.timerLabel = Add<UILabel>(timerGo, "Label");
+                var timer = Wire(new GameObject("Timer").AddComponent<TIChallengeTimer>(), "timerView", "noTimerView", "timerLabel");
                 var ended = new TLChallengeCategoryDesc();
                 timer.SetData(ended, new TGCategoryPresenter());
                 Assert.False(timer.timerView.activeSelf);
@@ -586,22 +523,12 @@ namespace Game.Tests
             }
         }
 
-        static void NewsWindowPrefab()
-        {
-            var go = Prefab("News");
-            var window = go.AddComponent<NewsWindow>();
-            window.titleLabel = Add<UILabel>(go, "Title");
-            window.descriptionLabel = Add<UILabel>(go, "Text");
-            window.pageLabel = Add<UILabel>(go, "Page");
-            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.NewsWindow, window);
-        }
-
         [Fact]
-        public void ServerNewsShowOnceAndAViralPostGoesThroughViralsInfo()
+        public void ServerNewsShowOnceAViralPostGoesThroughViralsInfoAndAFriendsLevelUpPaysOnce()
         {
             using (var env = LoggedIn(level: 3))
             {
-                NewsWindowPrefab();
+                Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.NewsWindow, Wire(Prefab("News").AddComponent<NewsWindow>(), "titleLabel", "descriptionLabel", "pageLabel"));
                 Send(RequestBehaviour.Requests.getNews);
                 EngineLoop.Step();
                 var news = Opened<NewsWindow>(BaseWindow.EType.NewsWindow);
@@ -615,15 +542,24 @@ namespace Game.Tests
                 EngineLoop.Step();
                 Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NewsWindow));
 
-                // The viral's post comes from the server and goes to the player's network (the
-                // anonymous one can't post); the queue then takes the next.
+                // The viral's post comes from the server and goes to the player's network (the anonymous
+                // one can't post); the queue then takes the next, which the server doesn't know.
                 Singleton<Social.SNManager>.instance.InitNetwork(false);
                 var posted = new System.Collections.Generic.List<bool>();
                 Singleton<ViralsInfo>.instance.SendViral(ViralsInfo.E_Viral_Type.new_level, ViralsInfo.E_Viral_Post_Type.PostImageDialog, posted.Add, false);
-                Singleton<ViralsInfo>.instance.SendViral(ViralsInfo.E_Viral_Type.win_show, ViralsInfo.E_Viral_Post_Type.PostImageDialog, posted.Add, false);
+                Singleton<ViralsInfo>.instance.SendViral(ViralsInfo.E_Viral_Type.achievement, ViralsInfo.E_Viral_Post_Type.PostImageDialog, posted.Add, false);
                 Assert.True(EngineLoop.RunUntil(() => posted.Count == 2, 10f));
                 Assert.Equal(new[] { false, false }, posted);
                 Assert.Equal(2, env.Server.Game.Received.Count(r => r == "getViral"));
+
+                // A friend's level-up pays its bonus once.
+                ((JsonArray)env.Server.State.Data["social"]["friends"]["items"]).Add(new JsonObject { ["id"] = 3003, ["first_name"] = "Ola" });
+                int silver = Me.coin;
+                Send(RequestBehaviour.Requests.receiveFriendUpBonus, "3003");
+                Send(RequestBehaviour.Requests.receiveFriendUpBonus, "3003");
+                Send(RequestBehaviour.Requests.receiveFriendUpBonus, "4004");
+                Assert.Equal(silver + 50, Me.coin);
+                Assert.Equal(silver + 50, env.Server.State.Silver);
             }
         }
     }

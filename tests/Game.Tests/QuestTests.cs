@@ -82,7 +82,7 @@ namespace Game.Tests
         }
 
         // Quest help data as QHManager.Load reads it: macros with arguments, scenarios by shortcut.
-        const string Help = @"{
+        const string HelpData = @"{
             'macros': {
                 'tap': { 'arguments': ['widget', 'pos=top'], 'commands': [ { 'type': 'widget_tap', 'widget': '[widget]', 'arrow': { 'pos': '[pos]' } } ] },
                 'nothing': { 'arguments': [], 'commands': [] } },
@@ -100,7 +100,7 @@ namespace Game.Tests
         static QuestHelp.QHManager Help(System.Action<bool> onFinish)
         {
             QuestHelp.QHManager qh = QuestHelp.QHManager.instance;
-            qh.Load(SimpleJSON.JSON.Parse(Help.Replace('\'', '"')));
+            qh.Load(SimpleJSON.JSON.Parse(HelpData.Replace('\'', '"')));
             qh.OnScenarioFinished += onFinish;
             return qh;
         }
@@ -118,6 +118,22 @@ namespace Game.Tests
             return panel;
         }
 
+        /// <summary>The office button's action.</summary>
+        static void GoToWork()
+        {
+            Singleton<SceneTeleporter>.instance.GoByShortcut("work");
+        }
+
+        /// <summary>Runs the body from the start scene (as after the game's restart), with the scenes the host makes and the office's content.</summary>
+        static void WithScenes(System.Action body)
+        {
+            Program.RegisterScenes();
+            Singleton<SceneTeleporter>.instance.Clear();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += OfficeContent;
+            try { body(); }
+            finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OfficeContent; }
+        }
+
         /// <summary>The office scene's content, made when the engine loads it: the scroller with the work building, and a work slot.</summary>
         static void OfficeContent(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
         {
@@ -125,9 +141,45 @@ namespace Game.Tests
             var city = new GameObject("OfficeView");
             var scroller = Child(city, "Scroller");
             scroller.tag = "CameraScroller";
-            scroller.AddComponent<CameraScroller>().movableCamera = Child(city, "Camera").AddComponent<MovingCamera>();
-            Child(scroller, "WorkBuilding").transform.localPosition = new Vector3(800, 0, 0);
+            var camera = Child(city, "Camera").AddComponent<MovingCamera>();
+            camera.borderPositions = new[] { -1000f, 2000f };
+            scroller.AddComponent<CameraScroller>().movableCamera = camera;
+            Child(scroller, "WorkBuilding").transform.localPosition = new Vector3(6, 0, 0);
             Widget("WorkSlot", 0, 0);
+        }
+
+        /// <summary>The tutorial's view as its prefab holds it: the guide camera, panel, arrow, message window and hole.</summary>
+        static tutorial.TutorialRoot TutorialView()
+        {
+            var go = new GameObject("TutorialRoot");
+            go.SetActive(false);
+            var root = go.AddComponent<tutorial.TutorialRoot>();
+            root.Root = go.AddComponent<NGUIUtilScalableUIRoot>();
+            var camera = Child(go, "Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>();
+            root.ViewCamera = camera.AddComponent<guidance.GuideCamera>();
+            root.Panel = Add<UIPanel>(go, "Panel");
+            root.EventHandler = go.AddComponent<guidance.GuideEventHandler>();
+            var arrow = new GameObject("Arrow");
+            arrow.SetActive(false);
+            root.ArrowPrefab = arrow.AddComponent<guidance.GuideArrow>();
+            root.ArrowPrefab.alphaTweener = arrow.AddComponent<TweenAlpha>();
+            var window = new GameObject("MessageWindow");
+            window.SetActive(false);
+            root.WindowPrefab = window.AddComponent<tutorial.TutorialMessageWindow>();
+            root.WindowPrefab.textLabel = Add<UILabel>(window, "Text");
+            root.WindowPrefab.nextButton = Child(window, "Next");
+            root.WindowPrefab.topAnchor = Child(go, "Top").transform;
+            root.WindowPrefab.topAnchor.localPosition = new Vector3(0, 250, 0);
+            var hole = new GameObject("Hole");
+            hole.SetActive(false);
+            root.HolePrefab = hole.AddComponent<tutorial.TutorialHole>();
+            var piece = new GameObject("Dim");
+            piece.SetActive(false);
+            root.HolePrefab.ViewPrefab = piece.AddComponent<tutorial.FillSlicedSprite>();
+            go.SetActive(true);
+            return root;
         }
 
         /// <summary>A quest window prefab (Resources/Windows/type): labels, task slots with skip buttons, a reward panel.</summary>
@@ -300,9 +352,7 @@ namespace Game.Tests
         {
             using (var env = new TestEnv(createdPlayer: true))
             {
-                Program.RegisterScenes();
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded += OfficeContent;
-                try
+                WithScenes(() =>
                 {
                     bool? ended = null;
                     QuestHelp.QHManager qh = Help(t => ended = t);
@@ -314,21 +364,119 @@ namespace Game.Tests
                     panel.TogglePanel();
                     Wait(0.5f);
                     Tap("OfficeButton");
-                    Singleton<SceneTeleporter>.instance.GoByShortcut("work");
+                    GoToWork();
                     Assert.True(EngineLoop.RunUntil(() => GameObject.Find("WorkSlot") != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 30f));
-                    // Scrolled to the work building, then waits on the work slot.
-                    Wait(2f);
+                    // Scrolls to the work building, then waits on the work slot.
+                    Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<MovingCamera>().transform.position.x == 6f, 10f));
+                    Wait(0.5f);
                     Assert.True(qh.inProgress);
-                    Assert.Equal(800f, Object.FindObjectOfType<MovingCamera>().transform.position.x, 0);
                     Tap("WorkSlot");
                     Assert.True(EngineLoop.RunUntil(() => ended != null, 5f));
                     Assert.False(ended.Value);
                     Assert.False(qh.inProgress);
-                }
-                finally
+                });
+            }
+        }
+        [Fact]
+        public void QuestHelpEndsWhenItsTargetIsMissingOrNoTapComes()
+        {
+            using (var env = new TestEnv(createdPlayer: true))
+            {
+                int ends = 0;
+                QuestHelp.QHManager qh = Help(t => ends++);
+                City();
+                // The missing widget fails its step: the scenario ends there, before the office button's step.
+                qh.RunShortcut(1, "lost");
+                EngineLoop.Step();
+                Assert.Equal(1, ends);
+                Assert.False(qh.inProgress);
+                Assert.Null(Object.FindObjectOfType<QuestHelp.QHView>());
+                // A step's time runs out (max_time 2 s).
+                qh.RunShortcut(1, "slow");
+                Wait(1.5f);
+                Assert.True(qh.inProgress);
+                Wait(1f);
+                Assert.Equal(2, ends);
+                // A press away from the pointed widget fails it at once.
+                qh.RunShortcut(1, "slow");
+                Wait(0.5f);
+                Tap("PanelButton");
+                Assert.Equal(3, ends);
+                Assert.False(qh.inProgress);
+            }
+        }
+
+        [Fact]
+        public void GuideScenarioPointsArrowsAtItsWidgetsAndStepsOn()
+        {
+            using (var env = new TestEnv(createdPlayer: true))
+            {
+                bool? ended = null;
+                QuestHelp.QHManager qh = Help(t => ended = t);
+                City();
+                qh.Load(SimpleJSON.JSON.Parse(@"{ ""scenarios"": { ""guide"": [
+                    { ""type"": ""widget_tap"", ""widget"": ""OfficeButton"", ""arrow"": { ""pos"": ""top"", ""shift"": 10 } },
+                    { ""type"": ""widget_tap"", ""widget"": ""PanelButton"", ""arrow"": { ""pos"": ""right"" } } ] } }"));
+                qh.RunShortcut(0, "guide");
+                Wait(0.5f);
+                guidance.GuideArrow arrow = Object.FindObjectOfType<guidance.GuideArrow>();
+                Assert.True(arrow.gameObject.activeInHierarchy);
+                // Above the office button (centre 200,100, half height 20) by the shift.
+                Assert.Equal(new Vector3(200, 130, 0), arrow.transform.localPosition);
+                Tap("OfficeButton");
+                Wait(0.5f);
+                // Right of the panel button (centre -500,-300, half width 50), turned to point left.
+                Assert.Equal(new Vector3(-450, -300, 0), arrow.transform.localPosition);
+                Assert.Equal(270f, arrow.transform.localRotation.eulerAngles.z, 1);
+                Tap("PanelButton");
+                Assert.True(EngineLoop.RunUntil(() => ended != null, 2f));
+                EngineLoop.Step();
+                Assert.Null(Object.FindObjectOfType<guidance.GuideArrow>());
+            }
+        }
+
+        [Fact]
+        public void TutorialRunsItsStepsWithHoleAndMessageAndReportsThem()
+        {
+            using (var env = new TestEnv(createdPlayer: true))
+            {
+                WithScenes(() =>
                 {
-                    UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OfficeContent;
-                }
+                    bool? ended = null;
+                    tutorial.TutorialRoot root = TutorialView();
+                    // The shop button in the game's UI, which the UI root scales as it scales the tutorial.
+                    Widget("ShopButton", 100, -100).transform.SetParent(root.transform, false);
+                    new tutorial.TutorialScenario(root, t => ended = t).StartScenario(SimpleJSON.JSON.Parse(@"[
+                        { ""type"": ""message"", ""step"": ""hello"", ""message"": { ""text"": ""TUT_HELLO"" } },
+                        { ""type"": ""widget_tap"", ""step"": ""open_shop"", ""widget"": ""ShopButton"", ""arrow"": { ""pos"": ""top"" },
+                          ""hole"": { ""expand"": 10 }, ""message"": { ""text"": ""TUT_TAP_SHOP"" } },
+                        { ""type"": ""wait_for_scene"", ""step"": ""at_work"", ""name"": ""OfficeScene"" } ]").AsArray);
+                    EngineLoop.Step();
+                    var window = root.GetComponentInChildren<tutorial.TutorialMessageWindow>();
+                    var hole = root.GetComponentInChildren<tutorial.TutorialHole>(true);
+                    Assert.Equal("TUT_HELLO", window.data.textKey);
+                    Assert.True(window.nextButton.activeSelf);
+                    Assert.False(hole.gameObject.activeSelf);
+
+                    window.OnNext();
+                    Wait(0.5f);
+                    // The widget step: the window moves up, has no next button, and the hole is cut around the button.
+                    Assert.Equal("TUT_TAP_SHOP", window.data.textKey);
+                    Assert.False(window.nextButton.activeSelf);
+                    Assert.Equal(root.WindowPrefab.topAnchor.position, window.transform.position);
+                    Assert.True(hole.gameObject.activeSelf);
+                    // The dimming covers twice the 960x640 root from its corner (-960, 640), less the button's
+                    // 100x40 box at (100, -100) grown by the expand.
+                    tutorial.FillSlicedSprite dim = Assert.Single(hole.GetComponentsInChildren<tutorial.FillSlicedSprite>());
+                    Assert.Equal(new Rect(1005, 715, 110, 50), dim.centerPos);
+                    Assert.Equal(1920 * 1280 - 110 * 50, dim.filledArea);
+                    Tap("ShopButton");
+                    GoToWork();
+                    Assert.True(EngineLoop.RunUntil(() => ended != null, 30f));
+                    Assert.False(ended.Value);
+                    EngineLoop.RunUntil(() => env.Server.State.User["tutorialSteps"] != null && env.Server.State.User["tutorialSteps"].AsArray().Count == 3, 5f);
+                    Assert.Equal("[\"hello\",\"open_shop\",\"at_work\"]", env.Server.State.User["tutorialSteps"].ToJsonString());
+                });
             }
         }
     }

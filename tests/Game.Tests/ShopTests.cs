@@ -57,9 +57,13 @@ namespace Game.Tests
             User.Reset();
             Send(RequestBehaviour.Requests.getCurrentUser);
             Send(RequestBehaviour.Requests.getShop, Shop.Instance.version);
+            Send(RequestBehaviour.Requests.getParameters);
             var data = new DataManager();
             data.Init(env.Server.State.GameServerUrl);
             Assert.True(EngineLoop.RunUntil(() => data.isInited && ShopXMLLoader.Instance.isLoaded, 10f), "configs not loaded");
+            // The shops are entered from the city.
+            Singleton<SceneTeleporter>.instance.GoByShortcut("City");
+            Assert.True(EngineLoop.RunUntil(InCity, 20f), "city not loaded");
             return env;
         }
 
@@ -81,6 +85,7 @@ namespace Game.Tests
         static P Open<P>(string shortcut) where P : ShopPresenter
         {
             sPresenter = typeof(P);
+            sShop = null;
             SceneManager.sceneLoaded -= OnShopScene;
             SceneManager.sceneLoaded += OnShopScene;
             Singleton<SceneTeleporter>.instance.GoByShortcut(shortcut);
@@ -173,6 +178,21 @@ namespace Game.Tests
             return slots;
         }
 
+        static bool InCity()
+        {
+            return Singleton<SceneTeleporter>.instance.IsCurrentScene("City") && !Singleton<SceneTeleporter>.instance.loadingInProgress;
+        }
+
+        /// <summary>The back press with tried items to pay for: the shop stays and its basket opens.</summary>
+        static ShopCloseWindow Leave(ShopPresenter shop)
+        {
+            shop.buttonsBehavier.WillPopCurrensScene();
+            Assert.False(shop.buttonsBehavier.ShouldPopCurrentScene());
+            EngineLoop.Step();
+            Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.ClothShopCloseWindow));
+            return shop.closeWindow;
+        }
+
         /// <summary>A tap on a tab icon.</summary>
         static void Tab(ShopPresenter shop, int index)
         {
@@ -220,7 +240,8 @@ namespace Game.Tests
                 Assert.True(shop.IsDisplayed(Cloth(7001)));
                 Assert.True(Drawn(shop, Cloth(7001)));
                 Assert.Equal(100, User.tryedItems.tryedCostSilver);
-                Assert.Equal(User.playerData.GetTotalSkill(2) + 2, User.tryedItems.tryedSkills[2] + User.playerData.GetTotalSkill(2));
+                // The skirt's style bonus shows as what trying it adds.
+                Assert.Equal(new[] { 0, 0, 2 }, User.tryedItems.tryedSkills);
 
                 shop.OnSlotButtonClick(SlotOf(shop, 7001));
                 Settle();
@@ -250,7 +271,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BasketBuysTriedItemsTogetherOrClearsThem()
+        public void BasketBuysTriedItemsTogetherOrClearsThemAndTheShopIsLeft()
         {
             using (var env = LoggedIn())
             {
@@ -260,30 +281,27 @@ namespace Game.Tests
                 shop.OnSlotClick(SlotOf(shop, 7003));
                 Settle();
                 Assert.Equal(270, User.tryedItems.tryedCostSilver);
-                // Leaving with tried items opens the basket with them.
-                shop.buttonsBehavier.WillPopCurrensScene();
-                Assert.False(shop.buttonsBehavier.ShouldPopCurrentScene());
-                EngineLoop.Step();
-                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.ClothShopCloseWindow));
-                Assert.Equal(2, Shown(shop.closeWindow.slotsContainer).Length);
-                Assert.Equal("270", shop.closeWindow.buyAllSilverLabel.text);
-
-                shop.closeWindow.BuyAll();
+                var window = Leave(shop);
+                Assert.Equal(2, Shown(window.slotsContainer).Length);
+                Assert.Equal("270", window.buyAllSilverLabel.text);
+                window.BuyAll();
+                Assert.True(EngineLoop.RunUntil(InCity, 20f), "not back in the city");
                 Settle();
                 Assert.Equal(730, env.Server.State.Silver);
                 Assert.Equal(730, User.coin);
                 Assert.Contains(7002, User.playerData.equipedItemsIds);
                 Assert.Contains(7003, User.playerData.equipedItemsIds);
-                Assert.Empty(shop.GetItemsToBuy(true));
 
-                // Tried again and cleared: nothing bought, the look is the worn one.
-                Tab(shop, 0);
+                // Tried again and not bought: the tried items are cleared.
+                shop = Open<ShopPresenter>("shop/bottom");
                 shop.OnSlotClick(SlotOf(shop, 7001));
                 Settle();
-                shop.ClearTriedItems();
+                Leave(shop).DontBuy();
+                Assert.True(EngineLoop.RunUntil(InCity, 20f), "not back in the city");
                 Settle();
-                Assert.False(shop.IsDisplayed(Cloth(7001)));
                 Assert.Empty(User.tryedItems.tryedItemsIds);
+                Assert.Empty((System.Text.Json.Nodes.JsonArray)env.Server.State.Data["triedItems"]);
+                Assert.DoesNotContain(7001, Ids(env.Server.State, "appearance"));
                 Assert.Equal(730, env.Server.State.Silver);
             }
         }
@@ -328,6 +346,9 @@ namespace Game.Tests
                 var shop = Open<OrganShopPresenter>("appearance");
                 Assert.Equal(ShopPresenter.EState.OrganShop, shop.GetState());
                 Assert.Equal(new[] { 7211, 7212 }, shop.GetSkinTabContent().Select(i => i.id).OrderBy(i => i));
+                Tab(shop, 1);
+                Assert.Equal(7203, Shown(shop.slotsGrid).Single().GetItem().id);
+                Tab(shop, 0);
                 shop.OnSlotClick(SlotOf(shop, 7202));
                 var skin = shop.skinColorView.slotsContainer.GetComponentsInChildren<SkinColorSlot>(true).First(s => s.GetItem().id == 7212);
                 skin.OnSlotClick();
@@ -338,7 +359,11 @@ namespace Game.Tests
                 Assert.True(Drawn(shop, Organ(7202)));
                 Assert.Equal(110, User.tryedItems.tryedCostSilver);
 
-                Assert.True(shop.BuyAllTriedItems());
+                // Leaving with them, the basket buys both.
+                var window = Leave(shop);
+                Assert.Equal(2, Shown(window.slotsContainer).Length);
+                window.BuyAll();
+                Assert.True(EngineLoop.RunUntil(InCity, 20f), "not back in the city");
                 Settle();
                 Assert.Equal(new[] { 7202, 7212 }, Ids(env.Server.State, "appearance").Where(i => i > 7200).OrderBy(i => i));
                 Assert.Equal(890, User.coin);
@@ -348,9 +373,11 @@ namespace Game.Tests
         [Fact]
         public void NewItemSignsClearOnceSeen()
         {
-            using (var env = LoggedIn(s => s.User["level"] = 2))
+            // Experience enough for level 2: the user's reply announces the level with its new items.
+            using (var env = LoggedIn(s => s.User["exp"] = 100))
             {
-                GameEventsDispatcher.DispatchLevelUp(2);
+                Send(RequestBehaviour.Requests.getCurrentUser);
+                Assert.Equal(2, User.playerData.level);
                 var news = User.newItemsInfo;
                 Assert.True(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
                 var shop = Open<ShopPresenter>("shop/bottom");
@@ -359,6 +386,63 @@ namespace Game.Tests
                 Assert.Contains(Shown(shop.slotsGrid), s => s.GetItem() != null && s.GetItem().id == 7005);
                 Assert.False(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
                 Assert.Equal(0, news.GetItemsCount(UserNewItemsInfo.E_Type.FullClothes));
+            }
+        }
+
+        [Fact]
+        public void ABuyTheServerRefusesIsUndoneInTheShop()
+        {
+            using (var env = LoggedIn())
+            {
+                var shop = Open<ShopPresenter>("shop/bottom");
+                // The server's money is short of what the client last heard.
+                env.Server.State.Silver = 50;
+                shop.OnSlotButtonClick(SlotOf(shop, 7001));
+                Assert.True(shop.IsOwn(Cloth(7001)));
+                Settle();
+                Assert.False(shop.IsOwn(Cloth(7001)));
+                Assert.False(shop.IsDisplayed(Cloth(7001)));
+                Assert.Equal(50, env.Server.State.Silver);
+            }
+        }
+
+        [Fact]
+        public void TriedItemsReplaceTheirTypeRefuseTheOtherSexAndComeBackWithTheUser()
+        {
+            using (var env = LoggedIn())
+            {
+                Send(RequestBehaviour.Requests.itemTry, 7001);
+                Send(RequestBehaviour.Requests.itemTry, 7002);
+                Send(RequestBehaviour.Requests.itemTry, 7101);
+                Assert.DoesNotContain(7001, User.tryedItems.tryedItemsIds);
+                Assert.DoesNotContain(7101, User.tryedItems.tryedItemsIds);
+                Assert.Contains(7002, User.tryedItems.tryedItemsIds);
+                Assert.Equal(150, User.tryedItems.tryedCostSilver);
+
+                User.Reset();
+                Send(RequestBehaviour.Requests.getCurrentUser);
+                Assert.Contains(7002, User.GetTryedClothes().Select(i => i.id));
+                Assert.Equal(150, User.tryedItems.tryedCostSilver);
+                Send(RequestBehaviour.Requests.itemUnTry, 7002);
+                Assert.Empty(User.tryedItems.tryedItemsIds);
+                Assert.Equal(0, User.tryedItems.tryedCostSilver);
+            }
+        }
+
+        [Fact]
+        public void AnItemAboveThePlayersLevelIsBoughtForItsGoldUnlockPrice()
+        {
+            using (var env = LoggedIn())
+            {
+                var shop = Open<ShopPresenter>("shop/dress_or_costume");
+                var dress = Cloth(7005);
+                Assert.False(dress.isUnlocked);
+                shop.UnlockItem(null, dress);
+                Settle();
+                // 400 silver at level 1 and 100 silver a gold: 4 gold, no silver.
+                Assert.Equal(16, env.Server.State.Gold);
+                Assert.Equal(1000, env.Server.State.Silver);
+                Assert.Contains(7005, User.playerData.equipedItemsIds);
             }
         }
     }

@@ -54,7 +54,7 @@ namespace Game.Tests
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!done())
             {
-                Assert.True(clock.Elapsed.TotalSeconds < 20, what);
+                Assert.True(clock.Elapsed.TotalSeconds < 20, what + " (show state " + Show.GetPresenter().state + ")");
                 EngineLoop.Step();
                 System.Threading.Thread.Sleep(1);
             }
@@ -91,7 +91,7 @@ namespace Game.Tests
             for (Type t = typeof(T); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
-                    if (f.GetValue(c) as UnityEngine.Object != null || f.FieldType.IsAbstract || depth > 2) continue;
+                    if (f.GetValue(c) as UnityEngine.Object != null || f.FieldType.IsAbstract || depth > 4) continue;
                     bool prefab = f.Name.IndexOf("refab", StringComparison.Ordinal) >= 0;
                     Transform at = prefab ? null : c.transform;
                     if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(f.Name, at));
@@ -153,6 +153,23 @@ namespace Game.Tests
             return views;
         }
 
+        /// <summary>The show room scene's views: the row of set slots over a grid, the item dialog and the hint.</summary>
+        static ShowRoomViewsController ShowRoom()
+        {
+            var room = Make<ShowRoomViewsController>("ShowRoom");
+            var slots = room.slotsController;
+            var grid = Make<OneGridSlotsContainer>("Grid", slots.transform);
+            grid.grid = slots.slotsGrid;
+            slots.slotsContainer = grid;
+            slots.slotContentPrefab = Make<ShowRoomSlot>("ContentPrefab");
+            slots.slotContentPrefab.gameObject.SetActive(false);
+            slots.visibleRowsCount = 1;
+            slots.slotsInRow = 5;
+            slots.mScroll = slots.scrollView;
+            slots.mPanel = slots.scrollView.gameObject.AddComponent<UIPanel>();
+            return room;
+        }
+
         static T RegisterWindow<T>(BaseWindow.EType type) where T : BaseWindow
         {
             T window = Make<T>(type.ToString());
@@ -161,10 +178,11 @@ namespace Game.Tests
             return window;
         }
 
-        /// <summary>Type, rivals, the choice of the target at the index; returns once the battle waits for the user.</summary>
+        /// <summary>The type chosen, the show scene loaded, the target at the index chosen; returns once the battle waits for the user.</summary>
         static MainShowPresenter StartShow(int type, int targetIndex)
         {
             Show.SelectType(type);
+            ShowScene();
             Wait(() => Show.targets.Count == 3, "rivals offered");
             Assert.True(Show.GetTSPresenter().ChooseTarget(targetIndex));
             Wait(() => Show.GetPresenter().state == TVShowPresenter.EState.Battle && Show.isUserTurn, "the battle starts");
@@ -196,9 +214,15 @@ namespace Game.Tests
                 Assert.True(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
                 Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.blind));
 
+                // A locked door does nothing; a door the energy can't pay offers energy instead of the show.
                 select.doors[2].OnDoorClick();
+                select.doors[4].OnDoorClick();
+                Wait(() => Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyEnergy), "the buy-energy window");
+                Assert.DoesNotContain("getShowTargets", env.Server.Game.Received);
                 select.doors[1].OnDoorInfoClick();
                 Assert.True(select.showInfo.gameObject.activeSelf);
+                select.doors[1].OnDoorInfoClick();
+                Assert.False(select.showInfo.gameObject.activeSelf);
                 Program.RegisterScenes();
                 select.doors[1].OnDoorClick();
                 Wait(() => Show.targets.Count == 3, "the VIP show's rivals arrive");
@@ -212,8 +236,8 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                ShowScene();
                 Show.SelectType(ShowType.Classic);
+                ShowScene();
                 Wait(() => Show.targets.Count == 3, "rivals offered");
                 var cards = UnityEngine.Object.FindObjectOfType<TargetSelectContainerView>().targetInfos;
                 int[] skills = Show.targets.targets.Select(t => t.playerInfo.GetTotalSkill(0) + t.playerInfo.GetTotalSkill(1) + t.playerInfo.GetTotalSkill(2)).ToArray();
@@ -229,6 +253,7 @@ namespace Game.Tests
                 Assert.True(Show.targets.Get(2).profit.silver > Show.targets.Get(0).profit.silver);
 
                 cards[1].Click();
+                Assert.False(Show.GetTSPresenter().ChooseTarget(2));
                 Wait(() => Show.GetPresenter().state == TVShowPresenter.EState.Battle, "the show starts");
                 Assert.Equal(Show.targets.Get(1).playerInfo.id, Show.target.id);
                 Assert.Equal(3, Show.players.Count);
@@ -243,8 +268,8 @@ namespace Game.Tests
             using (var env = LoggedIn())
             {
                 RegisterWindow<WinShowWindow>(BaseWindow.EType.WinShowWindow).animator = null;
-                var views = ShowScene();
                 var show = StartShow(ShowType.Classic, 0);
+                var views = UnityEngine.Object.FindObjectOfType<ShowViews>();
                 var button = Make<TVShowSkillButton>("Skill2");
                 button.skillId = 2;
                 button.Init(show);
@@ -262,6 +287,8 @@ namespace Game.Tests
                     Assert.True(show.IsCheatBlocked(cheat));
                     if (cheat == Points) Assert.Equal(before + 20, UserScore);
                     if (cheat == Kill) Assert.Equal(0, Show.playerScore[Show.killedPlayerIndex]);
+                    // The percentage bonus waits for the next skill or petard, which uses it up.
+                    Assert.Equal(cheat == Gracefully || cheat == Kill, show.NeedShowPointsBonus(show.userIndex));
                 }
                 Assert.Equal(silver - 50 - 80, env.Server.State.Silver);
 
@@ -274,7 +301,8 @@ namespace Game.Tests
 
                 var window = (WinShowWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.WinShowWindow);
                 Wait(() => window.rewardGrid.GetComponentInChildren<ShowRewardSlot>() != null, "the reward slot");
-                var slot = window.rewardGrid.GetComponentInChildren<ShowRewardSlot>();
+                // No ad network has an ad: the one slot, without the doubled reward.
+                var slot = window.rewardGrid.GetComponentsInChildren<ShowRewardSlot>(true).Single();
                 Assert.Equal("+" + Show.GetSilverReward(false), slot.silverLabel.text);
                 Assert.Equal(Show.targets.Get(0).profit.silver, Show.GetSilverReward(false));
                 silver = env.Server.State.Silver;
@@ -292,7 +320,6 @@ namespace Game.Tests
             {
                 RegisterWindow<SpeedUpShowWindow>(BaseWindow.EType.SpeedUpShowWindow);
                 RegisterWindow<LoseShowWindow>(BaseWindow.EType.LoseShowWindow);
-                ShowScene();
                 var show = StartShow(ShowType.Classic, 2);
                 int silver = env.Server.State.Silver, gold = env.Server.State.Gold, exp = Player.exp;
 
@@ -319,7 +346,6 @@ namespace Game.Tests
         {
             using (var env = LoggedIn(energy: 200000))
             {
-                ShowScene();
                 var quiz = (QuizShowPresenter)StartShow(ShowType.Quiz, 1);
                 Dictionary<string, int> points = null;
                 quiz.OnGetPoints += p => points = p;
@@ -341,26 +367,90 @@ namespace Game.Tests
         {
             using (var env = LoggedIn(level: 3))
             {
+                // The player wears shoes (+1 beauty); a set's shoes take their place.
+                env.Server.State.User["appearance"] = new JsonArray(7103);
+                env.Server.State.User["skillsAdd"] = new JsonArray(1, 0, 0);
+                Ask(RequestBehaviour.Requests.getCurrentUser);
                 var presenter = new ShowRoomPresenter(null);
                 bool updated = false;
                 presenter.OnUpdate += () => updated = true;
                 Wait(() => updated, "the sets tried on");
+                var room = ShowRoom();
+                room.Init(presenter);
+                EngineLoop.Step();
+                var slots = room.slotsController.GetComponentsInChildren<ShowRoomSlot>(true);
+                Assert.Equal(new[] { 70, 71 }, slots.Select(slot => slot.setId));
+                slots[0].OnSlotClick();
+                Assert.Equal(70, presenter.activeSetId);
+                Assert.True(slots[0].isOpened);
+                slots[1].OnSlotClick();
+                Assert.Equal(70, presenter.activeSetId);
 
                 var sets = presenter.GetItemsToShow();
                 Assert.Equal(new[] { 701, 702 }, sets[70].items.Select(i => i.id).OrderBy(i => i));
                 Assert.Equal(-1, sets[70].unlockLevel);
                 Assert.Equal(9, sets[71].unlockLevel);
                 var tried = Player.tryedItemsFasade.GetTryedSetData(70);
-                Assert.Equal(7, tried.tryedSkills[0]);
+                Assert.Equal(4 + 3 - 1, tried.tryedSkills[0]);
+                Assert.Equal(new[] { 701, 702 }, tried.tryedItemsIds.OrderBy(i => i));
                 Assert.Equal(200, tried.tryedCostSilver);
 
-                var dialog = Make<ItemDialog>("ItemDialog");
-                dialog.Init(null);
+                var dialog = room.GetComponentInChildren<ItemDialog>(true);
                 dialog.Show(Vector3.zero, sets[70].items[0]);
                 Assert.True(dialog.IsOpen());
                 dialog.ForceClose();
                 Assert.False(dialog.IsOpen());
             }
+        }
+        [Fact]
+        public void FriendsOfTheOtherSexCanBeChosenInsteadOfTheOfferedRivals()
+        {
+            using (var env = LoggedIn())
+            {
+                Show.SelectType(ShowType.Classic);
+                Wait(() => Show.targets.Count == 3, "rivals offered");
+                Show.GetPresenter().RequestFriendTargets();
+                Wait(() => Show.targets.friendTargets.Count > 0, "friends offered");
+                Assert.Equal(new[] { "3003" }, Show.targets.friendTargets.Select(t => t.playerInfo.id));
+                Assert.True(Show.GetTSPresenter().ChooseFriendTarget(0));
+                Wait(() => Show.players.Count == 3, "the show starts");
+                Assert.Equal("3003", Show.target.id);
+            }
+        }
+
+        [Fact]
+        public void AStartTheServerRefusesLetsThePlayerChooseAgain()
+        {
+            using (var env = LoggedIn(energy: 2))
+            {
+                Show.SelectType(ShowType.Classic);
+                Wait(() => Show.targets.Count == 3, "rivals offered");
+                Assert.True(Show.GetTSPresenter().ChooseTarget(0));
+                Assert.True(Show.hasActiveShow);
+                Wait(() => Show.GetPresenter().state == TVShowPresenter.EState.TargetSelect, "the choice undone");
+                Assert.False(Show.hasActiveShow);
+                Assert.Equal(2, Player.energy);
+                env.Server.State.User["energy"] = new JsonObject { ["energy"] = 6, ["nextAfter"] = 0 };
+                Assert.True(Show.GetTSPresenter().ChooseTarget(1));
+                Wait(() => Show.players.Count == 3, "the show starts");
+                Assert.Equal(3, Player.energy);
+            }
+        }
+
+        [Fact]
+        public void APetardPlaysWithThePowerTheServerAnswered()
+        {
+            var actions = new TVShowActions(new TVShowActionFactory());
+            var petard = new TVShowPetardAction();
+            petard.StartPrediction("me", 0.5f, 10);
+            actions.SetPredictedAction(petard);
+            actions.ParseActions(SimpleJSON.JSON.Parse(
+                "[{\"request\":{\"actionType\":\"use_petard\",\"id\":\"me\"},\"answer\":{\"petard_power\":0.25,\"score_add\":6,\"canUseAgain\":false}}]"));
+            var played = (TVShowPetardAction)actions.currentAction;
+            Assert.Same(petard, played);
+            Assert.Equal(0.25f, played.petardPower);
+            Assert.Equal(6, played.scoreAdd);
+            Assert.False(played.canUseAgain);
         }
     }
 

@@ -47,9 +47,10 @@ namespace Game.Tests
             singleton.GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        static TestEnv LoggedIn()
+        static TestEnv LoggedIn(Action fresh = null)
         {
             var env = new TestEnv(createdPlayer: true);
+            if (fresh != null) fresh();
             Singleton<WinManager>.instance.Restart();
             Player.Reset();
             Send(new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
@@ -89,7 +90,7 @@ namespace Game.Tests
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
-                    if (f.GetValue(c) as UnityEngine.Object != null || f.FieldType.IsAbstract || f.FieldType.IsArray) continue;
+                    if (f.GetValue(c) as UnityEngine.Object != null || f.FieldType.IsAbstract || f.FieldType.IsArray || depth > 4) continue;
                     bool prefab = f.Name.IndexOf("refab", StringComparison.Ordinal) >= 0;
                     if (prefab && depth > 2) continue;
                     Transform at = prefab ? null : c.transform;
@@ -231,13 +232,15 @@ namespace Game.Tests
             using (var env = LoggedIn())
             {
                 VkLoggedIn();
+                Fresh(typeof(Singleton<ViralsInfo>));
                 // The shop and the sprite collections, as the start leaves them.
                 Send(new RequestFormat(RequestBehaviour.Requests.getShop));
                 bool icons = false;
                 CollectionManager.Init(() => icons = true);
                 Assert.True(EngineLoop.RunUntil(() => icons, 5f));
+                // The win window on screen (it hides itself when made unshown).
                 var window = Make<WinShowWindow>("WinShowWindow");
-                window.gameObject.SetActive(false);
+                window.gameObject.SetActive(true);
                 var go = Child("WinShowWindowManager", null);
                 go.SetActive(false);
                 var manager = go.AddComponent<WinShowWindowManager>();
@@ -263,6 +266,181 @@ namespace Game.Tests
                 Assert.Contains("getViral", env.Server.Game.Received);
                 // The SDK's share dialog (its editor mock here) reports the post cancelled: no win photo is counted.
                 Assert.DoesNotContain("publishWinPhoto", env.Server.Game.Received);
+            }
+        }
+
+        [Fact]
+        public void EnergyAdSlotIsHiddenWithoutAnAdAndAdCountersFollowTheServer()
+        {
+            using (var env = LoggedIn())
+            {
+                // The game model's ads manager hooked its videoAdSlots handler on the RequestBehaviour of its
+                // time; the engine reset made a new one, so the model gets its manager again.
+                var ads = new ADS.FCAdsManager();
+                typeof(GameModel).GetField("mAdsManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Singleton<GameModel>.instance, ads);
+                Send(new RequestFormat(RequestBehaviour.Requests.videoAdSlots), new RequestFormat(RequestBehaviour.Requests.videoAdReset));
+                Assert.Equal(3, ads.GetAdLimit(ADS.FCAdsConsts.ENERGY));
+                Assert.Equal(2, ads.GetAdLimit(ADS.FCAdsConsts.SHOW_PRIZE));
+
+                // The server offers an energy ad, but no ad network has one: the slot stays hidden and the miss is counted.
+                RegisterWindow<BuyEnergyWindow>(BaseWindow.EType.BuyEnergy);
+                WinHelper.ShowBuyEnergyWindow(1);
+                var window = Opened<BuyEnergyWindow>(BaseWindow.EType.BuyEnergy);
+                Assert.False(window.adSlot.gameObject.activeSelf);
+                Answered();
+                Assert.Single(env.Server.Game.Received, "trackEvent");
+                Assert.False(ADS.FCAdsHelper.TryShowAd(ads, ADS.FCAdsConsts.ENERGY, null, null));
+
+                // The day's energy ads used up elsewhere: the next slots answer carries the server's counter, and a
+                // slot the server closes is no offer (and no miss) at all.
+                var slot = env.Server.State.Data["videoAds"]["EnergyToShow"];
+                slot["limit"] = 0;
+                slot["status"] = "unavailable";
+                Send(new RequestFormat(RequestBehaviour.Requests.videoAdSlots));
+                Assert.Equal(0, ads.GetAdLimit(ADS.FCAdsConsts.ENERGY));
+                Assert.False(ads.AskToShowAD(ADS.FCAdsConsts.ENERGY, true));
+                Answered();
+                Assert.Single(env.Server.Game.Received, "trackEvent");
+            }
+        }
+
+        [Fact]
+        public void GameEventsReachTheAnalyticsTrackersAndTheServer()
+        {
+            using (var env = LoggedIn())
+            {
+                // A manager left tracking by an earlier game model stops; the game model's start tracks the new one.
+                ResourceSingletonBehaviour<StatisticsManager>.instance.StopTracking();
+                EngineLoop.Step();
+                var stats = ResourceSingletonBehaviour<StatisticsManager>.instance;
+                stats.StartTracking();
+                try
+                {
+                    var logged = stats.googleAnalytics.loggedEvents;
+                    Assert.Equal(new[] { "session start", "screen: game_start" }, logged.Skip(logged.Count - 2));
+                    int before = logged.Count, logins = AppsFlyer.trackedEvents.Count(e => e.name == AFInAppEvents.LOGIN);
+                    GameEventsDispatcher.DispatchClickLogin();
+                    GameEventsDispatcher.DispatchUserLoginInEvent(false);
+                    GameEventsDispatcher.DispatchLevelUp(4);
+                    Assert.Equal(new[] { "screen: click_login" }, logged.Skip(before));
+                    // Only a real network's login and the first levels count.
+                    GameEventsDispatcher.DispatchUserLoginInEvent(true);
+                    GameEventsDispatcher.DispatchLevelUp(2);
+                    Assert.Equal(new[] { "screen: click_login", "screen: user_login", "screen: level_up_2" }, logged.Skip(before));
+                    Assert.True(AppsFlyer.trackedEvents.Count(e => e.name == AFInAppEvents.LOGIN) > logins);
+
+                    Statistics.StatisticsEvent.OnFirstSessionChooseSex(false);
+                    Statistics.StatisticsEvent.OnHermitShowSocProgressWnd();
+                    Answered();
+                    Assert.Equal(2, env.Server.Game.Received.Count(r => r == "statisticEvent"));
+                }
+                finally
+                {
+                    stats.StopTracking();
+                }
+            }
+        }
+
+        [Fact]
+        public void LocalNotificationsAreScheduledWhenTheGameGoesToTheBackgroundAndReportedWhenItReturns()
+        {
+            // The notification generators register with the plug-in's manager as the game makes them: the
+            // manager, the game's notification manager (retention), the daily bonus one, the user (energy,
+            // craft, buffs) and the office (work).
+            using (var env = LoggedIn(() =>
+            {
+                Fresh(typeof(Singleton<Notifications.NotificationsManager>));
+                Fresh(typeof(Singleton<FCNotificationManager>));
+                Fresh(typeof(Singleton<DailyNotification>));
+                Fresh(typeof(Singleton<User>));
+                Singleton<FCNotificationManager>.instance.Reset();
+                Singleton<DailyNotification>.instance.ToString();
+                Singleton<Office>.instance.Init();
+            }))
+            {
+                env.Server.State.User["level"] = 2;
+                env.Server.State.User["energy"] = new JsonObject { ["energy"] = 5, ["nextAfter"] = 60 };
+                env.Server.State.User["store"]["9001"] = 1;
+                Send(new RequestFormat(RequestBehaviour.Requests.getShop), new RequestFormat(RequestBehaviour.Requests.getParameters),
+                    new RequestFormat(RequestBehaviour.Requests.getWorks));
+                Send(new RequestFormat(RequestBehaviour.Requests.receiveDailyBonus), new RequestFormat(RequestBehaviour.Requests.workStart, new object[] { 2 }),
+                    new RequestFormat(RequestBehaviour.Requests.craftStart, new object[] { 5021 }), new RequestFormat(RequestBehaviour.Requests.useBuff, new object[] { 9001 }),
+                    new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+
+                EngineLoop.SendApplicationPause(true);
+                var call = AndroidJavaObject.calls.Single(c => c.method == "ScheduleLocalNotifications");
+                var sent = SimpleJSON.JSON.Parse((string)call.args[0]).AsArray;
+                var ids = Enumerable.Range(0, sent.Count).Select(i => sent[i]["id"].Value).ToList();
+                foreach (string id in new[] { "n_energy", "n_daily", "n_work", "n_craft", "n_buff", "n_ret1", "n_ret2" })
+                    Assert.Contains(id, ids);
+                Assert.Contains("Microwave is ready", Enumerable.Range(0, sent.Count).Select(i => sent[i]["message"].Value));
+                Assert.Equal("240 coins earned", sent[ids.IndexOf("n_work")]["message"].Value);
+
+                // Back in the game: the notifications clicked and seen are reported once and forgotten.
+                typeof(GameModel).GetProperty("gameLoaded").SetValue(null, true);
+                EngineLoop.SendApplicationPause(false);
+                GameObject.Find("NotificationsManager").SendMessage("OnGetNotification", "{\"received\":{\"id\":\"n_energy\"},\"viewed\":[{\"id\":\"n_ret1\"}]}");
+                Answered();
+                var tracked = env.Server.State.Data["notificationsTracked"].AsArray().Single();
+                Assert.Equal("n_energy", (string)tracked["clicked"]);
+                Assert.Equal("n_energy,n_ret1", (string)tracked["ids"]);
+                Assert.False(Singleton<Notifications.NotificationsManager>.instance.hasReceivedData);
+            }
+        }
+
+        [Fact]
+        public void VideoRecordingWithoutARecorderRemovesItselfAndItsButton()
+        {
+            using (LoggedIn())
+            {
+                var controller = Make<VideoRecordingController>("VideoRecording");
+                controller.videoRecButton.controller = controller;
+                // The device's recorder prefab: nothing on this machine records.
+                controller.androidRecorderPrefab = Child("AndroidRecorder", null);
+                controller.androidRecorderPrefab.SetActive(false);
+                controller.topPanelRecordingSign.SetActive(true);
+                var button = controller.videoRecButton.gameObject;
+                controller.Init(Singleton<ShowLogic.TVShow>.instance.GetPresenter().GetMSPresenter());
+                Assert.False(controller.isSupported);
+                Assert.False(controller.topPanelRecordingSign.activeSelf);
+                EngineLoop.Step();
+                Assert.True(controller == null);
+                Assert.True(button == null);
+            }
+        }
+
+        [Fact]
+        public void SupportFormSendsATicketAndRateUsSendsTheAnswer()
+        {
+            using (var env = LoggedIn())
+            {
+                Send(new RequestFormat(RequestBehaviour.Requests.getParameters));
+                var form = Make<SupportWindowContent>("SupportWindow");
+                form.UpdateContent(null);
+                form.messageInput.value = "";
+                form.SendToSupport();
+                Assert.True(form.errorLabel.gameObject.activeSelf);
+
+                form.messageInput.value = "The show froze";
+                form.emailInput.gameObject.SetActive(false);
+                form.SendToSupport();
+                Answered();
+                var ticket = env.Server.State.Data["supportTickets"].AsArray().Single();
+                Assert.Equal("bug", (string)ticket["category"]);
+                Assert.Equal("The show froze", (string)ticket["message"]);
+                Assert.Equal("", (string)ticket["email"]);
+                Assert.Equal("", form.messageInput.value);
+
+                // The server asks for a rating: the window opens; closing it answers "later", and the question stops.
+                env.Server.State.Data["rateUs"] = new JsonObject { ["askAt"] = 0 };
+                Send(new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+                var rate = Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow);
+                rate.OnCloseClick();
+                Answered();
+                Assert.Equal("later", (string)env.Server.State.Data["rateUs"]["status"]);
+                Singleton<WinManager>.instance.Restart();
+                Send(new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.RateUsWindow));
             }
         }
     }

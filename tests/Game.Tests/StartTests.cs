@@ -51,6 +51,14 @@ namespace Game.Tests
             GUILayout.SimulateButtonClick("login");
         }
 
+        /// <summary>The character creation scene, once the teleporter has loaded it: the player takes the look shown.</summary>
+        static bool CreateCharacter()
+        {
+            if (!EngineLoop.RunUntil(() => InScene("CharacterCreation"), 30f)) return false;
+            Object.FindObjectOfType<CharacterCreationSceneLogic>().CreateCharacter();
+            return true;
+        }
+
         static bool WaitDialog()
         {
             return EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog), 30f);
@@ -71,7 +79,7 @@ namespace Game.Tests
                 Assert.Equal("startSession", got[0]);
                 Assert.Equal("sysMetaInfoMobile", got[1]);
                 Assert.False(Singleton<GameModel>.instance.dataManager.isBundlesLoading);
-                Assert.Equal("ru", Singleton<FCLocalization>.instance.loadedLocale);
+                Assert.Equal(Singleton<LocalizationManager>.instance.currentLocaleObject.id, Singleton<FCLocalization>.instance.loadedLocale);
                 Assert.True(Singleton<FCLocalization>.instance.HasStr("ET_SOCIAL_FS_ASK_FOR_LOGIN"));
             }
         }
@@ -86,6 +94,13 @@ namespace Game.Tests
                 Assert.True(EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.ModalDialog), 30f));
                 Assert.True(start.initLoadingView.activeSelf);
                 Assert.False(Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog));
+                var dialog = (ModalDialog)Windows.GetWindow(BaseWindow.EType.ModalDialog);
+                FCLocalization texts = Singleton<FCLocalization>.instance;
+                Assert.Equal(texts.GetStr("ET_NETWORK_ERROR_SERVER_NOT_REACHABLE"), dialog.textLabel.text);
+                Assert.Equal(texts.GetStr("ET_REBOOT"), dialog.button1.label.text);
+                EngineLoop.RunUntil(() => false, 1f);
+                dialog.button1.OnClick();
+                Assert.True(EngineLoop.RunUntil(() => !start && Object.FindObjectOfType<StartSceneBehavior>() != null, 5f));
             }
         }
 
@@ -100,10 +115,8 @@ namespace Game.Tests
                 Dialog().OnNotNowClick();
                 Assert.True(Dialog().chooseAvatarView.activeSelf);
                 Dialog().OnChooseFemaleClick();
-                var creation = default(CharacterCreationSceneLogic);
-                Assert.True(EngineLoop.RunUntil(() => (creation = Object.FindObjectOfType<CharacterCreationSceneLogic>()) != null && env.Server.State.Created, 30f));
+                Assert.True(CreateCharacter());
                 Assert.False(Singleton<User>.instance.playerData.sex);
-                creation.CreateCharacter();
                 Assert.True(EngineLoop.RunUntil(InCity, 30f));
                 List<string> got = env.Server.Game.Received;
                 Assert.True(got.IndexOf("getAnonymousToken") < got.IndexOf("login") && got.IndexOf("login") < got.IndexOf("createUser"));
@@ -127,6 +140,21 @@ namespace Game.Tests
                 Assert.True(got.IndexOf("login") < got.IndexOf("getShop") && got.IndexOf("getShop") < got.IndexOf("getCurrentUser"));
                 Assert.Equal("anon-returning", env.Server.State.Token);
                 Assert.False(Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog));
+            }
+        }
+
+        [Fact]
+        public void ReturningPlayerInTheTutorialWhoNeverChoseALookGoesBackToCharacterCreation()
+        {
+            using (var env = new TestEnv(true))
+            {
+                Start(env, returningHermit: true);
+                env.Server.State.User["level"] = 1; // still in the tutorial
+                Assert.True(CreateCharacter());
+                Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                Assert.DoesNotContain("createUser", env.Server.Game.Received);
+                Assert.Contains("setStartUserAppearance", env.Server.Game.Received);
+                Assert.True(Singleton<User>.instance.settings.GetBool("user_chose_appearance", false));
             }
         }
 
@@ -156,14 +184,12 @@ namespace Game.Tests
                 Assert.True(WaitDialog());
                 Dialog().OnLoginClick();
                 VKMockLogin("vk-token-1", "1001");
-                var creation = default(CharacterCreationSceneLogic);
-                Assert.True(EngineLoop.RunUntil(() => (creation = Object.FindObjectOfType<CharacterCreationSceneLogic>()) != null && env.Server.State.Created, 30f));
-                Assert.Equal("vk-token-1", env.Server.State.Token);
+                Assert.True(CreateCharacter());
                 Assert.Equal("Anna", Singleton<User>.instance.playerData.name);
-                Assert.Equal("f", (string)env.Server.State.User["sex"]);
                 Assert.False(Singleton<User>.instance.playerData.sex);
-                creation.CreateCharacter();
                 Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                Assert.Equal("vk-token-1", env.Server.State.Token);
+                Assert.Equal("f", (string)env.Server.State.User["sex"]);
                 Assert.True(Singleton<Social.SNManager>.instance.socialNetworkMode);
                 Assert.Equal(1, PlayerPrefs.GetInt("joinedToSocialNetwork", 0));
             }
@@ -226,11 +252,8 @@ namespace Game.Tests
                 Assert.True(WaitDialog());
                 Dialog().OnLoginClick();
                 VKMockLogin("vk-token-1", "1001");
-                var creation = default(CharacterCreationSceneLogic);
-                Assert.True(EngineLoop.RunUntil(() => (creation = Object.FindObjectOfType<CharacterCreationSceneLogic>()) != null && env.Server.State.Created, 30f));
-                creation.CreateCharacter();
+                Assert.True(CreateCharacter());
                 Assert.True(EngineLoop.RunUntil(InCity, 30f));
-                StartSceneBehavior old = Object.FindObjectOfType<StartSceneBehavior>();
                 Singleton<GameModel>.instance.Logout();
                 StartSceneBehavior start = null;
                 Assert.True(EngineLoop.RunUntil(() => (start = Object.FindObjectOfType<StartSceneBehavior>()) != null && start.loginToFBSection.activeSelf, 30f));

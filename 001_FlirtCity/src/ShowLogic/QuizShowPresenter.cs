@@ -85,6 +85,9 @@ namespace ShowLogic
 		private void OnUpdatePhraseBtnsCall(bool show)
 		{
 			SaveCalls.Call(OnUpdatePhraseBtns, show);
+			// The buttons hide when the chosen phrase's action is marked ready: the show goes on.
+			if(!show)
+				UpdateShow();
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace ShowLogic {
 
         public override void FinishPrediction(TVShowPlayerAction a_realAction) {
             base.FinishPrediction(a_realAction);
-            float realPetardPower = (a_realAction as TVShowPetardAction).petardPower;
+            petardPower = (a_realAction as TVShowPetardAction).petardPower;
         }
     }
 }

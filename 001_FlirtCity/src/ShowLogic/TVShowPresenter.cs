@@ -39,6 +39,7 @@ namespace ShowLogic
 			mServerOperations = new TVShowServerOperations();
 			mServerOperations.OnStartShow += OnShowStartedOnServer;
 			mServerOperations.OnTurnReceived += UpdateShow;
+			mServerOperations.OnRequestFailed += OnRequestFailed;
 
 			mTargets = new TVShowTargets();
 			mTargets.OnTargetsUpdate += OnTargetsUpdate;
@@ -212,6 +213,19 @@ namespace ShowLogic
 			mMSPresenter.StartShow(target.playerInfo);
 			mState = EState.Show;
 			mServerOperations.StartShow(showType, target.playerInfo.id);
+		}
+
+		/// <summary>
+		/// The server refused the start (energy, level, target): the choice is undone, so another
+		/// target may be chosen.
+		/// </summary>
+		void OnRequestFailed(int errorCode)
+		{
+			if (mState != EState.Show || mMSPresenter.players.Count > 0)
+				return;
+
+			mState = EState.TargetSelect;
+			mTSPresenter.Reset();
 		}
 
 		void OnShowStartedOnServer()

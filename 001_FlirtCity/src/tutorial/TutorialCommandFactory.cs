@@ -5,8 +5,8 @@ using SimpleJSON;
 namespace tutorial
 {
 	/// <summary>
-	/// Builds the tutorial's steps from their "type": a message to read, a widget to tap, a scene
-	/// to wait for, or a pause.
+	/// Builds the tutorial's steps from their "type": a message to read, a widget to tap, or a
+	/// scene to wait for.
 	/// </summary>
 	public class TutorialCommandFactory : CommandFactory<TutorialCommand>
 	{
@@ -23,7 +23,6 @@ namespace tutorial
 				case CT_MESSAGE:					return new TutorialMessageCommand(json, onFinish);
 				case GuideJSON.CT_WIDGET_TAP:		return new TutorialWidgetTap(json, onFinish);
 				case GuideJSON.CT_WAIT_FOR_SCENE:	return new TutorialWaitForScene(json, onFinish);
-				case GuideJSON.CT_DELAY:			return new TutorialDelay(json, onFinish);
 			}
 			throw new ArgumentException("[TutorialCommandFactory] unknown command type: " + type);
 		}

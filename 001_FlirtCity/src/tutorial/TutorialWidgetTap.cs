@@ -7,13 +7,15 @@ namespace tutorial
 {
 	/// <summary>
 	/// Points at a widget (by "widget" name) and is done when the player taps it; taps elsewhere are
-	/// ignored. A widget that is not in the scene fails the step.
+	/// ignored. With "hole": { "expand": n } the dimming leaves the widget's box (grown by n) clear.
+	/// A widget that is not in the scene fails the step.
 	/// </summary>
 	public class TutorialWidgetTap : TutorialCommand
 	{
 		private string mWidgetName;
 		private GuideArrow.Data mArrowData;
 		private GameObject mTarget;
+		private JSONNode mHole;
 
 		public TutorialWidgetTap(JSONNode json, Action<bool> onFinish) : base(json, onFinish)
 		{
@@ -27,6 +29,11 @@ namespace tutorial
 				return false;
 			}
 			_viewData.AddWidget(mTarget, mArrowData);
+			BoxCollider box = mTarget.GetComponent<BoxCollider>();
+			if (mHole != null && box != null)
+			{
+				_viewData.AddHoleData(new CommandViewData.HoleData { globalBounds = box.bounds, expand = mHole["expand"].AsFloat });
+			}
 			return true;
 		}
 
@@ -41,6 +48,7 @@ namespace tutorial
 			base.parseJson(json);
 			mWidgetName = GuideViewData.GetWidgetName(json);
 			mArrowData = GuideViewData.TryGetArrowData(json);
+			JsonUtils.TryGetValue(json, "hole", out mHole);
 		}
 
 		protected override void clear()
