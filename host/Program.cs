@@ -90,6 +90,12 @@ public static class Program
 		Resources.Add("LoadingCarRoot", loading);
 	}
 
+	/// <summary>Takes the scene contents away again (a test that wants none).</summary>
+	public static void UnregisterScenes()
+	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
+
 	/// <summary>The contents of the scenes the code's start path loads.</summary>
 	static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
 	{

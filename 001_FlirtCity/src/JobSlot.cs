@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One job in the office scene, with its start button and, while the job runs or is done, the
-/// button that takes the pay.
+/// One job in the office scene, with its start button (while no job runs and the player's level
+/// allows the job) and, once the job is done, the button that takes the pay.
 /// </summary>
 public class JobSlot : MonoBehaviour
 {
@@ -22,7 +22,7 @@ public class JobSlot : MonoBehaviour
 		bool active = Singleton<Office>.instance.activeWorkId == job.id;
 		if (startWorkButton != null)
 		{
-			startWorkButton.gameObject.SetActive(!Singleton<Office>.instance.hasActiveWork);
+			startWorkButton.gameObject.SetActive(CanStart());
 		}
 		if (takeMoneyButton != null)
 		{
@@ -35,12 +35,17 @@ public class JobSlot : MonoBehaviour
 	/// </summary>
 	public void OnStartWorkClick()
 	{
-		if (Singleton<Office>.instance.hasActiveWork)
+		if (!CanStart())
 		{
 			return;
 		}
 		Singleton<Office>.instance.StartWork(job);
 		SingletonBehaviour<RequestBehaviour>.instance.Send(RequestBehaviour.Requests.workStart, null, job.id);
+	}
+
+	bool CanStart()
+	{
+		return !Singleton<Office>.instance.hasActiveWork && job.level <= Singleton<User>.instance.playerData.level;
 	}
 
 	/// <summary>

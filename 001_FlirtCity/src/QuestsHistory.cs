@@ -29,6 +29,8 @@ public class QuestsHistory
 			if (quest.isAutoQuest)
 			{
 				Singleton<User>.instance.settings.SetValue(AUTO_SAVE_KEY, quest.savingID);
+				// Kept in the loaded list too, as loading does, so a refreshed quest list finds it.
+				mOpenedQuests.Add(quest.savingID);
 			}
 			else
 			{

@@ -61,12 +61,12 @@ namespace GameServer
             return (int)(SilverPrice(item) * coeff);
         }
 
-        /// <summary>Puts an owned item on: the equipped items of the same type go back to the inventory.</summary>
+        /// <summary>Puts an owned item on: the equipped items it can't be worn with (same type or cross types) go back to the inventory.</summary>
         private void Equip(string id)
         {
             string type = Str(ShopItem(id), "type");
             var equipped = UserList("appearance");
-            foreach (var other in equipped.Select(n => n.ToString()).Where(o => Str(ShopItem(o), "type") == type).ToList())
+            foreach (var other in equipped.Select(n => n.ToString()).Where(o => Str(ShopItem(o), "type") == type || Conflicts(ShopItem(o), ShopItem(id))).ToList())
             {
                 Remove(equipped, other);
                 UserList("inventory").Add(int.Parse(other));

@@ -41,9 +41,31 @@ namespace GameServer
             return events;
         }
 
+        /// <summary>
+        /// The active quests. A timed quest ends at a fixed time (its seed "endIn" counted from the first
+        /// listing): it is listed with the seconds left, and dropped once they have run out.
+        /// </summary>
         public JsonObject getActiveQuests(Call c)
         {
-            return Ok(QuestList.DeepClone());
+            var list = new JsonArray();
+            foreach (var quest in QuestList.ToList())
+            {
+                var copy = quest.DeepClone();
+                if (quest["endIn"] != null)
+                {
+                    if (quest["endAt"] == null) quest["endAt"] = PlayerState.Now + long.Parse(quest["endIn"].ToJsonString());
+                    long left = long.Parse(quest["endAt"].ToJsonString()) - PlayerState.Now;
+                    if (left <= 0)
+                    {
+                        QuestList.Remove(quest);
+                        continue;
+                    }
+                    copy["endIn"] = left;
+                    copy.AsObject().Remove("endAt");
+                }
+                list.Add(copy);
+            }
+            return Ok(list);
         }
 
         /// <summary>A completed quest pays its bonuses once and leaves the list.</summary>

@@ -90,7 +90,7 @@ namespace Game.Tests
 
         static T Window<T>(BaseWindow.EType type) where T : BaseWindow
         {
-            Assert.True(wm.IsWindowOpened(type), type + " is not open");
+            Assert.True(EngineLoop.RunUntil(() => wm.IsWindowOpened(type), 2f), type + " is not open");
             return (T)wm.GetWindow(type);
         }
 
@@ -196,10 +196,9 @@ namespace Game.Tests
             // A spend flies its label from where it was made; the counters keep the real value.
             bool done = false;
             TopPanelChangeAnimHelper.AnimMoney(Vector3.zero, -34, -5, () => done = true);
-            TopPanelFlyLabel[] labels = sTop.animationParent.GetComponentsInChildren<TopPanelFlyLabel>();
+            TopPanelFlyLabel[] labels = sTop.animationParent.GetComponentsInChildren<TopPanelFlyLabel>(true);
             Assert.Equal(new[] { "-34", "-5" }, labels.Select(l => l.label.text).OrderBy(t => t));
-            Assert.True(EngineLoop.RunUntil(() => done, 10f));
-            Assert.Empty(sTop.animationParent.GetComponentsInChildren<TopPanelFlyLabel>());
+            Assert.True(EngineLoop.RunUntil(() => done && !sTop.animationParent.GetComponentsInChildren<TopPanelFlyLabel>().Any(), 10f));
             Assert.Equal("1234", Shown<TopPanelSilverComponent>());
         }
 
@@ -235,6 +234,237 @@ namespace Game.Tests
             Send(Req.getCurrentUser);
             Assert.Equal(1150, mEnv.Server.State.Silver);
             Assert.False(wm.IsWindowOpened(BaseWindow.EType.LevelUp));
+        }
+
+        [Fact]
+        public void ControlPanelOpensAndClosesAndHelpButtonsShowTheWishOrHelp()
+        {
+            LoginToCity();
+            CityControllPanel panel = sCity.cityControllPanel;
+            Assert.True(panel.isPanelHidden);
+            Assert.False(panel.panelContent.activeSelf);
+            panel.TogglePanel();
+            Assert.False(panel.isPanelHidden);
+            Assert.True(panel.panelContent.activeSelf);
+            panel.TogglePanel();
+            Assert.True(panel.isPanelHidden);
+            Assert.False(panel.panelContent.activeSelf);
+
+            // A friend's wish buttons: the wished one (2) is flagged and the only one that helps.
+            Singleton<Inbox>.instance.friendsHelp.Clear();
+            Player friend = user.mainBotFriend;
+            Assert.Equal(2, friend.wish);
+            var root = Child(sCity.gameObject, "HelpButtons");
+            var controller = Fill(root.AddComponent<HelpButtonsController>());
+            controller.buttons = Enumerable.Range(1, 3).Select(i => (BaseHelpButton)Fill(Child(root, "Wish" + i).AddComponent<HelpButton>())).ToArray();
+            var popup = Fill(Prefab("Popup").AddComponent<FriendHelpInfoPopup>());
+            controller.Init(new ParentPrefabPool<FriendHelpInfoPopup>(Child(root, "Hints"), popup, true, true));
+            controller.ShowButtons(friend);
+            HelpButton[] buttons = controller.buttons.Cast<HelpButton>().ToArray();
+            Assert.Equal(new[] { false, true, false }, buttons.Select(b => b.wantFlag.activeSelf));
+            Assert.Equal(UserResource.GetResourceIcon(UserResource.EType.Intelligence), buttons[1].icon.spriteName);
+
+            // A wish the friend has not made is greyed and takes no click.
+            Assert.Equal(buttons[1].background.color, Color.white);
+            Assert.NotEqual(buttons[0].background.color, Color.white);
+            buttons[0].SendMessage("OnClick");
+            Assert.Equal(-1, Singleton<Inbox>.instance.friendsHelp.GetHelpSkill(friend.systemId));
+
+            // The wish is helped: the gift flies to the friend (the click clip's events), then it shows helped.
+            buttons[1].SendMessage("OnClick");
+            Assert.Equal(2, Singleton<Inbox>.instance.friendsHelp.GetHelpSkill(friend.systemId));
+            Assert.False(buttons[1].wantFlag.activeSelf);
+            Vector3 start = buttons[1].itemToAnim.transform.position;
+            controller.friendBotTransform.position = new Vector3(3, 2, 0);
+            buttons[1].SendMessage("LaunchFlyAnim");
+            EngineLoop.RunUntil(() => false, 1f);
+            Assert.NotEqual(start, buttons[1].itemToAnim.transform.position);
+            buttons[1].SendMessage("EndHelpAnim");
+            Assert.True(buttons[1].checkSprite.activeSelf);
+            Assert.True(buttons[1].wantFlag.activeSelf);
+            Assert.False(buttons[0].checkSprite.activeSelf);
+            // Helped today: the wish is not helped again.
+            buttons[1].SendMessage("OnClick");
+            Assert.Equal(2, Singleton<Inbox>.instance.friendsHelp.GetHelpSkill(friend.systemId));
+        }
+
+        [Fact]
+        public void TranslationRatingOpensAtLevelThreeAndReportsTheVote()
+        {
+            LevelUpWindowPrefab();
+            var rating = Fill(Prefab("TranslateRate").AddComponent<TranslateRateWindow>());
+            rating.badAnswerObjects = new[] { Child(rating.gameObject, "SorryText") };
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.TranslateRate, rating);
+            Assert.NotNull(Singleton<GameModel>.instance);
+            LoginToCity();
+            mEnv.Server.State.User["exp"] = 250;
+            Send(Req.getCurrentUser);
+
+            // Level 2 then 3: the level windows come first; the rating is asked for at level 3 only.
+            Assert.Equal(3, user.playerData.level);
+            foreach (int level in new[] { 2, 3 })
+            {
+                Assert.False(wm.IsWindowOpened(BaseWindow.EType.TranslateRate));
+                var levelWindow = Window<LevelUpWindow>(BaseWindow.EType.LevelUp);
+                Assert.Equal(level, levelWindow.info.level);
+                // Only the rewards present and not zero, silver, gold, tickets, max energy in that order.
+                Assert.Equal(level == 2 ? new[] { UserResource.EType.Silver, UserResource.EType.Gold, UserResource.EType.MaxEnergy }
+                    : new[] { UserResource.EType.Silver, UserResource.EType.Gold, UserResource.EType.Tickets }, levelWindow.info.rewards.Select(r => r.type));
+                levelWindow.OnOkClick();
+                Settle();
+            }
+            var window = Window<TranslateRateWindow>(BaseWindow.EType.TranslateRate);
+            Assert.True(window.voteSection.activeSelf);
+            Assert.False(window.thnxSection.activeSelf);
+            window.OnClickVoteBad();
+            Assert.False(window.voteSection.activeSelf);
+            Assert.True(window.thnxSection.activeSelf);
+            Assert.True(window.badAnswerObjects[0].activeSelf);
+            Settle();
+            Assert.Single(mEnv.Server.Game.Received.Where(r => r == "trackEvent"));
+
+            // Closing after the vote (through the support button) reports nothing more.
+            window.OnClickSupportButton();
+            Settle();
+            Assert.Single(mEnv.Server.Game.Received.Where(r => r == "trackEvent"));
+            Assert.False(wm.IsWindowOpened(BaseWindow.EType.TranslateRate));
+        }
+
+        [Fact]
+        public void PlacesLockedForTheLevelOpenWhenItIsReached()
+        {
+            LoginToCity();
+            Assert.Equal(new[] { 1, 2, 7, 10, 17, 24, 30 }, Settings.shopsOpenLevels);
+            Go("ChooseShop", SceneData.E_Name.ChooseShop);
+            var street = new GameObject("ChooseShop").AddComponent<ChooseShopSceneLogic>();
+            street.Doors = Settings.shopsOpenLevels.Select((level, i) => new ChooseShopSceneLogic.Door
+            {
+                dragCameraObj = new GameObject("Drag" + i).transform,
+                doorCollider = new GameObject("Door" + i).AddComponent<BoxCollider>(),
+                unlockLevel = level
+            }).ToArray();
+
+            // Level 1: the first shop, the classic show and the house decoration are open.
+            Assert.Equal("Door0", street.GetLastOpenedDoor(true).name);
+            Assert.Equal("Drag0", street.GetLastOpenedDoor(false).name);
+            Assert.False(user.IsShopOpened(1));
+            Assert.True(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.classic));
+            Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
+            Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.undefined));
+            Assert.True(user.playerData.playerHouse.isShopAvailable);
+
+            // Experience for level 3 (250) opens the second shop; the VIP show waits for level 5.
+            mEnv.Server.State.User["exp"] = 260;
+            Send(Req.getCurrentUser);
+            Assert.Equal(3, user.playerData.level);
+            Assert.Equal("Door1", street.GetLastOpenedDoor(true).name);
+            Assert.True(user.IsShopOpened(1));
+            Assert.False(user.IsShopOpened(2));
+            Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
+            mEnv.Server.State.User["exp"] = 1000;
+            Send(Req.getCurrentUser);
+            Assert.Equal(5, user.playerData.level);
+            Assert.True(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
+        }
+
+        [Fact]
+        public void BackClosesAWindowFirstAndTheSameOrAnUnknownPlaceLoadsNothing()
+        {
+            LoginToCity();
+            Go("topUsers", SceneData.E_Name.Tops);
+            WinHelper.ShowInfoMessageWithAction("ET_OK", "ET_OK", null);
+            Window<ModalDialog>(BaseWindow.EType.ModalDialog);
+            teleporter.TryDismissActiveScene();
+            Assert.False(teleporter.loadingInProgress);
+            Assert.True(EngineLoop.RunUntil(() => !wm.isAnyWindowOpened, 2f));
+            Assert.True(teleporter.IsCurrentScene(SceneData.E_Name.Tops));
+
+            // The current place again, or a name that is no place: nothing loads.
+            int loads = 0;
+            Action started = () => loads++;
+            SceneLoader.OnSceneLoaderStarted += started;
+            teleporter.GoByShortcut("topUsers");
+            teleporter.GoByShortcut("Nowhere");
+            EngineLoop.RunUntil(() => false, 1f);
+            SceneLoader.OnSceneLoaderStarted -= started;
+            Assert.Equal(0, loads);
+            Assert.True(teleporter.IsCurrentScene(SceneData.E_Name.Tops));
+
+            // Going to a place already in the stack returns to it: back from the city then goes nowhere.
+            Go("City", SceneData.E_Name.City);
+            teleporter.TryDismissActiveScene();
+            Assert.False(teleporter.loadingInProgress);
+        }
+
+        /// <summary>A returning anonymous player (level 3) runs the start, as after a restart, into the city.</summary>
+        void StartToCity()
+        {
+            mEnv.Server.State.User["level"] = 3;
+            PlayerPrefs.SetInt("isHermit", 1);
+            PlayerPrefs.SetString("anonymousToken", "anon-returning");
+            wm.Restart();
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.UpdateGameWindow, Fill(Prefab("Update").AddComponent<UpdateGameWindow>()));
+            GameModel.RestartGame();
+            Arrive();
+        }
+
+        /// <summary>The start ends in the city, which shows the server's news (new version, news) first: closed.</summary>
+        void Arrive()
+        {
+            Assert.True(EngineLoop.RunUntil(() => sCity != null && teleporter.IsCurrentScene(SceneData.E_Name.City) && !teleporter.loadingInProgress, 30f), "not in the city");
+            Assert.True(EngineLoop.RunUntil(() => wm.IsWindowOpened(BaseWindow.EType.UpdateGameWindow), 2f));
+            Assert.True(EngineLoop.RunUntil(() => { BaseWindow w = wm.GetActiveWindow(); if (w != null) w.Close(); return !wm.isAnyWindowOpened && wm.QueuedWindowsCount == 0; }, 5f));
+        }
+
+        [Fact]
+        public void SettingsKeepTheSwitchesChangeTheLanguageAndLogOut()
+        {
+            var settings = Fill(Prefab("SettingsWindow").AddComponent<SettingsWindow>());
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.SettingsWindow, settings);
+            var locales = Fill(Prefab("SwitchLocaleWindow").AddComponent<SwitchLocaleWindow>());
+            locales.buttonPrefab = Fill(Prefab("LocaleButton").AddComponent<SwitchLocaleButton>());
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.SwitchLocaleWindow, locales);
+            StartToCity();
+            Resources.Add(Social.SNSettings.instance.GetSocialResourcePath("SocialGroupButtons"), Fill(Prefab("Groups").AddComponent<SocialGroupButtonsVK>()).gameObject);
+            Assert.Equal("ru", Singleton<FCLocalization>.instance.loadedLocale);
+            string russianTitle = Str("ET_SOCIAL_FS_ASK_FOR_LOGIN");
+
+            WinHelper.ShowSettingsWindow();
+            var window = Window<SettingsWindow>(BaseWindow.EType.SettingsWindow);
+            Assert.False(window.soundDisablePart.activeSelf);
+            window.SwitchSound();
+            window.SwitchMusic();
+            Assert.True(window.soundDisablePart.activeSelf && window.musicDisablePart.activeSelf);
+            Assert.False(Settings.soundsEnabled || Settings.musicEnabled);
+            // The switches are kept with the player's settings on the server.
+            Assert.True(EngineLoop.RunUntil(() => mEnv.Server.State.User["settings"]?["bSoundsEnabled"] != null, 5f));
+
+            window.OpenSwitchLocaleWindow();
+            var list = Window<SwitchLocaleWindow>(BaseWindow.EType.SwitchLocaleWindow);
+            SwitchLocaleButton[] buttons = list.grid.GetComponentsInChildren<SwitchLocaleButton>();
+            Assert.Equal(new[] { "Русский", "English" }, buttons.Select(b => b.languageName.text));
+            Assert.Equal(new[] { true, false }, buttons.Select(b => b.checkIcon.activeSelf));
+            buttons[0].OnButtonClick();
+            Assert.False(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
+            buttons[1].OnButtonClick();
+            var ask = Window<ModalDialog>(BaseWindow.EType.ModalDialog);
+            Assert.Equal(Str("ET_CHANGE_LOCALE"), ask.textLabel.text);
+            ask.button1.OnClick();
+
+            // The server is told, the game restarts, and the start loads the new language's texts.
+            Arrive();
+            Assert.Equal("en", Singleton<FCLocalization>.instance.loadedLocale);
+            Assert.Equal("en", (string)mEnv.Server.State.User["language"]);
+            Assert.NotEqual(russianTitle, Str("ET_SOCIAL_FS_ASK_FOR_LOGIN"));
+            Assert.False(Settings.soundsEnabled || Settings.musicEnabled);
+
+            WinHelper.ShowSettingsWindow();
+            window = Window<SettingsWindow>(BaseWindow.EType.SettingsWindow);
+            Assert.True(window.soundDisablePart.activeSelf);
+            window.LogOut();
+            StartSceneBehavior start = null;
+            Assert.True(EngineLoop.RunUntil(() => (start = UnityEngine.Object.FindObjectOfType<StartSceneBehavior>()) != null, 10f));
+            Assert.Equal("GameStart", SceneManager.GetActiveScene().name);
         }
 
         /// <summary>The level-up window's prefab, which the WinManager loads by its type's name.</summary>

@@ -5,9 +5,12 @@ using FlirtCity.Tops.Game;
 using FlirtCity.Tops.Interface;
 using FlirtCity.Tops.Interface.Award;
 using FlirtCity.Tops.Logic;
+using Slots;
 using UnityEngine;
 using winSystem;
 using Xunit;
+using Req = RequestBehaviour.Requests;
+using Res = UserResource.EType;
 
 namespace Game.Tests
 {
@@ -27,17 +30,12 @@ namespace Game.Tests
         static RequestBehaviour Requests { get { return SingletonBehaviour<RequestBehaviour>.instance; } }
         static User Me { get { return Singleton<User>.instance; } }
 
-        static void Send(RequestBehaviour.Requests req, params object[] par)
+        static void Send(Req req, params object[] par)
         {
-            Requests.Send(req, null, par);
-            Assert.True(EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f), "no answer to " + req);
-            EngineLoop.Step();
+            Click(() => Requests.Send(req, null, par));
         }
 
-        /// <summary>
-        /// A singleton that sets its reply handlers on the RequestBehaviour is made again, since the
-        /// engine reset made a new RequestBehaviour (the game makes both once).
-        /// </summary>
+        /// <summary>A singleton that sets reply handlers is made again for the new RequestBehaviour of the engine reset (the game makes both once).</summary>
         static T Fresh<T>() where T : class, new()
         {
             typeof(Singleton<T>).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -62,8 +60,8 @@ namespace Game.Tests
             Singleton<DailyBonus>.instance.Reset();
             Fresh<WheelData>();
             Fresh<TGDataManager>();
-            Rebind(Singleton<ViralsInfo>.instance, RequestBehaviour.Requests.getViral, "OnFillViralInfo");
-            Send(RequestBehaviour.Requests.getCurrentUser);
+            Rebind(Singleton<ViralsInfo>.instance, Req.getViral, "OnFillViralInfo");
+            Send(Req.getCurrentUser);
             return env;
         }
 
@@ -98,14 +96,16 @@ namespace Game.Tests
             return c;
         }
 
-        static int Gain(UserResource prize, UserResource.EType type)
+        static int Gain(UserResource prize, Res type)
         {
             return prize.type == type ? int.Parse(prize.value) : 0;
         }
 
+        static bool IsOpen(BaseWindow.EType type) => Singleton<WinManager>.instance.IsWindowOpened(type);
+
         static T Opened<T>(BaseWindow.EType type) where T : BaseWindow
         {
-            Assert.True(Singleton<WinManager>.instance.IsWindowOpened(type), type + " is not open");
+            Assert.True(IsOpen(type), type + " is not open");
             return (T)Singleton<WinManager>.instance.GetWindow(type);
         }
 
@@ -129,7 +129,7 @@ namespace Game.Tests
         /// <summary>The achievements from the server in the player's achievements window: its slots in order.</summary>
         static AchievementUserSlot[] OpenAchievements()
         {
-            Send(RequestBehaviour.Requests.getAchivements);
+            Send(Req.getAchivements);
             bool icons = false;
             CollectionManager.Init(() => icons = true);
             Assert.True(EngineLoop.RunUntil(() => icons, 10f));
@@ -140,10 +140,11 @@ namespace Game.Tests
             return window.userSlotContainer.grid.GetComponentsInChildren<AchievementUserSlot>();
         }
 
+        /// <summary>A click that sends a request, and its answer parsed.</summary>
         static void Click(System.Action click)
         {
             click();
-            EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
+            Assert.True(EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f), "no answer");
             EngineLoop.Step();
         }
 
@@ -166,8 +167,7 @@ namespace Game.Tests
                 Click(slots[0].GetReward);
                 Click(slots[0].GetReward);
                 Assert.Single(env.Server.Game.Received, "receiveAchievementBonus");
-                Assert.Equal(silver + 200, env.Server.State.Silver);
-                Assert.Equal(silver + 200, Me.coin);
+                Assert.Equal(new[] { silver + 200, silver + 200 }, new[] { env.Server.State.Silver, Me.coin });
                 Assert.True(slots[0].progressSection.activeSelf);
                 Assert.Equal("35/60", slots[0].progressLabel.text);
                 Assert.Equal(2, stars());
@@ -179,7 +179,7 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.getParameters);
+                Send(Req.getParameters);
                 DailyBonus bonus = Singleton<DailyBonus>.instance;
                 Assert.Equal(0, bonus.days);
                 Assert.True(bonus.isCompleted);
@@ -188,22 +188,21 @@ namespace Game.Tests
                 Assert.Equal("+5", slot.ticketsLabel.text);
 
                 int tickets = Me.tickets;
-                Send(RequestBehaviour.Requests.receiveDailyBonus);
-                Assert.Equal(tickets + 5, Me.tickets);
+                Send(Req.receiveDailyBonus);
+                Assert.Equal(new[] { tickets + 5, 1 }, new[] { Me.tickets, bonus.days });
                 Assert.False(bonus.isCompleted);
-                Assert.Equal(1, bonus.days);
                 slot.UpdateView(bonus.days, true, false);
                 Assert.Equal("+10", slot.ticketsLabel.text);
                 // A second take the same day is refused.
-                Send(RequestBehaviour.Requests.receiveDailyBonus);
+                Send(Req.receiveDailyBonus);
                 Assert.Equal(tickets + 5, (int)env.Server.State.User["tickets"]);
 
                 // The next day (the server's last take moved back a day) pays the second day's bonus.
                 var daily = env.Server.State.Data["dailyBonus"];
                 daily["takenDay"] = (long)daily["takenDay"] - 1;
-                Send(RequestBehaviour.Requests.getCurrentUser);
+                Send(Req.getCurrentUser);
                 Assert.True(bonus.isCompleted);
-                Send(RequestBehaviour.Requests.receiveDailyBonus);
+                Send(Req.receiveDailyBonus);
                 Assert.Equal(tickets + 15, Me.tickets);
             }
         }
@@ -233,10 +232,8 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.getWheelContent);
-                WheelRotation rotation;
-                WheelPawl pawl;
-                WheelSectors sectors = Wheel(out rotation, out pawl);
+                Send(Req.getWheelContent);
+                WheelSectors sectors = Wheel(out WheelRotation rotation, out WheelPawl pawl);
                 sectors.UpdateSectors();
                 var slots = sectors.GetComponentsInChildren<WheelOfFortuneSlot>();
                 Assert.Equal("100", slots[0].ammoLabel.text);
@@ -244,7 +241,7 @@ namespace Game.Tests
 
                 int silver = Me.coin, gold = Me.gold, tickets = Me.tickets;
                 Assert.Equal(1, Me.turnCountInWOF);
-                Send(RequestBehaviour.Requests.getWheelWinBonusId);
+                Send(Req.getWheelWinBonusId);
                 int win = Singleton<WheelData>.instance.winIndex;
                 Assert.InRange(win, 0, 7);
 
@@ -263,12 +260,12 @@ namespace Game.Tests
 
                 // The sector's prize is credited (a jackpot as gold), and the spin is used.
                 UserResource prize = Singleton<WheelData>.instance.GetSlotData(win).value.ConvertIntoPrize();
-                gold += Gain(prize, UserResource.EType.Gold);
-                Assert.Equal(new[] { silver + Gain(prize, UserResource.EType.Silver), gold, tickets + Gain(prize, UserResource.EType.Tickets) }, new[] { Me.coin, Me.gold, Me.tickets });
-                int spins = Gain(prize, UserResource.EType.WheelSpins);
+                gold += Gain(prize, Res.Gold);
+                Assert.Equal(new[] { silver + Gain(prize, Res.Silver), gold, tickets + Gain(prize, Res.Tickets) }, new[] { Me.coin, Me.gold, Me.tickets });
+                int spins = Gain(prize, Res.WheelSpins);
                 Assert.Equal(spins, Me.turnCountInWOF);
 
-                Send(RequestBehaviour.Requests.buyWheelSpins, 3);
+                Send(Req.buyWheelSpins, 3);
                 Assert.Equal(new[] { spins + 3, gold - 6 }, new[] { Me.turnCountInWOF, Me.gold });
             }
         }
@@ -289,14 +286,13 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.getWorks);
+                Send(Req.getWorks);
                 Office office = Singleton<Office>.instance;
                 OfficeSceneLogic scene = OfficeScene();
                 Assert.Equal(new[] { "Waiter", "Model", "Party host" }, scene.slots.Select(s => s.job.name));
 
                 JobSlot waiter = scene.GetFirstWork();
-                waiter.OnStartWorkClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
+                Click(waiter.OnStartWorkClick);
                 Assert.Equal(1, office.activeWorkId);
                 Assert.False(waiter.startWorkButton.gameObject.activeSelf);
                 int left = office.timeToFinish;
@@ -307,25 +303,20 @@ namespace Game.Tests
                 // Speed-up costs the office's price in gold and makes the work ready.
                 int price = office.GetActiveWorkFinishPrice();
                 int gold = Me.gold;
-                waiter.OnSpeedUpClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                EngineLoop.Step();
+                Click(waiter.OnSpeedUpClick);
                 Assert.Equal(gold - price, Me.gold);
                 Assert.True(office.workIsReady);
                 Assert.True(waiter.takeMoneyButton.activeSelf);
 
                 int silver = Me.coin;
-                waiter.OnTakeMoneyClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                EngineLoop.Step();
+                Click(waiter.OnTakeMoneyClick);
                 Assert.Equal(silver + 40, Me.coin);
                 Assert.False(office.hasActiveWork);
 
                 // A cancelled work ends unpaid.
-                scene.slots[1].OnStartWorkClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
+                Click(scene.slots[1].OnStartWorkClick);
                 Assert.Equal(2, office.activeWorkId);
-                Send(RequestBehaviour.Requests.workCancel);
+                Send(Req.workCancel);
                 Assert.False(office.hasActiveWork);
                 Assert.Null(env.Server.State.Data["activeWork"]);
                 Assert.Equal(silver + 40, env.Server.State.Silver);
@@ -343,31 +334,60 @@ namespace Game.Tests
             Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.TopAwardWindow, window);
         }
 
+        /// <summary>The tops scene's window: tab icons, the two-table toggle, and the slots list of rank lines.</summary>
+        static TIMainWindow TopsWindow()
+        {
+            var w = Wire(new GameObject("Tops").AddComponent<TIMainWindow>(), "loadingPointsPrefab", "loadingPointsParent", "tabParent", "title",
+                "toggleController", "allScrollView", "slotsController", "visitButton", "playerBotDrawer", "locObject");
+            w.tabsPanelPrefab = Wire(Prefab("Tabs").AddComponent<TabPanel>(), "scrollPanel", "cursorTweener");
+            w.tabsPanelPrefab.IconsScale = 1f;
+            w.tabsIconsPrefab = Prefab("Icons").AddComponent<UIGrid>();
+            w.tabsIconsPrefab.gameObject.AddComponent<TITabIcons>().iconPrefab = Wire(Prefab("Tab").AddComponent<TITabIcon>(), "iconSprite");
+            TISlotsController slots = w.slotsController;
+            slots.mPanel = Add<UIPanel>(slots.gameObject, "Panel");
+            slots.mScroll = slots.mPanel.gameObject.AddComponent<UIScrollView>();
+            var grid = Add<OneGridSlotsContainer>(slots.mPanel.gameObject, "Grid");
+            grid.grid = grid.gameObject.AddComponent<UIGrid>();
+            slots.slotsContainer = grid;
+            slots.slotPrefab = Prefab("Slot").AddComponent<BaseNGUISlot>();
+            slots.slotPrefab.gameObject.AddComponent<UIWidget>();
+            var line = Wire(Prefab("Line").AddComponent<TISlotContent>(), "placeLabel", "placeDeltaUpView", "placeDeltaUpLabel", "placeDeltaDownView",
+                "placeDeltaDownLabel", "placeDeltaSameView", "photoParentNoInRating", "photoParentUsual", "playerPhoto", "playerName", "ratingIconsParent",
+                "ratingIconsPrefab", "ratingValue", "ratingActiveView", "ratingEmptyView", "rewardView", "rewardValue", "rewardEmptyView", "selectedView",
+                "userSlotBack", "nonUserSlotBack", "inRatingView", "noInRatingView");
+            line.placeFirstIcons = new GameObject[0];
+            slots.slotContentPrefab = line;
+            slots.contentBank = Child(slots.gameObject, "Bank");
+            slots.visibleRowsCount = 10;
+            slots.slotsInRow = 1;
+            return w;
+        }
+
+        /// <summary>The lines the window shows: "place:rating[:me][:reward]".</summary>
+        static string[] TopLines(TIMainWindow window)
+        {
+            Assert.True(EngineLoop.RunUntil(() => window.allScrollView.activeSelf, 10f), "the table did not load");
+            return window.slotsController.slotsContainer.GetComponentsInChildren<TISlotContent>().Select(l => l.placeLabel.text + ":" + l.ratingValue.text
+                + (l.userSlotBack.activeSelf ? ":me" : "") + (l.rewardView.activeSelf ? ":" + l.rewardValue.text : "")).ToArray();
+        }
+
         [Fact]
         public void TopsRankTablesShowThePlayersPlaceAndATopRewardIsReceivedThroughItsWindow()
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.topsList);
-                TLAllData tops = Singleton<TGDataManager>.instance.allData;
-                Assert.Equal(new[] { "beauty", "week_show" }, tops.allCategories.Select(c => c.desc.name));
-                TLCategoryPair beauty = tops.GetCategoryByPanelIconName("beauty");
-                TLCategoryPair challenge = tops.GetCategoryByPanelIconName("show");
-                Assert.False(beauty.isChallenge);
-                Assert.True(challenge.isChallenge);
-
-                int loaded = 0;
-                beauty.OnCategoryLoaded += c => loaded++;
-                beauty.LoadCategory(true);
-                beauty.LoadCategory(false);
-                challenge.LoadCategory(false);
-                Assert.True(EngineLoop.RunUntil(() => loaded == 2 && challenge.secondCategory.loaded, 10f));
-                Assert.Equal(new[] { 900, 100, 40 }, beauty.firstCategory.players.Select(p => p.ratingValue));
-                Assert.Equal(2, beauty.firstCategory.user.place);
-                Assert.Equal(1, beauty.secondCategory.user.place);
-                Assert.Single(beauty.secondCategory.players);
-                Assert.Equal(2, challenge.secondCategory.user.place);
-                Assert.Equal(30, challenge.secondCategory.user.rewardValue);
+                Send(Req.topsList);
+                TIMainWindow window = TopsWindow();
+                // The tops scene opens on the first tab's current table.
+                window.Init(Singleton<TGDataManager>.instance.allData, new TGCategoryPresenter(), null, null, true);
+                Assert.Equal(new[] { "beauty", "show" }, window.GetComponentsInChildren<TITabIcon>().Select(t => t.iconName));
+                Assert.Equal(new[] { "1:900", "2:100:me", "3:40" }, TopLines(window));
+                // The second table of a global top is the friends' one, of a challenge the last round.
+                window.toggleController.OnSecondToggleClick();
+                Assert.Equal(new[] { "1:100:me" }, TopLines(window));
+                window.GetComponentInChildren<TabPanel>().OpenTab(1, true);
+                Assert.Equal(new[] { "1:20:50", "2:15:me:30" }, TopLines(window));
+                TLCategoryPair challenge = Singleton<TGDataManager>.instance.allData.GetCategoryByPanelIconName("show");
 
                 // The challenge's timer counts its time left.
                 var timer = Wire(new GameObject("Timer").AddComponent<TIChallengeTimer>(), "timerView", "timerLabel");
@@ -379,20 +399,17 @@ namespace Game.Tests
                 // A won place comes as an event; its window shows the top and the place, and collecting pays once.
                 AwardWindowPrefab();
                 env.Server.State.Data["topRewards"] = new JsonArray(new JsonObject { ["top"] = "8", ["place"] = 2, ["reward"] = new JsonObject { ["gold"] = 30 } });
-                Send(RequestBehaviour.Requests.getCurrentUser);
-                Assert.True(EngineLoop.RunUntil(() => Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.TopAwardWindow), 10f));
+                Send(Req.getCurrentUser);
+                Assert.True(EngineLoop.RunUntil(() => IsOpen(BaseWindow.EType.TopAwardWindow), 10f));
                 var award = Opened<TIAwardWindow>(BaseWindow.EType.TopAwardWindow);
-                Assert.Equal("Show of the week", award.challengeName.text);
-                Assert.Equal("2", award.placeValueLabels[0].text);
+                Assert.Equal(new[] { "Show of the week", "2" }, new[] { award.challengeName.text, award.placeValueLabels[0].text });
                 Assert.True(award.hasRewardView.activeSelf);
                 int gold = Me.gold;
-                award.OnCollectButtonClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
-                EngineLoop.Step();
+                Click(award.OnCollectButtonClick);
                 Assert.Equal(gold + 30, Me.gold);
                 Assert.Single(env.Server.Game.Received, "topsReceiveReward");
                 EngineLoop.RunUntil(() => false, 2f);
-                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.TopAwardWindow));
+                Assert.False(IsOpen(BaseWindow.EType.TopAwardWindow));
             }
         }
 
@@ -404,7 +421,7 @@ namespace Game.Tests
                 var entry = env.Server.State.User["achivements"][0];
                 entry["progress"] = 70;
                 entry["level"] = 3;
-                Send(RequestBehaviour.Requests.getCurrentUser);
+                Send(Req.getCurrentUser);
                 AchievementUserSlot slot = OpenAchievements()[0];
                 int silver = env.Server.State.Silver, gold = env.Server.State.Gold;
                 Assert.Equal("200", slot.rewardAmmoLabel.text);
@@ -422,7 +439,7 @@ namespace Game.Tests
                 Assert.Equal("70/100", slot.progressLabel.text);
 
                 // A repeated request is refused and pays nothing.
-                Send(RequestBehaviour.Requests.receiveAchievementBonus, 1);
+                Send(Req.receiveAchievementBonus, 1);
                 Assert.Equal(new[] { silver + 200, gold + 5 }, new[] { env.Server.State.Silver, env.Server.State.Gold });
             }
         }
@@ -434,25 +451,25 @@ namespace Game.Tests
             {
                 env.Server.State.User["spinsWheel"] = 0;
                 env.Server.State.Gold = 3;
-                Send(RequestBehaviour.Requests.getCurrentUser);
-                Send(RequestBehaviour.Requests.getWheelWinBonusId);
+                Send(Req.getCurrentUser);
+                Send(Req.getWheelWinBonusId);
                 Assert.Equal(-1, Singleton<WheelData>.instance.winIndex);
-                Send(RequestBehaviour.Requests.buyWheelSpins, 2);
+                Send(Req.buyWheelSpins, 2);
                 Assert.Equal(new[] { 0, 3 }, new[] { Me.turnCountInWOF, Me.gold });
                 Assert.Equal(3, env.Server.State.Gold);
 
                 // The last day of the daily bonus row: the daily wheel comes with its sectors and its sector drawn.
                 env.Server.State.Data["dailyBonus"] = new JsonObject { ["day"] = 5, ["takenDay"] = GameServer.PlayerState.Now / 86400 - 1 };
-                Send(RequestBehaviour.Requests.receiveDailyBonus);
+                Send(Req.receiveDailyBonus);
                 WheelData wheel = Singleton<WheelData>.instance;
                 int win = (int)env.Server.State.Data["dailyWheel"]["winSector"];
                 Assert.Equal(win, wheel.winIndex);
-                Assert.Equal(UserResource.EType.Jackpot, wheel.GetSlotData(5).value.type);
+                Assert.Equal(Res.Jackpot, wheel.GetSlotData(5).value.type);
                 UserResource prize = wheel.GetSlotData(win).value.ConvertIntoPrize();
                 int coin = Me.coin, tickets = Me.tickets;
-                Send(RequestBehaviour.Requests.receiveDailyBonusWheel);
-                Send(RequestBehaviour.Requests.receiveDailyBonusWheel);
-                Assert.Equal(new[] { coin + Gain(prize, UserResource.EType.Silver), tickets + Gain(prize, UserResource.EType.Tickets) }, new[] { Me.coin, Me.tickets });
+                Send(Req.receiveDailyBonusWheel);
+                Send(Req.receiveDailyBonusWheel);
+                Assert.Equal(new[] { coin + Gain(prize, Res.Silver), tickets + Gain(prize, Res.Tickets) }, new[] { Me.coin, Me.tickets });
                 Assert.Null(env.Server.State.Data["dailyWheel"]);
             }
         }
@@ -462,18 +479,17 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.getWorks);
+                Send(Req.getWorks);
                 OfficeSceneLogic scene = OfficeScene();
                 JobSlot model = scene.slots[1];
-                model.OnStartWorkClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
+                Click(model.OnStartWorkClick);
                 // A second work can't start while one runs.
                 scene.slots[0].OnStartWorkClick();
                 Assert.Single(env.Server.Game.Received, "workStart");
 
                 Office office = Singleton<Office>.instance;
                 int silver = Me.coin;
-                Send(RequestBehaviour.Requests.receiveWorkBonus, 2);
+                Send(Req.receiveWorkBonus, 2);
                 Assert.Equal(2, office.activeWorkId);
                 Assert.InRange(office.timeToFinish, 3590, 3600);
                 Assert.Equal(silver, Me.coin);
@@ -482,14 +498,19 @@ namespace Game.Tests
                 // After a restart the running work comes back from the user record's events.
                 office.Reset();
                 Assert.False(office.hasActiveWork);
-                Send(RequestBehaviour.Requests.getCurrentUser);
+                Send(Req.getCurrentUser);
                 Assert.Equal(2, office.activeWorkId);
                 Assert.InRange(office.timeToFinish, 3590, 3600);
 
-                // A work above the player's level is refused by the server.
-                env.Server.State.Data.Remove("activeWork");
-                Send(RequestBehaviour.Requests.workStart, 3);
+                // A work above the player's level can't be started, and the server refuses it too.
+                Send(Req.workCancel);
+                EngineLoop.Step();
+                Assert.Equal(new[] { true, false }, new[] { scene.slots[0].startWorkButton.gameObject.activeSelf, scene.slots[2].startWorkButton.gameObject.activeSelf });
+                scene.slots[2].OnStartWorkClick();
+                Send(Req.workStart, 3);
+                Assert.False(office.hasActiveWork);
                 Assert.Null(env.Server.State.Data["activeWork"]);
+                Assert.Equal(2, env.Server.Game.Received.Count(r => r == "workStart"));
             }
         }
 
@@ -498,26 +519,24 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.topsList);
+                Send(Req.topsList);
                 AwardWindowPrefab();
                 env.Server.State.Data["topRewards"] = JsonNode.Parse("[{\"top\":\"7\",\"place\":1,\"reward\":{}},{\"top\":\"8\",\"place\":0,\"reward\":{\"gold\":5}}]");
-                Send(RequestBehaviour.Requests.getCurrentUser);
-                Send(RequestBehaviour.Requests.getCurrentUser);
-                Assert.True(EngineLoop.RunUntil(() => Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.TopAwardWindow), 10f));
+                Send(Req.getCurrentUser);
+                Send(Req.getCurrentUser);
+                Assert.True(EngineLoop.RunUntil(() => IsOpen(BaseWindow.EType.TopAwardWindow), 10f));
                 Assert.Single(env.Server.Game.Received, "topsGetById");
                 var award = Opened<TIAwardWindow>(BaseWindow.EType.TopAwardWindow);
                 Assert.Equal("Beauty", award.challengeName.text);
                 Assert.True(award.noRewardView.activeSelf);
-                award.OnCollectButtonClick();
-                EngineLoop.RunUntil(() => !Requests.GetRequestLoader().inProgress, 10f);
+                Click(award.OnCollectButtonClick);
                 Assert.Null(env.Server.State.Data["topRewards"]);
                 int gold = env.Server.State.Gold;
-                Send(RequestBehaviour.Requests.topsReceiveReward);
+                Send(Req.topsReceiveReward);
                 Assert.Equal(gold, env.Server.State.Gold);
 
                 var timer = Wire(new GameObject("Timer").AddComponent<TIChallengeTimer>(), "timerView", "noTimerView", "timerLabel");
-                var ended = new TLChallengeCategoryDesc();
-                timer.SetData(ended, new TGCategoryPresenter());
+                timer.SetData(new TLChallengeCategoryDesc(), new TGCategoryPresenter());
                 Assert.False(timer.timerView.activeSelf);
                 Assert.True(timer.noTimerView.activeSelf);
             }
@@ -529,7 +548,7 @@ namespace Game.Tests
             using (var env = LoggedIn(level: 3))
             {
                 Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.NewsWindow, Wire(Prefab("News").AddComponent<NewsWindow>(), "titleLabel", "descriptionLabel", "pageLabel"));
-                Send(RequestBehaviour.Requests.getNews);
+                Send(Req.getNews);
                 EngineLoop.Step();
                 var news = Opened<NewsWindow>(BaseWindow.EType.NewsWindow);
                 Assert.Equal(2, news.pagesCount);
@@ -537,10 +556,10 @@ namespace Game.Tests
                 news.NextPage();
                 news.NextPage();
                 EngineLoop.RunUntil(() => false, 2f);
-                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NewsWindow));
-                Send(RequestBehaviour.Requests.getNews);
+                Assert.False(IsOpen(BaseWindow.EType.NewsWindow));
+                Send(Req.getNews);
                 EngineLoop.Step();
-                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NewsWindow));
+                Assert.False(IsOpen(BaseWindow.EType.NewsWindow));
 
                 // The viral's post comes from the server and goes to the player's network (the anonymous
                 // one can't post); the queue then takes the next, which the server doesn't know.
@@ -555,11 +574,10 @@ namespace Game.Tests
                 // A friend's level-up pays its bonus once.
                 ((JsonArray)env.Server.State.Data["social"]["friends"]["items"]).Add(new JsonObject { ["id"] = 3003, ["first_name"] = "Ola" });
                 int silver = Me.coin;
-                Send(RequestBehaviour.Requests.receiveFriendUpBonus, "3003");
-                Send(RequestBehaviour.Requests.receiveFriendUpBonus, "3003");
-                Send(RequestBehaviour.Requests.receiveFriendUpBonus, "4004");
-                Assert.Equal(silver + 50, Me.coin);
-                Assert.Equal(silver + 50, env.Server.State.Silver);
+                Send(Req.receiveFriendUpBonus, "3003");
+                Send(Req.receiveFriendUpBonus, "3003");
+                Send(Req.receiveFriendUpBonus, "4004");
+                Assert.Equal(new[] { silver + 50, silver + 50 }, new[] { Me.coin, env.Server.State.Silver });
             }
         }
     }

@@ -41,6 +41,7 @@ namespace Game.Tests
             Singleton<Quests>.instance.Reset();
             Send(RequestBehaviour.Requests.getCurrentUser);
             Send(RequestBehaviour.Requests.getActiveQuests);
+            // The sprite collections' index, as the data loading reads it (quest slots draw their icons).
             bool icons = false;
             CollectionManager.Init(() => icons = true);
             Assert.True(EngineLoop.RunUntil(() => icons, 10f));
@@ -255,6 +256,10 @@ namespace Game.Tests
 
             QuestWindowPrefab<QuestWindow>(BaseWindow.EType.QuestWindow);
             QuestWindowPrefab<QuestCompleteWindow>(BaseWindow.EType.QuestComplete);
+            var dialog = new GameObject("QuestDialog");
+            dialog.SetActive(false);
+            dialog.AddComponent<QuestDialog>().messageLabel = Add<UILabel>(dialog, "Message");
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.QuestDialog, dialog.GetComponent<QuestDialog>());
             EngineLoop.Step();
             return controller;
         }
@@ -285,6 +290,7 @@ namespace Game.Tests
                 Assert.False(first.newQuest);
             }
         }
+
         [Fact]
         public void SkippedTaskCostsItsPriceAndCompletesTheQuest()
         {
@@ -347,6 +353,7 @@ namespace Game.Tests
                 Assert.True(Singleton<Quests>.instance.GetQuest(2).newQuest);
             }
         }
+
         [Fact]
         public void QuestHelpScenarioRunsItsCommandsInOrderAndEnds()
         {
@@ -377,6 +384,7 @@ namespace Game.Tests
                 });
             }
         }
+
         [Fact]
         public void QuestHelpEndsWhenItsTargetIsMissingOrNoTapComes()
         {
@@ -477,6 +485,69 @@ namespace Game.Tests
                     EngineLoop.RunUntil(() => env.Server.State.User["tutorialSteps"] != null && env.Server.State.User["tutorialSteps"].AsArray().Count == 3, 5f);
                     Assert.Equal("[\"hello\",\"open_shop\",\"at_work\"]", env.Server.State.User["tutorialSteps"].ToJsonString());
                 });
+            }
+        }
+
+        [Fact]
+        public void NewQuestShowsItsDialogPagesFirstAndIsTrackedOnce()
+        {
+            using (var env = LoggedIn())
+            {
+                QuestsWindowController controller = QuestScene();
+                Quests.Data timed = Singleton<Quests>.instance.GetQuest(2);
+                controller.OpenQuest(timed);
+                var dialog = Opened<QuestDialog>(BaseWindow.EType.QuestDialog);
+                Assert.Equal("Q_WEEKEND_SHOW_P1", dialog.messageLabel.text);
+                dialog.OnButtonClick();
+                Assert.Equal("Q_WEEKEND_SHOW_P2", dialog.messageLabel.text);
+                dialog.OnButtonClick();
+                EngineLoop.Step();
+                Assert.Same(timed, Opened<QuestWindow>(BaseWindow.EType.QuestWindow).quest);
+                // Opened once: a refreshed list keeps it known, and opening it again neither shows the dialog nor tracks it.
+                Send(RequestBehaviour.Requests.getActiveQuests);
+                Assert.False(timed.newQuest);
+                controller.OpenQuest(timed);
+                EngineLoop.Step();
+                Assert.Equal(1, env.Server.Game.Received.Count(r => r == "trackQuestOpen"));
+            }
+        }
+
+        [Fact]
+        public void TaskSkipWithoutEnoughGoldAsksForGoldInstead()
+        {
+            using (var env = LoggedIn())
+            {
+                QuestsWindowController controller = QuestScene();
+                // Quest 2's task costs 40 gold; the player has 20.
+                Quests.TaskT task = Singleton<Quests>.instance.GetQuest(2).tasks[0];
+                Assert.False(controller.SkipTask(task));
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NotEnoughMoney));
+                EngineLoop.Step();
+                Assert.DoesNotContain("skipTask", env.Server.Game.Received);
+                Assert.Equal(20, Singleton<User>.instance.gold);
+                Assert.False(Singleton<Quests>.instance.GetQuest(2).tasks[0].complete);
+            }
+        }
+
+        [Fact]
+        public void ExpiredTimedQuestClosesItsWindowAndAsksForTheList()
+        {
+            using (var env = new TestEnv(createdPlayer: true))
+            {
+                env.Server.State.Data["quests"][1]["endIn"] = 1;
+                env.Server.State.Data["quests"][1]["pre_dialog"] = "";
+                LoggedIn(env);
+                QuestsWindowController controller = QuestScene();
+                controller.OpenQuest(Singleton<Quests>.instance.GetQuest(2));
+                QuestWindow window = Opened<QuestWindow>(BaseWindow.EType.QuestWindow);
+                Assert.True(EngineLoop.RunUntil(() => window.timerView.activeSelf, 1f));
+                Assert.StartsWith("0:0", window.timerLabel.text);
+                // endIn is the time left (in real seconds) from when the list came; the slot's timer then asks for the list again.
+                System.Threading.Thread.Sleep(2100);
+                Wait(1.5f);
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.QuestWindow));
+                Assert.True(env.Server.Game.Received.Count(r => r == "getActiveQuests") > 1);
+                Assert.Null(Singleton<Quests>.instance.GetQuest(2));
             }
         }
     }

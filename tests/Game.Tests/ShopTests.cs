@@ -13,7 +13,8 @@ namespace Game.Tests
     /// RequestBehaviour against the GameServer stand-in, data/shop.json), the shop configs downloaded
     /// as the bundles DataManager loads, and the shop scene built when the teleporter loads it, as the
     /// engine would. Items: 7001/7002 skirts (f), 7003 blouse, 7004 gold top, 7005 level-2 dress,
-    /// 7101 trousers (m), 7201/7202 eyes (7201 worn), 7211/7212 skin colours (7211 worn).
+    /// 7101 trousers (m), 7201/7202 eyes (7201 worn), 7203 brows, 7204 free hair, 7211/7212 skin
+    /// colours (7211 worn).
     /// </summary>
     [Collection("Engine")]
     public class ShopTests : IDisposable
@@ -109,7 +110,18 @@ namespace Game.Tests
             tabs.emptyTabLabel = new GameObject("Empty");
             tabs.emptyTabLabel.transform.SetParent(root.transform, false);
             var icons = Add<UIGrid>(Prefab("TabIcons"), "Icons");
-            for (int i = 0; i < 7; i++) Add<TabIcon>(icons.gameObject, "Icon" + i).transform.localPosition = new Vector3(0, -10 * i, 0);
+            var sign = Add<NewSign>(Prefab("NewSign"), "Sign");
+            sign.ammoLabel = Add<UILabel>(sign.gameObject, "Count");
+            var signTypes = new[] { UserNewItemsInfo.E_Type.LbClothes, UserNewItemsInfo.E_Type.UbClothes, UserNewItemsInfo.E_Type.FullClothes, UserNewItemsInfo.E_Type.Shoes };
+            for (int i = 0; i < 7; i++)
+            {
+                var tabIcon = Add<TabIcon>(icons.gameObject, "Icon" + i);
+                tabIcon.transform.localPosition = new Vector3(0, -10 * i, 0);
+                if (scene.name != "ClothShop" || i >= signTypes.Length) continue;
+                var wrapper = Add<NewSignWrapper>(tabIcon.gameObject, "New");
+                wrapper.signPrefab = sign;
+                wrapper.itemTypes = new[] { signTypes[i] };
+            }
 
             var presenter = (ShopPresenter)root.AddComponent(sPresenter);
             presenter.shopParams = new ShopPresenter.ShopParams { TabIconsPrefab = icons };
@@ -314,6 +326,10 @@ namespace Game.Tests
                 var shop = Open<WardrobeShopPresenter>("shop/wardrobe");
                 Assert.Equal(ShopPresenter.EState.TryOn, shop.GetState());
                 var skirt = Cloth(7001);
+                // Only owned clothes are listed, with the way to the shop.
+                Assert.Equal(new[] { "", "toShopButton" }, Shown(shop.slotsGrid).Select(c => ((ShopSlotData)c.GetData()).tag));
+                Assert.Equal(7001, Shown(shop.slotsGrid)[0].GetItem().id);
+                Assert.True(Drawn(shop, skirt));
                 shop.OnSlotClick(SlotOf(shop, 7001));
                 Settle();
                 Assert.DoesNotContain(7001, Ids(env.Server.State, "appearance"));
@@ -330,6 +346,7 @@ namespace Game.Tests
                 shop.OnSlotButtonClick(SlotOf(shop, 7003));
                 var sell = Singleton<WinManager>.instance.GetActiveWindow();
                 Assert.Equal(BaseWindow.EType.SellItemWindow, sell.windowType);
+                Assert.Equal(60, ((SellItemWindowInfo)sell.GetInfo()).moneyAmmount);
                 sell.SendMessage("OnSellClick");
                 Settle();
                 Assert.False(shop.IsOwn(Cloth(7003)));
@@ -349,6 +366,8 @@ namespace Game.Tests
                 Tab(shop, 1);
                 Assert.Equal(7203, Shown(shop.slotsGrid).Single().GetItem().id);
                 Tab(shop, 0);
+                var head = shop.botDrawer.GetComponentsInChildren<tk2dSprite>(true).First(x => x.name.Contains("ES_part_head"));
+                var skinBefore = head.color;
                 shop.OnSlotClick(SlotOf(shop, 7202));
                 var skin = shop.skinColorView.slotsContainer.GetComponentsInChildren<SkinColorSlot>(true).First(s => s.GetItem().id == 7212);
                 skin.OnSlotClick();
@@ -357,6 +376,8 @@ namespace Game.Tests
                 Assert.False(shop.IsDisplayed(Organ(7201)));
                 Assert.True(shop.IsDisplayed(Organ(7212)));
                 Assert.True(Drawn(shop, Organ(7202)));
+                // The chosen skin tints the body.
+                Assert.NotEqual(skinBefore, head.color);
                 Assert.Equal(110, User.tryedItems.tryedCostSilver);
 
                 // Leaving with them, the basket buys both.
@@ -381,11 +402,14 @@ namespace Game.Tests
                 var news = User.newItemsInfo;
                 Assert.True(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
                 var shop = Open<ShopPresenter>("shop/bottom");
-                Assert.True(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
+                // The dresses' tab shows a sign with one new item until the tab is opened.
+                var sign = shop.tabsLogic.GetComponentsInChildren<NewSignWrapper>(true).Single(w => w.itemTypes[0] == UserNewItemsInfo.E_Type.FullClothes);
+                Assert.True(sign.gameObject.activeSelf);
+                Assert.Equal("1", sign.GetComponentInChildren<NewSign>().ammoLabel.text);
                 Tab(shop, 2);
                 Assert.Contains(Shown(shop.slotsGrid), s => s.GetItem() != null && s.GetItem().id == 7005);
                 Assert.False(news.IsNew(UserNewItemsInfo.E_Type.FullClothes, 7005));
-                Assert.Equal(0, news.GetItemsCount(UserNewItemsInfo.E_Type.FullClothes));
+                Assert.False(sign.gameObject.activeSelf);
             }
         }
 
@@ -432,7 +456,8 @@ namespace Game.Tests
         [Fact]
         public void AnItemAboveThePlayersLevelIsBoughtForItsGoldUnlockPrice()
         {
-            using (var env = LoggedIn())
+            // The player wears a skirt, which a dress replaces.
+            using (var env = LoggedIn(s => s.User["appearance"].AsArray().Add(7001)))
             {
                 var shop = Open<ShopPresenter>("shop/dress_or_costume");
                 var dress = Cloth(7005);
@@ -443,6 +468,26 @@ namespace Game.Tests
                 Assert.Equal(16, env.Server.State.Gold);
                 Assert.Equal(1000, env.Server.State.Silver);
                 Assert.Contains(7005, User.playerData.equipedItemsIds);
+                Assert.Contains(7001, User.playerData.inventoryItemsIds);
+                Assert.False(shop.IsEquped(Cloth(7001)));
+            }
+        }
+
+        [Fact]
+        public void FreeTriedItemsAreKeptOnLeavingWithoutTheBasket()
+        {
+            using (var env = LoggedIn())
+            {
+                var shop = Open<OrganShopPresenter>("appearance");
+                Tab(shop, 3);
+                shop.OnSlotClick(SlotOf(shop, 7204));
+                Settle();
+                shop.buttonsBehavier.WillPopCurrensScene();
+                Assert.True(shop.buttonsBehavier.ShouldPopCurrentScene());
+                Settle();
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.ClothShopCloseWindow));
+                Assert.Contains(7204, Ids(env.Server.State, "appearance"));
+                Assert.Equal(1000, env.Server.State.Silver);
             }
         }
     }

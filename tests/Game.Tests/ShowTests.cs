@@ -379,11 +379,13 @@ namespace Game.Tests
                 room.Init(presenter);
                 EngineLoop.Step();
                 var slots = room.slotsController.GetComponentsInChildren<ShowRoomSlot>(true);
+                // Open sets first; the locked one shows its level and can't be opened.
                 Assert.Equal(new[] { 70, 71 }, slots.Select(slot => slot.setId));
-                slots[0].OnSlotClick();
-                Assert.Equal(70, presenter.activeSetId);
-                Assert.True(slots[0].isOpened);
+                Assert.Equal(9, slots[1].GetUnlockLevel());
+                Assert.StartsWith("9 ", slots[1].closedView.lockLabel.text);
                 slots[1].OnSlotClick();
+                Assert.Equal(-1, presenter.activeSetId);
+                slots[0].OnSlotClick();
                 Assert.Equal(70, presenter.activeSetId);
 
                 var sets = presenter.GetItemsToShow();

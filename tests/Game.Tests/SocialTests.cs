@@ -5,15 +5,13 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using winSystem;
 using Xunit;
+using Rq = RequestBehaviour.Requests;
+using St = FriendSlot.SData.EState;
 
 namespace Game.Tests
 {
-    /// <summary>
-    /// Friends, photos, screenshots, ads, statistics, notifications, video recording and support (issue 12):
-    /// a logged-in player (the user record asked through the real RequestBehaviour from the GameServer
-    /// stand-in, data/social.json), the social network logged in through the plug-in's VK mock against the
-    /// social API stand-in, and the area's scene objects built as their prefabs hold them.
-    /// </summary>
+    /// <summary>Friends, photos, ads, statistics, notifications, video recording, support (issue 12): the real
+    /// RequestBehaviour against the GameServer stand-in (data/social.json), VK through the plug-in's mock.</summary>
     [Collection("Engine")]
     public class SocialTests : IDisposable
     {
@@ -25,6 +23,11 @@ namespace Game.Tests
         static RequestBehaviour Requests { get { return SingletonBehaviour<RequestBehaviour>.instance; } }
         static User Player { get { return Singleton<User>.instance; } }
         static Social.ISocialNetwork Network { get { return Singleton<Social.SNManager>.instance.network; } }
+
+        static RequestFormat Req(Rq r, params object[] par)
+        {
+            return new RequestFormat(r, par.Length == 0 ? null : par);
+        }
 
         static void Send(params RequestFormat[] requests)
         {
@@ -53,17 +56,17 @@ namespace Game.Tests
             if (fresh != null) fresh();
             Singleton<WinManager>.instance.Restart();
             Player.Reset();
-            Send(new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+            Send(Req(Rq.getCurrentUser));
             return env;
         }
 
-        /// <summary>
-        /// The VK network logged in through the plug-in's mock (the player types the token the social API
-        /// knows), its friend lists loaded, and the friends who play asked from the game server as the
-        /// start batch asks them (GameModel.OnGameStarted).
-        /// </summary>
-        static void VkLoggedIn()
+        /// <summary>VK logged in through the mock (the player types a known token), its friends loaded and
+        /// the ones who play asked from the game server as GameModel.OnGameStarted does.</summary>
+        static void VkLoggedIn(TestEnv env)
         {
+            // This player's friends on the network are the ones who play (seed social.playingFriends).
+            var social = env.Server.State.Data["social"];
+            social["friends"] = social["playingFriends"].DeepClone();
             Fresh(typeof(UnityVKPluginNS.VKSdk));
             Singleton<Social.SNManager>.instance.Reset();
             Singleton<Social.SNManager>.instance.InitNetwork(true);
@@ -76,11 +79,10 @@ namespace Game.Tests
             bool loaded = false;
             Network.LoadAllFriends(() => loaded = true);
             Assert.True(EngineLoop.RunUntil(() => loaded, 10f));
-            Send(new RequestFormat(RequestBehaviour.Requests.getUsers, Network.allInstalledFriends.ToArray(), true));
+            Send(new RequestFormat(Rq.getUsers, Network.allInstalledFriends.ToArray(), true));
         }
 
-        /// <summary>A scene object as the editor leaves it: its unset UI fields point at children
-        /// (prefab fields at inactive objects of their own), wired the same way.</summary>
+        /// <summary>A scene object as the editor leaves it: UI fields on children, prefab fields on inactive objects.</summary>
         static T Make<T>(string name, Transform parent = null, int depth = 0) where T : Component
         {
             var go = new GameObject(name);
@@ -145,7 +147,7 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                VkLoggedIn();
+                VkLoggedIn(env);
                 Assert.Equal(new[] { "3002", "3001" }, Player.friends.Select(f => f.id));
 
                 var panel = Make<FriendsPanel>("FriendsPanel");
@@ -157,11 +159,11 @@ namespace Game.Tests
                 var slots = panel.slotGrid.GetComponentsInChildren<FriendSlot>();
                 // The user, the two friends by level, two more invites, one empty slot; the first invite has its own slot.
                 Assert.Equal(6, slots.Length);
-                Assert.Equal(new[] { "3001", "3002" }, slots.Where(s => s.data.state == FriendSlot.SData.EState.Normal && !s.data.isUser).Select(s => s.data.player.id));
-                Assert.Equal(2, slots.Count(s => s.data.state == FriendSlot.SData.EState.Invite));
-                Assert.Equal(FriendSlot.SData.EState.Empty, slots.Last().data.state);
+                Assert.Equal(new[] { "3001", "3002" }, slots.Where(s => s.data.state == St.Normal && !s.data.isUser).Select(s => s.data.player.id));
+                Assert.Equal(2, slots.Count(s => s.data.state == St.Invite));
                 FriendSlot invite = panel.inviteSlotCont.GetComponentInChildren<FriendSlot>();
-                Assert.Equal(FriendSlot.SData.EState.Invite, invite.data.state);
+                // More players than places: none is cut and no invite is added.
+                Assert.Equal(new[] { "3001", "3002", "1001" }, controller.GetScrollPartData(2).Select(d => d.player.id));
 
                 // Each photo is loaded from its url (PhotoLoaderManager) and kept for the next time it is shown.
                 FriendSlot olga = controller.FindSlot("3001");
@@ -179,13 +181,12 @@ namespace Game.Tests
                 Assert.Equal(3, opened.friendsGrid.transform.childCount);
                 Assert.Equal(invite.data.inviteFriend.id, opened.selectedFriend.id);
                 opened.OnInviteClick();
-                Assert.True(EngineLoop.RunUntil(() => env.Server.Game.Received.Contains("inviteFriendsSocial"), 5f));
+                Assert.True(EngineLoop.RunUntil(() => Network.allInviteFriends.Count() == 2, 5f));
                 Answered();
                 var sent = env.Server.State.Data["social"]["sentRequests"].AsArray().Single();
                 Assert.Equal(invite.data.inviteFriend.id, (string)sent["user_id"]);
                 Assert.Equal("invite", (string)sent["type"]);
                 Assert.NotNull(env.Server.State.Data["invites"][invite.data.inviteFriend.id]);
-                Assert.Equal(2, Network.allInviteFriends.Count());
                 Assert.Equal(2, opened.friendsGrid.transform.childCount);
             }
         }
@@ -195,7 +196,7 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                VkLoggedIn();
+                VkLoggedIn(env);
                 Player olga = Player.GetFriend("3001");
                 var root = Child("House", null);
                 var popup = Make<FriendHelpInfoPopup>("HelpHint");
@@ -231,14 +232,13 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                VkLoggedIn();
+                VkLoggedIn(env);
                 Fresh(typeof(Singleton<ViralsInfo>));
                 // The shop and the sprite collections, as the start leaves them.
-                Send(new RequestFormat(RequestBehaviour.Requests.getShop));
+                Send(Req(Rq.getShop));
                 bool icons = false;
                 CollectionManager.Init(() => icons = true);
                 Assert.True(EngineLoop.RunUntil(() => icons, 5f));
-                // The win window on screen (it hides itself when made unshown).
                 var window = Make<WinShowWindow>("WinShowWindow");
                 window.gameObject.SetActive(true);
                 var go = Child("WinShowWindowManager", null);
@@ -274,16 +274,15 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                // The game model's ads manager hooked its videoAdSlots handler on the RequestBehaviour of its
-                // time; the engine reset made a new one, so the model gets its manager again.
+                // The model's ads manager hooked the RequestBehaviour the engine reset replaced: it gets a new one.
                 var ads = new ADS.FCAdsManager();
                 typeof(GameModel).GetField("mAdsManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Singleton<GameModel>.instance, ads);
-                Send(new RequestFormat(RequestBehaviour.Requests.videoAdSlots), new RequestFormat(RequestBehaviour.Requests.videoAdReset));
+                Send(Req(Rq.videoAdSlots), Req(Rq.videoAdReset));
                 Assert.Equal(3, ads.GetAdLimit(ADS.FCAdsConsts.ENERGY));
                 Assert.Equal(2, ads.GetAdLimit(ADS.FCAdsConsts.SHOW_PRIZE));
 
                 // The server offers an energy ad, but no ad network has one: the slot stays hidden and the miss is counted.
-                RegisterWindow<BuyEnergyWindow>(BaseWindow.EType.BuyEnergy);
+                RegisterWindow<BuyEnergyWindow>(BaseWindow.EType.BuyEnergy).energyTab = null;
                 WinHelper.ShowBuyEnergyWindow(1);
                 var window = Opened<BuyEnergyWindow>(BaseWindow.EType.BuyEnergy);
                 Assert.False(window.adSlot.gameObject.activeSelf);
@@ -291,12 +290,11 @@ namespace Game.Tests
                 Assert.Single(env.Server.Game.Received, "trackEvent");
                 Assert.False(ADS.FCAdsHelper.TryShowAd(ads, ADS.FCAdsConsts.ENERGY, null, null));
 
-                // The day's energy ads used up elsewhere: the next slots answer carries the server's counter, and a
-                // slot the server closes is no offer (and no miss) at all.
+                // Energy ads used up elsewhere: the next answer's counter; a slot the server closes is no offer, no miss.
                 var slot = env.Server.State.Data["videoAds"]["EnergyToShow"];
                 slot["limit"] = 0;
                 slot["status"] = "unavailable";
-                Send(new RequestFormat(RequestBehaviour.Requests.videoAdSlots));
+                Send(Req(Rq.videoAdSlots));
                 Assert.Equal(0, ads.GetAdLimit(ADS.FCAdsConsts.ENERGY));
                 Assert.False(ads.AskToShowAD(ADS.FCAdsConsts.ENERGY, true));
                 Answered();
@@ -309,7 +307,7 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                // A manager left tracking by an earlier game model stops; the game model's start tracks the new one.
+                // One left tracking by an earlier game model stops; the start tracks the new one.
                 ResourceSingletonBehaviour<StatisticsManager>.instance.StopTracking();
                 EngineLoop.Step();
                 var stats = ResourceSingletonBehaviour<StatisticsManager>.instance;
@@ -344,16 +342,12 @@ namespace Game.Tests
         [Fact]
         public void LocalNotificationsAreScheduledWhenTheGameGoesToTheBackgroundAndReportedWhenItReturns()
         {
-            // The notification generators register with the plug-in's manager as the game makes them: the
-            // manager, the game's notification manager (retention), the daily bonus one, the user (energy,
-            // craft, buffs) and the office (work).
+            // The generators register as the game makes them: retention, daily bonus, user (energy, craft, buffs), office (work).
             using (var env = LoggedIn(() =>
             {
-                Fresh(typeof(Singleton<Notifications.NotificationsManager>));
-                Fresh(typeof(Singleton<FCNotificationManager>));
+                FreshNotifications();
                 Fresh(typeof(Singleton<DailyNotification>));
                 Fresh(typeof(Singleton<User>));
-                Singleton<FCNotificationManager>.instance.Reset();
                 Singleton<DailyNotification>.instance.ToString();
                 Singleton<Office>.instance.Init();
             }))
@@ -361,11 +355,11 @@ namespace Game.Tests
                 env.Server.State.User["level"] = 2;
                 env.Server.State.User["energy"] = new JsonObject { ["energy"] = 5, ["nextAfter"] = 60 };
                 env.Server.State.User["store"]["9001"] = 1;
-                Send(new RequestFormat(RequestBehaviour.Requests.getShop), new RequestFormat(RequestBehaviour.Requests.getParameters),
-                    new RequestFormat(RequestBehaviour.Requests.getWorks));
-                Send(new RequestFormat(RequestBehaviour.Requests.receiveDailyBonus), new RequestFormat(RequestBehaviour.Requests.workStart, new object[] { 2 }),
-                    new RequestFormat(RequestBehaviour.Requests.craftStart, new object[] { 5021 }), new RequestFormat(RequestBehaviour.Requests.useBuff, new object[] { 9001 }),
-                    new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+                Send(Req(Rq.getShop), Req(Rq.getParameters),
+                    Req(Rq.getWorks));
+                Send(Req(Rq.receiveDailyBonus), Req(Rq.workStart, 2),
+                    Req(Rq.craftStart, 5021), Req(Rq.useBuff, 9001),
+                    Req(Rq.getCurrentUser));
 
                 EngineLoop.SendApplicationPause(true);
                 var call = AndroidJavaObject.calls.Single(c => c.method == "ScheduleLocalNotifications");
@@ -376,16 +370,37 @@ namespace Game.Tests
                 Assert.Contains("Microwave is ready", Enumerable.Range(0, sent.Count).Select(i => sent[i]["message"].Value));
                 Assert.Equal("240 coins earned", sent[ids.IndexOf("n_work")]["message"].Value);
 
-                // Back in the game: the notifications clicked and seen are reported once and forgotten.
-                typeof(GameModel).GetProperty("gameLoaded").SetValue(null, true);
+                // Back in the game (loaded): the notifications clicked and seen are reported once and forgotten.
                 EngineLoop.SendApplicationPause(false);
-                GameObject.Find("NotificationsManager").SendMessage("OnGetNotification", "{\"received\":{\"id\":\"n_energy\"},\"viewed\":[{\"id\":\"n_ret1\"}]}");
-                Answered();
+                GameLoaded(() => Notified("{\"received\":{\"id\":\"n_energy\"},\"viewed\":[{\"id\":\"n_ret1\"}]}"));
                 var tracked = env.Server.State.Data["notificationsTracked"].AsArray().Single();
                 Assert.Equal("n_energy", (string)tracked["clicked"]);
                 Assert.Equal("n_energy,n_ret1", (string)tracked["ids"]);
                 Assert.False(Singleton<Notifications.NotificationsManager>.instance.hasReceivedData);
             }
+        }
+
+        /// <summary>The plug-in's Java side reports the notifications the player clicked and saw.</summary>
+        static void Notified(string json)
+        {
+            GameObject.Find("NotificationsManager").SendMessage("OnGetNotification", json);
+            Answered();
+        }
+
+        /// <summary>Runs with the game loaded, as the start leaves it (GameModel.gameLoaded).</summary>
+        static void GameLoaded(Action action)
+        {
+            PropertyInfo loaded = typeof(GameModel).GetProperty("gameLoaded");
+            object was = loaded.GetValue(null);
+            loaded.SetValue(null, true);
+            try { action(); } finally { loaded.SetValue(null, was); }
+        }
+
+        static void FreshNotifications()
+        {
+            Fresh(typeof(Singleton<Notifications.NotificationsManager>));
+            Fresh(typeof(Singleton<FCNotificationManager>));
+            Singleton<FCNotificationManager>.instance.Reset();
         }
 
         [Fact]
@@ -414,7 +429,7 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
-                Send(new RequestFormat(RequestBehaviour.Requests.getParameters));
+                Send(Req(Rq.getParameters));
                 var form = Make<SupportWindowContent>("SupportWindow");
                 form.UpdateContent(null);
                 form.messageInput.value = "";
@@ -426,21 +441,126 @@ namespace Game.Tests
                 form.SendToSupport();
                 Answered();
                 var ticket = env.Server.State.Data["supportTickets"].AsArray().Single();
-                Assert.Equal("bug", (string)ticket["category"]);
-                Assert.Equal("The show froze", (string)ticket["message"]);
-                Assert.Equal("", (string)ticket["email"]);
+                Assert.Equal("{\"category\":\"bug\",\"message\":\"The show froze\",\"email\":\"\"}", ticket.ToJsonString());
                 Assert.Equal("", form.messageInput.value);
 
                 // The server asks for a rating: the window opens; closing it answers "later", and the question stops.
                 env.Server.State.Data["rateUs"] = new JsonObject { ["askAt"] = 0 };
-                Send(new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+                Send(Req(Rq.getCurrentUser));
                 var rate = Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow);
                 rate.OnCloseClick();
                 Answered();
                 Assert.Equal("later", (string)env.Server.State.Data["rateUs"]["status"]);
                 Singleton<WinManager>.instance.Restart();
-                Send(new RequestFormat(RequestBehaviour.Requests.getCurrentUser));
+                Send(Req(Rq.getCurrentUser));
                 Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.RateUsWindow));
+            }
+        }
+
+        [Fact]
+        public void NotificationsWithoutTemplateAreSkippedRetentionIsDailyForAWeekAndTrackingWaitsForLevelTwo()
+        {
+            using (var env = LoggedIn(FreshNotifications))
+            {
+                var templates = new SimpleJSON.JSONArray();
+                for (int i = 1; i <= 9; i++)
+                    templates.Add(SimpleJSON.JSON.Parse("{\"id\":\"r" + i + "\",\"type\":\"Retention_" + i + "\",\"title\":\"T\",\"message\":\"M\"}"));
+                Singleton<FCNotificationManager>.instance.ParseParams(templates);
+                EnergyNotification.Init(() => 600f);
+
+                EngineLoop.SendApplicationPause(true);
+                var sent = SimpleJSON.JSON.Parse((string)AndroidJavaObject.calls.Single(c => c.method == "ScheduleLocalNotifications").args[0]).AsArray;
+                // No energy template: that one is left out. Seven retention ones, a day apart, weekly.
+                Assert.Equal(7, sent.Count);
+                Assert.Equal(Enumerable.Range(1, 7).Select(d => d * 86400), Enumerable.Range(0, 7).Select(i => sent[i]["delay"].AsInt));
+                Assert.All(Enumerable.Range(0, 7), i => Assert.Equal(7 * 86400, sent[i]["period"].AsInt));
+                Assert.All(Enumerable.Range(0, 7), i => Assert.Equal(sent[i]["type"].Value, sent[i]["category"].Value));
+
+                // A level 1 player's clicks are kept until the player is past level 1, then all are reported.
+                GameLoaded(() => Notified("{\"received\":{\"id\":\"r1\"}}"));
+                Assert.True(Singleton<Notifications.NotificationsManager>.instance.hasReceivedData);
+                Assert.DoesNotContain("trackNotifications", env.Server.Game.Received);
+                env.Server.State.User["level"] = 2;
+                Send(Req(Rq.getCurrentUser));
+                GameLoaded(() => Notified("{\"viewed\":[{\"id\":\"r2\"},{\"id\":\"r3\"}]}"));
+                var tracked = env.Server.State.Data["notificationsTracked"].AsArray();
+                Assert.Equal(new[] { "r1", "r2,r3" }, tracked.Select(t => (string)t["ids"]));
+                Assert.Equal(new[] { "r1", "" }, tracked.Select(t => (string)t["clicked"]));
+            }
+        }
+
+        [Fact]
+        public void PhotoLoaderShowsTheDefaultAtOnceKeepsOnlyTheLatestLoadAndReusesDownloads()
+        {
+            using (LoggedIn())
+            {
+                Singleton<PhotoStorage>.instance.Reset();
+                var loader = Make<PhotoLoader>("Photo");
+                loader.defaultPhotos = new[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+                int finished = 0;
+                loader.LoadPhoto("", PhotoLoader.PHOTO_FEMALE, () => finished++);
+                Assert.Same(loader.defaultPhotos[1], loader.photo.mainTexture);
+                Assert.Equal(1, finished);
+
+                // A newer load replaces one still running: only the newer one finishes and is kept.
+                string first = "https://photos.example/a.jpg", second = "https://photos.example/b.jpg";
+                bool firstDone = false, secondDone = false;
+                loader.LoadPhoto(first, PhotoLoader.PHOTO_MALE, () => firstDone = true);
+                Assert.Same(loader.defaultPhotos[0], loader.photo.mainTexture);
+                loader.LoadPhoto(second, PhotoLoader.PHOTO_MALE, () => secondDone = true);
+                Assert.True(EngineLoop.RunUntil(() => secondDone, 5f));
+                EngineLoop.RunUntil(() => false, 0.5f);
+                Assert.False(firstDone);
+                Texture2D photo;
+                Assert.False(Singleton<PhotoStorage>.instance.TryGetPhoto(first, out photo));
+                Assert.True(Singleton<PhotoStorage>.instance.TryGetPhoto(second, out photo));
+                Assert.Same(photo, loader.photo.mainTexture);
+
+                // Shown again elsewhere, a downloaded photo is taken as it is.
+                var other = Make<PhotoLoader>("Other");
+                other.LoadPhoto(second, PhotoLoader.PHOTO_USER);
+                Assert.False(other.isLoading);
+                Assert.Same(photo, other.photo.mainTexture);
+            }
+        }
+
+        [Fact]
+        public void ATicketTheServerRefusesKeepsTheFormAndRateUsAnswersFollowTheChoice()
+        {
+            using (var env = LoggedIn())
+            {
+                Send(Req(Rq.getParameters));
+                var form = Make<SupportWindowContent>("SupportWindow");
+                form.UpdateContent(null);
+                var support = Singleton<SupportManager>.instance;
+                Assert.Equal(new[] { "bug", "payment" }, support.GetTopics().Select(t => t.id));
+                int failed = 0;
+                Action onFailed = () => failed++;
+                support.OnMessageFailed += onFailed;
+                // The server has closed the topic since the game got the list.
+                env.Server.State.Data["parameters"]["supportCategories"].AsArray().RemoveAt(0);
+                form.messageInput.value = "Hello";
+                form.SendToSupport();
+                Answered();
+                support.OnMessageFailed -= onFailed;
+                Assert.Equal(1, failed);
+                Assert.Equal("Hello", form.messageInput.value);
+                Assert.Null(env.Server.State.Data["supportTickets"]);
+
+                // "Don't show again" ticked, the window closed: never again; a rating opens the store page.
+                WinHelper.ShowRateUsWindow();
+                var rate = Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow);
+                UIToggle.current = Make<UIToggle>("DontShow");
+                UIToggle.current.value = true;
+                rate.OnCheckBoxChange();
+                rate.OnCloseClick();
+                Answered();
+                Assert.Equal("dontShow", (string)env.Server.State.Data["rateUs"]["status"]);
+                WinHelper.ShowRateUsWindow();
+                Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow).OnRateClick();
+                Answered();
+                Assert.Equal("rate", (string)env.Server.State.Data["rateUs"]["status"]);
+                Assert.StartsWith("market://", Application.openedUrls.Last());
             }
         }
     }

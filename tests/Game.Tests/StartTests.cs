@@ -12,8 +12,15 @@ namespace Game.Tests
     /// containers and reloads GameStart, whose contents the host creates), as after a logout.
     /// </summary>
     [Collection("Engine")]
-    public class StartTests
+    public class StartTests : System.IDisposable
     {
+        /// <summary>Leaves the game as its restart does (windows, presenters and data reset), without the start scene it reloads.</summary>
+        public void Dispose()
+        {
+            GameModel.RestartGame();
+            EngineLoop.Reset();
+        }
+
         /// <summary>A returning player is past the tutorial (level 3) and kept its anonymous token on the device.</summary>
         static StartSceneBehavior Start(TestEnv env, bool returningHermit = false)
         {

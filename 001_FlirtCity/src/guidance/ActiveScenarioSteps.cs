@@ -2,11 +2,6 @@ namespace guidance
 {
 	public abstract partial class ActiveScenario<TCommand> where TCommand : GuideCommand
 	{
-		public bool isFinished
-		{
-			get { return _commands == null; }
-		}
-
 		/// <summary>
 		/// Moves to the next command: past the last one the scenario finishes; a command that
 		/// cannot start completes its step as failed; otherwise the view changes to the command's

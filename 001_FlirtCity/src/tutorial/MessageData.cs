@@ -4,24 +4,22 @@ using guidance;
 namespace tutorial
 {
 	/// <summary>
-	/// The text a tutorial step shows in its message window: the localization key of the text,
-	/// the character speaking, and where the window sits.
+	/// The text a tutorial step shows in its message window: the localization key of the text and
+	/// where the window sits.
 	/// </summary>
 	public class MessageData
 	{
 		public string textKey;
-		public string character;
 		public GuideJSON.EPos pos = GuideJSON.EPos.center;
 
 		/// <summary>
-		/// { "text": key, "character": name, "pos": "top" | "bottom" | ... }; without "pos" the
+		/// { "text": key, "pos": "top" | "bottom" | ... }; without "pos" the
 		/// window is centred.
 		/// </summary>
 		public static MessageData Parse(JSONNode json)
 		{
 			MessageData data = new MessageData();
 			data.textKey = json["text"].Value;
-			data.character = json["character"].Value;
 			if (JsonUtils.HasKey(json, GuideJSON.KEY_POSITION))
 			{
 				data.pos = GuideJSON.ToPos(json[GuideJSON.KEY_POSITION].Value);
