@@ -147,6 +147,12 @@ public class TopPanelChangeAnimManager : ResourceSingletonBehaviour<TopPanelChan
         // Cleared on scene unload so that pooled animations do not outlive the scene.
         SceneTeleporter.instance.OnSceneStartUnload += this.OnSceneStartUnload;
     }
+
+    protected override void clear()
+    {
+        SceneTeleporter.instance.OnSceneStartUnload -= this.OnSceneStartUnload;
+        GameModel.instance.OnGameRestart -= this.OnRestart;
+    }
     #endregion
 
     #region Monobehaviour implementation

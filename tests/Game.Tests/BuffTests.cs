@@ -125,10 +125,7 @@ namespace Game.Tests
                 Program.RegisterScenes();
                 Singleton<SceneTeleporter>.instance.Clear();
                 Singleton<SceneTeleporter>.instance.GoByShortcut("BuffShop/energy");
-                bool loaded = EngineLoop.RunUntil(() => !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f);
-                var car = ResourceSingletonBehaviour<LoadingCarRoot>.instance;
-                Console.WriteLine("DEBUG scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " car " + (car != null) + " active " + (car != null && car.gameObject.activeInHierarchy) + " loader " + (UnityEngine.Object.FindObjectOfType<SceneLoader>() != null) + " cur " + Singleton<SceneTeleporter>.instance.curScene.name);
-                Assert.True(loaded);
+                Assert.True(EngineLoop.RunUntil(() => !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f));
                 var packs = Make<PackBuffTab>("packs");
                 var buffs = Make<BISBuffSlotContainer>("buffs");
                 var slot = Make<BuffSlot>("buffSlot");

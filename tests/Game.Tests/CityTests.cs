@@ -122,6 +122,7 @@ namespace Game.Tests
             Fill(Child(table.gameObject, "Silver").AddComponent<TopPanelSilverComponent>());
             Fill(Child(table.gameObject, "Gold").AddComponent<TopPanelGoldComponent>());
             Fill(Child(table.gameObject, "Energy").AddComponent<TopPanelEnergyComponent>());
+            Fill(Child(table.gameObject, "Stats").AddComponent<AllStatsComponent>());
             var top = panel.AddComponent<TopPanel>();
             top.topLeftTable = table;
             top.narrowTable = Child(panel, "Narrow").AddComponent<TopPanelTable>();
@@ -186,12 +187,22 @@ namespace Game.Tests
             Assert.Equal("1000", Shown<TopPanelSilverComponent>());
             Assert.Equal("20", Shown<TopPanelGoldComponent>());
             Assert.Equal("10/10", Shown<TopPanelEnergyComponent>());
+            AllStatsComponent stats = sTop.GetComponentInChildren<AllStatsComponent>();
+            Assert.Equal(new[] { "5", "5", "5" }, new[] { stats.KValue.text, stats.iValue.text, stats.cValue.text });
+            // The stats unfold and fold; a window opened over the panel folds them.
+            stats.ShowHideKIS(null);
+            Assert.True(stats.gridKIS.activeSelf);
+            WinHelper.ShowInfoMessageWithAction("ET_OK", "ET_OK", null);
+            Assert.False(stats.gridKIS.activeSelf);
+            Window<ModalDialog>(BaseWindow.EType.ModalDialog).Close();
 
             mEnv.Server.State.Silver = 1234;
             mEnv.Server.State.Gold = 3;
+            mEnv.Server.State.User["skills"] = new System.Text.Json.Nodes.JsonArray(5, 8, 5);
             Send(Req.getCurrentUser);
             Assert.Equal("1234", Shown<TopPanelSilverComponent>());
             Assert.Equal("3", Shown<TopPanelGoldComponent>());
+            Assert.Equal("8", stats.iValue.text);
 
             // A spend flies its label from where it was made; the counters keep the real value.
             bool done = false;
