@@ -177,8 +177,10 @@ namespace GameServer
             return Ok(new JsonObject { ["energy"] = State.User["energy"].DeepClone(), ["maxEnergy"] = Int(State.User, "maxEnergy"), ["store"] = Store.DeepClone() });
         }
 
-        /// <summary>The bank's cards by category (BankCards.Parse).</summary>
-        public JsonObject getBankCards(Call c) { return Ok(Data("bankCards")); }
+        /// <summary>The bank's cards by category (BankCards.Parse); getParameters carries them too.</summary>
+        private JsonObject BankCards() { return Data("parameters")["bankCards"] as JsonObject ?? new JsonObject(); }
+
+        public JsonObject getBankCards(Call c) { return Ok(BankCards()); }
 
         /// <summary>The running promos; each one's date_finish is the seconds it has left (the seed's seconds count from the first ask).</summary>
         public JsonObject getPromos(Call c)
@@ -224,9 +226,7 @@ namespace GameServer
 
         private JsonObject FindCard(string id)
         {
-            var cards = Data("bankCards") as JsonObject;
-            if (cards == null) return null;
-            return cards.Select(kv => kv.Value as JsonArray).Where(a => a != null)
+            return BankCards().Select(kv => kv.Value as JsonArray).Where(a => a != null)
                 .SelectMany(a => a.OfType<JsonObject>()).FirstOrDefault(card => Str(card, "id") == id);
         }
 
@@ -235,7 +235,7 @@ namespace GameServer
         {
             string currency = c.Arg("currency") == "silver" ? "silver" : "gold";
             int amount = Int(c.Data, "amount");
-            var cards = (Data("bankCards")[currency] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+            var cards = (BankCards()[currency] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
                 .Where(card => Int(card, "final") >= amount).OrderBy(card => Int(card, "final"));
             var offer = cards.FirstOrDefault();
             return Ok(new JsonObject { ["amount"] = amount, ["currency"] = currency, ["card"] = offer == null ? "" : Str(offer, "id") });

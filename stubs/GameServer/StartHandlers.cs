@@ -119,7 +119,11 @@ namespace GameServer
         public JsonObject getBots(Call c) { return Ok(Data("bots")); }
         public JsonObject getABTests(Call c) { return Ok(Data("abTests")); }
         public JsonObject getSkillImprovements(Call c) { return Ok(Data("skillImprovements")); }
-        public JsonObject getNewVersion(Call c) { return Ok(Data("newVersion")); }
+        /// <summary>Update info only when the seed names a new version; the client reads any object as one.</summary>
+        public JsonObject getNewVersion(Call c)
+        {
+            return State.Data["newVersion"] == null ? Ok(JsonValue.Create(false)) : Ok(Data("newVersion"));
+        }
         public JsonObject getHelpContent(Call c) { return Ok(Data("helpContent")); }
 
         // videoAdSlots, videoAdReset, getUsers (also in the start batch): SocialHandlers.cs.

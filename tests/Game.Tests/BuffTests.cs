@@ -49,8 +49,9 @@ namespace Game.Tests
             // The game's data as a restart leaves it (User.Reset), then the login's answers.
             Player.Reset();
             Bank.BankCards.Clear();
-            Ask(RequestBehaviour.Requests.getParameters, RequestBehaviour.Requests.getShop, RequestBehaviour.Requests.getCurrentUser,
-                RequestBehaviour.Requests.getBankCards, RequestBehaviour.Requests.getPromos);
+            // As the start's batches: the bank cards come with the parameters, the promos after them.
+            Ask(RequestBehaviour.Requests.getShop, RequestBehaviour.Requests.getParameters,
+                RequestBehaviour.Requests.getCurrentUser, RequestBehaviour.Requests.getPromos);
             return env;
         }
 
@@ -95,6 +96,18 @@ namespace Game.Tests
             return go;
         }
 
+        /// <summary>The game's singletons outlive EngineLoop.Reset; an object it destroyed without OnDestroy
+        /// (one never activated) leaves its handler on their events.</summary>
+        static void DropHandlersOfDestroyed(object owner, string eventName)
+        {
+            FieldInfo field = owner.GetType().GetField(eventName, BindingFlags.NonPublic | BindingFlags.Instance);
+            var handlers = (Delegate)field.GetValue(owner);
+            foreach (Delegate h in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+                if (h.Target is UnityEngine.Object && (UnityEngine.Object)h.Target == null)
+                    handlers = Delegate.Remove(handlers, h);
+            field.SetValue(owner, handlers);
+        }
+
         static bool Sent(TestEnv env, string request)
         {
             lock (env.Server.State) return env.Server.Game.Received.Contains(request);
@@ -124,6 +137,7 @@ namespace Game.Tests
                 // The top panel's energy button leads here: the shop opens on the tab the shortcut names.
                 Program.RegisterScenes();
                 Singleton<SceneTeleporter>.instance.Clear();
+                DropHandlersOfDestroyed(Singleton<SceneTeleporter>.instance, "OnSceneStartUnload");
                 Singleton<SceneTeleporter>.instance.GoByShortcut("BuffShop/energy");
                 Assert.True(EngineLoop.RunUntil(() => !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f));
                 var packs = Make<PackBuffTab>("packs");
@@ -301,6 +315,12 @@ namespace Game.Tests
                     Assert.Equal(gold, Player.gold);
                     Assert.Equal(gold, env.Server.State.Gold);
                     Assert.False(Sent(env, "buyCoins"));
+
+                    // A pack sold for real money goes the same way: nothing stored, nothing sent to the server.
+                    Assert.False(new PackBuffTabPresenter().TryBuyPack(Item(RealPack)));
+                    Assert.True(EngineLoop.RunUntil(() => failed == 2, 5f));
+                    Assert.Equal(0, Player.GetStorageItemAmmoByItem(Item(GoldBuff)));
+                    Assert.False(Sent(env, "itemBuyInApp") || Sent(env, "buyPackage"));
                 }
             }
             finally { Prime31.GoogleIAB.storeProducts.Clear(); }

@@ -107,7 +107,7 @@ namespace Game.Tests
             root.SetActive(true);
         }
 
-        /// <summary>The top panel with silver, gold and energy, and the change animations' prefabs.</summary>
+        /// <summary>The top panel with silver, gold, energy and the stats, and the change animations' prefabs.</summary>
         static TopPanel TopPanel(GameObject root)
         {
             var manager = Prefab("TopPanelChangeAnimManager").AddComponent<TopPanelChangeAnimManager>();
@@ -116,6 +116,8 @@ namespace Game.Tests
             manager.flyLabelPrefab = Fill(Prefab("FlyLabel").AddComponent<TopPanelFlyLabel>());
             manager.flyLabelPrefab.posTweener.to = new Vector3(0, 40, 0);
             Resources.Add("TopPanelChangeAnimManager", manager);
+            // An active prefab, so its copy wakes (and ends) as the game's singleton.
+            manager.gameObject.SetActive(true);
 
             var panel = Child(root, "TopPanel");
             var table = Child(panel, "Table").AddComponent<TopPanelTable>();
@@ -379,6 +381,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CityShowsOneReadySignWhileACraftIsFinished()
+        {
+            mEnv.Server.State.Data["crafts"] = new System.Text.Json.Nodes.JsonObject { ["5020"] = GameServer.PlayerState.Now - 5 };
+            Send(Req.getShop);
+            LoginToCity();
+            Assert.True(user.craft.hasCompletedCraft);
+            for (int i = 0; i < 5; i++) EngineLoop.Step();
+            Assert.True(sCity.craftReadySign.activeSelf);
+            Assert.Equal(1, sCity.craftReadySign.transform.childCount);
+            Assert.False(sCity.workFinishedSign.activeSelf);
+
+            mEnv.Server.State.Data["crafts"] = new System.Text.Json.Nodes.JsonObject();
+            Send(Req.getCurrentUser);
+            EngineLoop.Step();
+            Assert.False(sCity.craftReadySign.activeSelf);
+            Assert.Equal(0, sCity.craftReadySign.transform.childCount);
+        }
+
+        [Fact]
         public void BackClosesAWindowFirstAndTheSameOrAnUnknownPlaceLoadsNothing()
         {
             LoginToCity();
@@ -414,16 +435,14 @@ namespace Game.Tests
             PlayerPrefs.SetInt("isHermit", 1);
             PlayerPrefs.SetString("anonymousToken", "anon-returning");
             wm.Restart();
-            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.UpdateGameWindow, Fill(Prefab("Update").AddComponent<UpdateGameWindow>()));
             GameModel.RestartGame();
             Arrive();
         }
 
-        /// <summary>The start ends in the city, which shows the server's news (new version, news) first: closed.</summary>
+        /// <summary>The start ends in the city, which shows the server's news first: closed.</summary>
         void Arrive()
         {
             Assert.True(EngineLoop.RunUntil(() => sCity != null && teleporter.IsCurrentScene(SceneData.E_Name.City) && !teleporter.loadingInProgress, 30f), "not in the city");
-            Assert.True(EngineLoop.RunUntil(() => wm.IsWindowOpened(BaseWindow.EType.UpdateGameWindow), 2f));
             Assert.True(EngineLoop.RunUntil(() => { BaseWindow w = wm.GetActiveWindow(); if (w != null) w.Close(); return !wm.isAnyWindowOpened && wm.QueuedWindowsCount == 0; }, 5f));
         }
 
@@ -463,8 +482,8 @@ namespace Game.Tests
             ask.button1.OnClick();
 
             // The server is told, the game restarts, and the start loads the new language's texts.
+            Assert.True(EngineLoop.RunUntil(() => Singleton<FCLocalization>.instance.loadedLocale == "en", 10f));
             Arrive();
-            Assert.Equal("en", Singleton<FCLocalization>.instance.loadedLocale);
             Assert.Equal("en", (string)mEnv.Server.State.User["language"]);
             Assert.NotEqual(russianTitle, Str("ET_SOCIAL_FS_ASK_FOR_LOGIN"));
             Assert.False(Settings.soundsEnabled || Settings.musicEnabled);
