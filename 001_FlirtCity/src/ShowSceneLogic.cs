@@ -24,6 +24,7 @@ public class ShowSceneLogic : MonoBehaviour
 	public NoActTipView noActTipView;
 	public TVShowPostEffectView postEffectView;
 	public TVShowPhrasesController phrasesController;
+	public VideoRecordingController videoRecordingController;
 
 	TVShowPresenter mPresenter;
 	MainShowPresenter mMSPresenter;
@@ -49,6 +50,7 @@ public class ShowSceneLogic : MonoBehaviour
 		if (postEffectView != null) postEffectView.Init(mMSPresenter);
 
 		if (phrasesController != null) phrasesController.Init(mMSPresenter);
+		if (videoRecordingController != null) videoRecordingController.Init(mMSPresenter);
 
 		mMSPresenter.OnShowEndAnimFinish += OnShowEndAnimFinish;
 
