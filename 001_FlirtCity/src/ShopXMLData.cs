@@ -84,13 +84,6 @@ public class ShopXMLData
 	/// </summary>
 	private void parseConfig(string name, string content)
 	{
-		// A config that did not arrive leaves its items undrawn; it must not stop the others.
-		if (string.IsNullOrEmpty(content) || content.Trim().Length == 0)
-		{
-			UnityEngine.Debug.LogWarning("[ShopXMLData] empty config " + name);
-			return;
-		}
-
 		if (name == FURNITURE)
 		{
 			m_Furniture = m_Parser.ParseFurniture(content);
@@ -203,15 +196,15 @@ public class ShopXMLData
 	}
 
 	/// <summary>
-	/// Tries the exact name, then "base" within the type. Without the furniture config nothing is
-	/// found.
+	/// Tries the exact name, then "base" within the type. Requires the furniture config to be
+	/// loaded, because m_Furniture is only set there.
 	/// </summary>
 	private ItemResourceData findFurniture(string name, string type)
 	{
 		ItemResourceData item = null;
 
 		XMLParser.Items i;
-		if (m_Furniture != null && m_Furniture.TryGetValue(type, out i))
+		if (m_Furniture.TryGetValue(type, out i))
 		{
 			if (i.TryGetValue(name, out item))
 			{

@@ -108,8 +108,7 @@ public class VideoRecordingController : MonoBehaviour
             mRecorderInstance = null;
         }
 
-        if (mShowPresenter != null)
-            mShowPresenter.OnPresenterStateUpdate -= UpdateState;
+        mShowPresenter.OnPresenterStateUpdate -= UpdateState;
 
         // Kill possible delayed calls
         Timer.instance.Remove(OnVideoRecordingStopped);
@@ -145,11 +144,7 @@ public class VideoRecordingController : MonoBehaviour
     {
         GameObject recorderGO = null;
 
-        // Without a recorder prefab (no recorder on this device) there is nothing to instantiate.
-        if (androidRecorderPrefab != null)
-        {
-            recorderGO = GameObjectUtils.AddChild(gameObject, androidRecorderPrefab, true, true);
-        }
+        recorderGO = GameObjectUtils.AddChild(gameObject, androidRecorderPrefab, true, true);
 
         if (recorderGO == null)
         {

@@ -425,32 +425,35 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SupportFormSendsATicketAndRateUsSendsTheAnswer()
+        public void RateUsSupportChoiceAnswersLaterAndOpensTheSupportWindowThatSendsTheTicket()
         {
             using (var env = LoggedIn())
             {
                 Send(Req(Rq.getParameters));
-                var form = Make<SupportWindowContent>("SupportWindow");
-                form.UpdateContent(null);
-                form.messageInput.value = "";
+                Singleton<WinManager>.instance.RegisterWindow(Make<SupportWindow>("SupportWindow"));
+
+                // The server asks for a rating: a low rate offers support; choosing it answers "later", and the question stops.
+                env.Server.State.Data["rateUs"] = new JsonObject { ["askAt"] = 0 };
+                Send(Req(Rq.getCurrentUser));
+                Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow).OnLowRateClick();
+                Opened<ModalDialog>(BaseWindow.EType.ModalDialog).button1.OnClick();
+                var form = Opened<SupportWindow>(BaseWindow.EType.SupportWindow).content;
+                Answered();
+                Assert.Equal("later", (string)env.Server.State.Data["rateUs"]["status"]);
+
+                // The support layout shows the e-mail field; an empty message only shows the error.
+                Assert.Equal(Singleton<FCLocalization>.instance.GetStr("ET_SUPPORT_DESCRIPTION"), form.descriptionLabel.text);
+                Assert.True(form.emailInput.gameObject.activeSelf);
                 form.SendToSupport();
                 Assert.True(form.errorLabel.gameObject.activeSelf);
-
                 form.messageInput.value = "The show froze";
-                form.emailInput.gameObject.SetActive(false);
+                form.emailInput.value = "me@example.com";
                 form.SendToSupport();
                 Answered();
                 var ticket = env.Server.State.Data["supportTickets"].AsArray().Single();
-                Assert.Equal("{\"category\":\"bug\",\"message\":\"The show froze\",\"email\":\"\"}", ticket.ToJsonString());
+                Assert.Equal("{\"category\":\"bug\",\"message\":\"The show froze\",\"email\":\"me@example.com\"}", ticket.ToJsonString());
                 Assert.Equal("", form.messageInput.value);
 
-                // The server asks for a rating: the window opens; closing it answers "later", and the question stops.
-                env.Server.State.Data["rateUs"] = new JsonObject { ["askAt"] = 0 };
-                Send(Req(Rq.getCurrentUser));
-                var rate = Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow);
-                rate.OnCloseClick();
-                Answered();
-                Assert.Equal("later", (string)env.Server.State.Data["rateUs"]["status"]);
                 Singleton<WinManager>.instance.Restart();
                 Send(Req(Rq.getCurrentUser));
                 Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.RateUsWindow));

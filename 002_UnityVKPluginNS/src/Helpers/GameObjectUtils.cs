@@ -9,6 +9,8 @@ public static class GameObjectUtils
 	/// </summary>
 	public static T AddChild<T>(this GameObject parent, T prefab, bool setActive = true, bool hide = false) where T : Object
 	{
+		// No prefab (nothing to make on this device): no child.
+		if (prefab == null) return null;
 		T copy = (T)(Object)Object.Instantiate(prefab);
 		GameObject go = GetGameObject(copy);
 		if (go != null)
