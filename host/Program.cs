@@ -74,7 +74,7 @@ public static class Program
 		return window != null ? window.windowType.ToString() : null;
 	}
 
-	static void RegisterPrefabs()
+	public static void RegisterPrefabs()
 	{
 		var statistics = Prefab("StatisticsManager").AddComponent<StatisticsManager>();
 		statistics.googleAnalytics = statistics.gameObject.AddComponent<GoogleAnalyticsV3>();

@@ -70,11 +70,6 @@ public class StatisticsManager : ResourceSingletonBehaviour<StatisticsManager>
 	protected override void init()
 	{
 		gameObject.name = "StatisticsManager"; 
-		// Made without its prefab, the manager gets its trackers as plain components.
-		if (googleAnalytics == null)
-			googleAnalytics = gameObject.AddComponent<GoogleAnalyticsV3>();
-		if (flurryWrapper == null)
-			flurryWrapper = gameObject.AddComponent<FlurryWrapper>();
 		appsFlyer = new AppsFlyerWrapper();
 	}
 

@@ -20,8 +20,9 @@ namespace Game.Tests
             EngineLoop.Reset();
             // The plug-in's VK SDK (a static) keeps its engine object and login; the reset engine needs a new one.
             typeof(UnityVKPluginNS.VKSdk).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            // The host's scene contents only for a test that asks for them (Program.RegisterScenes).
+            // The host's scene contents only for a test that asks for them (Program.RegisterScenes); its prefabs always.
             Program.UnregisterScenes();
+            Program.RegisterPrefabs();
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
