@@ -138,6 +138,27 @@ namespace Game.Tests
             return sTop.GetComponentInChildren<T>().valueLabel.text;
         }
 
+        /// <summary>The music starts with the city, switches to the show's playlist and back, and stops when switched off.</summary>
+        [Fact]
+        public void MusicFollowsThePlaceAndStopsWhenSwitchedOff()
+        {
+            AudioClip main = new AudioClip { name = "main0" }, show = new AudioClip { name = "show0" };
+            Resources.Add("Music/main0", main);
+            Resources.Add("Music/show0", show);
+            MusicManager music = ResourceSingletonBehaviour<SoundsSystem.AudioSystem>.instance.musicManager;
+            LoginToCity();
+            Settings.musicEnabled = true;
+            Func<PlayList, bool> playing = list => list.IsPlaying && list.clips[0] == (list == music.mainPlaylist ? main : show);
+            Assert.True(playing(music.mainPlaylist));
+            Go("Show", SceneData.E_Name.Show);
+            Assert.True(playing(music.showPlaylist) && music.mainPlaylist.IsPaused);
+            teleporter.TryDismissActiveScene();
+            Arrive(SceneData.E_Name.City);
+            Assert.True(playing(music.mainPlaylist) && !music.mainPlaylist.IsPaused && music.showPlaylist.IsPaused);
+            Settings.musicEnabled = false;
+            Assert.False(music.mainPlaylist.IsPlaying);
+        }
+
         [Fact]
         public void CityGoesToEachPlaceThroughTheLoadingSceneAndBack()
         {
