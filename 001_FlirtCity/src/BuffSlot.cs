@@ -22,11 +22,6 @@ public class BuffSlot : BaseBuffShopSlot
 
 	protected E_State mState;
 
-	public E_State state
-	{
-		get { return mState; }
-	}
-
 	public override void Init(Consumable item, IBuffAction buffActionHandler, bool canBuy)
 	{
 		mState = canBuy ? E_State.Shop : E_State.Storage;

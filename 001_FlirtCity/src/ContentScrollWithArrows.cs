@@ -17,11 +17,6 @@ public class ContentScrollWithArrows : MonoBehaviour
 	private Vector3 mGridStart;
 	private bool mInited;
 
-	public int firstVisible
-	{
-		get { return mFirstVisible; }
-	}
-
 	int itemCount
 	{
 		get { return grid != null ? grid.GetChildList().Count : 0; }
@@ -46,16 +41,6 @@ public class ContentScrollWithArrows : MonoBehaviour
 	{
 		SetFirst(index);
 		SaveCalls.Call(onComplete);
-	}
-
-	public void OnPrevClick()
-	{
-		SetFirst(mFirstVisible - mVisibleCount);
-	}
-
-	public void OnNextClick()
-	{
-		SetFirst(mFirstVisible + mVisibleCount);
 	}
 
 	void SetFirst(int index)

@@ -19,11 +19,4 @@ public class DeviceID
 	public bool loaded { get; private set; }
 
 	public event Action onLoadComplete;
-
-	public void SetID(string value)
-	{
-		id = value;
-		loaded = true;
-		SaveCalls.Call(onLoadComplete);
-	}
 }

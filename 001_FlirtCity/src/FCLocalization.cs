@@ -120,11 +120,6 @@ public class FCLocalization : Singleton<FCLocalization>
 		return time;
 	}
 
-	public string LocalizeTime(float seconds, bool shortFormat = false)
-	{
-		return LocalizeTime(Mathf.CeilToInt(seconds), shortFormat);
-	}
-
 	/// <summary>
 	/// The flag pictures of the languages, Resources/LocaleIcons/&lt;icon name&gt;.
 	/// </summary>

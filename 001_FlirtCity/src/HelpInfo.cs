@@ -17,8 +17,6 @@ public class HelpInfo : Singleton<HelpInfo>
 
 	public bool hasData { get { return mPages.Count > 0; } }
 
-	public IList<Page> pages { get { return mPages.AsReadOnly(); } }
-
 	public void Parse(JSONNode json)
 	{
 		mPages.Clear();

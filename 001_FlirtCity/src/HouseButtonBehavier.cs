@@ -5,8 +5,4 @@ using UnityEngine;
 /// </summary>
 public class HouseButtonBehavier : MonoBehaviour
 {
-	public void ExitHouse()
-	{
-		Singleton<SceneTeleporter>.instance.TryDismissActiveScene();
-	}
 }

@@ -90,11 +90,6 @@ public class Inbox : Singleton<Inbox>, IDataContainer, IInboxData
 		return mItems.Count;
 	}
 
-	public IList<Item> GetItems()
-	{
-		return mItems;
-	}
-
 	/// <summary>
 	/// Every user reply's events rebuild the inbox: "Inbox" { "id", "sender", "type", "text" } and
 	/// "FriendHelp" { "systemId", "skill" }.

@@ -60,12 +60,6 @@ public class LocalizationManager : Singleton<LocalizationManager>
 		PlayerPrefs.Save();
 	}
 
-	public void SetLocale(string id)
-	{
-		LocaleObject locale = FindById(id);
-		if (locale != null) SetLocale(locale.language);
-	}
-
 	static readonly Regex sPluralGroup = new Regex(@"\{([^{}|]*(?:\|[^{}|]*)+)\}");
 	static readonly Regex sNumber = new Regex(@"-?\d+");
 

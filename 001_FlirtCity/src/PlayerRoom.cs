@@ -55,19 +55,9 @@ public class PlayerRoom
 
 	public E_RoomTypes type { get; private set; }
 
-	public IList<E_RoomSlots> slots
-	{
-		get { return sRoomSlots[type]; }
-	}
-
 	public PlayerRoom(E_RoomTypes type)
 	{
 		this.type = type;
-	}
-
-	public bool HasSlot(E_RoomSlots slot)
-	{
-		return System.Array.IndexOf(sRoomSlots[type], slot) >= 0;
 	}
 
 	/// <summary>

@@ -7,9 +7,4 @@ using UnityEngine;
 public class ScrollSeparatorController : MonoBehaviour
 {
 	public GameObject separator;
-
-	public void UpdateSeparator(int slotsBefore)
-	{
-		separator.SetActive(slotsBefore > 0);
-	}
 }

@@ -233,11 +233,6 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		mTabsInstanceGetter = getter;
 	}
 
-	public Transform GetTabsInstance()
-	{
-		return mTabsInstanceGetter != null ? mTabsInstanceGetter() : null;
-	}
-
 	/// <summary>
 	/// Shows the items of a tab; an empty tab shows its message.
 	/// </summary>

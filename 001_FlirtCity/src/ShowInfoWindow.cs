@@ -13,9 +13,4 @@ public class ShowInfoWindow : MonoBehaviour
 		transform.position = position;
 		gameObject.SetActive(true);
 	}
-
-	public void Hide()
-	{
-		gameObject.SetActive(false);
-	}
 }

@@ -18,11 +18,6 @@ public class TaskSlot : MonoBehaviour
 	Quests.TaskT mTask;
 	Action<string> mGoByShortcut;
 
-	public Quests.TaskT task
-	{
-		get { return mTask; }
-	}
-
 	public void Init()
 	{
 		gameObject.SetActive(true);
@@ -48,14 +43,6 @@ public class TaskSlot : MonoBehaviour
 		SetActive(completeMark, task.complete);
 		SetActive(goButton, !task.complete && !string.IsNullOrEmpty(task.shortcut));
 		SetActive(skipButton, !task.complete && task.skipCost > 0);
-	}
-
-	public void OnGoClick()
-	{
-		if (mGoByShortcut != null && !mTask.complete)
-		{
-			mGoByShortcut(mTask.shortcut);
-		}
 	}
 
 	public void OnSkipClick()

@@ -65,12 +65,4 @@ public class TopPanelResourceView : ITopPanelResourceView
 	{
 		Refresh(true);
 	}
-
-	/// <summary>
-	/// Drops what was still flying, e.g. when the view goes away.
-	/// </summary>
-	public void ResetPending()
-	{
-		mPendingDelta = 0;
-	}
 }

@@ -46,8 +46,6 @@ public class TrainingRoom : Singleton<TrainingRoom>, IDataContainer
 
 	public event Action OnDataUpdated;
 
-	public IList<Data> trainings { get { return mTrainings.AsReadOnly(); } }
-
 	/// <summary>
 	/// The body is an array of trainings.
 	/// </summary>
@@ -60,16 +58,6 @@ public class TrainingRoom : Singleton<TrainingRoom>, IDataContainer
 				mTrainings.Add(Data.Parse(json[i]));
 		}
 		SaveCalls.Call(OnDataUpdated);
-	}
-
-	public List<Data> GetTrainingsForSkill(int skillId)
-	{
-		return mTrainings.FindAll(t => t.skillId == skillId);
-	}
-
-	public Data GetTraining(int id)
-	{
-		return mTrainings.Find(t => t.id == id);
 	}
 
 	public void Reset()

@@ -26,12 +26,4 @@ public class WOFSlotFXManager : BaseFXManager
 		}
 		mSelectFxInstance.SetActive(true);
 	}
-
-	public void StopSelectAnim()
-	{
-		if (mSelectFxInstance != null)
-		{
-			mSelectFxInstance.SetActive(false);
-		}
-	}
 }

@@ -25,30 +25,6 @@ public static class SaveCalls
 			a_call(a_arg1, a_arg2);
 	}
 
-	public static void Call<T1, T2, T3>(this Action<T1, T2, T3> a_call, T1 a_arg1, T2 a_arg2, T3 a_arg3)
-	{
-		if (a_call != null)
-			a_call(a_arg1, a_arg2, a_arg3);
-	}
-
-	public static void Call<T1, T2, T3, T4>(this Action<T1, T2, T3, T4> a_call, T1 a_arg1, T2 a_arg2, T3 a_arg3, T4 a_arg4)
-	{
-		if (a_call != null)
-			a_call(a_arg1, a_arg2, a_arg3, a_arg4);
-	}
-
-	public static void CallAndCatch(this Action a_call)
-	{
-		try
-		{
-			Call(a_call);
-		}
-		catch (Exception e)
-		{
-			Debug.LogException(e);
-		}
-	}
-
 	public static void CallAndCatch<T>(this Action<T> a_call, T a_arg)
 	{
 		try

@@ -95,7 +95,7 @@ namespace Game.Tests
                     { 'type': 'wait_for_scene', 'name': 'OfficeScene' },
                     { 'type': 'scroll_to_object', 'name': 'WorkBuilding' },
                     { 'type': 'widget_tap', 'widget': 'WorkSlot' } ],
-                'lost': [ { 'type': 'widget_tap', 'widget': 'NoSuchButton' }, { 'type': 'widget_tap', 'widget': 'OfficeButton' } ],
+                'lost': [ { 'type': 'widget_tap', 'widget': 'NoSuchButton', 'max_time': 1 }, { 'type': 'widget_tap', 'widget': 'OfficeButton' } ],
                 'slow': [ { 'type': 'widget_tap', 'widget': 'OfficeButton', 'max_time': 2 } ] } }";
 
         static QuestHelp.QHManager Help(System.Action<bool> onFinish)
@@ -393,9 +393,12 @@ namespace Game.Tests
                 int ends = 0;
                 QuestHelp.QHManager qh = Help(t => ends++);
                 City();
-                // The missing widget fails its step: the scenario ends there, before the office button's step.
+                // No tap can come on a missing widget: its step fails when its time runs out, and the
+                // scenario ends there, before the office button's step.
                 qh.RunShortcut(1, "lost");
-                EngineLoop.Step();
+                Wait(0.5f);
+                Assert.Equal(0, ends);
+                Wait(1f);
                 Assert.Equal(1, ends);
                 Assert.False(qh.inProgress);
                 Assert.Null(Object.FindObjectOfType<QuestHelp.QHView>());

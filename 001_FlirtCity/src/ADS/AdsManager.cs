@@ -63,21 +63,6 @@ namespace ADS
 			return all[adsId].ShowAds(zoneName);
 		}
 
-		public bool showingInProgress
-		{
-			get
-			{
-				foreach (IAdsImplementation impl in implementations)
-				{
-					if (impl.showingInProgress)
-					{
-						return true;
-					}
-				}
-				return false;
-			}
-		}
-
 		protected virtual void OnAdsShowStartCall(string zoneName)
 		{
 			SaveCalls.Call(OnAdsShowStart);

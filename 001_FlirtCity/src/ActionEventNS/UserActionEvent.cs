@@ -28,8 +28,6 @@ namespace ActionEventNS
 			return actionEvent;
 		}
 
-		public IEnumerable<ActionEvent> allEvents { get { return mEvents.Values; } }
-
 		public void Parse(JSONNode promos)
 		{
 			mEvents.Clear();

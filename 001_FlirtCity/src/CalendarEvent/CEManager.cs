@@ -18,20 +18,6 @@ namespace CalendarEvent
 
 		public bool isLoadingGraphic { get { return mLoadingBundles.Count > 0; } }
 
-		public void LoadGraphic(string bundleName)
-		{
-			if (mGraphics.ContainsKey(bundleName) || !mLoadingBundles.Add(bundleName))
-				return;
-			Singleton<dlc.BundleManager>.instance.Load(bundleName, typeof(GameObject), this);
-		}
-
-		public UnityEngine.Object GetGraphic(string bundleName)
-		{
-			UnityEngine.Object graphic;
-			mGraphics.TryGetValue(bundleName, out graphic);
-			return graphic;
-		}
-
 		bool dlc.ILoadingBundleClient.needAssetsFromBundle { get { return true; } }
 
 		void dlc.ILoadingBundleClient.OnLoadingComplete(string bundleName, UnityEngine.Object assetObj)

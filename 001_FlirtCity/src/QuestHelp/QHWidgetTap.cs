@@ -37,10 +37,6 @@ namespace QuestHelp
 			}
 			else
 				_target = GameObject.Find( _widgetName );
-
-			// A widget that is not in the scene cannot be pointed at or tapped.
-			if ( _target == null )
-				return false;
 			
 			// The target is registered with the view data only after the step is allowed to start.
 			_viewData.AddTapWidget( _target, mArrowData );

@@ -67,11 +67,6 @@ namespace ShowLogic
 			get { return mState == EState.Show || mState == EState.Battle; }
 		}
 
-		public bool isControlledMode
-		{
-			get { return mControlledMode; }
-		}
-
 		public MainShowPresenter GetMSPresenter()
 		{
 			return mMSPresenter;
@@ -80,11 +75,6 @@ namespace ShowLogic
 		public TargetSelectPresenter GetTSPresenter()
 		{
 			return mTSPresenter;
-		}
-
-		public TVShowServerOperations GetServerOperations()
-		{
-			return mServerOperations;
 		}
 
 		public void Reset()

@@ -35,16 +35,6 @@ namespace ShowLogic
 			return mTargets.targets;
 		}
 
-		public IList<TVShowTarget> GetFriendTargets()
-		{
-			return mTargets.friendTargets;
-		}
-
-		public bool hasChosenTarget
-		{
-			get { return chosenTarget != null; }
-		}
-
 		public void Reset()
 		{
 			chosenTarget = null;

@@ -21,8 +21,6 @@ namespace Slots
         private bool mInfoOpened;
         private bool mLockInited;
 
-        public ShopSlotData data { get { return mData; } }
-
         public Item item { get { return mData != null ? mData.item : null; } }
 
         public override void SetData(BaseSlotData data)
@@ -110,17 +108,6 @@ namespace Slots
         public void OnButtonClick()
         {
             if (mData != null && mData.OnButtonClick != null) mData.OnButtonClick(this);
-        }
-
-        public void OnCloseClick()
-        {
-            if (mData != null && mData.OnCloseClick != null) mData.OnCloseClick(this);
-        }
-
-        public void OnInfoClick()
-        {
-            if (mInfoOpened) OnInfoClose();
-            else OnInfoOpen();
         }
 
         private void OnInfoOpen()

@@ -16,8 +16,6 @@ namespace Social
 		/// </summary>
 		public event Action<SNBaseCommand> OnFinished;
 
-		public bool isCompleted { get { return mCompleted; } }
-
 		public abstract void Run();
 
 		protected abstract void OnComplete();

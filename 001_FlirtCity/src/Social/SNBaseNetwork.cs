@@ -36,8 +36,6 @@ namespace Social
 		public abstract string accessToken { get; }
 		public abstract string name { get; }
 
-		protected ISNBaseFactory factory { get { return mFactory; } }
-
 		public bool isLoadingInProgress { get { return mLoadingCounter > 0; } }
 
 		public IEnumerable<SNInviteFriend> allInviteFriends { get { return mFriends.inviteFriends; } }

@@ -19,8 +19,6 @@ namespace Social
 			mFactory = factory;
 		}
 
-		public IList<string> grantedPermissions { get { return mGrantedPermissions.AsReadOnly(); } }
-
 		protected void AddPermission(string permission)
 		{
 			if (!mGrantedPermissions.Contains(permission))

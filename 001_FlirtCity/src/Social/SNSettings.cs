@@ -9,8 +9,6 @@ namespace Social
 
 		private string mNetworkName = "vk";
 
-		public string networkName { get { return mNetworkName; } }
-
 		public void Init(string networkName)
 		{
 			if (!string.IsNullOrEmpty(networkName))

@@ -51,16 +51,6 @@ namespace SoundsSystem
 			musicManager.StopMusic();
 		}
 
-		public void PauseMusic()
-		{
-			musicManager.Pause();
-		}
-
-		public void ContinueMusic()
-		{
-			musicManager.Continue();
-		}
-
 		/// <summary>
 		/// The game restarts: the music stops.
 		/// </summary>

@@ -57,14 +57,6 @@ namespace dlc
 
 		public IEnumerable<BundleMeta> allBundles { get { return mBundles.Values; } }
 
-		public bool IsCached(string bundleName)
-		{
-			BundleMeta meta;
-			if (!mBundles.TryGetValue(bundleName, out meta))
-				return false;
-			return File.Exists(GetCachePath(meta));
-		}
-
 		/// <summary>
 		/// Brings the bundle into the cache; onComplete gets false when the download failed.
 		/// </summary>

@@ -21,8 +21,6 @@ namespace dlc
 
 		public IDictionary<string, BundleMeta> bundles { get { return mBundles; } }
 
-		public bool isLocal { get { return IsLocal(); } }
-
 		protected abstract void Load();
 		protected abstract bool IsLocal();
 

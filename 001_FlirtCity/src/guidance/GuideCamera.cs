@@ -41,11 +41,6 @@ namespace guidance {
 				camToCopy = go.GetComponent<UICamera>();
 			}
 
-			// No camera draws the widget's layer: the guide camera keeps its own view.
-			if( camToCopy == null ) {
-				return;
-			}
-
 			CameraData data = new CameraData( camToCopy.GetComponent<Camera>() );
 			data.SetTo( m_Camera, false );
 		}

@@ -17,8 +17,6 @@ namespace tutorial
 			get { return Singleton<User>.instance.IsStartTutorial(); }
 		}
 
-		public bool isMainTutorialActive { get { return mWatching; } }
-
 		public void CheckTutorialsActivation()
 		{
 			if (mWatching || !isMainTutorialShouldStart)

@@ -28,8 +28,6 @@ namespace winSystem
 			return false;
 		}
 
-		public IFirstSessionDialogPresenter presenter { get { return mPresenter; } }
-
 		protected override void onShow(BaseWindowInfo info)
 		{
 			SetPresenter(((FirstSessionInfo)info).presenter);
@@ -95,28 +93,10 @@ namespace winSystem
 				mPresenter.OnClickNotNow();
 		}
 
-		public void OnChooseAvatarLoginClick()
-		{
-			if (mPresenter != null)
-				mPresenter.ChooseAvatarOnClickLogin();
-		}
-
-		public void OnChooseMaleClick()
-		{
-			if (mPresenter != null)
-				mPresenter.ChooseAvatarOnChooseSex(true);
-		}
-
 		public void OnChooseFemaleClick()
 		{
 			if (mPresenter != null)
 				mPresenter.ChooseAvatarOnChooseSex(false);
-		}
-
-		public void OnBackgroundClick()
-		{
-			if (mPresenter != null)
-				mPresenter.OnClickBackground();
 		}
 	}
 }

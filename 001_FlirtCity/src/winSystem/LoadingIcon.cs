@@ -34,12 +34,6 @@ namespace winSystem
 			UpdateView();
 		}
 
-		public void Reset()
-		{
-			mKeys.Clear();
-			UpdateView();
-		}
-
 		private void UpdateView()
 		{
 			if (icon != null) icon.SetActive(isLocked);

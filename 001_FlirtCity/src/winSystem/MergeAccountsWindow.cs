@@ -65,12 +65,6 @@ namespace winSystem
 			Close();
 		}
 
-		public void OnClickDiscard()
-		{
-			SaveCalls.Call(OnDiscard);
-			Close();
-		}
-
 		public override bool NeedToCloseOnSceneUnload()
 		{
 			return false;

@@ -20,8 +20,6 @@ namespace winSystem
 
 		public override EType windowType { get { return EType.ModalDialog; } }
 
-		public ModalDialogInfo info { get { return mInfo; } }
-
 		public override bool NeedToCloseOnSceneUnload() { return false; }
 
 		protected override void init()

@@ -20,8 +20,6 @@ namespace winSystem
 		private int mPage;
 
 		public override EType windowType { get { return EType.NewsWindow; } }
-
-		public int pageIndex { get { return mPage; } }
 		public int pagesCount { get { return mPages.Count; } }
 		public UserNews.Data currentPage { get { return mPage < mPages.Count ? mPages[mPage] : null; } }
 
@@ -56,25 +54,6 @@ namespace winSystem
 			else
 			{
 				Close();
-			}
-		}
-
-		public void PrevPage()
-		{
-			if (mPage > 0)
-			{
-				mPage--;
-				ShowPage();
-			}
-		}
-
-		public void OnActionButtonClick()
-		{
-			UserNews.Data page = currentPage;
-			Close();
-			if (page != null && !string.IsNullOrEmpty(page.buttonAction))
-			{
-				Singleton<SceneTeleporter>.instance.GoByShortcut(page.buttonAction);
 			}
 		}
 

@@ -34,10 +34,5 @@ namespace winSystem
 			if (successView != null) successView.SetActive(success);
 			if (failedView != null) failedView.SetActive(!success);
 		}
-
-		public void OnOkClick()
-		{
-			Close();
-		}
 	}
 }

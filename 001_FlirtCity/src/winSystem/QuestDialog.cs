@@ -17,8 +17,6 @@ namespace winSystem
 
 		public override EType windowType { get { return EType.QuestDialog; } }
 
-		public int pageIndex { get { return mPage; } }
-
 		protected override void onShow(BaseWindowInfo info)
 		{
 			mInfo = (Info)info;

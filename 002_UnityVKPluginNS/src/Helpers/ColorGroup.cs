@@ -32,14 +32,6 @@ public abstract class ColorGroup<T> where T : Component
 		}
 	}
 
-	/// <summary>
-	/// Puts every item back to its base color.
-	/// </summary>
-	public void Reset()
-	{
-		SetTint(Color.white);
-	}
-
 	protected abstract void setColor(T item, Color c);
 	protected abstract Color getColor(T item);
 }

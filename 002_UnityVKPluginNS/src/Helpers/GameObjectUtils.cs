@@ -21,11 +21,6 @@ public static class GameObjectUtils
 		return copy;
 	}
 
-	public static T AddChild<T>(this Transform parent, T prefab, bool setActive = true, bool hide = false) where T : Object
-	{
-		return AddChild(parent != null ? parent.gameObject : null, prefab, setActive, hide);
-	}
-
 	/// <summary>
 	/// Instantiates a prefab object and returns its T component.
 	/// </summary>
@@ -33,11 +28,6 @@ public static class GameObjectUtils
 	{
 		GameObject go = AddChild<GameObject>(parent, prefab, setActive, hide);
 		return go != null ? go.GetComponent<T>() : null;
-	}
-
-	public static T AddChild<T>(this Transform parent, GameObject prefab, bool setActive = true, bool hide = false) where T : Component
-	{
-		return AddChild<T>(parent != null ? parent.gameObject : null, prefab, setActive, hide);
 	}
 
 	private static GameObject GetGameObject(Object obj)

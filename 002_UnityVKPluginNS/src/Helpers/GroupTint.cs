@@ -16,10 +16,4 @@ public abstract class GroupTint<T> : MonoBehaviour where T : Component
 		mGroup = createGroup();
 		mGroup.SetTint(tint);
 	}
-
-	public void SetTint(Color c)
-	{
-		tint = c;
-		if (mGroup != null) mGroup.SetTint(c);
-	}
 }

@@ -12,13 +12,6 @@ public class MultipleLock
 
 	public event Action OnUnlocked;
 
-	public bool isLocked { get { return mLocks.Count > 0; } }
-
-	public bool IsLocked(string key)
-	{
-		return mLocks.ContainsKey(key);
-	}
-
 	public void Lock(string key, bool single = false)
 	{
 		int count;

@@ -20,8 +20,6 @@ namespace UnityVKPluginNS
 		}
 
 		public int errorCode { get { return mErrorCode; } }
-		public string errorReason { get { return mErrorReason; } }
-		public string method { get { return mMethod; } }
 		public string errorMessage { get { return mErrorMessage; } }
 
 		public override string ToString()

@@ -16,9 +16,6 @@ namespace UnityVKPluginNS
 			mStatus = status;
 			mErrorMessage = errorMessage;
 		}
-
-		public string postId { get { return mPostId; } }
 		public string status { get { return mStatus; } }
-		public string errorMessage { get { return mErrorMessage; } }
 	}
 }

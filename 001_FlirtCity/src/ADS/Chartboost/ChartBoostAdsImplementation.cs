@@ -19,11 +19,6 @@ namespace ADS.Chartboost
 			mPriority = priority;
 		}
 
-		public int priority
-		{
-			get { return mPriority; }
-		}
-
 		public void Init(AdsImplInfo info)
 		{
 			mInited = true;

@@ -13,11 +13,6 @@ namespace Bank.View
 
 		BankCard mCard;
 
-		public BankCard card
-		{
-			get { return mCard; }
-		}
-
 		public bool isFree
 		{
 			get { return mCard == null; }

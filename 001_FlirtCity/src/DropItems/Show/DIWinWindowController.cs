@@ -18,11 +18,6 @@ namespace DropItems.Show
 		readonly List<GameObject> mIcons = new List<GameObject>();
 		int mFlying;
 
-		public int itemsCount
-		{
-			get { return mIcons.Count; }
-		}
-
 		public void Show()
 		{
 			Clear();

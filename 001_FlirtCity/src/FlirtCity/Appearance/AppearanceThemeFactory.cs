@@ -16,10 +16,5 @@ namespace FlirtCity.Appearance
 		{
 			return sTheme;
 		}
-
-		public static IScrollViewTheme GetCurrentScrollViewTheme()
-		{
-			return sTheme;
-		}
 	}
 }

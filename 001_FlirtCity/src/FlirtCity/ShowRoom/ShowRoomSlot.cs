@@ -23,11 +23,6 @@ namespace FlirtCity.ShowRoom
 			get { return mData == null ? 0 : mData.setId; }
 		}
 
-		public bool isOpened
-		{
-			get { return mOpened; }
-		}
-
 		public override void SetData(BaseSlotData data)
 		{
 			mData = data as ShowRoomSlotData;
