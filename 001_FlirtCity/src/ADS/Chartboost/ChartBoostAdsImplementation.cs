@@ -1,3 +1,4 @@
+// Stands in for the Chartboost video ad network, whose SDK is not part of this build: it never has an ad.
 using System;
 
 namespace ADS.Chartboost
