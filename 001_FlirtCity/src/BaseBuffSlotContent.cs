@@ -8,11 +8,8 @@ public class BaseBuffSlotContent : MonoBehaviour
 	public tk2dBaseSprite icon;
 	public UILabel descriptionLabel;
 
-	protected Consumable mData;
-
 	public virtual void Init(Consumable data, Transform animContentParent, BuffSlot.E_State a_state)
 	{
-		mData = data;
 		if (icon != null)
 			CollectionManager.DrawImage(icon, data.name);
 		if (descriptionLabel != null)

@@ -38,6 +38,14 @@ public abstract class BaseItemColorSelect : MonoBehaviour
 		}
 	}
 
+	public void Hide()
+	{
+		if (mState != EState.Closed && mState != EState.Closing)
+		{
+			Close();
+		}
+	}
+
 	protected virtual void Open()
 	{
 		mState = EState.Opening;

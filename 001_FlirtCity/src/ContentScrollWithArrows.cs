@@ -43,6 +43,16 @@ public class ContentScrollWithArrows : MonoBehaviour
 		SaveCalls.Call(onComplete);
 	}
 
+	public void OnPrevClick()
+	{
+		SetFirst(mFirstVisible - mVisibleCount);
+	}
+
+	public void OnNextClick()
+	{
+		SetFirst(mFirstVisible + mVisibleCount);
+	}
+
 	void SetFirst(int index)
 	{
 		mFirstVisible = Mathf.Clamp(index, 0, Mathf.Max(0, itemCount - mVisibleCount));

@@ -5,4 +5,8 @@ using UnityEngine;
 /// </summary>
 public class HouseButtonBehavier : MonoBehaviour
 {
+	public void ExitHouse()
+	{
+		Singleton<SceneTeleporter>.instance.TryDismissActiveScene();
+	}
 }

@@ -13,4 +13,9 @@ public class ShowInfoWindow : MonoBehaviour
 		transform.position = position;
 		gameObject.SetActive(true);
 	}
+
+	public void Hide()
+	{
+		gameObject.SetActive(false);
+	}
 }

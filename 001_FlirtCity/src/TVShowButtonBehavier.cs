@@ -5,6 +5,13 @@ using UnityEngine;
 /// </summary>
 public class TVShowButtonBehavier : MonoBehaviour
 {
+	public void OnNewShowClick()
+	{
+		ShowLogic.TVShow show = Singleton<ShowLogic.TVShow>.instance;
+		show.SelectType(show.GetShowType());
+		Singleton<SceneTeleporter>.instance.GoByShortcut(SceneData.E_Name.Show.ToString());
+	}
+
 	public void OnExitClick()
 	{
 		Singleton<ShowLogic.TVShow>.instance.Reset();

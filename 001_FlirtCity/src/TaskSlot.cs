@@ -45,6 +45,14 @@ public class TaskSlot : MonoBehaviour
 		SetActive(skipButton, !task.complete && task.skipCost > 0);
 	}
 
+	public void OnGoClick()
+	{
+		if (mGoByShortcut != null && !mTask.complete)
+		{
+			mGoByShortcut(mTask.shortcut);
+		}
+	}
+
 	public void OnSkipClick()
 	{
 		QuestsWindowController controller = SingleSceneBehaviour<QuestsWindowController>.instance;

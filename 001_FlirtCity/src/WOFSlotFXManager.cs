@@ -26,4 +26,12 @@ public class WOFSlotFXManager : BaseFXManager
 		}
 		mSelectFxInstance.SetActive(true);
 	}
+
+	public void StopSelectAnim()
+	{
+		if (mSelectFxInstance != null)
+		{
+			mSelectFxInstance.SetActive(false);
+		}
+	}
 }

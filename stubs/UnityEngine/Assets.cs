@@ -99,7 +99,6 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; }
 		public Texture mainTexture { get { object v; return m_Props.TryGetValue("_MainTex", out v) ? (Texture)v : null; } set { m_Props["_MainTex"] = value; } }
-		public Color color { get { object v; return m_Props.TryGetValue("_Color", out v) ? (Color)v : Color.white; } set { SetColor("_Color", value); } }
 		public void SetColor(string n, Color c) { m_Props[n] = c; }
 		public void SetFloat(string n, float v) { m_Props[n] = v; }
 	}
@@ -133,9 +132,7 @@ namespace UnityEngine
 	{
 		Material m_Material;
 		bool m_Instanced;
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_Instanced = false; } }
 		/// <summary>The first read makes the renderer's own copy of its material, as the engine does.</summary>
 		public Material material
@@ -236,7 +233,6 @@ namespace UnityEngine
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-		public byte[] bytes { get { return m_Bytes; } }
 	}
 
 	/// <summary>Assets by path. A TextAsset is read from a file under a resources folder (GAME_RESOURCES_PATH, ';'-separated,
@@ -351,13 +347,11 @@ namespace UnityEngine
 	/// <summary>Emits nothing: keeps whether it plays and what is set on it.</summary>
 	public class ParticleSystem : Component
 	{
-		bool m_Playing;
-		public bool isPlaying { get { return m_Playing; } }
 		public float duration { get; set; } = 5f;
 		public float startDelay { get; set; }
 		public EmissionModule emission { get { return new EmissionModule(); } }
-		public void Play() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.m_Playing = true; }
-		public void Stop() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.m_Playing = false; }
+		public void Play() { }
+		public void Stop() { }
 
 		public struct EmissionModule
 		{
@@ -423,8 +417,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool v) { m_Params[name] = v; }
 		public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && v is bool && (bool)v; }
 		public void SetInteger(string name, int v) { m_Params[name] = v; }
-		public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-		public void SetFloat(string name, float v) { m_Params[name] = v; }
 		public void Play(string stateName) { m_State = stateName; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State }; }
 		public void Rebind() { m_Params.Clear(); m_State = null; }

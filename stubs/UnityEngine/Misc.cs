@@ -48,7 +48,6 @@ namespace UnityEngine
 		{
 			get { return RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
 		}
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		/// <summary>The language of this machine's UI culture (Unknown when the culture names none of the mapped ones).</summary>
 		public static SystemLanguage systemLanguage
@@ -138,7 +137,6 @@ namespace UnityEngine
 		public static void Save() { if (s_Data != null) Write(); }
 		public static void SetInt(string key, int value) { Data[key] = value; Write(); }
 		public static void SetString(string key, string value) { Data[key] = value ?? ""; Write(); }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
@@ -192,14 +190,10 @@ namespace UnityEngine
 			Application.RaiseLog(ex.GetType().Name + ": " + ex.Message, ex.StackTrace ?? "", LogType.Exception);
 		}
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { WriteException(exception); }
-		public static void LogException(Exception exception, Object context) { WriteException(exception); }
 	}
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -225,11 +219,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode k) { Sync(); return s_KeysUp.Contains(k); }
 		public static bool GetMouseButtonDown(int b) { Sync(); return s_MouseDown.Contains(b); }
 		public static bool GetMouseButtonUp(int b) { Sync(); return s_MouseUp.Contains(b); }
-
-		/// <summary>A key press and release, seen in the next frame (GetKeyDown and GetKeyUp both true).</summary>
-		public static void SimulateKeyPress(KeyCode k) { s_Next.Add(() => { s_KeysDown.Add(k); s_KeysUp.Add(k); }); }
-		/// <summary>A mouse click at a screen point, seen in the next frame (down and up).</summary>
-		public static void SimulateClick(int button, Vector3 position) { s_Next.Add(() => { mousePosition = position; s_MouseDown.Add(button); s_MouseUp.Add(button); }); }
 		/// <summary>A touch seen in the next frame.</summary>
 		public static void SimulateTouch(Touch t) { s_Next.Add(() => s_Touches.Add(t)); }
 
@@ -311,7 +300,6 @@ namespace UnityEngine
 		static T Answer<T>(string key) { object v; return staticFields.TryGetValue(key, out v) && v is T ? (T)v : default(T); }
 
 		public void CallStatic(string methodName, params object[] args) { Record(methodName, true, false, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, true, false, args); return Answer<T>(m_Class + "." + methodName + "()"); }
 		public T GetStatic<T>(string fieldName) { Record(fieldName, true, true, null); return Answer<T>(m_Class + "." + fieldName); }
 		public void Dispose() { }
 	}

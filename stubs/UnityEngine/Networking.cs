@@ -121,20 +121,15 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly NetRequest m_Req = new NetRequest();
-		readonly string m_Url;
 		bool m_Done;
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			m_Url = url;
 			m_Req.Start(postData != null ? "POST" : "GET", url, postData, headers, r => m_Done = true);
 		}
-
-		public string url { get { return m_Url; } }
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Done ? m_Req.error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Req.body : new byte[0]; } }
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Req.body) : ""; } }
@@ -150,7 +145,6 @@ namespace UnityEngine.Networking
 	public class DownloadHandler
 	{
 		internal byte[] m_Data;
-		public byte[] data { get { return m_Data; } }
 		public string text { get { return m_Data != null ? Encoding.UTF8.GetString(m_Data) : null; } }
 	}
 	public sealed class DownloadHandlerBuffer : DownloadHandler { }
@@ -187,7 +181,6 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return m_Done; } }
 		public bool isError { get { return m_Done && m_Req.status == 0; } }
 		public string error { get { return isError ? m_Req.error : null; } }
-		public long responseCode { get { return m_Done ? m_Req.status : -1; } }
 		public float downloadProgress { get { return m_Done ? 1f : 0f; } }
 
 		public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }

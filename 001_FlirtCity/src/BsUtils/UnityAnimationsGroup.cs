@@ -8,5 +8,21 @@ namespace BsUtils
 	public class UnityAnimationsGroup : MonoBehaviour
 	{
 		public Animation[] animations;
+
+		public void PlayAll()
+		{
+			foreach (Animation anim in animations)
+			{
+				anim.Play();
+			}
+		}
+
+		public void StopAll()
+		{
+			foreach (Animation anim in animations)
+			{
+				anim.Stop();
+			}
+		}
 	}
 }

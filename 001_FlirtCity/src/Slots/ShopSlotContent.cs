@@ -110,6 +110,17 @@ namespace Slots
             if (mData != null && mData.OnButtonClick != null) mData.OnButtonClick(this);
         }
 
+        public void OnCloseClick()
+        {
+            if (mData != null && mData.OnCloseClick != null) mData.OnCloseClick(this);
+        }
+
+        public void OnInfoClick()
+        {
+            if (mInfoOpened) OnInfoClose();
+            else OnInfoOpen();
+        }
+
         private void OnInfoOpen()
         {
             mInfoOpened = true;

@@ -93,10 +93,28 @@ namespace winSystem
 				mPresenter.OnClickNotNow();
 		}
 
+		public void OnChooseAvatarLoginClick()
+		{
+			if (mPresenter != null)
+				mPresenter.ChooseAvatarOnClickLogin();
+		}
+
+		public void OnChooseMaleClick()
+		{
+			if (mPresenter != null)
+				mPresenter.ChooseAvatarOnChooseSex(true);
+		}
+
 		public void OnChooseFemaleClick()
 		{
 			if (mPresenter != null)
 				mPresenter.ChooseAvatarOnChooseSex(false);
+		}
+
+		public void OnBackgroundClick()
+		{
+			if (mPresenter != null)
+				mPresenter.OnClickBackground();
 		}
 	}
 }

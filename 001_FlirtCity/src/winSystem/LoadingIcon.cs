@@ -34,6 +34,12 @@ namespace winSystem
 			UpdateView();
 		}
 
+		public void Reset()
+		{
+			mKeys.Clear();
+			UpdateView();
+		}
+
 		private void UpdateView()
 		{
 			if (icon != null) icon.SetActive(isLocked);

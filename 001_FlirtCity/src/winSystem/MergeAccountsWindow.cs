@@ -65,6 +65,12 @@ namespace winSystem
 			Close();
 		}
 
+		public void OnClickDiscard()
+		{
+			SaveCalls.Call(OnDiscard);
+			Close();
+		}
+
 		public override bool NeedToCloseOnSceneUnload()
 		{
 			return false;

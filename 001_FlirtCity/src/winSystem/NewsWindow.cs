@@ -57,6 +57,25 @@ namespace winSystem
 			}
 		}
 
+		public void PrevPage()
+		{
+			if (mPage > 0)
+			{
+				mPage--;
+				ShowPage();
+			}
+		}
+
+		public void OnActionButtonClick()
+		{
+			UserNews.Data page = currentPage;
+			Close();
+			if (page != null && !string.IsNullOrEmpty(page.buttonAction))
+			{
+				Singleton<SceneTeleporter>.instance.GoByShortcut(page.buttonAction);
+			}
+		}
+
 		private void ShowPage()
 		{
 			UserNews.Data page = currentPage;

@@ -37,6 +37,11 @@ namespace winSystem
 		/// <summary>The request that failed for lack of money.</summary>
 		public RequestFormat buyRequest { get { return mInfo != null ? mInfo.buyRequestFormat : null; } }
 
+		public void OnOkClick()
+		{
+			Close();
+		}
+
 		protected override void onClearState()
 		{
 			mInfo = null;

@@ -34,5 +34,10 @@ namespace winSystem
 			if (successView != null) successView.SetActive(success);
 			if (failedView != null) failedView.SetActive(!success);
 		}
+
+		public void OnOkClick()
+		{
+			Close();
+		}
 	}
 }

@@ -138,6 +138,12 @@ namespace winSystem
 				Singleton<User>.instance.OnResourcesChange -= OnStorageChanged;
 		}
 
+		public void OnButtonClick()
+		{
+			if (mPresenter != null)
+				SaveCalls.Call(mPresenter.buttonAction);
+		}
+
 		void UpdateButtonLabel()
 		{
 			if (buttonLabel == null)

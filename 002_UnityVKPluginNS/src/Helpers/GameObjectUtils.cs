@@ -21,15 +21,6 @@ public static class GameObjectUtils
 		return copy;
 	}
 
-	/// <summary>
-	/// Instantiates a prefab object and returns its T component.
-	/// </summary>
-	public static T AddChild<T>(this GameObject parent, GameObject prefab, bool setActive = true, bool hide = false) where T : Component
-	{
-		GameObject go = AddChild<GameObject>(parent, prefab, setActive, hide);
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
 	private static GameObject GetGameObject(Object obj)
 	{
 		GameObject go = obj as GameObject;

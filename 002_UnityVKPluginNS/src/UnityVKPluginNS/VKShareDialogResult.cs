@@ -6,15 +6,11 @@ namespace UnityVKPluginNS
 	/// </summary>
 	public class VKShareDialogResult
 	{
-		private readonly string mPostId;
 		private readonly string mStatus;
-		private readonly string mErrorMessage;
 
 		public VKShareDialogResult(string postId, string status, string errorMessage)
 		{
-			mPostId = postId;
 			mStatus = status;
-			mErrorMessage = errorMessage;
 		}
 		public string status { get { return mStatus; } }
 	}

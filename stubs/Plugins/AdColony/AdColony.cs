@@ -1,6 +1,5 @@
-// Stand-in for the AdColony video ad SDK: it keeps its configuration, and no ad is ever available or shown.
+// Stand-in for the AdColony video ad SDK: no ad is ever available or shown.
 using System;
-using System.Collections.Generic;
 
 public static class AdColony
 {
@@ -8,26 +7,12 @@ public static class AdColony
 	public static event Action<bool> OnVideoFinished;
 	public static event Action<bool, string, int> OnV4VCResult;
 
-	private static string sCustomID;
-	private static string sAppVersion;
-	private static string sAppID;
-	private static List<string> sZoneIDs = new List<string>();
-
-	public static string customID { get { return sCustomID; } }
-	public static string appVersion { get { return sAppVersion; } }
-	public static string appID { get { return sAppID; } }
-	public static IList<string> zoneIDs { get { return sZoneIDs.AsReadOnly(); } }
-
 	public static void SetCustomID(string customID)
 	{
-		sCustomID = customID;
 	}
 
 	public static void Configure(string appVersion, string appID, params string[] zoneIDs)
 	{
-		sAppVersion = appVersion;
-		sAppID = appID;
-		sZoneIDs = new List<string>(zoneIDs ?? new string[0]);
 	}
 
 	public static bool IsVideoAvailable(string zoneID)

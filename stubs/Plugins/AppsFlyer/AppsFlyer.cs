@@ -13,21 +13,15 @@ public static class AppsFlyer
 	private const string KEY_USER_ID = "appsflyer.stand-in.uid";
 
 	private static readonly List<TrackedEvent> sEvents = new List<TrackedEvent>();
-	private static string sCustomerUserID;
-	private static string sCurrencyCode;
 
 	public static List<TrackedEvent> trackedEvents { get { return sEvents; } }
-	public static string customerUserID { get { return sCustomerUserID; } }
-	public static string currencyCode { get { return sCurrencyCode; } }
 
 	public static void setCustomerUserID(string customerUserID)
 	{
-		sCustomerUserID = customerUserID;
 	}
 
 	public static void setCurrencyCode(string currencyCode)
 	{
-		sCurrencyCode = currencyCode;
 	}
 
 	public static void trackAppLaunch()

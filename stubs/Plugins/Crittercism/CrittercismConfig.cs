@@ -1,12 +1,7 @@
-// Stand-in for the Crittercism crash reporting SDK: the options given at start.
+// Stand-in for the Crittercism crash reporting SDK: the options given at start (nothing reads them here).
 public class CrittercismConfig
 {
-	private bool mLogcatReportingEnabled;
-
-	public bool logcatReportingEnabled { get { return mLogcatReportingEnabled; } }
-
 	public void SetLogcatReportingEnabled(bool enabled)
 	{
-		mLogcatReportingEnabled = enabled;
 	}
 }

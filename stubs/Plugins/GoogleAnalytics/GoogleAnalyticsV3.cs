@@ -10,21 +10,17 @@ public class GoogleAnalyticsV3 : MonoBehaviour
 	public string bundleVersion;
 
 	private readonly List<string> mEvents = new List<string>();
-	private bool mSessionStarted;
 
 	/// <summary>What was logged, in order: "session start", "session stop" and "screen: name".</summary>
 	public List<string> loggedEvents { get { return mEvents; } }
-	public bool sessionStarted { get { return mSessionStarted; } }
 
 	public void StartSession()
 	{
-		mSessionStarted = true;
 		mEvents.Add("session start");
 	}
 
 	public void StopSession()
 	{
-		mSessionStarted = false;
 		mEvents.Add("session stop");
 	}
 

@@ -17,7 +17,6 @@ public class EventDelegate
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
-	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
 	public bool isValid { get { return mCallback != null || (target != null && !string.IsNullOrEmpty(methodName)); } }
 
@@ -111,14 +110,6 @@ public class EventDelegate
 			if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
 		return false;
 	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; i++)
-			if (ev != null && ev.Equals(list[i])) { list.RemoveAt(i); return true; }
-		return false;
-	}
 }
 
 /// <summary>A growable array that exposes its buffer (used for vertex lists).</summary>
@@ -127,23 +118,11 @@ public class BetterList<T> : IEnumerable<T>
 	public T[] buffer;
 	public int size;
 
-	public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
-
 	public void Add(T item)
 	{
 		if (buffer == null) buffer = new T[32];
 		else if (size == buffer.Length) Array.Resize(ref buffer, buffer.Length * 2);
 		buffer[size++] = item;
-	}
-
-	public void Clear() { size = 0; }
-	public void Release() { size = 0; buffer = null; }
-
-	public T[] ToArray()
-	{
-		T[] a = new T[size];
-		if (size > 0) Array.Copy(buffer, a, size);
-		return a;
 	}
 
 	public IEnumerator<T> GetEnumerator() { for (int i = 0; i < size; i++) yield return buffer[i]; }
@@ -152,14 +131,6 @@ public class BetterList<T> : IEnumerable<T>
 
 public static class NGUITools
 {
-	/// <summary>Creates an empty child object under the parent, on the parent's layer.</summary>
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject();
-		Attach(parent, go);
-		return go;
-	}
-
 	/// <summary>Instantiates the prefab under the parent with a reset local transform.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
@@ -180,8 +151,6 @@ public static class NGUITools
 	}
 
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
-
-	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
 
 	/// <summary>Premultiplies the colour by its alpha.</summary>
 	public static Color ApplyPMA(Color c)

@@ -16,10 +16,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 lastPos;
-		public Vector2 delta;
-		public Vector2 totalDelta;
-		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
 		public ClickNotification clickNotification = ClickNotification.Always;
@@ -29,7 +25,6 @@ public class UICamera : MonoBehaviour
 
 	public static Camera currentCamera;
 	public static MouseOrTouch currentTouch;
-	public static GameObject selectedObject;
 
 	public static VoidDelegate onClick;
 	public static BoolDelegate onPress;
@@ -58,7 +53,7 @@ public class UICamera : MonoBehaviour
 	{
 		if (go == null) return;
 		bool ownTouch = currentTouch == null, ownCamera = currentCamera == null;
-		if (ownTouch) currentTouch = new MouseOrTouch { current = go, pressed = go };
+		if (ownTouch) currentTouch = new MouseOrTouch { pressed = go };
 		if (ownCamera)
 		{
 			UICamera uc = FindCameraForLayer(go.layer);
@@ -71,7 +66,6 @@ public class UICamera : MonoBehaviour
 			else if (funcName == "OnSelect" && onSelect != null && obj is bool) onSelect(go, (bool)obj);
 			else if (funcName == "OnDrag" && onDrag != null && obj is Vector2) onDrag(go, (Vector2)obj);
 			if (funcName == "OnDrag" && obj is Vector2) currentTouch.dragged = go;
-			if (funcName == "OnSelect" && obj is bool) selectedObject = (bool)obj ? go : null;
 			if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
 			else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 		}
@@ -92,13 +86,10 @@ public class UIButtonColor : MonoBehaviour
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = Color.grey;
-	public float duration = 0.2f;
 
 	protected Color mDefaultColor;
 	protected bool mInitDone;
 	protected State mState = State.Normal;
-
-	public State state { get { return mState; } set { SetState(value, false); } }
 
 	/// <summary>Colour in the normal state (read from the target widget at first use).</summary>
 	public Color defaultColor

@@ -21,8 +21,6 @@ public class UIGrid : MonoBehaviour
 
 	protected bool mReposition;
 
-	public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
-
 	public static int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
 	public static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
 	public static int SortVertical(Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
@@ -47,12 +45,6 @@ public class UIGrid : MonoBehaviour
 			else if (sorting == Sorting.Custom) Sort(list);
 		}
 		return list;
-	}
-
-	public Transform GetChild(int index)
-	{
-		List<Transform> list = GetChildList();
-		return index >= 0 && index < list.Count ? list[index] : null;
 	}
 
 	public int GetIndex(Transform trans) { return GetChildList().IndexOf(trans); }
@@ -212,12 +204,9 @@ public class UITable : MonoBehaviour
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-	public enum DragEffect { None, Momentum, MomentumAndSpring }
 	public delegate void OnDragNotification();
 
 	public Movement movement = Movement.Horizontal;
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-	public bool restrictWithinPanel = true;
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIProgressBar horizontalScrollBar;
@@ -243,8 +232,6 @@ public class UIScrollView : MonoBehaviour
 		UIPanel p = panel;
 		if (p != null) p.clipOffset = new Vector2(p.clipOffset.x - relative.x, p.clipOffset.y - relative.y);
 	}
-
-	public void MoveAbsolute(Vector3 absolute) { MoveRelative(transform.InverseTransformPoint(absolute) - transform.InverseTransformPoint(Vector3.zero)); }
 
 	/// <summary>Scrolls so the content's content-pivot corner lines up with the view's.</summary>
 	public void ResetPosition()
@@ -299,8 +286,6 @@ public class UIScrollView : MonoBehaviour
 			horizontalScrollBar != null, verticalScrollBar != null);
 	}
 
-	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }
-
 	/// <summary>Brings the content back so it fills the view (or sits at the content pivot when smaller); true when it had to move.</summary>
 	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
 	{
@@ -330,8 +315,6 @@ public class UIScrollView : MonoBehaviour
 		else SpringPanel.Begin(p.gameObject, transform.localPosition + move, 13f);
 		return true;
 	}
-
-	public void UpdateScrollbars() { UpdateScrollbars(true); }
 
 	/// <summary>Sets each scroll bar's value (where the view is over the content) and size (view / content).</summary>
 	public void UpdateScrollbars(bool recalculateBounds)
@@ -365,15 +348,12 @@ public class UIProgressBar : MonoBehaviour
 	public static UIProgressBar current;
 
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public Transform thumb;
 	public int numberOfSteps = 0;
 
 	[SerializeField] protected UIWidget mFG;
-	[SerializeField] protected UIWidget mBG;
 	[SerializeField] protected float mValue = 1f;
 
 	public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; ForceUpdate(); } }
-	public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; } }
 
 	public float value
 	{
@@ -417,8 +397,6 @@ public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();
 
-	public static SpringPanel current;
-
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
 	public OnFinished onFinished;
@@ -455,13 +433,8 @@ public class SpringPanel : MonoBehaviour
 		if (mDrag != null) mDrag.UpdateScrollbars(false);
 		if (!done) return;
 		enabled = false;
-		current = this;
-		try
-		{
-			if (onFinished != null) onFinished();
-			if (mDrag != null && mDrag.onStoppedMoving != null) mDrag.onStoppedMoving();
-		}
-		finally { current = null; }
+		if (onFinished != null) onFinished();
+		if (mDrag != null && mDrag.onStoppedMoving != null) mDrag.onStoppedMoving();
 	}
 }
 
@@ -562,8 +535,6 @@ public class UIRoot : MonoBehaviour
 			return manualHeight;
 		}
 	}
-
-	public float pixelSizeAdjustment { get { return (float)activeHeight / Mathf.Max(1, Screen.height); } }
 
 	protected virtual void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	protected virtual void OnDisable() { list.Remove(this); }

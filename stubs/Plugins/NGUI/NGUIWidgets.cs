@@ -68,8 +68,6 @@ public abstract class UIRect : MonoBehaviour
 		ResetAnchors();
 	}
 
-	public void SetAnchor(GameObject go) { SetAnchor(go != null ? go.transform : null); }
-
 	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
 	{
 		Transform t = go != null ? go.transform : null;
@@ -154,15 +152,11 @@ public class UIWidget : UIRect
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 
-	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
-
 	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
 
 	public virtual int width { get { return mWidth; } set { mWidth = Mathf.Max(value, minWidth); } }
 
 	public virtual int height { get { return mHeight; } set { mHeight = Mathf.Max(value, minHeight); } }
-
-	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
 	public void SetDimensions(int w, int h) { width = w; height = h; }
 
@@ -205,10 +199,6 @@ public class UIWidget : UIRect
 	public virtual Texture mainTexture { get { Material m = material; return m != null ? m.mainTexture : null; } set { } }
 
 	public virtual Material material { get { return null; } set { } }
-
-	public UIPanel panel { get { return GetComponentInParent<UIPanel>(); } }
-
-	public Bounds CalculateBounds() { return CalculateBounds(null); }
 
 	/// <summary>Bounds of the corners in relativeParent's space (world space when null).</summary>
 	public Bounds CalculateBounds(Transform relativeParent)
@@ -255,20 +245,15 @@ public class UIWidget : UIRect
 public abstract class UIBasicSprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 	public enum Flip { Nothing, Horizontally, Vertically, Both }
 
 	[SerializeField] protected Type mType = Type.Simple;
-	[SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
 	[SerializeField] protected float mFillAmount = 1f;
-	[SerializeField] protected bool mInvert;
 	[SerializeField] protected Flip mFlip = Flip.Nothing;
 
 	public virtual Type type { get { return mType; } set { mType = value; } }
 	public Flip flip { get { return mFlip; } set { mFlip = value; } }
-	public FillDirection fillDirection { get { return mFillDirection; } set { mFillDirection = value; } }
 	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-	public bool invert { get { return mInvert; } set { mInvert = value; } }
 }
 
 /// <summary>One sprite's rectangle in its atlas, in pixels.</summary>
@@ -290,8 +275,6 @@ public class UIAtlas : MonoBehaviour
 	[SerializeField] bool mPremultipliedAlpha;
 
 	public bool premultipliedAlpha { get { return mPremultipliedAlpha; } set { mPremultipliedAlpha = value; } }
-
-	public Texture texture { get { return spriteMaterial != null ? spriteMaterial.mainTexture : null; } }
 
 	public UISpriteData GetSprite(string name)
 	{
@@ -417,8 +400,6 @@ public class UILabel : UIWidget
 		set { mText = value ?? ""; FitText(); }
 	}
 
-	public int fontSize { get { return mFontSize; } set { mFontSize = Mathf.Max(1, value); FitText(); } }
-
 	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; FitText(); } }
 
 	/// <summary>Size the text takes: the longest line by the line count.</summary>
@@ -461,13 +442,10 @@ public class UIPanel : UIRect
 	[SerializeField] Clipping mClipping = Clipping.None;
 	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
-	[SerializeField] Vector2 mClipSoftness = new Vector2(4f, 4f);
 
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 	public int sortingOrder { get { return mSortingOrder; } set { mSortingOrder = value; } }
-	public Clipping clipping { get { return mClipping; } set { mClipping = value; } }
-	public Vector2 clipSoftness { get { return mClipSoftness; } set { mClipSoftness = value; } }
 
 	/// <summary>Clip rectangle in local space: centre x, centre y, width, height.</summary>
 	public Vector4 baseClipRegion
@@ -482,8 +460,6 @@ public class UIPanel : UIRect
 		get { return mClipOffset; }
 		set { if (mClipOffset != value) { mClipOffset = value; FireClipMove(); } }
 	}
-
-	public bool hasClipping { get { return mClipping == Clipping.SoftClip || mClipping == Clipping.TextureMask; } }
 
 	/// <summary>The visible rectangle in local space (the screen when not clipped).</summary>
 	public Vector4 finalClipRegion
@@ -539,8 +515,6 @@ public class UIPanel : UIRect
 		if (p == null && createIfMissing) p = trans.root.gameObject.AddComponent<UIPanel>();
 		return p;
 	}
-
-	public static UIPanel Find(Transform trans) { return Find(trans, false); }
 
 	protected override void OnEnable() { base.OnEnable(); if (!list.Contains(this)) list.Add(this); }
 	protected void OnDisable() { list.Remove(this); }

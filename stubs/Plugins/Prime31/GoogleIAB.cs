@@ -21,25 +21,17 @@ namespace Prime31
 		public static bool testPurchasesPaid;
 
 		private static bool sBound;
-		private static string sPublicKey;
-		private static bool sLogging;
 		private static int sOrderNumber;
 		private static readonly List<GooglePurchase> sOwned = new List<GooglePurchase>();
 
-		public static bool isBound { get { return sBound; } }
-		public static string publicKey { get { return sPublicKey; } }
-		public static bool loggingEnabled { get { return sLogging; } }
-
 		public static void init(string publicKey)
 		{
-			sPublicKey = publicKey;
 			sBound = true;
 			Answer(GoogleIABManager.RaiseBillingSupported);
 		}
 
 		public static void enableLogging(bool shouldEnable)
 		{
-			sLogging = shouldEnable;
 		}
 
 		public static void unbindService()
@@ -115,9 +107,6 @@ namespace Prime31
 			json["purchaseToken"] = token;
 			return new GooglePurchase {
 				productId = sku,
-				orderId = orderId,
-				developerPayload = developerPayload,
-				purchaseToken = token,
 				originalJson = json.ToString(),
 				// A test purchase carries no store signature.
 				signature = string.Empty

@@ -4,9 +4,6 @@ namespace Prime31
 	public class GooglePurchase
 	{
 		public string productId;
-		public string orderId;
-		public string developerPayload;
-		public string purchaseToken;
 		public string originalJson;
 		public string signature;
 	}

@@ -290,8 +290,6 @@ public class iTweenPath : MonoBehaviour
 	public string pathName = "";
 	public List<Vector3> nodes = new List<Vector3>();
 
-	public int nodeCount { get { return nodes.Count; } }
-
 	protected void OnEnable() { if (!string.IsNullOrEmpty(pathName)) paths[pathName.ToLowerInvariant()] = this; }
 
 	protected void OnDisable()

@@ -1,20 +1,12 @@
-// Stand-in for the 2D Toolkit sprite plug-in: tk2dSystem, tk2dSpriteDefinition, tk2dSpriteCollectionData, tk2dBaseSprite, tk2dSprite, tk2dTextMesh.
+// Stand-in for the 2D Toolkit sprite plug-in: tk2dSpriteDefinition, tk2dSpriteCollectionData, tk2dBaseSprite, tk2dSprite, tk2dTextMesh.
 using System.Collections.Generic;
 using UnityEngine;
-
-/// <summary>Global settings of the toolkit.</summary>
-public static class tk2dSystem
-{
-	/// <summary>Asset platform chosen at start ("1x", "2x"...).</summary>
-	public static string CurrentPlatform = "";
-}
 
 /// <summary>One sprite of a collection: its name, material and quad geometry (local, in units).</summary>
 [System.Serializable]
 public class tk2dSpriteDefinition
 {
 	public string name = "";
-	public int materialId;
 	public Material material;
 	Material mMaterialInst;
 	/// <summary>The runtime material of the sprite (its shared material until an own copy is set).</summary>
@@ -27,7 +19,6 @@ public class tk2dSpriteDefinition
 /// <summary>A set of sprites packed into textures; sprites are found by id (index) or name.</summary>
 public class tk2dSpriteCollectionData : MonoBehaviour
 {
-	public string spriteCollectionName = "";
 	public tk2dSpriteDefinition[] spriteDefinitions = new tk2dSpriteDefinition[0];
 	public Material[] materials = new Material[0];
 	public Material[] materialInsts = new Material[0];
@@ -36,11 +27,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	/// <summary>The data for the current platform; this collection holds its own data.</summary>
 	public tk2dSpriteCollectionData inst { get { return this; } }
 
-	public int Count { get { return spriteDefinitions.Length; } }
-
 	public bool IsValidSpriteId(int id) { return id >= 0 && id < spriteDefinitions.Length && spriteDefinitions[id] != null; }
-
-	public int GetSpriteIdByName(string name) { return GetSpriteIdByName(name, 0); }
 
 	public int GetSpriteIdByName(string name, int defaultValue)
 	{
@@ -214,18 +201,11 @@ public class tk2dSprite : tk2dBaseSprite
 /// <summary>Text drawn from a font; changes show after Commit.</summary>
 public class tk2dTextMesh : MonoBehaviour
 {
-	[SerializeField] string _text = "";
 	[SerializeField] Color _color = Color.white;
 	[SerializeField] Vector3 _scale = Vector3.one;
 
-	bool mDirty;
+	public Color color { get { return _color; } set { _color = value; } }
+	public Vector3 scale { get { return _scale; } set { _scale = value; } }
 
-	public string text { get { return _text; } set { _text = value ?? ""; mDirty = true; } }
-	public Color color { get { return _color; } set { _color = value; mDirty = true; } }
-	public Vector3 scale { get { return _scale; } set { _scale = value; mDirty = true; } }
-
-	/// <summary>Whether changes wait for Commit.</summary>
-	public bool isDirty { get { return mDirty; } }
-
-	public void Commit() { mDirty = false; }
+	public void Commit() { }
 }

@@ -12,22 +12,16 @@ namespace ADS.Chartboost
 		public event Action<string> OnAdsStarted;
 		public event Action<bool, string> OnAdsFinished;
 
-		private readonly int mPriority;
-		private bool mInited;
-
 		public ChartBoostAdsImplementation(int priority)
 		{
-			mPriority = priority;
 		}
 
 		public void Init(AdsImplInfo info)
 		{
-			mInited = true;
 		}
 
 		public void Clear()
 		{
-			mInited = false;
 		}
 
 		public bool showingInProgress

@@ -50,6 +50,16 @@ namespace FlirtCity.Tops.Interface
 			}
 		}
 
+		public void OnFirstToggleClick()
+		{
+			if (mIsFirstTab)
+			{
+				return;
+			}
+			isFirstTab = true;
+			SaveCalls.Call(OnFirstToggleSelected);
+		}
+
 		public void OnSecondToggleClick()
 		{
 			if (mPair != null && mPair.secondCategory.loaded && mPair.secondCategory.players.Count == 0)
