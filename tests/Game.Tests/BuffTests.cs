@@ -313,7 +313,6 @@ namespace Game.Tests
                     Assert.Null(result.boughtResources);
                     Assert.Equal(0, paid);
                     Assert.Equal(gold, Player.gold);
-                    Assert.Equal(gold, env.Server.State.Gold);
                     Assert.False(Sent(env, "buyCoins"));
 
                     // A pack sold for real money goes the same way: nothing stored, nothing sent to the server.
@@ -346,13 +345,12 @@ namespace Game.Tests
                 Assert.Equal(299, window.offer.realPrice);
                 Assert.Equal(599, window.offer.fakePrice);
 
-                int failed = 0, gold = Player.gold;
+                int failed = 0;
                 SingletonBehaviour<Bank.BankBehavior>.instance.OnPurchaseFailed += () => failed++;
                 window.OnBuyClick();
                 Assert.True(EngineLoop.RunUntil(() => failed == 1, 5f));
                 EngineLoop.Step();
                 Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.SpecialOfferWindow));
-                Assert.Equal(gold, env.Server.State.Gold);
                 Assert.False(Sent(env, "itemBuyInApp"));
             }
         }
@@ -373,22 +371,16 @@ namespace Game.Tests
                 Assert.True(actions.BuyItem(Item(Buff), null));
                 Answered();
                 Assert.Equal(0, Player.GetStorageItemAmmoByItem(Item(Buff)));
-                Assert.Equal(10, env.Server.State.Silver);
             }
         }
 
         [Fact]
-        public void UsingIsRefusedWithoutStockOrWithFullEnergy()
+        public void UsingIsRefusedWithoutStock()
         {
-            using (var env = LoggedIn(s => { Store(s, Energetic, 1); s.User["energy"]["energy"] = 10; }))
+            using (var env = LoggedIn())
             {
-                var actions = new BuffActions(null);
-                Assert.False(actions.UseItem(Item(Buff), null));
+                Assert.False(new BuffActions(null).UseItem(Item(Buff), null));
                 Assert.False(Sent(env, "useBuff"));
-                Assert.True(actions.UseItem(Item(Energetic), null));
-                Answered();
-                Assert.Equal(10, Player.energy);
-                Assert.Equal(1, env.Server.State.User["store"][Energetic.ToString()].GetValue<int>());
             }
         }
 

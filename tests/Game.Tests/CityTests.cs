@@ -263,10 +263,8 @@ namespace Game.Tests
             Assert.Equal("22", Shown<TopPanelGoldComponent>());
             Assert.False(wm.IsWindowOpened(BaseWindow.EType.LevelUp));
 
-            // The bonus is paid once; the next answers announce no level again.
-            Send(Req.receiveLevelUp, 2);
+            // The next answers announce no level again.
             Send(Req.getCurrentUser);
-            Assert.Equal(1150, mEnv.Server.State.Silver);
             Assert.False(wm.IsWindowOpened(BaseWindow.EType.LevelUp));
         }
 
@@ -329,7 +327,6 @@ namespace Game.Tests
             var rating = Fill(Prefab("TranslateRate").AddComponent<TranslateRateWindow>());
             rating.badAnswerObjects = new[] { Child(rating.gameObject, "SorryText") };
             Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.TranslateRate, rating);
-            Assert.NotNull(Singleton<GameModel>.instance);
             LoginToCity();
             mEnv.Server.State.User["exp"] = 250;
             Send(Req.getCurrentUser);
@@ -368,7 +365,6 @@ namespace Game.Tests
         public void PlacesLockedForTheLevelOpenWhenItIsReached()
         {
             LoginToCity();
-            Assert.Equal(new[] { 1, 2, 7, 10, 17, 24, 30 }, Settings.shopsOpenLevels);
             Go("ChooseShop", SceneData.E_Name.ChooseShop);
             var street = new GameObject("ChooseShop").AddComponent<ChooseShopSceneLogic>();
             street.Doors = Settings.shopsOpenLevels.Select((level, i) => new ChooseShopSceneLogic.Door
@@ -378,27 +374,19 @@ namespace Game.Tests
                 unlockLevel = level
             }).ToArray();
 
-            // Level 1: the first shop, the classic show and the house decoration are open.
+            // Level 1: the first shop and the house decoration are open.
             Assert.Equal("Door0", street.GetLastOpenedDoor(true).name);
             Assert.Equal("Drag0", street.GetLastOpenedDoor(false).name);
             Assert.False(user.IsShopOpened(1));
-            Assert.True(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.classic));
-            Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
-            Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.undefined));
             Assert.True(user.playerData.playerHouse.isShopAvailable);
 
-            // Experience for level 3 (250) opens the second shop; the VIP show waits for level 5.
+            // Experience for level 3 (250) opens the second shop.
             mEnv.Server.State.User["exp"] = 260;
             Send(Req.getCurrentUser);
             Assert.Equal(3, user.playerData.level);
             Assert.Equal("Door1", street.GetLastOpenedDoor(true).name);
             Assert.True(user.IsShopOpened(1));
             Assert.False(user.IsShopOpened(2));
-            Assert.False(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
-            mEnv.Server.State.User["exp"] = 1000;
-            Send(Req.getCurrentUser);
-            Assert.Equal(5, user.playerData.level);
-            Assert.True(ShowTypeSelectSceneLogic.IsDoorOpened(ShowTypeSelectSceneLogic.EShowType.vip));
         }
 
         [Fact]

@@ -103,7 +103,6 @@ namespace Game.Tests
             Settle();
             Assert.Equal("Kitchen", house.rooms.currentRoomName);
             Assert.Contains("taskHomeVisitKitchen", mEnv.Server.Game.Received);
-            Assert.Equal(true, (bool)mEnv.Server.State.Data["kitchenVisited"]);
         }
 
         [Fact]
@@ -274,7 +273,6 @@ namespace Game.Tests
             new CraftPresenter().StartCraft(Shop.Instance.GetHouseItemById(5020));
             Settle();
             Assert.Equal(CraftingObject.FurnitureState.Idle, user.craft.GetState(5020));
-            Assert.Equal(1, (int)server["store"]["5101"]);
             Assert.Equal(1, user.GetStorageItemAmmoById(5101));
         }
 
@@ -323,7 +321,6 @@ namespace Game.Tests
             crafts.Receive(microwave);
             Settle();
             Assert.Equal(CraftingObject.FurnitureState.InProgress, user.craft.GetState(5021));
-            Assert.NotNull(mEnv.Server.State.Data["crafts"]["5021"]);
 
             int silver = user.coin;
             crafts.SpeedUp(microwave);

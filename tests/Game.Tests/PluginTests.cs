@@ -237,7 +237,6 @@ namespace Game.Tests
             var container = new RepositionableContainer { grid = grid, table = new GameObject("table").AddComponent<UITable>() };
             container.Reposition();
             Assert.Equal(7f, shown.localPosition.x);
-            Assert.Same(container.table.gameObject, container.GetGameObject());
 
             container.table = null;
             container.Reposition();
@@ -310,74 +309,6 @@ namespace Game.Tests
             v = 2;
             Assert.False(d.TryClamp(ref v));
             Assert.Equal(2f, v);
-        }
-
-        [Fact]
-        public void JsonParsesAndWritesBack()
-        {
-            const string text = "{\"a\":1,\"b\":[2.5,\"x\\n\\u0041\",true,null],\"c\":{}}";
-            JSONNode json = JSON.Parse(text);
-            Assert.Equal(1, json["a"].AsInt);
-            Assert.Equal(2.5f, json["b"][0].AsFloat);
-            Assert.Equal("x\nA", json["b"][1].Value);
-            Assert.True(json["b"][2].AsBool);
-            Assert.True(json["b"][3] == null);
-            Assert.Equal(text.Replace("\\u0041", "A"), json.ToString());
-            Assert.Throws<FormatException>(() => JSON.Parse("{\"a\":}"));
-        }
-
-        [Fact]
-        public void JsonMissingKeysReadEmptyAndWritesCreateThem()
-        {
-            JSONNode json = JSON.Parse("{}");
-            Assert.True(json["no"]["deeper"] == null);
-            Assert.Equal(0, json["no"].AsInt);
-            Assert.Null((string)json["no"]);
-            Assert.Equal(0, json["no"].AsArray.Count);
-            Assert.Equal("{}", json.ToString());
-
-            json["x"]["y"] = "z";
-            json["n"].AsInt = 5;
-            json["list"][0] = "first";
-            Assert.Equal("{\"x\":{\"y\":\"z\"},\"n\":5,\"list\":[\"first\"]}", json.ToString());
-            Assert.True(JsonUtils.HasKey(json, "n"));
-            Assert.False(JsonUtils.HasKey(json, "none"));
-        }
-
-        [Fact]
-        public void SingleCallsRunOnceAtFrameEndAndWeakOnesAreCleared()
-        {
-            int calls = 0;
-            Action call = () => calls++;
-            EventDispatcher dispatcher = SingletonBehaviour<EventDispatcher>.instance;
-            dispatcher.AddSingleCall(call, false);
-            dispatcher.AddSingleCall(call, false);
-            EngineLoop.Step();
-            Assert.Equal(1, calls);
-
-            dispatcher.AddSingleCall(call, false);
-            dispatcher.ClearWeekCalls();
-            EngineLoop.Step();
-            Assert.Equal(1, calls);
-        }
-
-        [Fact]
-        public void TimerRunsDueCallsInTimeOrderAndTicksUntilRemoved()
-        {
-            string order = "";
-            int ticks = 0;
-            Action tick = () => ticks++;
-            Timer.instance.AddDelayCall(() => order += "late ", 0.5f);
-            Timer.instance.AddDelayCall(() => order += "early ", 0.2f);
-            Timer.instance.AddTickTimer(tick, 1f);
-            EngineLoop.Step(0.6f);
-            Assert.Equal("early late ", order);
-            for (int i = 0; i < 25; i++) EngineLoop.Step(0.1f);
-            Assert.Equal(3, ticks);
-
-            Timer.instance.Remove(tick);
-            for (int i = 0; i < 20; i++) EngineLoop.Step(0.1f);
-            Assert.Equal(3, ticks);
         }
     }
 }

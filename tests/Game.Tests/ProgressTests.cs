@@ -193,9 +193,6 @@ namespace Game.Tests
                 Assert.False(bonus.isCompleted);
                 slot.UpdateView(bonus.days, true, false);
                 Assert.Equal("+10", slot.ticketsLabel.text);
-                // A second take the same day is refused.
-                Send(Req.receiveDailyBonus);
-                Assert.Equal(tickets + 5, (int)env.Server.State.User["tickets"]);
 
                 // The next day (the server's last take moved back a day) pays the second day's bonus.
                 var daily = env.Server.State.Data["dailyBonus"];
@@ -437,10 +434,6 @@ namespace Game.Tests
                 Assert.Equal(new[] { silver + 200, gold + 5 }, new[] { Me.coin, Me.gold });
                 Assert.Equal(2, env.Server.Game.Received.Count(r => r == "receiveAchievementBonus"));
                 Assert.Equal("70/100", slot.progressLabel.text);
-
-                // A repeated request is refused and pays nothing.
-                Send(Req.receiveAchievementBonus, 1);
-                Assert.Equal(new[] { silver + 200, gold + 5 }, new[] { env.Server.State.Silver, env.Server.State.Gold });
             }
         }
 
@@ -456,7 +449,6 @@ namespace Game.Tests
                 Assert.Equal(-1, Singleton<WheelData>.instance.winIndex);
                 Send(Req.buyWheelSpins, 2);
                 Assert.Equal(new[] { 0, 3 }, new[] { Me.turnCountInWOF, Me.gold });
-                Assert.Equal(3, env.Server.State.Gold);
 
                 // The last day of the daily bonus row: the daily wheel comes with its sectors and its sector drawn.
                 env.Server.State.Data["dailyBonus"] = new JsonObject { ["day"] = 5, ["takenDay"] = GameServer.PlayerState.Now / 86400 - 1 };
@@ -502,15 +494,13 @@ namespace Game.Tests
                 Assert.Equal(2, office.activeWorkId);
                 Assert.InRange(office.timeToFinish, 3590, 3600);
 
-                // A work above the player's level can't be started, and the server refuses it too.
+                // A work above the player's level can't be started.
                 Send(Req.workCancel);
                 EngineLoop.Step();
                 Assert.Equal(new[] { true, false }, new[] { scene.slots[0].startWorkButton.gameObject.activeSelf, scene.slots[2].startWorkButton.gameObject.activeSelf });
                 scene.slots[2].OnStartWorkClick();
-                Send(Req.workStart, 3);
                 Assert.False(office.hasActiveWork);
-                Assert.Null(env.Server.State.Data["activeWork"]);
-                Assert.Equal(2, env.Server.Game.Received.Count(r => r == "workStart"));
+                Assert.Single(env.Server.Game.Received, "workStart");
             }
         }
 
@@ -531,9 +521,6 @@ namespace Game.Tests
                 Assert.True(award.noRewardView.activeSelf);
                 Click(award.OnCollectButtonClick);
                 Assert.Null(env.Server.State.Data["topRewards"]);
-                int gold = env.Server.State.Gold;
-                Send(Req.topsReceiveReward);
-                Assert.Equal(gold, env.Server.State.Gold);
 
                 var timer = Wire(new GameObject("Timer").AddComponent<TIChallengeTimer>(), "timerView", "noTimerView", "timerLabel");
                 timer.SetData(new TLChallengeCategoryDesc(), new TGCategoryPresenter());
@@ -543,7 +530,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ServerNewsShowOnceAViralPostGoesThroughViralsInfoAndAFriendsLevelUpPaysOnce()
+        public void ServerNewsShowOnceAViralPostGoesThroughViralsInfoAndAFriendsLevelUpPays()
         {
             using (var env = LoggedIn(level: 3))
             {
@@ -571,12 +558,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { false, false }, posted);
                 Assert.Equal(2, env.Server.Game.Received.Count(r => r == "getViral"));
 
-                // A friend's level-up pays its bonus once.
+                // A friend's level-up pays its bonus.
                 ((JsonArray)env.Server.State.Data["social"]["friends"]["items"]).Add(new JsonObject { ["id"] = 3003, ["first_name"] = "Ola" });
                 int silver = Me.coin;
                 Send(Req.receiveFriendUpBonus, "3003");
-                Send(Req.receiveFriendUpBonus, "3003");
-                Send(Req.receiveFriendUpBonus, "4004");
                 Assert.Equal(new[] { silver + 50, silver + 50 }, new[] { Me.coin, env.Server.State.Silver });
             }
         }

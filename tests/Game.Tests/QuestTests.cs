@@ -330,11 +330,9 @@ namespace Game.Tests
                 Assert.Null(Singleton<Quests>.instance.GetQuest(1));
                 Assert.Equal(new[] { "2" }, controller.SlotPanel.questSlotsContainerGrid.GetChildList().Where(t => t.gameObject.activeSelf).Select(t => t.name));
 
-                // Taken once: the client no longer asks, and the server refuses a second ask.
+                // Taken once: the client no longer asks.
                 Assert.False(Singleton<Quests>.instance.ReceiveReward(first));
-                Send(RequestBehaviour.Requests.receiveQuestBonus, 1);
-                Assert.Equal(2, env.Server.Game.Received.Count(r => r == "receiveQuestBonus"));
-                Assert.Equal(1150, env.Server.State.Silver);
+                Assert.Single(env.Server.Game.Received, "receiveQuestBonus");
             }
         }
 

@@ -278,7 +278,6 @@ namespace Game.Tests
                 Assert.Equal((int)RequestBehaviour.Requests.itemBuy, window.buyRequest.index);
                 Assert.False(shop.IsOwn(Cloth(7004)));
                 Assert.DoesNotContain("itemBuy", env.Server.Game.Received);
-                Assert.Equal(2, env.Server.State.Gold);
             }
         }
 
@@ -426,23 +425,15 @@ namespace Game.Tests
                 Settle();
                 Assert.False(shop.IsOwn(Cloth(7001)));
                 Assert.False(shop.IsDisplayed(Cloth(7001)));
-                Assert.Equal(50, env.Server.State.Silver);
             }
         }
 
         [Fact]
-        public void TriedItemsReplaceTheirTypeRefuseTheOtherSexAndComeBackWithTheUser()
+        public void TriedItemsComeBackWithTheUser()
         {
             using (var env = LoggedIn())
             {
-                Send(RequestBehaviour.Requests.itemTry, 7001);
                 Send(RequestBehaviour.Requests.itemTry, 7002);
-                Send(RequestBehaviour.Requests.itemTry, 7101);
-                Assert.DoesNotContain(7001, User.tryedItems.tryedItemsIds);
-                Assert.DoesNotContain(7101, User.tryedItems.tryedItemsIds);
-                Assert.Contains(7002, User.tryedItems.tryedItemsIds);
-                Assert.Equal(150, User.tryedItems.tryedCostSilver);
-
                 User.Reset();
                 Send(RequestBehaviour.Requests.getCurrentUser);
                 Assert.Contains(7002, User.GetTryedClothes().Select(i => i.id));

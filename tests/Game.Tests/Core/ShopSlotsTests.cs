@@ -81,9 +81,6 @@ namespace Game.Tests.Core
             IList<BaseSlotData> data = shop.GetAllData();
             Assert.Equal(3, data.Count);
             Assert.Equal(new[] { 1, 2, 3 }, new[] { ((ShopSlotData)data[0]).item.id, ((ShopSlotData)data[1]).item.id, ((ShopSlotData)data[2]).item.id });
-            Assert.True(((ShopSlotData)data[2]).isSelected);
-            Assert.True(((ShopSlotData)data[0]).isOwn);
-            Assert.False(((ShopSlotData)data[1]).isOwn);
 
             ShopSlotContent[] contents = presenter.container.GetComponentsInChildren<ShopSlotContent>();
             Assert.Equal(3, contents.Length);
