@@ -8,6 +8,7 @@ using System.Reflection;
 using FlirtCity.BuffShop.Packs;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestEnv;
 
 namespace Game.Tests
 {
@@ -28,16 +29,7 @@ namespace Game.Tests
         static void Ask(params RequestBehaviour.Requests[] requests)
         {
             foreach (var r in requests) Requests.Send(r);
-            Answered();
-        }
-
-        static void Answered()
-        {
-            bool done = false;
-            EngineLoop.Step();
-            Requests.WaitForAllRequestsComplete(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => done, 10f));
-            EngineLoop.Step();
+            Settle();
         }
 
         /// <summary>The player logged in with 2 of 10 energy and what the seed adds.</summary>
@@ -176,7 +168,7 @@ namespace Game.Tests
                 int silver = Player.coin;
                 shop.ScrollTo(1, true);
                 ((BuffSlot)buffs.FindSlot(Buff)).OnBuyClick();
-                Answered();
+                Settle();
                 Assert.Equal(silver - 100, Player.coin);
                 Assert.Equal(1, Player.GetStorageItemAmmoByItem(Item(Buff)));
                 Assert.Equal(silver - 100, env.Server.State.Silver);
@@ -184,7 +176,7 @@ namespace Game.Tests
                 int gold = Player.gold;
                 shop.ScrollTo(0, true);
                 packs.GetComponentsInChildren<PackBuffSlot>().First(p => p.titleLabel.text == Item(Pack).label).OnBuyButtonClick();
-                Answered();
+                Settle();
                 Assert.Equal(gold - 10, Player.gold);
                 Assert.Equal(3, Player.GetStorageItemAmmoByItem(Item(Buff)));
                 Assert.Equal(1, Player.GetStorageItemAmmoByItem(Item(Energetic)));
@@ -217,7 +209,7 @@ namespace Game.Tests
                 storage.ScrollToItem(Energetic, null);
                 Assert.Same(storage.tabs[1], storage.activeTab);
                 SlotOf(storage.tabs[1], Energetic).OnUseClick();
-                Answered();
+                Settle();
                 Assert.Equal(7, Player.energy);
                 Assert.Equal(1, Player.GetStorageItemAmmoByItem(Item(Energetic)));
                 Assert.Equal(1, env.Server.State.User["store"][Energetic.ToString()].GetValue<int>());
@@ -235,7 +227,7 @@ namespace Game.Tests
                 panel.Init();
                 StorageWindow storage = OpenStorage();
                 SlotOf(storage.tabs[0], Buff).OnUseClick();
-                Answered();
+                Settle();
 
                 Assert.Equal(0, Player.GetStorageItemAmmoByItem(Item(Buff)));
                 BuffPanelSlot slot = panel.buffsContainer.GetComponentInChildren<BuffPanelSlot>();
@@ -263,10 +255,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { Energetic, 9102 }, Ids(window.GetEnergyTab()));
                 int silver = Player.coin;
                 SlotOf(window.GetEnergyTab(), Energetic).OnBuyClick();
-                Answered();
+                Settle();
                 Assert.Equal(silver - 50, Player.coin);
                 SlotOf(window.GetEnergyTab(), Energetic).OnUseClick();
-                Answered();
+                Settle();
                 Assert.Equal(7, Player.energy);
                 Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyEnergy));
 
@@ -369,7 +361,7 @@ namespace Game.Tests
                 // The game still shows money the server no longer has: the server refuses, nothing is stored.
                 env.Server.State.Silver = 10;
                 Assert.True(actions.BuyItem(Item(Buff), null));
-                Answered();
+                Settle();
                 Assert.Equal(0, Player.GetStorageItemAmmoByItem(Item(Buff)));
             }
         }
@@ -400,7 +392,7 @@ namespace Game.Tests
                 env.Server.State.Silver = 1000;
                 Ask(RequestBehaviour.Requests.getCurrentUser);
                 offer.BuySpecialOffer(Make<Transform>("at"), r => result = r);
-                Answered();
+                Settle();
                 Assert.True(result);
                 Assert.Equal(500, Player.coin);
                 Assert.Equal(3, Player.GetStorageItemAmmoByItem(Item(Buff)));

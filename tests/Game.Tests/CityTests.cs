@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using winSystem;
 using Xunit;
+using static Game.Tests.TestEnv;
 using Req = RequestBehaviour.Requests;
 
 namespace Game.Tests
@@ -64,16 +65,6 @@ namespace Game.Tests
         {
             SingletonBehaviour<RequestBehaviour>.instance.Send(req, null, par);
             Settle();
-        }
-
-        /// <summary>Runs frames until every sent request has its answer handled.</summary>
-        static void Settle()
-        {
-            EngineLoop.Step();
-            bool done = false;
-            SingletonBehaviour<RequestBehaviour>.instance.WaitForAllRequestsComplete(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => done, 10f));
-            EngineLoop.Step();
         }
 
         static void Go(string shortcut, SceneData.E_Name scene)
@@ -529,26 +520,5 @@ namespace Game.Tests
             return go;
         }
 
-        /// <summary>Gives each empty object field (GameObject, Transform, widget, game behaviour) a child of its own.</summary>
-        static T Fill<T>(T component, int depth = 2) where T : Component
-        {
-            foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                Type t = f.FieldType;
-                if ((f.GetValue(component) as UnityEngine.Object) != null || t.IsAbstract) continue;
-                if (t == typeof(GameObject))
-                    f.SetValue(component, Child(component.gameObject, f.Name));
-                else if (t == typeof(Transform))
-                    f.SetValue(component, Child(component.gameObject, f.Name).transform);
-                else if (typeof(Component).IsAssignableFrom(t) && depth > 0)
-                {
-                    Component added = Child(component.gameObject, f.Name).AddComponent(t);
-                    f.SetValue(component, added);
-                    if (t.Assembly == typeof(User).Assembly)
-                        Fill(added, depth - 1);
-                }
-            }
-            return component;
-        }
     }
 }

@@ -8,6 +8,7 @@ using DropItems.House;
 using UnityEngine;
 using winSystem;
 using Xunit;
+using static Game.Tests.TestEnv;
 using Rooms = PlayerRoom.E_RoomTypes;
 using RoomSlots = PlayerRoom.E_RoomSlots;
 using Req = RequestBehaviour.Requests;
@@ -52,16 +53,6 @@ namespace Game.Tests
         {
             SingletonBehaviour<RequestBehaviour>.instance.Send(req, null, par);
             Settle();
-        }
-
-        /// <summary>Runs frames until every sent request has its answer handled.</summary>
-        static void Settle()
-        {
-            EngineLoop.Step();
-            bool done = false;
-            SingletonBehaviour<RequestBehaviour>.instance.WaitForAllRequestsComplete(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => done, 10f));
-            EngineLoop.Step();
         }
 
         static T Window<T>(BaseWindow.EType type) where T : BaseWindow
@@ -237,7 +228,7 @@ namespace Game.Tests
                 Player owner = id == null ? user.playerData : user.GetFriend(id);
                 house.Show(owner, id == null);
             });
-            FriendSlot slot = HouseScene.Fill(HouseScene.Child(house.root, "FriendSlot").AddComponent<FriendSlot>());
+            FriendSlot slot = Fill(HouseScene.Child(house.root, "FriendSlot").AddComponent<FriendSlot>());
             slot.gameObject.AddComponent<UIButton>();
             slot.SetData(new FriendSlot.SData(bot, null));
             panel.AddSlot(slot);
@@ -446,27 +437,6 @@ namespace Game.Tests
                 return go;
             }
 
-            /// <summary>Gives each empty object field (GameObject, Transform, widget, game behaviour) a child of its own.</summary>
-            public static T Fill<T>(T component, int depth = 2) where T : Component
-            {
-                foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    Type t = f.FieldType;
-                    if ((f.GetValue(component) as UnityEngine.Object) != null || t.IsAbstract) continue;
-                    if (t == typeof(GameObject))
-                        f.SetValue(component, Child(component.gameObject, f.Name));
-                    else if (t == typeof(Transform))
-                        f.SetValue(component, Child(component.gameObject, f.Name).transform);
-                    else if (typeof(Component).IsAssignableFrom(t) && depth > 0)
-                    {
-                        Component added = Child(component.gameObject, f.Name).AddComponent(t);
-                        f.SetValue(component, added);
-                        if (t.Assembly == typeof(User).Assembly)
-                            Fill(added, depth - 1);
-                    }
-                }
-                return component;
-            }
         }
     }
 }

@@ -9,6 +9,7 @@ using ShowLogic;
 using UnityEngine;
 using winSystem;
 using Xunit;
+using static Game.Tests.TestEnv;
 
 namespace Game.Tests
 {
@@ -36,16 +37,7 @@ namespace Game.Tests
         static void Ask(params RequestBehaviour.Requests[] requests)
         {
             foreach (var r in requests) Requests.Send(r);
-            Answered();
-        }
-
-        static void Answered()
-        {
-            bool done = false;
-            EngineLoop.Step();
-            Requests.WaitForAllRequestsComplete(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => done, 10f));
-            EngineLoop.Step();
+            Settle();
         }
 
         /// <summary>Steps frames until done, for up to 20 s of real time (the answers come over HTTP).</summary>
@@ -307,7 +299,7 @@ namespace Game.Tests
                 Assert.Equal(Show.targets.Get(0).profit.silver, Show.GetSilverReward(false));
                 silver = env.Server.State.Silver;
                 slot.OnButtonClick();
-                Answered();
+                Settle();
                 Assert.Equal(silver + Show.GetSilverReward(false), env.Server.State.Silver);
                 Assert.Equal(env.Server.State.Silver, Player.coin);
             }
@@ -329,7 +321,7 @@ namespace Game.Tests
                 speedUp.SpeedUpShow();
                 speedUp.animator.Play("End");
                 Wait(() => Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.LoseShowWindow), "the lose window");
-                Answered();
+                Settle();
 
                 Assert.False(show.userWonShow);
                 Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.SpeedUpShowWindow));

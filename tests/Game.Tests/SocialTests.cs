@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using winSystem;
 using Xunit;
+using static Game.Tests.TestEnv;
 using Rq = RequestBehaviour.Requests;
 using St = FriendSlot.SData.EState;
 
@@ -32,16 +33,7 @@ namespace Game.Tests
         static void Send(params RequestFormat[] requests)
         {
             Requests.SendSeveral(null, requests);
-            Answered();
-        }
-
-        static void Answered()
-        {
-            bool done = false;
-            EngineLoop.Step();
-            Requests.WaitForAllRequestsComplete(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => done, 10f));
-            EngineLoop.Step();
+            Settle();
         }
 
         // A singleton left by an earlier test holds objects EngineLoop.Reset destroyed: start from none.
@@ -182,7 +174,7 @@ namespace Game.Tests
                 Assert.Equal(invite.data.inviteFriend.id, opened.selectedFriend.id);
                 opened.OnInviteClick();
                 Assert.True(EngineLoop.RunUntil(() => Network.allInviteFriends.Count() == 2, 5f));
-                Answered();
+                Settle();
                 var sent = env.Server.State.Data["social"]["sentRequests"].AsArray().Single();
                 Assert.Equal(invite.data.inviteFriend.id, (string)sent["user_id"]);
                 Assert.Equal("invite", (string)sent["type"]);
@@ -286,7 +278,7 @@ namespace Game.Tests
                 WinHelper.ShowBuyEnergyWindow(1);
                 var window = Opened<BuyEnergyWindow>(BaseWindow.EType.BuyEnergy);
                 Assert.False(window.adSlot.gameObject.activeSelf);
-                Answered();
+                Settle();
                 Assert.Single(env.Server.Game.Received, "trackEvent");
                 Assert.False(ADS.FCAdsHelper.TryShowAd(ads, ADS.FCAdsConsts.ENERGY, null, null));
 
@@ -297,7 +289,7 @@ namespace Game.Tests
                 Send(Req(Rq.videoAdSlots));
                 Assert.Equal(0, ads.GetAdLimit(ADS.FCAdsConsts.ENERGY));
                 Assert.False(ads.AskToShowAD(ADS.FCAdsConsts.ENERGY, true));
-                Answered();
+                Settle();
                 Assert.Single(env.Server.Game.Received, "trackEvent");
             }
         }
@@ -329,7 +321,7 @@ namespace Game.Tests
 
                     Statistics.StatisticsEvent.OnFirstSessionChooseSex(false);
                     Statistics.StatisticsEvent.OnHermitShowSocProgressWnd();
-                    Answered();
+                    Settle();
                     Assert.Equal(2, env.Server.Game.Received.Count(r => r == "statisticEvent"));
                 }
                 finally
@@ -384,7 +376,7 @@ namespace Game.Tests
         static void Notified(string json)
         {
             GameObject.Find("NotificationsManager").SendMessage("OnGetNotification", json);
-            Answered();
+            Settle();
         }
 
         /// <summary>Runs with the game loaded, as the start leaves it (GameModel.gameLoaded).</summary>
@@ -438,7 +430,7 @@ namespace Game.Tests
                 Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow).OnLowRateClick();
                 Opened<ModalDialog>(BaseWindow.EType.ModalDialog).button1.OnClick();
                 var form = Opened<SupportWindow>(BaseWindow.EType.SupportWindow).content;
-                Answered();
+                Settle();
                 Assert.Equal("later", (string)env.Server.State.Data["rateUs"]["status"]);
 
                 // The support layout shows the e-mail field; an empty message only shows the error.
@@ -449,7 +441,7 @@ namespace Game.Tests
                 form.messageInput.value = "The show froze";
                 form.emailInput.value = "me@example.com";
                 form.SendToSupport();
-                Answered();
+                Settle();
                 var ticket = env.Server.State.Data["supportTickets"].AsArray().Single();
                 Assert.Equal("{\"category\":\"bug\",\"message\":\"The show froze\",\"email\":\"me@example.com\"}", ticket.ToJsonString());
                 Assert.Equal("", form.messageInput.value);
@@ -544,7 +536,7 @@ namespace Game.Tests
                 env.Server.State.Data["parameters"]["supportCategories"].AsArray().RemoveAt(0);
                 form.messageInput.value = "Hello";
                 form.SendToSupport();
-                Answered();
+                Settle();
                 support.OnMessageFailed -= onFailed;
                 Assert.Equal(1, failed);
                 Assert.Equal("Hello", form.messageInput.value);
@@ -557,11 +549,11 @@ namespace Game.Tests
                 UIToggle.current.value = true;
                 rate.OnCheckBoxChange();
                 rate.OnCloseClick();
-                Answered();
+                Settle();
                 Assert.Equal("dontShow", (string)env.Server.State.Data["rateUs"]["status"]);
                 WinHelper.ShowRateUsWindow();
                 Opened<RateUsWindow>(BaseWindow.EType.RateUsWindow).OnRateClick();
-                Answered();
+                Settle();
                 Assert.Equal("rate", (string)env.Server.State.Data["rateUs"]["status"]);
                 Assert.StartsWith("market://", Application.openedUrls.Last());
             }

@@ -34,6 +34,45 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_HOST_MAP", Server.HostMap);
         }
 
+        /// <summary>Steps the engine until every request sent has its answer handled.</summary>
+        public static void Settle()
+        {
+            EngineLoop.Step();
+            bool done = false;
+            SingletonBehaviour<RequestBehaviour>.instance.WaitForAllRequestsComplete(() => done = true);
+            Assert.True(EngineLoop.RunUntil(() => done, 10f));
+            EngineLoop.Step();
+        }
+
+        /// <summary>Gives each empty object field (GameObject, Transform, widget, game behaviour) a child of its own, as a prefab holds them.</summary>
+        public static T Fill<T>(T component, int depth = 2) where T : Component
+        {
+            foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type t = f.FieldType;
+                if ((f.GetValue(component) as UnityEngine.Object) != null || t.IsAbstract) continue;
+                if (t == typeof(GameObject))
+                    f.SetValue(component, NewChild(component.gameObject, f.Name));
+                else if (t == typeof(Transform))
+                    f.SetValue(component, NewChild(component.gameObject, f.Name).transform);
+                else if (typeof(Component).IsAssignableFrom(t) && depth > 0)
+                {
+                    Component added = NewChild(component.gameObject, f.Name).AddComponent(t);
+                    f.SetValue(component, added);
+                    if (t.Assembly == typeof(User).Assembly)
+                        Fill(added, depth - 1);
+                }
+            }
+            return component;
+        }
+
+        static GameObject NewChild(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
         public void Dispose()
         {
             EngineLoop.Reset();
