@@ -45,6 +45,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	public ShopButtonsBehavier buttonsBehavier;
 	public winSystem.ShopCloseWindow closeWindow;
 	public winSystem.UnlockWindow unlockWindow;
+	public FlirtCity.ShowRoom.ShowRoomViewsController showRoomViews;
 
 	public int startTab;
 	public bool characterCreationMode;
@@ -101,6 +102,11 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 		if (continueButton != null)
 		{
 			continueButton.Init(this);
+		}
+		// The show room scene shows the sets through this shop.
+		if (showRoomViews != null)
+		{
+			showRoomViews.Init(new FlirtCity.ShowRoom.ShowRoomPresenter(this));
 		}
 		if (buttonsBehavier != null)
 		{
