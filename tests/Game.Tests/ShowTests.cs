@@ -363,13 +363,33 @@ namespace Game.Tests
                 env.Server.State.User["appearance"] = new JsonArray(7103);
                 env.Server.State.User["skillsAdd"] = new JsonArray(1, 0, 0);
                 Ask(RequestBehaviour.Requests.getCurrentUser);
-                var presenter = new ShowRoomPresenter(null);
-                bool updated = false;
-                presenter.OnUpdate += () => updated = true;
-                Wait(() => updated, "the sets tried on");
-                var room = ShowRoom();
-                room.Init(presenter);
-                EngineLoop.Step();
+                // The show room scene holds the cloth shop's presenter, which starts the views.
+                Program.RegisterScenes();
+                Singleton<SceneTeleporter>.instance.Clear();
+                ShowRoomViewsController room = null;
+                Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> load = (scene, mode) =>
+                {
+                    if (scene.name != "ShowRoom") return;
+                    var go = new GameObject("ShowRoomScene");
+                    go.SetActive(false);
+                    var shop = go.AddComponent<ShopPresenter>();
+                    shop.shopParams = new ShopPresenter.ShopParams { TabIconsPrefab = Make<UIGrid>("TabIcons") };
+                    Fill(shop.tabsLogic = Make<ShopTabsLogic>("Tabs", go.transform)).tabIconsObjectPrefab = Make<TabPanel>("TabPanel");
+                    shop.slotsController = Make<ShopSlotContainer>("Slots", go.transform);
+                    shop.slotsGrid = Make<OneGridSlotsContainer>("Grid", go.transform);
+                    shop.showRoomViews = room = ShowRoom();
+                    go.SetActive(true);
+                };
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += load;
+                try
+                {
+                    Singleton<SceneTeleporter>.instance.GoByShortcut(SceneData.E_Name.ShowRoom.ToString());
+                    Wait(() => room != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, "the show room scene");
+                }
+                finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= load; }
+                Settle();
+                var presenter = (ShowRoomPresenter)typeof(ShowRoomViewsController).GetField("mPresenter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(room);
+                Assert.IsType<ShopPresenter>(presenter.shopPresenter);
                 var slots = room.slotsController.GetComponentsInChildren<ShowRoomSlot>(true);
                 // Open sets first; the locked one shows its level and can't be opened.
                 Assert.Equal(new[] { 70, 71 }, slots.Select(slot => slot.setId));
