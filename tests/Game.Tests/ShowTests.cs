@@ -30,7 +30,8 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            Show.GetPresenter().Reset();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= LoadShowScene;
+            Show.Reset();
             Singleton<WinManager>.instance.Restart();
         }
 
@@ -70,7 +71,16 @@ namespace Game.Tests
             bool icons = false;
             CollectionManager.Init(() => icons = true);
             Wait(() => icons && Singleton<Social.SNManager>.instance.isNetworkInited, "network and sprites");
+            // The scenes load with their contents, the show scene with what ShowScene builds.
+            Program.RegisterScenes();
+            Singleton<SceneTeleporter>.instance.Clear();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += LoadShowScene;
             return env;
+        }
+
+        static void LoadShowScene(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (scene.name == SceneData.E_Name.Show.ToString()) ShowScene();
         }
 
         static T Make<T>(string name, Transform parent = null, int depth = 0) where T : Component
@@ -86,7 +96,7 @@ namespace Game.Tests
                     if (f.GetValue(c) as UnityEngine.Object != null || f.FieldType.IsAbstract || depth > 4) continue;
                     bool prefab = f.Name.IndexOf("refab", StringComparison.Ordinal) >= 0;
                     Transform at = prefab ? null : c.transform;
-                    if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(f.Name, at));
+                    if (f.FieldType == typeof(GameObject)) f.SetValue(c, Asset(Child(f.Name, at), prefab));
                     else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(f.Name, at).transform);
                     else if (typeof(botDrawerSystem.BotDrawerBasic).IsAssignableFrom(f.FieldType))
                         f.SetValue(c, BotDrawer(f.FieldType, f.Name, at));
@@ -96,7 +106,7 @@ namespace Game.Tests
                     {
                         var made = (Component)typeof(ShowTests).GetMethod("Make", BindingFlags.NonPublic | BindingFlags.Static)
                             .MakeGenericMethod(f.FieldType).Invoke(null, new object[] { f.Name, at, depth + 1 });
-                        if (prefab) made.gameObject.SetActive(false);
+                        if (prefab) Asset(made.gameObject, true).SetActive(false);
                         f.SetValue(c, made);
                     }
                 }
@@ -108,12 +118,19 @@ namespace Game.Tests
         static Component BotDrawer(Type type, string name, Transform at)
         {
             var drawer = (botDrawerSystem.BotDrawerBasic)Child(name, at).AddComponent(type);
-            var body = new GameObject("BodyCollection").AddComponent<tk2dSpriteCollectionData>();
+            var body = Asset(new GameObject("BodyCollection"), true).AddComponent<tk2dSpriteCollectionData>();
             body.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };
-            drawer.slotPrefab = new GameObject("DrawerSlot");
+            drawer.slotPrefab = Asset(new GameObject("DrawerSlot"), true);
             drawer.slotPrefab.SetActive(false);
             drawer.slotPrefab.AddComponent<tk2dSprite>().Collection = body;
             return drawer;
+        }
+
+        /// <summary>A prefab or art asset: not ended by scene loads.</summary>
+        static GameObject Asset(GameObject go, bool asset)
+        {
+            if (asset) UnityEngine.Object.DontDestroyOnLoad(go);
+            return go;
         }
 
         static GameObject Child(string name, Transform parent)
@@ -123,7 +140,8 @@ namespace Game.Tests
             return go;
         }
 
-        /// <summary>The show scene: ShowSceneLogic on the "GameController" object with the rivals' cards, the top panel and the views.</summary>
+        /// <summary>The show scene: ShowSceneLogic on the "GameController" object with the rivals' cards, the top panel, the views,
+        /// the show's buttons (the object tagged "ButtonBehavier") and the win window's manager.</summary>
         static ShowViews ShowScene()
         {
             Make<TopPanel>("TopPanel");
@@ -140,8 +158,13 @@ namespace Game.Tests
                 return card;
             }).ToArray();
             var views = go.AddComponent<ShowViews>();
+            var buttons = new GameObject("ButtonBehavier");
+            buttons.tag = "ButtonBehavier";
+            var manager = go.AddComponent<WinShowWindowManager>();
+            manager.buttonBehavier = buttons.AddComponent<TVShowButtonBehavier>();
+            manager.winWindow = (WinShowWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.WinShowWindow);
+            manager.dropItemsController = Make<DropItems.Show.DIWinWindowController>("Drops", go.transform);
             go.SetActive(true);
-            EngineLoop.Step();
             return views;
         }
 
@@ -165,17 +188,17 @@ namespace Game.Tests
         static T RegisterWindow<T>(BaseWindow.EType type) where T : BaseWindow
         {
             T window = Make<T>(type.ToString());
-            window.gameObject.SetActive(false);
+            Asset(window.gameObject, true).SetActive(false);
             Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + type, window);
             return window;
         }
 
-        /// <summary>The type chosen, the show scene loaded, the target at the index chosen; returns once the battle waits for the user.</summary>
+        /// <summary>The type chosen and the show scene loaded (as a door does), the target at the index chosen; returns once the battle waits for the user.</summary>
         static MainShowPresenter StartShow(int type, int targetIndex)
         {
             Show.SelectType(type);
-            ShowScene();
-            Wait(() => Show.targets.Count == 3, "rivals offered");
+            Singleton<SceneTeleporter>.instance.GoByShortcut(SceneData.E_Name.Show.ToString());
+            Wait(() => Show.targets.Count == 3 && UnityEngine.Object.FindObjectOfType<ShowViews>() != null, "rivals offered in the show scene");
             Assert.True(Show.GetTSPresenter().ChooseTarget(targetIndex));
             Wait(() => Show.GetPresenter().state == TVShowPresenter.EState.Battle && Show.isUserTurn, "the battle starts");
             return Show.GetMSPresenter();
@@ -215,7 +238,6 @@ namespace Game.Tests
                 Assert.True(select.showInfo.gameObject.activeSelf);
                 select.doors[1].OnDoorInfoClick();
                 Assert.False(select.showInfo.gameObject.activeSelf);
-                Program.RegisterScenes();
                 select.doors[1].OnDoorClick();
                 Wait(() => Show.targets.Count == 3, "the VIP show's rivals arrive");
                 Assert.Equal(ShowType.Vip, Show.type);
@@ -302,6 +324,12 @@ namespace Game.Tests
                 Settle();
                 Assert.Equal(silver + Show.GetSilverReward(false), env.Server.State.Silver);
                 Assert.Equal(env.Server.State.Silver, Player.coin);
+
+                // Nothing to share on this network: the window closes and leads out of the show, to the show types.
+                Wait(() => Singleton<SceneTeleporter>.instance.IsCurrentScene(SceneData.E_Name.ShowTypeSelect)
+                    && !Singleton<SceneTeleporter>.instance.loadingInProgress, "back at the show types");
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.WinShowWindow));
+                Assert.False(Show.hasActiveShow);
             }
         }
 
@@ -330,6 +358,15 @@ namespace Game.Tests
                 Assert.Equal(silver, env.Server.State.Silver);
                 Assert.Equal(gold, env.Server.State.Gold);
                 Assert.Equal(exp + Show.expReward, Player.exp);
+
+                // The window's new-show button: a show of the same type, its rivals asked again, and it can be played.
+                lose.StartNewShow();
+                Wait(() => env.Server.Game.Received.Count(r => r == "getShowTargets") == 2 && Show.targets.Count == 3
+                    && !Singleton<SceneTeleporter>.instance.loadingInProgress, "a new show's rivals");
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.LoseShowWindow));
+                Assert.Equal(ShowType.Classic, Show.type);
+                Assert.True(Show.GetTSPresenter().ChooseTarget(0));
+                Wait(() => Show.GetPresenter().state == TVShowPresenter.EState.Battle && Show.isUserTurn, "the new show's battle");
             }
         }
 
@@ -339,6 +376,7 @@ namespace Game.Tests
             using (var env = LoggedIn(energy: 200000))
             {
                 var quiz = (QuizShowPresenter)StartShow(ShowType.Quiz, 1);
+                Assert.Equal(200000 - 100500, Player.energy);
                 Dictionary<string, int> points = null;
                 quiz.OnGetPoints += p => points = p;
 
@@ -364,8 +402,6 @@ namespace Game.Tests
                 env.Server.State.User["skillsAdd"] = new JsonArray(1, 0, 0);
                 Ask(RequestBehaviour.Requests.getCurrentUser);
                 // The show room scene holds the cloth shop's presenter, which starts the views.
-                Program.RegisterScenes();
-                Singleton<SceneTeleporter>.instance.Clear();
                 ShowRoomViewsController room = null;
                 Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> load = (scene, mode) =>
                 {
