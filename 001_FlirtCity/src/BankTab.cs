@@ -2,12 +2,14 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The storage window's bank tab: its bank slots (the slot objects under the tab); a slot without
-/// a card is free. Its storage button leads to the bank.
+/// The bank tab: its bank slots (the slot objects under the tab) hold its category's cards in
+/// order; a slot without a card is free. Its storage button leads to the bank.
 /// </summary>
 public class BankTab : BaseBuffTab
 {
 	private const string BANK_SHORTCUT = "BuffShop/gold";
+
+	public Bank.BankCardsCategory.ECategory category;
 
 	private Bank.View.BankSlot[] mSlots = new Bank.View.BankSlot[0];
 
@@ -24,6 +26,11 @@ public class BankTab : BaseBuffTab
 	public override void UpdateSlots(bool refill = false)
 	{
 		mSlots = GetComponentsInChildren<Bank.View.BankSlot>(true);
+		System.Collections.Generic.List<Bank.BankCard> cards = Bank.BankCards.GetCards(category);
+		for (int i = 0; i < mSlots.Length; i++)
+		{
+			mSlots[i].SetData(i < cards.Count ? cards[i] : null);
+		}
 	}
 
 	public override bool HasItemsToShow(bool isShop)

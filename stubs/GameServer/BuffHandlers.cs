@@ -177,10 +177,8 @@ namespace GameServer
             return Ok(new JsonObject { ["energy"] = State.User["energy"].DeepClone(), ["maxEnergy"] = Int(State.User, "maxEnergy"), ["store"] = Store.DeepClone() });
         }
 
-        /// <summary>The bank's cards by category (BankCards.Parse); getParameters carries them too.</summary>
+        /// <summary>The bank's cards by category (BankCards.Parse), as getParameters carries them.</summary>
         private JsonObject BankCards() { return Data("parameters")["bankCards"] as JsonObject ?? new JsonObject(); }
-
-        public JsonObject getBankCards(Call c) { return Ok(BankCards()); }
 
         /// <summary>The running promos; each one's date_finish is the seconds it has left (the seed's seconds count from the first ask).</summary>
         public JsonObject getPromos(Call c)

@@ -121,27 +121,27 @@ namespace Game.Tests
             return tab;
         }
 
-        [Fact]
-        public void BuffShopTabsListWhatCanBeBoughtAndBuyingStoresIt()
+        /// <summary>The buff shop scene with its tabs (packs, buffs, silver and gold bank with three card slots each,
+        /// energy, show boosters), entered by the shortcut as the top panel's buttons do.</summary>
+        static BuffShopSceneLogic BuffShop(string shortcut)
         {
-            using (var env = LoggedIn())
+            BuffShopSceneLogic scene = null;
+            Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> load = (loaded, mode) =>
             {
-                // The top panel's energy button leads here: the shop opens on the tab the shortcut names.
-                Program.RegisterScenes();
-                Singleton<SceneTeleporter>.instance.Clear();
-                DropHandlersOfDestroyed(Singleton<SceneTeleporter>.instance, "OnSceneStartUnload");
-                Singleton<SceneTeleporter>.instance.GoByShortcut("BuffShop/energy");
-                Assert.True(EngineLoop.RunUntil(() => !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f));
+                if (loaded.name != "BuffShop") return;
                 var packs = Make<PackBuffTab>("packs");
                 var buffs = Make<BISBuffSlotContainer>("buffs");
                 var slot = Make<BuffSlot>("buffSlot");
                 slot.slotContent = Make<BuffSlotContent>("content", slot.transform);
                 slot.gameObject.SetActive(false);
                 buffs.slotPrefab = slot;
-                var energy = TypeTab(BuffSlotTypeContainer.E_StorageWindowItemType.Energetic);
-                var cheats = TypeTab(BuffSlotTypeContainer.E_StorageWindowItemType.SuperAction);
-                var silverBank = Make<BankTab>("silver");
-                var goldBank = Make<BankTab>("gold");
+                var banks = new[] { Bank.BankCardsCategory.ECategory.silver, Bank.BankCardsCategory.ECategory.gold }.Select(category =>
+                {
+                    var bank = Make<BankTab>(category.ToString());
+                    bank.category = category;
+                    for (int i = 0; i < 3; i++) Make<Bank.View.BankSlot>("card" + i, bank.transform);
+                    return bank;
+                }).ToArray();
                 var icons = Make<UIGrid>("icons");
                 for (int i = 0; i < 6; i++)
                 {
@@ -150,11 +150,41 @@ namespace Game.Tests
                     if (i == 0) icon.gameObject.AddComponent<PacksTabIcon>();
                 }
                 icons.gameObject.SetActive(false);
-                var shop = Make<BuffShopTabsLogic>("BuffShop");
-                var presenter = new StorageWindowPresenter(false, false);
-                var actions = new BuffActions(null);
-                shop.Init(presenter, actions, icons, new BaseBuffTab[] { packs, buffs, silverBank, goldBank, energy, cheats });
+                var go = new GameObject("BuffShopScene");
+                go.SetActive(false);
+                scene = go.AddComponent<BuffShopSceneLogic>();
+                scene.tabsLogic = Make<BuffShopTabsLogic>("BuffShop", go.transform);
+                scene.tabsIconsPrefab = icons;
+                scene.tabs = new BaseBuffTab[] { packs, buffs, banks[0], banks[1],
+                    TypeTab(BuffSlotTypeContainer.E_StorageWindowItemType.Energetic), TypeTab(BuffSlotTypeContainer.E_StorageWindowItemType.SuperAction) };
+                go.SetActive(true);
+            };
+            Program.RegisterScenes();
+            Singleton<SceneTeleporter>.instance.Clear();
+            DropHandlersOfDestroyed(Singleton<SceneTeleporter>.instance, "OnSceneStartUnload");
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += load;
+            try
+            {
+                Singleton<SceneTeleporter>.instance.GoByShortcut(shortcut);
+                Assert.True(EngineLoop.RunUntil(() => !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f));
+            }
+            finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= load; }
+            EngineLoop.Step();
+            return scene;
+        }
 
+        [Fact]
+        public void BuffShopTabsListWhatCanBeBoughtAndBuyingStoresIt()
+        {
+            using (var env = LoggedIn())
+            {
+                // The top panel's energy button leads here: the scene starts its tabs on the one the shortcut names.
+                BuffShopSceneLogic scene = BuffShop("BuffShop/energy");
+                BuffShopTabsLogic shop = scene.tabsLogic;
+                var packs = (PackBuffTab)scene.tabs[0];
+                var buffs = (BISBuffSlotContainer)scene.tabs[1];
+                var energy = (BuffSlotTypeContainer)scene.tabs[4];
+                var cheats = (BuffSlotTypeContainer)scene.tabs[5];
                 Assert.Same(energy, shop.activeTab);
                 Assert.Equal(new[] { Energetic, 9102 }, Ids(energy));
                 shop.ScrollTo(0, true);
@@ -167,11 +197,16 @@ namespace Game.Tests
 
                 int silver = Player.coin;
                 shop.ScrollTo(1, true);
-                ((BuffSlot)buffs.FindSlot(Buff)).OnBuyClick();
+                var bought = (BuffSlot)buffs.FindSlot(Buff);
+                Assert.False(bought.ammoLabel.gameObject.activeSelf);
+                bought.OnBuyClick();
                 Settle();
                 Assert.Equal(silver - 100, Player.coin);
                 Assert.Equal(1, Player.GetStorageItemAmmoByItem(Item(Buff)));
                 Assert.Equal(silver - 100, env.Server.State.Silver);
+                // The answer refreshes the slot: it shows the count now stored.
+                Assert.True(bought.ammoLabel.gameObject.activeSelf);
+                Assert.Equal("x1", bought.ammoLabel.text);
 
                 int gold = Player.gold;
                 shop.ScrollTo(0, true);
@@ -276,7 +311,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BankCardsComeFromServerAndStoreAndAPurchaseEndsUnpaid()
+        public void BankListsTheCardsFromServerAndStoreAndAPurchaseEndsUnpaid()
         {
             Prime31.GoogleIAB.storeProducts["gold_1"] = new Prime31.GoogleSkuInfo { productId = "gold_1", price = "$0.99", currencyCode = "USD", priceAmountMicros = 990000 };
             try
@@ -286,9 +321,12 @@ namespace Game.Tests
                     var bank = SingletonBehaviour<Bank.BankBehavior>.instance;
                     Bank.BankCard card = Bank.BankCards.GetCard("gold_1");
                     Assert.True(EngineLoop.RunUntil(() => card.currencyCode == "USD", 5f));
-                    Assert.Equal(2, Bank.BankCards.GetCards(Bank.BankCardsCategory.ECategory.gold).Count);
-                    var slot = Make<Bank.View.BankSlot>("gold_1");
-                    slot.SetData(card);
+                    // The top panel's gold button opens the gold tab: its slots hold the gold cards, the last one stays free.
+                    var tab = (BankTab)BuffShop("BuffShop/gold").tabsLogic.activeTab;
+                    Assert.Equal(Bank.BankCardsCategory.ECategory.gold, tab.category);
+                    var slots = tab.GetComponentsInChildren<Bank.View.BankSlot>(true);
+                    Assert.Equal(new[] { false, false, true }, slots.Select(s => s.isFree));
+                    var slot = slots[0];
                     Assert.Contains("0.99", card.realPrice);
                     Assert.Equal(card.realPrice, slot.priceLabel.text);
                     Assert.Equal("100", slot.valueLabel.text);
@@ -322,6 +360,10 @@ namespace Game.Tests
         {
             using (var env = LoggedIn())
             {
+                // The window's prefab with its labels, as the game loads it by name.
+                var prefab = Make<SpecialOfferWindow>("SpecialOfferWindow");
+                prefab.gameObject.SetActive(false);
+                Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.SpecialOfferWindow, prefab);
                 var button = Make<SpecialOfferButton>("SpecialOfferButton");
                 EngineLoop.Step();
                 Assert.True(button.timer.activeSelf);
@@ -336,6 +378,7 @@ namespace Game.Tests
                 Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.SpecialOfferWindow));
                 Assert.Equal(299, window.offer.realPrice);
                 Assert.Equal(599, window.offer.fakePrice);
+                Assert.Equal("Gold 50, Item ×3", window.goodsLabel.text);
 
                 int failed = 0;
                 SingletonBehaviour<Bank.BankBehavior>.instance.OnPurchaseFailed += () => failed++;

@@ -50,7 +50,7 @@ namespace winSystem
 				for (int i = 0; goods != null && i < goods.Length; i++)
 				{
 					if (i > 0) text.Append(", ");
-					text.Append(goods[i].type).Append(' ').Append(goods[i].value);
+					text.Append(goods[i].type).Append(' ').Append(goods[i].type == UserResource.EType.Item ? "×" + goods[i].delta : goods[i].delta.ToString());
 				}
 				goodsLabel.text = text.ToString();
 			}
