@@ -88,6 +88,37 @@ public static class Program
 		loading.sceneNameObj = Child(loading.gameObject, "SceneName");
 		loading.sceneNameLabel = loading.sceneNameObj.AddComponent<UILabel>();
 		Resources.Add("LoadingCarRoot", loading);
+
+		Resources.Add("TutorialRoot", TutorialRootPrefab());
+	}
+
+	/// <summary>The tutorial's view: the guide camera, panel and event handler, with the arrow, message window and hole it adds.</summary>
+	static tutorial.TutorialRoot TutorialRootPrefab()
+	{
+		var root = Prefab("TutorialRoot").AddComponent<tutorial.TutorialRoot>();
+		root.Root = root.gameObject.AddComponent<NGUIUtilScalableUIRoot>();
+		var camera = Child(root.gameObject, "Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		root.ViewCamera = camera.AddComponent<guidance.GuideCamera>();
+		root.Panel = Child(root.gameObject, "Panel").AddComponent<UIPanel>();
+		root.EventHandler = root.gameObject.AddComponent<guidance.GuideEventHandler>();
+		root.ArrowPrefab = Prefab("GuideArrow").AddComponent<guidance.GuideArrow>();
+		root.ArrowPrefab.alphaTweener = root.ArrowPrefab.gameObject.AddComponent<TweenAlpha>();
+		// The window's template sits in the view, next to the anchors it is placed at.
+		var window = Child(root.gameObject, "MessageWindow").AddComponent<tutorial.TutorialMessageWindow>();
+		window.gameObject.SetActive(false);
+		window.textLabel = Child(window.gameObject, "Text").AddComponent<UILabel>();
+		window.nextButton = Child(window.gameObject, "Next");
+		window.topAnchor = Child(root.gameObject, "Top").transform;
+		window.topAnchor.localPosition = new Vector3(0, 250, 0);
+		window.centerAnchor = Child(root.gameObject, "Center").transform;
+		window.bottomAnchor = Child(root.gameObject, "Bottom").transform;
+		window.bottomAnchor.localPosition = new Vector3(0, -250, 0);
+		root.WindowPrefab = window;
+		root.HolePrefab = Prefab("TutorialHole").AddComponent<tutorial.TutorialHole>();
+		root.HolePrefab.ViewPrefab = Prefab("Dim").AddComponent<tutorial.FillSlicedSprite>();
+		return root;
 	}
 
 	/// <summary>Takes the scene contents away again (a test that wants none).</summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Quests, quest help, tutorial and guidance (issue 10): the real RequestBehaviour against the
+    /// Quests, quest help and guidance (issue 10; the tutorial's start is in StartTests): the real RequestBehaviour against the
     /// GameServer stand-in (data/quests.json), the quest panel, windows and guide views built as the
     /// scene holds them, driven by the engine stand-in's frame loop.
     /// </summary>
@@ -15,7 +15,9 @@ namespace Game.Tests
     {
         public void Dispose()
         {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OfficeContent;
             Singleton<WinManager>.instance.Restart();
+            Singleton<SceneTeleporter>.instance.Clear();
         }
 
         static RequestBehaviour Requests { get { return SingletonBehaviour<RequestBehaviour>.instance; } }
@@ -73,114 +75,45 @@ namespace Game.Tests
             UICamera.Notify(go, "OnPress", false);
         }
 
-        /// <summary>A tappable widget (its box collider is what the guide arrow points at).</summary>
-        static GameObject Widget(string name, float x, float y)
-        {
-            var go = new GameObject(name);
-            go.transform.localPosition = new Vector3(x, y, 0);
-            go.AddComponent<BoxCollider>().size = new Vector3(100, 40, 1);
-            return go;
-        }
-
-        // Quest help data as QHManager.Load reads it: macros with arguments, scenarios by shortcut.
-        const string HelpData = @"{
-            'macros': {
-                'tap': { 'arguments': ['widget', 'pos=top'], 'commands': [ { 'type': 'widget_tap', 'widget': '[widget]', 'arrow': { 'pos': '[pos]' } } ] },
-                'nothing': { 'arguments': [], 'commands': [] } },
-            'scenarios': {
-                'work': [
-                    { 'type': 'check_control_panel_opening', 'widget': 'ControlPanel', 'cases': [
-                        { 'name': 'tap', 'arguments': { 'widget': 'PanelButton' } }, { 'name': 'nothing', 'arguments': {} } ] },
-                    { 'type': 'macro', 'name': 'tap', 'arguments': { 'widget': 'OfficeButton', 'pos': 'left' } },
-                    { 'type': 'wait_for_scene', 'name': 'OfficeScene' },
-                    { 'type': 'scroll_to_object', 'name': 'WorkBuilding' },
-                    { 'type': 'widget_tap', 'widget': 'WorkSlot' } ],
-                'lost': [ { 'type': 'widget_tap', 'widget': 'NoSuchButton', 'max_time': 1 }, { 'type': 'widget_tap', 'widget': 'OfficeButton' } ],
-                'slow': [ { 'type': 'widget_tap', 'widget': 'OfficeButton', 'max_time': 2 } ] } }";
-
-        static QuestHelp.QHManager Help(System.Action<bool> onFinish)
-        {
-            QuestHelp.QHManager qh = QuestHelp.QHManager.instance;
-            qh.Load(SimpleJSON.JSON.Parse(HelpData.Replace('\'', '"')));
-            qh.OnScenarioFinished += onFinish;
-            return qh;
-        }
-
-        /// <summary>The city's control panel (hidden) and the office button.</summary>
-        static CityControllPanel City()
-        {
-            var go = new GameObject("ControlPanel");
-            go.SetActive(false);
-            var panel = go.AddComponent<CityControllPanel>();
-            panel.panelContent = Child(go, "Content");
-            go.SetActive(true);
-            Widget("PanelButton", -500, -300);
-            Widget("OfficeButton", 200, 100);
-            return panel;
-        }
-
-        /// <summary>The office button's action.</summary>
-        static void GoToWork()
-        {
-            Singleton<SceneTeleporter>.instance.GoByShortcut("work");
-        }
-
-        /// <summary>Runs the body from the start scene (as after the game's restart), with the scenes the host makes and the office's content.</summary>
-        static void WithScenes(System.Action body)
-        {
-            Program.RegisterScenes();
-            Singleton<SceneTeleporter>.instance.Clear();
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += OfficeContent;
-            try { body(); }
-            finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OfficeContent; }
-        }
-
-        /// <summary>The office scene's content, made when the engine loads it: the scroller with the work building, and a work slot.</summary>
+        /// <summary>The office scene's content, made when the engine loads it: its logic (the scene's controller) with a
+        /// job slot per job, whose start buttons are tappable widgets (a box collider, which the guide arrow points at).</summary>
         static void OfficeContent(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
         {
             if (scene.name != "OfficeScene") return;
-            var city = new GameObject("OfficeView");
-            var scroller = Child(city, "Scroller");
-            scroller.tag = "CameraScroller";
-            var camera = Child(city, "Camera").AddComponent<MovingCamera>();
-            camera.borderPositions = new[] { -1000f, 2000f };
-            scroller.AddComponent<CameraScroller>().movableCamera = camera;
-            Child(scroller, "WorkBuilding").transform.localPosition = new Vector3(6, 0, 0);
-            Widget("WorkSlot", 0, 0);
+            var go = new GameObject("Office");
+            go.SetActive(false);
+            go.tag = "GameController";
+            var office = go.AddComponent<OfficeSceneLogic>();
+            office.slots = Enumerable.Range(0, 3).Select(i =>
+            {
+                JobSlot slot = Add<JobSlot>(go, "Job" + i);
+                slot.startWorkButton = Add<UIButton>(slot.gameObject, "Start");
+                slot.startWorkButton.transform.localPosition = new Vector3(200 * i, 100, 0);
+                slot.startWorkButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 40, 1);
+                slot.takeMoneyButton = Child(slot.gameObject, "TakeMoney");
+                return slot;
+            }).ToArray();
+            go.SetActive(true);
         }
 
-        /// <summary>The tutorial's view as its prefab holds it: the guide camera, panel, arrow, message window and hole.</summary>
-        static tutorial.TutorialRoot TutorialView()
+        /// <summary>A logged-in player with the office's jobs, in the city (as after the start), quest 1 open in its window.</summary>
+        static TaskSlot[] QuestTasksInTheCity(TestEnv env)
         {
-            var go = new GameObject("TutorialRoot");
-            go.SetActive(false);
-            var root = go.AddComponent<tutorial.TutorialRoot>();
-            root.Root = go.AddComponent<NGUIUtilScalableUIRoot>();
-            var camera = Child(go, "Camera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>();
-            root.ViewCamera = camera.AddComponent<guidance.GuideCamera>();
-            root.Panel = Add<UIPanel>(go, "Panel");
-            root.EventHandler = go.AddComponent<guidance.GuideEventHandler>();
-            var arrow = new GameObject("Arrow");
-            arrow.SetActive(false);
-            root.ArrowPrefab = arrow.AddComponent<guidance.GuideArrow>();
-            root.ArrowPrefab.alphaTweener = arrow.AddComponent<TweenAlpha>();
-            var window = new GameObject("MessageWindow");
-            window.SetActive(false);
-            root.WindowPrefab = window.AddComponent<tutorial.TutorialMessageWindow>();
-            root.WindowPrefab.textLabel = Add<UILabel>(window, "Text");
-            root.WindowPrefab.nextButton = Child(window, "Next");
-            root.WindowPrefab.topAnchor = Child(go, "Top").transform;
-            root.WindowPrefab.topAnchor.localPosition = new Vector3(0, 250, 0);
-            var hole = new GameObject("Hole");
-            hole.SetActive(false);
-            root.HolePrefab = hole.AddComponent<tutorial.TutorialHole>();
-            var piece = new GameObject("Dim");
-            piece.SetActive(false);
-            root.HolePrefab.ViewPrefab = piece.AddComponent<tutorial.FillSlicedSprite>();
-            go.SetActive(true);
-            return root;
+            LoggedIn(env);
+            Singleton<Office>.instance.Reset();
+            Send(RequestBehaviour.Requests.getWorks);
+            Program.RegisterScenes();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += OfficeContent;
+            Singleton<SceneTeleporter>.instance.Clear();
+            Singleton<SceneTeleporter>.instance.GoByShortcut("City");
+            Assert.True(EngineLoop.RunUntil(() => Singleton<SceneTeleporter>.instance.IsCurrentScene("City") && !Singleton<SceneTeleporter>.instance.loadingInProgress, 30f));
+            QuestScene().OpenQuest(Singleton<Quests>.instance.GetQuest(1));
+            return Opened<QuestWindow>(BaseWindow.EType.QuestWindow).slotsContainerGrid.GetComponentsInChildren<TaskSlot>();
+        }
+
+        static bool InOffice()
+        {
+            return Singleton<SceneTeleporter>.instance.IsCurrentScene("OfficeScene") && !Singleton<SceneTeleporter>.instance.loadingInProgress;
         }
 
         /// <summary>A quest window prefab (Resources/Windows/type): labels, task slots with skip buttons, a reward panel.</summary>
@@ -353,139 +286,64 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void QuestHelpScenarioRunsItsCommandsInOrderAndEnds()
-        {
-            using (var env = new TestEnv(createdPlayer: true))
-            {
-                WithScenes(() =>
-                {
-                    bool? ended = null;
-                    QuestHelp.QHManager qh = Help(t => ended = t);
-                    CityControllPanel panel = City();
-                    qh.RunShortcut(1, "work");
-                    // The panel is hidden: the switch runs the macro that points at its button first.
-                    Wait(0.5f);
-                    Tap("PanelButton");
-                    panel.TogglePanel();
-                    Wait(0.5f);
-                    Tap("OfficeButton");
-                    GoToWork();
-                    Assert.True(EngineLoop.RunUntil(() => GameObject.Find("WorkSlot") != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 30f));
-                    // Scrolls to the work building, then waits on the work slot.
-                    Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<MovingCamera>().transform.position.x == 6f, 10f));
-                    Wait(0.5f);
-                    Assert.True(qh.inProgress);
-                    Tap("WorkSlot");
-                    Assert.True(EngineLoop.RunUntil(() => ended != null, 5f));
-                    Assert.False(ended.Value);
-                    Assert.False(qh.inProgress);
-                });
-            }
-        }
-
-        [Fact]
-        public void QuestHelpEndsWhenItsTargetIsMissingOrNoTapComes()
-        {
-            using (var env = new TestEnv(createdPlayer: true))
-            {
-                int ends = 0;
-                QuestHelp.QHManager qh = Help(t => ends++);
-                City();
-                // No tap can come on a missing widget: its step fails when its time runs out, and the
-                // scenario ends there, before the office button's step.
-                qh.RunShortcut(1, "lost");
-                Wait(0.5f);
-                Assert.Equal(0, ends);
-                Wait(1f);
-                Assert.Equal(1, ends);
-                Assert.False(qh.inProgress);
-                Assert.Null(Object.FindObjectOfType<QuestHelp.QHView>());
-                // A step's time runs out (max_time 2 s).
-                qh.RunShortcut(1, "slow");
-                Wait(1.5f);
-                Assert.True(qh.inProgress);
-                Wait(1f);
-                Assert.Equal(2, ends);
-                // A press away from the pointed widget fails it at once.
-                qh.RunShortcut(1, "slow");
-                Wait(0.5f);
-                Tap("PanelButton");
-                Assert.Equal(3, ends);
-                Assert.False(qh.inProgress);
-            }
-        }
-
-        [Fact]
-        public void GuideScenarioPointsArrowsAtItsWidgetsAndStepsOn()
+        public void QuestTaskGoButtonRunsItsHelpWithItsArrowBeforeGoingOn()
         {
             using (var env = new TestEnv(createdPlayer: true))
             {
                 bool? ended = null;
-                QuestHelp.QHManager qh = Help(t => ended = t);
-                City();
-                qh.Load(SimpleJSON.JSON.Parse(@"{ ""scenarios"": { ""guide"": [
-                    { ""type"": ""widget_tap"", ""widget"": ""OfficeButton"", ""arrow"": { ""pos"": ""top"", ""shift"": 10 } },
-                    { ""type"": ""widget_tap"", ""widget"": ""PanelButton"", ""arrow"": { ""pos"": ""right"" } } ] } }"));
-                qh.RunShortcut(0, "guide");
+                QuestHelp.QHManager.instance.OnScenarioFinished += t => ended = t;
+                // Quest 1's work task: its help takes the player to the office and points at the first job.
+                QuestTasksInTheCity(env)[1].OnGoClick();
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.QuestWindow));
+                Assert.True(QuestHelp.QHManager.instance.inProgress);
+                Assert.True(EngineLoop.RunUntil(InOffice, 30f));
                 Wait(0.5f);
                 guidance.GuideArrow arrow = Object.FindObjectOfType<guidance.GuideArrow>();
                 Assert.True(arrow.gameObject.activeInHierarchy);
-                // Above the office button (centre 200,100, half height 20) by the shift.
-                Assert.Equal(new Vector3(200, 130, 0), arrow.transform.localPosition);
-                Tap("OfficeButton");
-                Wait(0.5f);
-                // Right of the panel button (centre -500,-300, half width 50), turned to point left.
-                Assert.Equal(new Vector3(-450, -300, 0), arrow.transform.localPosition);
-                Assert.Equal(270f, arrow.transform.localRotation.eulerAngles.z, 1);
-                Tap("PanelButton");
+                // Above the first job's start button (centre 0,100, half height 20).
+                Assert.Equal(new Vector3(0, 120, 0), arrow.transform.localPosition);
+                Assert.Null(ended);
+                Tap("Office/Job0/Start");
+                // Ended by the tap, not stopped.
                 Assert.True(EngineLoop.RunUntil(() => ended != null, 2f));
+                Assert.False(ended.Value);
                 EngineLoop.Step();
                 Assert.Null(Object.FindObjectOfType<guidance.GuideArrow>());
             }
         }
 
         [Fact]
-        public void TutorialRunsItsStepsWithHoleAndMessageAndReportsThem()
+        public void QuestHelpEndsOnATapElsewhereWhenNoTapComesOrWhileAJobRuns()
         {
             using (var env = new TestEnv(createdPlayer: true))
             {
-                WithScenes(() =>
-                {
-                    bool? ended = null;
-                    tutorial.TutorialRoot root = TutorialView();
-                    // The shop button in the game's UI, which the UI root scales as it scales the tutorial.
-                    Widget("ShopButton", 100, -100).transform.SetParent(root.transform, false);
-                    new tutorial.TutorialScenario(root, t => ended = t).StartScenario(SimpleJSON.JSON.Parse(@"[
-                        { ""type"": ""message"", ""step"": ""hello"", ""message"": { ""text"": ""TUT_HELLO"" } },
-                        { ""type"": ""widget_tap"", ""step"": ""open_shop"", ""widget"": ""ShopButton"", ""arrow"": { ""pos"": ""top"" },
-                          ""hole"": { ""expand"": 10 }, ""message"": { ""text"": ""TUT_TAP_SHOP"" } },
-                        { ""type"": ""wait_for_scene"", ""step"": ""at_work"", ""name"": ""OfficeScene"" } ]").AsArray);
-                    EngineLoop.Step();
-                    var window = root.GetComponentInChildren<tutorial.TutorialMessageWindow>();
-                    var hole = root.GetComponentInChildren<tutorial.TutorialHole>(true);
-                    Assert.Equal("TUT_HELLO", window.data.textKey);
-                    Assert.True(window.nextButton.activeSelf);
-                    Assert.False(hole.gameObject.activeSelf);
+                int ends = 0;
+                QuestHelp.QHManager qh = QuestHelp.QHManager.instance;
+                qh.OnScenarioFinished += t => ends++;
+                QuestTasksInTheCity(env)[1].OnGoClick();
+                Assert.True(EngineLoop.RunUntil(InOffice, 30f));
+                Wait(0.5f);
+                // A press away from the pointed button fails the help at once.
+                Tap("Office/Job1/Start");
+                Assert.Equal(1, ends);
+                EngineLoop.Step();
+                Assert.Null(Object.FindObjectOfType<guidance.GuideArrow>());
 
-                    window.OnNext();
-                    Wait(0.5f);
-                    // The widget step: the window moves up, has no next button, and the hole is cut around the button.
-                    Assert.Equal("TUT_TAP_SHOP", window.data.textKey);
-                    Assert.False(window.nextButton.activeSelf);
-                    Assert.Equal(root.WindowPrefab.topAnchor.position, window.transform.position);
-                    Assert.True(hole.gameObject.activeSelf);
-                    // The dimming covers twice the 960x640 root from its corner (-960, 640), less the button's
-                    // 100x40 box at (100, -100) grown by the expand.
-                    tutorial.FillSlicedSprite dim = Assert.Single(hole.GetComponentsInChildren<tutorial.FillSlicedSprite>());
-                    Assert.Equal(new Rect(1005, 715, 110, 50), dim.centerPos);
-                    Assert.Equal(1920 * 1280 - 110 * 50, dim.filledArea);
-                    Tap("ShopButton");
-                    GoToWork();
-                    Assert.True(EngineLoop.RunUntil(() => ended != null, 30f));
-                    Assert.False(ended.Value);
-                    EngineLoop.RunUntil(() => env.Server.State.User["tutorialSteps"] != null && env.Server.State.User["tutorialSteps"].AsArray().Count == 3, 5f);
-                    Assert.Equal("[\"hello\",\"open_shop\",\"at_work\"]", env.Server.State.User["tutorialSteps"].ToJsonString());
-                });
+                // In the office already: the arrow comes back, and the step's time (7 s) runs out.
+                qh.RunShortcut(1, "office");
+                Wait(0.5f);
+                Assert.True(Object.FindObjectOfType<guidance.GuideArrow>().gameObject.activeInHierarchy);
+                Wait(6f);
+                Assert.True(qh.inProgress);
+                Wait(1f);
+                Assert.Equal(2, ends);
+
+                // While a job runs there is no first job to point at: the help ends there.
+                Object.FindObjectOfType<OfficeSceneLogic>().GetFirstWork().OnStartWorkClick();
+                qh.RunShortcut(1, "office");
+                EngineLoop.Step();
+                Assert.Equal(3, ends);
+                Assert.Null(Object.FindObjectOfType<guidance.GuideArrow>());
             }
         }
 

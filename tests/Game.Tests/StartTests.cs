@@ -132,6 +132,68 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The city's office button (named as CitySceneLogic scrolls to it), in the city's UI root.</summary>
+        static void OfficeBuilding(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (scene.name != "City") return;
+            var ui = new GameObject("UIRoot").AddComponent<NGUIUtilScalableUIRoot>();
+            var building = new GameObject("OfficeButton");
+            building.transform.SetParent(ui.transform, false);
+            building.transform.localPosition = new Vector3(100, -100, 0);
+            building.AddComponent<BoxCollider>().size = new Vector3(100, 40, 1);
+        }
+
+        [Fact]
+        public void NewPlayerGetsTheMainTutorialInTheCityAndEachStepIsReported()
+        {
+            using (var env = new TestEnv())
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += OfficeBuilding;
+                try
+                {
+                    Start(env);
+                    Assert.True(WaitDialog());
+                    Dialog().OnNotNowClick();
+                    Dialog().OnChooseFemaleClick();
+                    Assert.True(CreateCharacter());
+                    Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                    EngineLoop.Step();
+                    var root = Object.FindObjectOfType<tutorial.TutorialRoot>();
+                    var window = root.GetComponentInChildren<tutorial.TutorialMessageWindow>();
+                    var hole = root.GetComponentInChildren<tutorial.TutorialHole>(true);
+                    Assert.Equal("TUT_WELCOME", window.data.textKey);
+                    Assert.True(window.nextButton.activeSelf);
+                    Assert.False(hole.gameObject.activeSelf);
+
+                    window.OnNext();
+                    EngineLoop.RunUntil(() => false, 0.5f);
+                    // The office step: the window moves up without its next button, the arrow shows, and the
+                    // dimming covers twice the 960x640 root from its corner (-960, 640) less the button's 100x40
+                    // box at (100, -100) grown by the expand.
+                    Assert.Equal("TUT_GO_TO_WORK", window.data.textKey);
+                    Assert.False(window.nextButton.activeSelf);
+                    Assert.Equal(root.transform.Find("Top").position, window.transform.position);
+                    Assert.True(Object.FindObjectOfType<guidance.GuideArrow>().gameObject.activeInHierarchy);
+                    tutorial.FillSlicedSprite dim = Assert.Single(hole.GetComponentsInChildren<tutorial.FillSlicedSprite>());
+                    Assert.Equal(new Rect(1005, 715, 110, 50), dim.centerPos);
+                    GameObject building = GameObject.Find("OfficeButton");
+                    UICamera.Notify(building, "OnPress", true);
+                    UICamera.Notify(building, "OnPress", false);
+                    // The building's own action.
+                    Singleton<SceneTeleporter>.instance.GoByShortcut("work");
+                    Assert.True(EngineLoop.RunUntil(() => InScene("OfficeScene") && window.data.textKey == "TUT_OFFICE_JOBS", 30f));
+                    window.OnNext();
+                    TestEnv.Settle();
+                    Assert.Null(Object.FindObjectOfType<tutorial.TutorialRoot>());
+                    Assert.Equal("[\"welcome\",\"office_button\",\"office\",\"office_jobs\"]", env.Server.State.User["tutorialSteps"].ToJsonString());
+                }
+                finally
+                {
+                    UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OfficeBuilding;
+                }
+            }
+        }
+
         [Fact]
         public void ReturningPlayerLogsInWithTheStoredTokenAndReachesCity()
         {
