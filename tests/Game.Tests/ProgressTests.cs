@@ -175,6 +175,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AchievementsAskedForAgainWhileClosingShowTheNewData()
+        {
+            using (var env = LoggedIn())
+            {
+                OpenAchievements();
+                var progress = env.Server.State.User["achivements"][1];
+                progress["progress"] = 4;
+                progress["level"] = 2;
+                progress["rewarded"] = 2;
+                Send(Req.getCurrentUser);
+                var window = Opened<AchievementsWindow>(BaseWindow.EType.Achievements);
+                window.Close();
+                Singleton<WinManager>.instance.ShowWindow(new AchievementsInfo(Me.playerData, true));
+                EngineLoop.RunUntil(() => false, 2f);
+                Assert.Equal("4/5", window.userSlotContainer.grid.GetComponentsInChildren<AchievementUserSlot>()[1].progressLabel.text);
+            }
+        }
+
+        [Fact]
         public void DailyBonusIsShownReceivedOnceAndTheNextDayGivesTheNextReward()
         {
             using (var env = LoggedIn())

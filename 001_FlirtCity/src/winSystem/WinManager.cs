@@ -219,7 +219,9 @@ namespace winSystem
 			{
 				SaveCalls.Call(OnWindowClosed, window.windowType);
 			}
-			ShowNext();
+			// After the close callback has returned: a window shown inside it would have its show
+			// callback dropped by the animation that is still finishing.
+			SingletonBehaviour<EventDispatcher>.instance.AddSingleCall(ShowNext, true);
 		}
 
 		/// <summary>

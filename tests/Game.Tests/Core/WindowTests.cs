@@ -84,6 +84,8 @@ namespace Game.Tests.Core
 
             dlg.button1.OnClick();
             dlg.SendMessage("OnCloseAnimationFinished");
+            // The next one opens once the close callback has returned.
+            EngineLoop.Step();
             Assert.True(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
             Assert.Equal("ET_SECOND", dlg.textLabel.text);
             Assert.Equal(0, wm.QueuedWindowsCount);
