@@ -80,6 +80,11 @@ public class CitySceneLogic : ObjectsLoadingManager, IPushableViewController
 				Singleton<User>.instance.update.messages
 			);
 		}
+		if (Singleton<DailyBonus>.instance.showWindow)
+		{
+			Singleton<DailyBonus>.instance.showWindow = false;
+			winSystem.WinHelper.ShowDailyBonus();
+		}
 		
 	}
 	

@@ -26,6 +26,11 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 	/// </summary>
 	public bool isCompleted { get; private set; }
 
+	/// <summary>
+	/// Set when a day's bonus becomes takeable; the city shows the daily bonus window once for it.
+	/// </summary>
+	public bool showWindow;
+
 	public DailyBonus()
 	{
 		Reset();
@@ -52,6 +57,7 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 	public void Parse(JSONNode data, bool completed)
 	{
 		days = data["day"].AsInt;
+		showWindow |= completed && !isCompleted;
 		isCompleted = completed;
 	}
 
@@ -76,5 +82,6 @@ public class DailyBonus : Singleton<DailyBonus>, IDataContainer
 	{
 		days = -1;
 		isCompleted = false;
+		showWindow = false;
 	}
 }

@@ -90,6 +90,11 @@ public class Inbox : Singleton<Inbox>, IDataContainer, IInboxData
 		return mItems.Count;
 	}
 
+	public Item GetItem(int index)
+	{
+		return mItems[index];
+	}
+
 	/// <summary>
 	/// Every user reply's events rebuild the inbox: "Inbox" { "id", "sender", "type", "text" } and
 	/// "FriendHelp" { "systemId", "skill" }.

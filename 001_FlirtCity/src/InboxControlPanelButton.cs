@@ -22,6 +22,11 @@ public class InboxControlPanelButton : MonoBehaviour {
         ammountLabel.text = count.ToString();
     }
 
+    void OnClick()
+    {
+        winSystem.WinHelper.OpenInbox();
+    }
+
     void OnDestroy()
     {
         Singleton<Inbox>.instance.OnChange -= UpdateData;

@@ -57,10 +57,14 @@ public class WheelData : Singleton<WheelData>, IDataContainer
 		winIndex = sector;
 	}
 
+	/// <summary>
+	/// The daily bonus wheel won: its sectors and sector, shown in the wheel's daily-bonus mode.
+	/// </summary>
 	public void DailyBonus(JSONNode wheel, int winSector)
 	{
 		ParseContent(wheel);
 		OnGetWinSector(winSector);
+		winSystem.WinHelper.ShowWheelOfFortune(true);
 	}
 
 	public void Reset()

@@ -1,6 +1,7 @@
 // Stand-in for the game server's cloth and beauty shop requests: the catalogue, trying items on (the
 // tried items, the look and stats with them and their price), buying the tried items together,
-// putting on and taking off with the try-on, and the shop configs the client downloads as bundles.
+// putting on and taking off with the try-on, buying a closed shop, and the shop configs the client
+// downloads as bundles.
 // Buying, using, dropping and selling one item are the generic item requests (HouseHandlers).
 using System.Linq;
 using System.Text;
@@ -67,6 +68,25 @@ namespace GameServer
             Pay(silver, gold);
             foreach (var item in items) Equip(Str(item, "id"));
             Tried.Clear();
+            return CurrentUser();
+        }
+
+        /// <summary>
+        /// A closed shop (data: its number, 1 for the first of parameters.shopsInfo) bought for its
+        /// price in gold, once: the user's "shops" then has it bought. A shop the player's level opens
+        /// is not sold.
+        /// </summary>
+        public JsonObject buyShop(Call c)
+        {
+            int id;
+            int.TryParse(c.Value, out id);
+            var info = id < 1 ? null : ((JsonObject)Data("parameters")["shopsInfo"]).Select(kv => kv.Value).ElementAtOrDefault(id - 1);
+            if (info == null) return Error(ErrNotFound, "no such shop");
+            var shops = (JsonObject)State.User["shops"];
+            if (Int(info, "level") <= Int(State.User, "level") || Str(shops[id.ToString()], "isBought") == "1")
+                return Error(ErrRefused, "shop already open");
+            if (!Pay(0, Int(info, "price"))) return Error(ErrNoGold, "not enough gold");
+            shops[id.ToString()] = new JsonObject { ["isBought"] = "1" };
             return CurrentUser();
         }
 

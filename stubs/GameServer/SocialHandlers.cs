@@ -1,6 +1,6 @@
 // Stand-in for the game server's social requests: friends who play (getUsers), help sent to a friend,
-// invites and reminders, the win photo, video ad slots, local notification tracking, support tickets
-// and the rate-us question.
+// invites and reminders, the win photo, video ad slots, local notification tracking, support tickets,
+// the rate-us question and friends' messages in the inbox.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -66,6 +66,9 @@ namespace GameServer
             foreach (var kv in SocialState("friendHelp"))
                 if (SocialLong(kv.Value["day"]) == today)
                     events.Add(new JsonObject { ["class"] = "FriendHelp", ["data"] = new JsonObject { ["systemId"] = int.Parse(kv.Key), ["skill"] = SocialLong(kv.Value["skill"]) } });
+            // Friends' messages in the inbox (social.inbox: { id, sender: system id, type, text }).
+            foreach (var message in State.Data["social"]["inbox"] as JsonArray ?? new JsonArray())
+                events.Add(new JsonObject { ["class"] = "Inbox", ["data"] = message.DeepClone() });
             // The rate-us question is asked while "rateUs.askAt" has come and the player has not answered for good.
             var rate = SocialState("rateUs");
             if (rate["askAt"] != null && (string)rate["status"] != "rate" && (string)rate["status"] != "dontShow" && SocialLong(rate["askAt"]) <= PlayerState.Now)

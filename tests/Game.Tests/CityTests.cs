@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The city (issue 5): going places, the top panel, level up, the control panel and help buttons,
-    /// settings and language, the translation rating. A logged-in player (the real RequestBehaviour
+    /// settings and language, the translation rating, the daily bonus and the inbox. A logged-in player (the real RequestBehaviour
     /// against the GameServer stand-in, seed data/city.json); the city scene's objects are built when
     /// the teleporter loads it, as the engine would, and joined as CitySceneLogic joins them.
     /// </summary>
@@ -495,6 +495,70 @@ namespace Game.Tests
             StartSceneBehavior start = null;
             Assert.True(EngineLoop.RunUntil(() => (start = UnityEngine.Object.FindObjectOfType<StartSceneBehavior>()) != null, 10f));
             Assert.Equal("GameStart", SceneManager.GetActiveScene().name);
+        }
+
+        /// <summary>The daily bonus window's prefab: a slot for each of the row's six days, the last one gold.</summary>
+        static DailyBonusWindow DailyBonusWindowPrefab()
+        {
+            var window = Fill(Prefab("DailyBonus").AddComponent<DailyBonusWindow>());
+            window.slots = Enumerable.Range(0, 6).Select(i =>
+            {
+                var slot = Fill(Child(window.gameObject, "Day" + i).AddComponent<DailyBonusSlot>());
+                slot.gameObject.AddComponent<Animation>();
+                slot.gold = i == 5;
+                return slot;
+            }).ToArray();
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.DailyBonus, window);
+            return window;
+        }
+
+        [Fact]
+        public void TheCityShowsTheDailyBonusWhichIsTakenOnceAndTheNextDaysOnTheNextDay()
+        {
+            DailyBonusWindowPrefab();
+            Singleton<DailyBonus>.instance.Reset();
+            LoginToCity();
+            var window = Window<DailyBonusWindow>(BaseWindow.EType.DailyBonus);
+            Assert.Equal(new[] { "+5", "+10", "+15", "+20", "+25", "+30" }, window.slots.Select(s => s.ticketsLabel.text));
+            Assert.True(window.slots[0].sunLight.activeSelf);
+            Assert.False(window.slots[1].backSprite.color == window.slots[0].backSprite.color);
+
+            window.OnTakeClick();
+            window.OnTakeClick();
+            Settle();
+            Assert.Single(mEnv.Server.Game.Received, "receiveDailyBonus");
+            Assert.Equal(5, user.tickets);
+            Assert.Equal("+5", sTop.animationParent.GetComponentInChildren<TopPanelFlyLabel>(true).label.text);
+            Assert.True(EngineLoop.RunUntil(() => !wm.IsWindowOpened(BaseWindow.EType.DailyBonus), 2f));
+
+            // The next day (the server's last take moved back a day) the city shows the second day's bonus.
+            var daily = mEnv.Server.State.Data["dailyBonus"];
+            daily["takenDay"] = (long)daily["takenDay"] - 1;
+            Send(Req.getCurrentUser);
+            window = Window<DailyBonusWindow>(BaseWindow.EType.DailyBonus);
+            Assert.True(window.slots[0].doneCheck.activeSelf);
+            window.OnTakeClick();
+            Settle();
+            Assert.Equal(15, user.tickets);
+        }
+
+        [Fact]
+        public void TheControlPanelsInboxButtonCountsTheMessagesAndListsThem()
+        {
+            var inbox = Prefab("Inbox").AddComponent<InboxWindow>();
+            inbox.slotPrefab = Prefab("Message");
+            Child(inbox.slotPrefab, "Label").AddComponent<UILabel>();
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.Inbox, Fill(inbox));
+            LoginToCity();
+            var button = Fill(Child(sCity.cityControllPanel.panelContent, "Inbox").AddComponent<InboxControlPanelButton>());
+            sCity.cityControllPanel.OpenPanel();
+            EngineLoop.Step();
+            Assert.True(button.ammountSection.activeSelf);
+            Assert.Equal("1", button.ammountLabel.text);
+
+            button.SendMessage("OnClick");
+            var window = Window<InboxWindow>(BaseWindow.EType.Inbox);
+            Assert.Equal(new[] { "Olga: see you at the show tonight!" }, window.slotsContainer.GetComponentsInChildren<UILabel>(true).Select(l => l.text));
         }
 
         /// <summary>The level-up window's prefab, which the WinManager loads by its type's name.</summary>

@@ -193,96 +193,75 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The wheel window's prefab: 8 sector slots under a WheelSectors turned by a WheelRotation, a pawl over it, the spins and the buy section.</summary>
+        static void WheelWindowPrefab()
+        {
+            var window = Wire(Prefab("Wheel").AddComponent<WheelOfFortuneWindow>(), "sectors", "spinsLabel", "buySection", "priceLabel");
+            WheelSectors sectors = window.sectors;
+            sectors.SectorNum = 8;
+            for (int i = 0; i < 8; i++)
+                Wire(Add<WheelOfFortuneSlot>(sectors.gameObject, "Sector" + i), "icon", "ammoLabel", "iconHolder", "jackpotIconPrefab", "spinTicketsIconPrefab");
+            sectors.slotFxManager = Add<WOFSlotFXManager>(window.gameObject, "Fx");
+            window.rotation = sectors.gameObject.AddComponent<WheelRotation>();
+            window.rotation.AccelerationTime = window.rotation.RotationTime = window.rotation.StopTime = 0.5f;
+            window.rotation.RotationSpeed = 360f;
+            var pawl = Add<WheelPawl>(window.gameObject, "Pawl");
+            pawl.Sectors = sectors;
+            pawl.Start = new WheelPawl.RotationPoint { WheelAngle = 0f, StickerAngle = 0f };
+            pawl.End = new WheelPawl.RotationPoint { WheelAngle = 20f, StickerAngle = 30f };
+            Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.WheelOfFortune, window);
+        }
+
+        /// <summary>Spins and waits until the wheel has stopped on the sector the server drew; the prize is that sector's.</summary>
+        static UserResource SpinToTheDrawnSector(WheelOfFortuneWindow window, System.Func<int> drawn)
+        {
+            Transform pawl = window.transform.Find("Pawl");
+            float pawlMax = 0f;
+            Click(window.OnSpinClick);
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                pawlMax = Mathf.Max(pawlMax, pawl.localRotation.eulerAngles.z);
+                return window.sectors.sectorsShading < 1f;
+            }, 30f), "the wheel did not stop");
+            TestEnv.Settle();
+            Assert.Equal((360f - 45f * drawn()) % 360f, window.rotation.transform.localRotation.eulerAngles.z, 2);
+            Assert.True(pawlMax > 1f, "the pawl never moved");
+            return Singleton<WheelData>.instance.GetSlotData(drawn()).value.ConvertIntoPrize();
+        }
+
         [Fact]
-        public void DailyBonusIsShownReceivedOnceAndTheNextDayGivesTheNextReward()
+        public void WheelTurnsToTheServersSectorAndCreditsItAndRefusesSpinsAndPurchasesThePlayerCannotPay()
         {
             using (var env = LoggedIn())
             {
                 Send(Req.getParameters);
-                DailyBonus bonus = Singleton<DailyBonus>.instance;
-                Assert.Equal(0, bonus.days);
-                Assert.True(bonus.isCompleted);
-                var slot = Wire(new GameObject("Day").AddComponent<DailyBonusSlot>(), "backSprite", "arrowSprite", "dayLanguagelabel", "ticketsLabel", "goldLabel", "sunLight", "doneCheck");
-                slot.UpdateView(bonus.days, true, false);
-                Assert.Equal("+5", slot.ticketsLabel.text);
-
-                int tickets = Me.tickets;
-                Send(Req.receiveDailyBonus);
-                Assert.Equal(new[] { tickets + 5, 1 }, new[] { Me.tickets, bonus.days });
-                Assert.False(bonus.isCompleted);
-                slot.UpdateView(bonus.days, true, false);
-                Assert.Equal("+10", slot.ticketsLabel.text);
-
-                // The next day (the server's last take moved back a day) pays the second day's bonus.
-                var daily = env.Server.State.Data["dailyBonus"];
-                daily["takenDay"] = (long)daily["takenDay"] - 1;
-                Send(Req.getCurrentUser);
-                Assert.True(bonus.isCompleted);
-                Send(Req.receiveDailyBonus);
-                Assert.Equal(tickets + 15, Me.tickets);
-            }
-        }
-
-        /// <summary>The wheel: 8 sector slots under a WheelSectors turned by a WheelRotation, and a pawl over it.</summary>
-        static WheelSectors Wheel(out WheelRotation rotation, out WheelPawl pawl)
-        {
-            var go = new GameObject("Wheel");
-            var sectors = go.AddComponent<WheelSectors>();
-            sectors.SectorNum = 8;
-            for (int i = 0; i < 8; i++)
-                Wire(Add<WheelOfFortuneSlot>(go, "Sector" + i), "icon", "ammoLabel", "iconHolder", "jackpotIconPrefab", "spinTicketsIconPrefab");
-            sectors.slotFxManager = new GameObject("Fx").AddComponent<WOFSlotFXManager>();
-            rotation = go.AddComponent<WheelRotation>();
-            rotation.AccelerationTime = rotation.RotationTime = rotation.StopTime = 0.5f;
-            rotation.RotationSpeed = 360f;
-            pawl = Prefab("Pawl").AddComponent<WheelPawl>();
-            pawl.Sectors = sectors;
-            pawl.Start = new WheelPawl.RotationPoint { WheelAngle = 0f, StickerAngle = 0f };
-            pawl.End = new WheelPawl.RotationPoint { WheelAngle = 20f, StickerAngle = 30f };
-            pawl.gameObject.SetActive(true);
-            return sectors;
-        }
-
-        [Fact]
-        public void WheelSpinTurnsToTheServersSectorAndCreditsItAndSpinsCostTheirPrice()
-        {
-            using (var env = LoggedIn())
-            {
-                Send(Req.getWheelContent);
-                WheelSectors sectors = Wheel(out WheelRotation rotation, out WheelPawl pawl);
-                sectors.UpdateSectors();
-                var slots = sectors.GetComponentsInChildren<WheelOfFortuneSlot>();
+                WheelWindowPrefab();
+                Click(() => WinHelper.ShowWheelOfFortune(false));
+                var window = Opened<WheelOfFortuneWindow>(BaseWindow.EType.WheelOfFortune);
+                var slots = window.sectors.GetComponentsInChildren<WheelOfFortuneSlot>();
                 Assert.Equal("100", slots[0].ammoLabel.text);
                 Assert.Equal("coin_gold_phone", slots[1].icon.spriteName);
+                Assert.Equal(new[] { "1", "2" }, new[] { window.spinsLabel.text, window.priceLabel.text });
 
                 int silver = Me.coin, gold = Me.gold, tickets = Me.tickets;
-                Assert.Equal(1, Me.turnCountInWOF);
-                Send(Req.getWheelWinBonusId);
-                int win = Singleton<WheelData>.instance.winIndex;
-                Assert.InRange(win, 0, 7);
-
-                bool stopped = false;
-                float pawlMax = 0f;
-                rotation.OnWheelStop = () => stopped = true;
-                rotation.SetRandomDeviation(sectors.GetRandomDeviation());
-                rotation.BeginRotate(sectors.GetSlotAngle(win));
-                Assert.True(EngineLoop.RunUntil(() =>
-                {
-                    pawlMax = Mathf.Max(pawlMax, pawl.transform.localRotation.eulerAngles.z);
-                    return stopped;
-                }, 30f));
-                Assert.Equal((360f - 45f * win) % 360f, rotation.transform.localRotation.eulerAngles.z, 2);
-                Assert.True(pawlMax > 1f, "the pawl never moved");
-
+                UserResource prize = SpinToTheDrawnSector(window, () => Singleton<WheelData>.instance.winIndex);
                 // The sector's prize is credited (a jackpot as gold), and the spin is used.
-                UserResource prize = Singleton<WheelData>.instance.GetSlotData(win).value.ConvertIntoPrize();
                 gold += Gain(prize, Res.Gold);
                 Assert.Equal(new[] { silver + Gain(prize, Res.Silver), gold, tickets + Gain(prize, Res.Tickets) }, new[] { Me.coin, Me.gold, Me.tickets });
-                int spins = Gain(prize, Res.WheelSpins);
-                Assert.Equal(spins, Me.turnCountInWOF);
+                Assert.Equal(Gain(prize, Res.WheelSpins).ToString(), window.spinsLabel.text);
 
-                Send(Req.buyWheelSpins, 3);
-                Assert.Equal(new[] { spins + 3, gold - 6 }, new[] { Me.turnCountInWOF, Me.gold });
+                // Without spins nothing is asked; a spin is bought for its gold, not without it.
+                env.Server.State.User["spinsWheel"] = 0;
+                Send(Req.getCurrentUser);
+                Click(window.OnSpinClick);
+                Assert.Single(env.Server.Game.Received, "getWheelWinBonusId");
+                Click(window.OnBuyClick);
+                Assert.Equal(new[] { 1, gold - 2 }, new[] { Me.turnCountInWOF, Me.gold });
+                env.Server.State.Gold = 1;
+                Send(Req.getCurrentUser);
+                Click(window.OnBuyClick);
+                Assert.True(IsOpen(BaseWindow.EType.NotEnoughMoney));
+                Assert.Single(env.Server.Game.Received, "buyWheelSpins");
             }
         }
 
@@ -457,31 +436,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WheelRefusesSpinsAndPurchasesThePlayerCannotPayAndTheRowsLastDayGivesTheDailyWheel()
+        public void TheRowsLastDailyBonusOpensTheDailyWheelWhichTurnsToItsSectorAndGivesItOnce()
         {
             using (var env = LoggedIn())
             {
-                env.Server.State.User["spinsWheel"] = 0;
-                env.Server.State.Gold = 3;
-                Send(Req.getCurrentUser);
-                Send(Req.getWheelWinBonusId);
-                Assert.Equal(-1, Singleton<WheelData>.instance.winIndex);
-                Send(Req.buyWheelSpins, 2);
-                Assert.Equal(new[] { 0, 3 }, new[] { Me.turnCountInWOF, Me.gold });
-
-                // The last day of the daily bonus row: the daily wheel comes with its sectors and its sector drawn.
+                WheelWindowPrefab();
                 env.Server.State.Data["dailyBonus"] = new JsonObject { ["day"] = 5, ["takenDay"] = GameServer.PlayerState.Now / 86400 - 1 };
                 Send(Req.receiveDailyBonus);
-                WheelData wheel = Singleton<WheelData>.instance;
+                var window = Opened<WheelOfFortuneWindow>(BaseWindow.EType.WheelOfFortune);
+                Assert.False(window.buySection.activeSelf);
                 int win = (int)env.Server.State.Data["dailyWheel"]["winSector"];
-                Assert.Equal(win, wheel.winIndex);
-                Assert.Equal(Res.Jackpot, wheel.GetSlotData(5).value.type);
-                UserResource prize = wheel.GetSlotData(win).value.ConvertIntoPrize();
-                int coin = Me.coin, tickets = Me.tickets;
-                Send(Req.receiveDailyBonusWheel);
-                Send(Req.receiveDailyBonusWheel);
-                Assert.Equal(new[] { coin + Gain(prize, Res.Silver), tickets + Gain(prize, Res.Tickets) }, new[] { Me.coin, Me.tickets });
+                int coin = Me.coin, gold = Me.gold, tickets = Me.tickets, spins = Me.turnCountInWOF;
+                UserResource prize = SpinToTheDrawnSector(window, () => win);
+                Assert.Equal(new[] { coin + Gain(prize, Res.Silver), gold + Gain(prize, Res.Gold), tickets + Gain(prize, Res.Tickets), spins + Gain(prize, Res.WheelSpins) },
+                    new[] { Me.coin, Me.gold, Me.tickets, Me.turnCountInWOF });
                 Assert.Null(env.Server.State.Data["dailyWheel"]);
+                // The daily turn is used: a second spin asks nothing.
+                Click(window.OnSpinClick);
+                Assert.Single(env.Server.Game.Received, "receiveDailyBonusWheel");
+                Assert.DoesNotContain("getWheelWinBonusId", env.Server.Game.Received);
             }
         }
 

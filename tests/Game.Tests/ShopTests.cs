@@ -465,6 +465,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGoldenItemOfAClosedShopOffersTheShopForItsGoldAndBuyingItOpensTheShop()
+        {
+            // The green eyes cost gold and belong to the second shop, which opens at level 2.
+            using (var env = LoggedIn(s =>
+            {
+                var eyes = s.Data["shop"]["items"].AsArray().First(i => (int)i["id"] == 7202);
+                eyes["priceIngame"] = 0;
+                eyes["priceReal"] = 5;
+                eyes["minLevel"] = 2;
+                s.Gold = 5;
+            }))
+            {
+                Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.BuyClosedShopWindow, TestEnv.Fill(Prefab("BuyClosedShop").AddComponent<BuyClosedShopWindow>()));
+                var shop = Open<OrganShopPresenter>("appearance");
+                shop.OnSlotButtonClick(SlotOf(shop, 7202));
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyClosedShopWindow));
+                var window = (BuyClosedShopWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.BuyClosedShopWindow);
+                Assert.Equal("10", window.priceLabel.text);
+                Assert.EndsWith("/shops/2_f.png", ((BuyClosedShopWindowInfo)window.GetInfo()).imgUrl);
+                Assert.True(EngineLoop.RunUntil(() => window.image.mainTexture != null, 5f), "no picture");
+
+                // 5 gold of 10: the not-enough-money window, and nothing is sent.
+                window.OnBuyClick();
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NotEnoughMoney));
+                Assert.DoesNotContain("buyShop", env.Server.Game.Received);
+
+                env.Server.State.Gold = 25;
+                Send(RequestBehaviour.Requests.getCurrentUser);
+                window.OnBuyClick();
+                Settle();
+                Assert.Equal(15, env.Server.State.Gold);
+                Assert.True(Cloth(7005).isUnlockedInShop);
+                Assert.True(EngineLoop.RunUntil(() => !Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyClosedShopWindow), 2f));
+            }
+        }
+
+        [Fact]
         public void FreeTriedItemsAreKeptOnLeavingWithoutTheBasket()
         {
             using (var env = LoggedIn())

@@ -91,6 +91,11 @@ namespace winSystem
 			Show(new EmptyWindowInfo(BaseWindow.EType.DailyBonus, true));
 		}
 
+		public static void ShowWheelOfFortune(bool isDailyBonus)
+		{
+			Show(new WheelWindowInfo(isDailyBonus));
+		}
+
 		public static void ShowStorage()
 		{
 			Show(new EmptyWindowInfo(BaseWindow.EType.StorageWindow, true));
