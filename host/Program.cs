@@ -54,6 +54,14 @@ public static class Program
 		start.cityViewPrefab = CityViewPrefab();
 		start.loadingProgress = Child(start.loadingSection, "LoadingSlider").AddComponent<UISlider>();
 		start.loginToFBSection.SetActive(false);
+		FirstSessionDialog(scene);
+		scene.SetActive(true);
+		return start;
+	}
+
+	/// <summary>The first-session dialog the start and character creation scenes hold, registered with the WinManager.</summary>
+	static void FirstSessionDialog(GameObject scene)
+	{
 		var dialog = Child(scene, "FirstSessionDialog").AddComponent<FirstSessionDialog>();
 		dialog.messageLabel = Child(dialog.gameObject, "Message").AddComponent<UILabel>();
 		dialog.buttonsView = Child(dialog.gameObject, "Buttons");
@@ -62,8 +70,6 @@ public static class Program
 		dialog.extendedView = Child(dialog.gameObject, "Extended");
 		dialog.loadingView = Child(dialog.gameObject, "Loading");
 		Singleton<WinManager>.instance.RegisterWindow(dialog);
-		scene.SetActive(true);
-		return start;
 	}
 
 	/// <summary>The screen that waits for a tap, if any: the login buttons or an open window.</summary>
@@ -127,9 +133,10 @@ public static class Program
 			logic.newPlayerView.botDrawerContainer = Child(view, "Drawer");
 			var drawer = Prefab("PlayerBotDrawer").AddComponent<botDrawerSystem.PlayerBotDrawer>();
 			drawer.slotPrefab = Prefab("Slot");
-			drawer.slotPrefab.AddComponent<tk2dSprite>();
+			BlankSprite(drawer.slotPrefab);
 			logic.newPlayerView.botDrawerPrefab = drawer;
-			logic.newPlayerView.backSprite = Child(view, "Back").AddComponent<tk2dSprite>();
+			logic.newPlayerView.backSprite = BlankSprite(Child(view, "Back"));
+			FirstSessionDialog(go);
 			view.SetActive(true);
 			go.SetActive(true);
 		}
@@ -145,6 +152,16 @@ public static class Program
 		camera.AddComponent<UICamera>();
 		scroller.AddComponent<CameraScroller>().movableCamera = camera.AddComponent<MovingCamera>();
 		return city;
+	}
+
+	/// <summary>A sprite as a prefab holds it: on a collection whose one sprite is blank (missing art).</summary>
+	static tk2dSprite BlankSprite(GameObject go)
+	{
+		var collection = Prefab("BlankCollection").AddComponent<tk2dSpriteCollectionData>();
+		collection.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };
+		var sprite = go.AddComponent<tk2dSprite>();
+		sprite.Collection = collection;
+		return sprite;
 	}
 
 	/// <summary>An asset the code instantiates: inactive, and not ended by scene loads.</summary>

@@ -35,6 +35,8 @@ public class GameInitLoading
 	public void StartLoading(DataManager dataManager)
 	{
 		mDataManager = dataManager;
+		// The shipped texts of the current language, so error dialogs before the data read as texts.
+		FCLocalization.instance.LoadLocaleFromServer();
 		if (RequestURL.serverURLInitialized)
 		{
 			OnServerURLIsReady();
