@@ -37,7 +37,8 @@ namespace GameServer
         private static readonly HashSet<string> sNoUserNeeded = new HashSet<string> {
             "startSession", "login", "getAnonymousToken", "createUser", "getSocialAccountStatus",
             "sysMetaInfoMobile", "trackEvent", "trackClientEvent", "statisticEvent", "sysClientError",
-            "sysExceptionClient", "isSwearingText", "setStartUserAppearance", "socialConnectAnonimous"
+            "sysExceptionClient", "isSwearingText", "setStartUserAppearance", "socialConnectAnonimous",
+            "getShop", "getParameters", "getBots"
         };
 
         // Each area's running things as events (private methods "JsonArray <Name>Events()", e.g. BuffEvents).
@@ -77,7 +78,10 @@ namespace GameServer
                 var call = new Call { Name = (string)r["name"], Data = r["data"] == null ? null : r["data"].DeepClone(), State = State, HasSession = hasSession };
                 Received.Add(call.Name);
                 Func<Call, JsonObject> handler;
-                if (!State.Created && !sNoUserNeeded.Contains(call.Name ?? ""))
+                // Data.maintenance set: the server is under maintenance and refuses each request (510).
+                if (State.Data["maintenance"] != null)
+                    answers.Add(Error(510, "server maintenance"));
+                else if (!State.Created && !sNoUserNeeded.Contains(call.Name ?? ""))
                     answers.Add(new JsonObject { ["status"] = "new_user", ["body"] = new JsonObject() });
                 else if (!mHandlers.TryGetValue(call.Name ?? "", out handler))
                     answers.Add(Error(404, "unknown request " + call.Name));

@@ -17,11 +17,7 @@ namespace GameServer
         public string Handle(string method, NameValueCollection query)
         {
             var social = (JsonObject)mState.Data["social"];
-            var tokens = (JsonArray)social["tokens"];
-            string token = query["access_token"];
-            bool known = false;
-            foreach (var t in tokens) if ((string)t == token) known = true;
-            if (!known)
+            if (!Knows(mState, query["access_token"]))
                 return Fail(5, "User authorization failed: invalid access_token");
             JsonNode response;
             switch (method)
@@ -29,13 +25,27 @@ namespace GameServer
                 case "users.get": response = social["me"].DeepClone(); break;
                 case "apps.getFriendsList": response = FriendsList(social, query); break;
                 case "account.getAppPermissions": response = social["permissions"].DeepClone(); break;
-                case "groups.isMember": response = social["groupMember"].DeepClone(); break;
-                case "groups.join": social["groupMember"] = 1; response = 1; break;
+                case "groups.isMember": response = IsMember(social, query["group_id"]) ? 1 : 0; break;
+                case "groups.join": if (!IsMember(social, query["group_id"])) social["groups"].AsArray().Add(query["group_id"]); response = 1; break;
                 case "apps.sendRequest": response = SendRequest(social, query); break;
                 case "apps.deleteAppRequests": response = 1; break;
                 default: return Fail(3, "Unknown method passed");
             }
             return new JsonObject { ["response"] = response }.ToJsonString();
+        }
+
+        /// <summary>Whether the token is one the social network gave (data social.tokens).</summary>
+        public static bool Knows(PlayerState state, string token)
+        {
+            foreach (var t in (JsonArray)state.Data["social"]["tokens"]) if ((string)t == token) return true;
+            return false;
+        }
+
+        /// <summary>The user's groups are the ids in data social.groups.</summary>
+        private static bool IsMember(JsonObject social, string groupId)
+        {
+            foreach (var g in (JsonArray)social["groups"]) if ((string)g == groupId) return true;
+            return false;
         }
 
         /// <summary>type=invite: the friends to invite (data social.inviteFriends, users with names and photos);

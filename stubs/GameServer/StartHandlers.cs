@@ -16,9 +16,11 @@ namespace GameServer
         {
             if (!c.HasSession) return Error(501, "session lost");
             string token = c.Arg("token");
-            if (string.IsNullOrEmpty(token)) return Error(0, "invalid token");
+            // A social network's token must be one its API knows (SocialApi); the anonymous network's is the server's own.
+            if (string.IsNullOrEmpty(token) || (c.Arg("social_network") != "anonymous" && !SocialApi.Knows(State, token)))
+                return Error(0, "invalid token");
             State.Token = token;
-            // A new player logs in too; the start batch (getShop first) answers new_user until createUser.
+            // A new player logs in too; the start batch answers new_user for the player's own data until createUser.
             return Ok(new JsonObject
             {
                 ["user_id"] = (string)State.User["id"],
@@ -75,7 +77,9 @@ namespace GameServer
 
         public JsonObject setStartUserAppearance(Call c)
         {
-            State.User["appearance"] = c.Data == null ? new JsonArray() : c.Data.DeepClone();
+            // {"items": [ids]}: the look worn, as "appearance" keeps it.
+            var items = (c.Data as JsonObject)?["items"] as JsonArray;
+            State.User["appearance"] = items == null ? new JsonArray() : items.DeepClone();
             return Ok();
         }
 
