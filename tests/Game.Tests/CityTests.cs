@@ -44,7 +44,6 @@ namespace Game.Tests
         static User user { get { return Singleton<User>.instance; } }
         static WinManager wm { get { return Singleton<WinManager>.instance; } }
         static SceneTeleporter teleporter { get { return Singleton<SceneTeleporter>.instance; } }
-        static string Str(string tag) { return Singleton<FCLocalization>.instance.GetStr(tag); }
 
         /// <summary>The logged-in player's data, loaded as the start loads it, then the city.</summary>
         void LoginToCity()
@@ -52,6 +51,7 @@ namespace Game.Tests
             wm.Restart();
             teleporter.Clear();
             user.Reset();
+            LoadTexts();
             if (Singleton<Social.SNManager>.instance.network == null)
                 Singleton<Social.SNManager>.instance.InitNetwork(false);
             Send(Req.getParameters);
@@ -157,15 +157,15 @@ namespace Game.Tests
             Assert.True(sCity.mainPartFinished);
             var places = new[]
             {
-                Tuple.Create("show", SceneData.E_Name.ShowTypeSelect, "ShowTypeSelect"),
-                Tuple.Create("home", SceneData.E_Name.House, "House"),
-                Tuple.Create("topUsers", SceneData.E_Name.Tops, "Tops"),
-                Tuple.Create("work", SceneData.E_Name.OfficeScene, "OfficeScene"),
-                Tuple.Create("improveSkill", SceneData.E_Name.TrainingRoom, "TrainingRoom"),
-                Tuple.Create("ChooseShop", SceneData.E_Name.ChooseShop, "ChooseShop"),
-                Tuple.Create("appearance", SceneData.E_Name.BeautyShop, "BeautyShop"),
-                Tuple.Create("BuffShop/gold", SceneData.E_Name.BuffShop, "Bank"),
-                Tuple.Create("shop/top", SceneData.E_Name.ClothShop, "ClothShop"),
+                Tuple.Create("show", SceneData.E_Name.ShowTypeSelect, "Телестудия"),
+                Tuple.Create("home", SceneData.E_Name.House, "Дом"),
+                Tuple.Create("topUsers", SceneData.E_Name.Tops, "Рейтинг"),
+                Tuple.Create("work", SceneData.E_Name.OfficeScene, "Офис"),
+                Tuple.Create("improveSkill", SceneData.E_Name.TrainingRoom, "Тренировочный зал"),
+                Tuple.Create("ChooseShop", SceneData.E_Name.ChooseShop, "Магазины"),
+                Tuple.Create("appearance", SceneData.E_Name.BeautyShop, "Салон красоты"),
+                Tuple.Create("BuffShop/gold", SceneData.E_Name.BuffShop, "Банк"),
+                Tuple.Create("shop/top", SceneData.E_Name.ClothShop, "Магазин одежды"),
             };
             LoadingCarRoot car = ResourceSingletonBehaviour<LoadingCarRoot>.instance;
             foreach (var place in places)
@@ -180,7 +180,7 @@ namespace Game.Tests
                 SceneLoader.OnSceneLoaderStarted -= started;
                 Assert.Equal(1, loads);
                 Assert.True(sCity == null);
-                Assert.Equal(Str("SCENE_NAME_" + place.Item3), car.sceneNameLabel.text);
+                Assert.Equal(place.Item3, car.sceneNameLabel.text);
                 Assert.False(car.gameObject.activeSelf);
                 Assert.Null(UnityEngine.Object.FindObjectOfType<SceneLoader>());
 
@@ -457,7 +457,6 @@ namespace Game.Tests
             StartToCity();
             Resources.Add(Social.SNSettings.instance.GetSocialResourcePath("SocialGroupButtons"), Fill(Prefab("Groups").AddComponent<SocialGroupButtonsVK>()).gameObject);
             Assert.Equal("ru", Singleton<FCLocalization>.instance.loadedLocale);
-            string russianTitle = Str("ET_SOCIAL_FS_ASK_FOR_LOGIN");
 
             WinHelper.ShowSettingsWindow();
             var window = Window<SettingsWindow>(BaseWindow.EType.SettingsWindow);
@@ -478,14 +477,14 @@ namespace Game.Tests
             Assert.False(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
             buttons[1].OnButtonClick();
             var ask = Window<ModalDialog>(BaseWindow.EType.ModalDialog);
-            Assert.Equal(Str("ET_CHANGE_LOCALE"), ask.textLabel.text);
+            Assert.Equal("Сменить язык? Игра перезапустится", ask.textLabel.text);
             ask.button1.OnClick();
 
             // The server is told, the game restarts, and the start loads the new language's texts.
             Assert.True(EngineLoop.RunUntil(() => Singleton<FCLocalization>.instance.loadedLocale == "en", 10f));
             Arrive();
             Assert.Equal("en", (string)mEnv.Server.State.User["language"]);
-            Assert.NotEqual(russianTitle, Str("ET_SOCIAL_FS_ASK_FOR_LOGIN"));
+            Assert.Equal("Log in with the social network: your progress is kept and your friends are near", Singleton<FCLocalization>.instance.GetStr("ET_SOCIAL_FS_ASK_FOR_LOGIN"));
             Assert.False(Settings.soundsEnabled || Settings.musicEnabled);
 
             WinHelper.ShowSettingsWindow();

@@ -48,6 +48,7 @@ namespace Game.Tests
             if (fresh != null) fresh();
             Singleton<WinManager>.instance.Restart();
             Player.Reset();
+            LoadTexts();
             Send(Req(Rq.getCurrentUser));
             return env;
         }
@@ -213,7 +214,7 @@ namespace Game.Tests
                 Assert.False(new HelpLogicController(help).TryToHelpFriend(olga, 2));
                 var shown = root.GetComponentsInChildren<FriendHelpInfoPopup>().Single();
                 Assert.True(shown.gameObject.activeSelf);
-                Assert.Equal(Singleton<FCLocalization>.instance.GetStr("ET_HELP_NOT_AVAILABLE"), shown.messageLabel.text);
+                Assert.Equal("Сегодня вы уже помогли этому другу", shown.messageLabel.text);
                 Assert.False(shown.actionButton.activeSelf);
                 Assert.Single(env.Server.State.Data["social"]["sentRequests"].AsArray());
             }
@@ -434,7 +435,7 @@ namespace Game.Tests
                 Assert.Equal("later", (string)env.Server.State.Data["rateUs"]["status"]);
 
                 // The support layout shows the e-mail field; an empty message only shows the error.
-                Assert.Equal(Singleton<FCLocalization>.instance.GetStr("ET_SUPPORT_DESCRIPTION"), form.descriptionLabel.text);
+                Assert.Equal("Опишите проблему — мы скоро ответим", form.descriptionLabel.text);
                 Assert.True(form.emailInput.gameObject.activeSelf);
                 form.SendToSupport();
                 Assert.True(form.errorLabel.gameObject.activeSelf);

@@ -81,7 +81,7 @@ namespace Game.Tests
                 Assert.Equal(0f, start.loadingProgress.value);
                 Assert.True(WaitDialog());
                 Assert.False(start.initLoadingView.activeSelf);
-                Assert.Equal("http://game-server.example", Communication.RequestURL.serverURL);
+                Assert.Equal("http://play.game-server.example", Communication.RequestURL.serverURL); // the seed's, not the built-in one
                 List<string> got = env.Server.Game.Received;
                 Assert.Equal("startSession", got[0]);
                 Assert.Equal("sysMetaInfoMobile", got[1]);
@@ -91,20 +91,24 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void ServerDownShowsTheConnectionErrorWithRestart()
+        /// <summary>The dialogs come before any data: in the current language (English here), from its shipped texts.</summary>
+        [Theory]
+        [InlineData(false, "No connection to the server. Check your network")]
+        [InlineData(true, "The server is under maintenance. Try again later")]
+        public void ServerDownOrUnderMaintenanceShowsItsErrorWithRestart(bool maintenance, string text)
         {
             using (var env = new TestEnv())
             {
-                env.Server.Dispose();
+                if (maintenance) env.Server.State.Data["maintenance"] = true;
+                else env.Server.Dispose();
+                Singleton<LocalizationManager>.instance.SetLocale(SystemLanguage.English);
                 StartSceneBehavior start = Start(env);
                 Assert.True(EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.ModalDialog), 30f));
                 Assert.True(start.initLoadingView.activeSelf);
                 Assert.False(Windows.IsWindowOpened(BaseWindow.EType.FirstSessionDialog));
                 var dialog = (ModalDialog)Windows.GetWindow(BaseWindow.EType.ModalDialog);
-                FCLocalization texts = Singleton<FCLocalization>.instance;
-                Assert.Equal(texts.GetStr("ET_NETWORK_ERROR_SERVER_NOT_REACHABLE"), dialog.textLabel.text);
-                Assert.Equal(texts.GetStr("ET_REBOOT"), dialog.button1.label.text);
+                Assert.Equal(text, dialog.textLabel.text);
+                Assert.Equal("Restart", dialog.button1.label.text);
                 EngineLoop.RunUntil(() => false, 1f);
                 dialog.button1.OnClick();
                 Assert.True(EngineLoop.RunUntil(() => !start && Object.FindObjectOfType<StartSceneBehavior>() != null, 5f));
@@ -116,18 +120,25 @@ namespace Game.Tests
         {
             using (var env = new TestEnv())
             {
+                var exceptions = new List<string>();
+                Application.LogCallback onLog = (message, trace, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+                Application.logMessageReceived += onLog;
                 Start(env);
                 Assert.True(WaitDialog());
-                Assert.Equal(Singleton<FCLocalization>.instance.GetStr("ET_SOCIAL_FS_ASK_FOR_LOGIN"), Dialog().messageLabel.text);
+                Assert.Equal("Войдите через соцсеть: прогресс сохранится и друзья будут рядом", Dialog().messageLabel.text);
                 Dialog().OnNotNowClick();
                 Assert.True(Dialog().chooseAvatarView.activeSelf);
                 Dialog().OnChooseFemaleClick();
+                Assert.True(EngineLoop.RunUntil(() => InScene("CharacterCreation") && WaitDialog(), 30f));
+                Assert.Equal("Создайте свой образ", Dialog().messageLabel.text);
                 Assert.True(CreateCharacter());
                 Assert.False(Singleton<User>.instance.playerData.sex);
                 Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                Application.logMessageReceived -= onLog;
+                Assert.Empty(exceptions);
                 List<string> got = env.Server.Game.Received;
                 Assert.True(got.IndexOf("getAnonymousToken") < got.IndexOf("login") && got.IndexOf("login") < got.IndexOf("createUser"));
-                Assert.Contains("setStartUserAppearance", got);
+                Assert.NotEmpty(env.Server.State.User["appearance"].AsArray());
                 Assert.Equal("anon-" + SystemInfo.deviceUniqueIdentifier, PlayerPrefs.GetString("anonymousToken"));
             }
         }
@@ -199,6 +210,24 @@ namespace Game.Tests
                 Assert.Equal("f", (string)env.Server.State.User["sex"]);
                 Assert.True(Singleton<Social.SNManager>.instance.socialNetworkMode);
                 Assert.Equal(1, PlayerPrefs.GetInt("joinedToSocialNetwork", 0));
+            }
+        }
+
+        [Fact]
+        public void RefusedSocialTokenEndsInTheInvalidTokenDialogWithRestart()
+        {
+            using (var env = new TestEnv())
+            {
+                Start(env);
+                Assert.True(WaitDialog());
+                Dialog().OnLoginClick();
+                VKMockLogin("vk-token-unknown", "1001");
+                Assert.True(EngineLoop.RunUntil(() => Windows.IsWindowOpened(BaseWindow.EType.ModalDialog), 30f));
+                var dialog = (ModalDialog)Windows.GetWindow(BaseWindow.EType.ModalDialog);
+                Assert.Equal("Чтобы играть, снова войдите в соцсеть", dialog.textLabel.text);
+                Assert.Equal("Перезапустить", dialog.button1.label.text);
+                Assert.Null(env.Server.State.Token);
+                Assert.DoesNotContain("createUser", env.Server.Game.Received);
             }
         }
 

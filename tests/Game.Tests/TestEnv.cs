@@ -20,10 +20,15 @@ namespace Game.Tests
             EngineLoop.Reset();
             // The plug-in's VK SDK (a static) keeps its engine object and login; the reset engine needs a new one.
             typeof(UnityVKPluginNS.VKSdk).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // The game's sprite collection cache (statics) keeps collections whose objects the reset engine destroyed.
+            foreach (string cache in new[] { "sCollections", "sSpriteUsing", "sSpriteLoading" })
+                ((System.Collections.IDictionary)typeof(CollectionManager).GetField(cache, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             // The host's scene contents only for a test that asks for them (Program.RegisterScenes); its prefabs always.
             Program.UnregisterScenes();
             Program.RegisterPrefabs();
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+            // The seed player's language, so the login does not switch it.
+            Singleton<LocalizationManager>.instance.SetLocale(SystemLanguage.Russian);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -32,6 +37,12 @@ namespace Game.Tests
             Server.State.Created = createdPlayer;
             Server.Start();
             Environment.SetEnvironmentVariable("GAME_HOST_MAP", Server.HostMap);
+        }
+
+        /// <summary>The shipped texts of the current language, as the start loads them (for tests that skip the start).</summary>
+        public static void LoadTexts()
+        {
+            Singleton<FCLocalization>.instance.LoadLocaleFromServer();
         }
 
         /// <summary>Steps the engine until every request sent has its answer handled.</summary>

@@ -34,14 +34,15 @@ namespace Game.Tests.Core
         public void ModalDialogShowsTextAndButtons()
         {
             WinManager wm = Fresh();
+            TestEnv.LoadTexts();
             WinHelper.ShowInfoMessageWithAction("ET_TEXT", "ET_OK", () => { }, "ET_CANCEL", () => { });
             Assert.True(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
             ModalDialog dlg = Dialog(wm);
             Assert.True(dlg.gameObject.activeSelf);
-            Assert.Equal("ET_TEXT", dlg.textLabel.text);
-            Assert.Equal("ET_OK", dlg.button1.label.text);
+            Assert.Equal("ET_TEXT", dlg.textLabel.text); // a tag without a text reads as itself
+            Assert.Equal("ОК", dlg.button1.label.text);
             Assert.True(dlg.button2.gameObject.activeSelf);
-            Assert.Equal("ET_CANCEL", dlg.button2.label.text);
+            Assert.Equal("Отмена", dlg.button2.label.text);
             Assert.Same(dlg, wm.GetActiveWindow());
         }
 
