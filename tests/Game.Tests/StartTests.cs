@@ -172,7 +172,7 @@ namespace Game.Tests
                     var root = Object.FindObjectOfType<tutorial.TutorialRoot>();
                     var window = root.GetComponentInChildren<tutorial.TutorialMessageWindow>();
                     var hole = root.GetComponentInChildren<tutorial.TutorialHole>(true);
-                    Assert.Equal("TUT_WELCOME", window.data.textKey);
+                    Assert.Equal("Добро пожаловать в город! Давайте осмотримся", window.textLabel.text);
                     Assert.True(window.nextButton.activeSelf);
                     Assert.False(hole.gameObject.activeSelf);
 
