@@ -213,7 +213,7 @@ namespace Game.Tests
                 controller.OpenQuest(first);
                 var window = (QuestWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.QuestWindow);
                 Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.QuestWindow));
-                Assert.Equal("Q_FIRST_WARDROBE", window.nameLabel.text);
+                Assert.Equal("ПЕРВЫЙ ГАРДЕРОБ", window.nameLabel.text);
                 Assert.Equal(new[] { "20", "150", "2" }, window.rewardRoot.GetComponentsInChildren<QuestRewardSlot>().Select(r => r.ammoLabel.text));
                 TaskSlot[] tasks = window.slotsContainerGrid.GetComponentsInChildren<TaskSlot>();
                 Assert.Equal(new[] { "1/1", "1/3" }, tasks.Select(t => t.progressLabel.text));
@@ -356,9 +356,9 @@ namespace Game.Tests
                 Quests.Data timed = Singleton<Quests>.instance.GetQuest(2);
                 controller.OpenQuest(timed);
                 var dialog = Opened<QuestDialog>(BaseWindow.EType.QuestDialog);
-                Assert.Equal("Q_WEEKEND_SHOW_P1", dialog.messageLabel.text);
+                Assert.Equal("Привет! В выходные мы снимаем большое шоу", dialog.messageLabel.text);
                 dialog.OnButtonClick();
-                Assert.Equal("Q_WEEKEND_SHOW_P2", dialog.messageLabel.text);
+                Assert.Equal("Победи дважды, и награда твоя", dialog.messageLabel.text);
                 dialog.OnButtonClick();
                 EngineLoop.Step();
                 Assert.Same(timed, Opened<QuestWindow>(BaseWindow.EType.QuestWindow).quest);
