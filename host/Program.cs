@@ -186,7 +186,7 @@ public static class Program
 	}
 
 	/// <summary>A sprite as a prefab holds it: on a collection whose one sprite is blank (missing art).</summary>
-	static tk2dSprite BlankSprite(GameObject go)
+	public static tk2dSprite BlankSprite(GameObject go)
 	{
 		var collection = Prefab("BlankCollection").AddComponent<tk2dSpriteCollectionData>();
 		collection.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };

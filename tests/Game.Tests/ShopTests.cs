@@ -135,10 +135,8 @@ namespace Game.Tests
             drawer.transform.SetParent(root.transform, false);
             drawer.SetActive(true);
             // The drawing's slot sprite starts on the body collection's blank sprite.
-            var body = new GameObject("BodyCollection").AddComponent<tk2dSpriteCollectionData>();
-            body.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };
             var slot = new GameObject("DrawerSlot");
-            slot.AddComponent<tk2dSprite>().Collection = body;
+            Program.BlankSprite(slot);
             presenter.botDrawer = drawer.AddComponent<botDrawerSystem.UserBotDrawer>();
             presenter.botDrawer.slotPrefab = slot;
 

@@ -118,11 +118,9 @@ namespace Game.Tests
         static Component BotDrawer(Type type, string name, Transform at)
         {
             var drawer = (botDrawerSystem.BotDrawerBasic)Child(name, at).AddComponent(type);
-            var body = Asset(new GameObject("BodyCollection"), true).AddComponent<tk2dSpriteCollectionData>();
-            body.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };
             drawer.slotPrefab = Asset(new GameObject("DrawerSlot"), true);
             drawer.slotPrefab.SetActive(false);
-            drawer.slotPrefab.AddComponent<tk2dSprite>().Collection = body;
+            Program.BlankSprite(drawer.slotPrefab);
             return drawer;
         }
 

@@ -95,11 +95,9 @@ namespace Game.Tests
                     {
                         // A player drawer whose slot sprite starts on the body collection's blank sprite.
                         var drawer = (botDrawerSystem.BotDrawerBasic)Child(f.Name, at).AddComponent(f.FieldType);
-                        var body = new GameObject("BodyCollection").AddComponent<tk2dSpriteCollectionData>();
-                        body.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank", material = new Material(Shader.Find("tk2d/BlendVertexColor")) } };
                         drawer.slotPrefab = Child("DrawerSlot", null);
                         drawer.slotPrefab.SetActive(false);
-                        drawer.slotPrefab.AddComponent<tk2dSprite>().Collection = body;
+                        Program.BlankSprite(drawer.slotPrefab);
                         f.SetValue(c, drawer);
                     }
                     else if (typeof(Component).IsAssignableFrom(f.FieldType))
