@@ -18,6 +18,24 @@ public class ChooseShopSceneLogic : MonoBehaviour
 	public Door[] Doors;
 
 	/// <summary>
+	/// The scene's door button: door i (its index in Settings.shopsInfo and shopsOpenLevels) leads
+	/// into the cloth shop when its shop is open, else offers the closed shop for its price.
+	/// </summary>
+	public void OnDoorClick(int index)
+	{
+#pragma warning disable 618
+		if (Singleton<User>.instance.IsShopOpened(index))
+#pragma warning restore 618
+		{
+			Singleton<SceneTeleporter>.instance.GoByShortcut("shop");
+		}
+		else
+		{
+			winSystem.WinHelper.OpenUnlockShopWindow(index);
+		}
+	}
+
+	/// <summary>
 	/// The door opened last at the user's level (the highest unlock level reached): its collider's
 	/// object for a tap, else its camera drag object. Null when no door is open.
 	/// </summary>

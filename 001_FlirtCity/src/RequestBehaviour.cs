@@ -220,6 +220,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         setHandler(m_sHandlers, Requests.botUp, HandleBotUp);
         setHandler(m_sHandlers, Requests.buffBuy, HandleBuffBuy);
         setHandler(m_sHandlers, Requests.buyCoins, HandleBuyCoins);
+        setHandler(m_sHandlers, Requests.exchangeReal, HandleBuyCoins);
         setHandler(m_sHandlers, Requests.itemBuyInApp, HandleItemBuyInApp);
         // Many requests share HandleGetCurrentUser because their reply body has the same shape as
         // a full user record.

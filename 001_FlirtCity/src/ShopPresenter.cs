@@ -498,7 +498,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 	}
 
 	/// <summary>
-	/// A locked item is offered in the unlock window, an item of a closed shop through the shop's
+	/// A locked item is offered in the unlock window, cloth of a closed shop through the shop's
 	/// unlock window; otherwise it is bought.
 	/// </summary>
 	protected void TryToBuy(Item item)
@@ -508,7 +508,7 @@ public class ShopPresenter : ObjectsLoadingManager, IShopPresenter, ISHObject
 			winSystem.WinHelper.ShowUnlockWindow(item);
 			return;
 		}
-		if (!item.isUnlockedInShop)
+		if (item.isCloth() && !item.isUnlockedInShop)
 		{
 			winSystem.WinHelper.OpenUnlockShopWindow(item.GetShopId());
 			return;

@@ -239,6 +239,16 @@ namespace GameServer
             return Ok(new JsonObject { ["amount"] = amount, ["currency"] = currency, ["card"] = offer == null ? "" : Str(offer, "id") });
         }
 
+        /// <summary>A card paid in gold: its price in gold for its final value in silver.</summary>
+        public JsonObject exchangeReal(Call c)
+        {
+            var card = FindCard(c.Value);
+            if (card == null || Str(card, "payType") != "gold") return Error(ErrNotFound, "no such card");
+            if (!Pay(0, Int(card, "price"))) return Error(ErrNoGold, "not enough gold");
+            State.Silver += Int(card, "final");
+            return StoreAndMoney();
+        }
+
         /// <summary>Real-money purchases: the store's payment can't be verified here (billing is never paid), so nothing is credited.</summary>
         public JsonObject buyCoins(Call c) { return Error(ErrBadPayment, "payment not verified"); }
         public JsonObject itemBuyInApp(Call c) { return Error(ErrBadPayment, "payment not verified"); }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's social requests: friends who play (getUsers), help sent to a friend,
-// invites and reminders, the win photo, video ad slots, local notification tracking, support tickets,
+// invites and reminders, links followed, the win photo, video ad slots, local notification tracking, support tickets,
 // the rate-us question and friends' messages in the inbox.
 using System;
 using System.Linq;
@@ -74,6 +74,14 @@ namespace GameServer
             if (rate["askAt"] != null && (string)rate["status"] != "rate" && (string)rate["status"] != "dontShow" && SocialLong(rate["askAt"]) <= PlayerState.Now)
                 events.Add(new JsonObject { ["class"] = "RateUs", ["data"] = new JsonObject() });
             return events;
+        }
+
+        /// <summary>A link the player followed (data: its address), kept in the player's state.</summary>
+        public JsonObject taskGo2Url(Call c)
+        {
+            if (!(State.Data["followedUrls"] is JsonArray)) State.Data["followedUrls"] = new JsonArray();
+            ((JsonArray)State.Data["followedUrls"]).Add(c.Value);
+            return Ok();
         }
 
         /// <summary>Friends invited through the social network (data: their social ids); those already playing or invited are skipped.</summary>

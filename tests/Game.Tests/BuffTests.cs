@@ -355,6 +355,57 @@ namespace Game.Tests
             finally { Prime31.GoogleIAB.storeProducts.Clear(); }
         }
 
+        /// <summary>The top panel's silver button: the bank's silver tab, whose first slot holds silver_1 (1000 silver for 10 gold).</summary>
+        static Bank.View.BankSlot SilverCardSlot()
+        {
+            var tab = (BankTab)BuffShop("BuffShop/silver").tabsLogic.activeTab;
+            Assert.Equal(Bank.BankCardsCategory.ECategory.silver, tab.category);
+            var slot = tab.GetComponentsInChildren<Bank.View.BankSlot>(true)[0];
+            Assert.Equal("10", slot.priceLabel.text);
+            return slot;
+        }
+
+        [Fact]
+        public void ASilverCardIsBoughtForGold()
+        {
+            using (var env = LoggedIn())
+            {
+                SilverCardSlot().OnBuyClick();
+                Settle();
+                Assert.Equal(2000, Player.coin);
+                Assert.Equal(10, Player.gold);
+                Assert.Equal(2000, env.Server.State.Silver);
+                Assert.Equal(10, env.Server.State.Gold);
+                Assert.False(Sent(env, "buyCoins"));
+            }
+        }
+
+        [Fact]
+        public void ASilverCardIsRefusedWithoutTheGoldByTheGameAndByTheServer()
+        {
+            using (var env = LoggedIn(s => s.Gold = 5))
+            {
+                var slot = SilverCardSlot();
+                slot.OnBuyClick();
+                EngineLoop.Step();
+                var window = (NotEnoughMoney)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.NotEnoughMoney);
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.NotEnoughMoney));
+                Assert.Equal((int)RequestBehaviour.Requests.exchangeReal, window.buyRequest.index);
+                Assert.False(Sent(env, "exchangeReal"));
+
+                // The game still shows gold the server no longer has: the server refuses, nothing changes.
+                env.Server.State.Gold = 20;
+                Ask(RequestBehaviour.Requests.getCurrentUser);
+                env.Server.State.Gold = 5;
+                slot.OnBuyClick();
+                Settle();
+                Assert.True(Sent(env, "exchangeReal"));
+                Assert.Equal(1000, Player.coin);
+                Assert.Equal(1000, env.Server.State.Silver);
+                Assert.Equal(5, env.Server.State.Gold);
+            }
+        }
+
         [Fact]
         public void SpecialOfferShowsWithItsTimerAndLeadsToTheBank()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using FlirtCity.City.TranslateRate;
@@ -461,6 +462,15 @@ namespace Game.Tests
             WinHelper.ShowSettingsWindow();
             var window = Window<SettingsWindow>(BaseWindow.EType.SettingsWindow);
             Assert.False(window.soundDisablePart.activeSelf);
+            // "Our group" tells the server the address followed; the server keeps it and nothing is logged as an exception.
+            var exceptions = new List<string>();
+            Application.LogCallback onLog = (message, trace, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += onLog;
+            ((SocialGroupButtonsVK)window.groupButtonsScript).OnOurGroupClick();
+            Settle();
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(exceptions);
+            Assert.Equal(VKGroups.GetGroupURL("100919132"), (string)mEnv.Server.State.Data["followedUrls"][0]);
             window.SwitchSound();
             window.SwitchMusic();
             Assert.True(window.soundDisablePart.activeSelf && window.musicDisablePart.activeSelf);

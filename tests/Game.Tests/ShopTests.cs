@@ -175,7 +175,9 @@ namespace Game.Tests
         {
             var slots = Add<C>(parent, name);
             slots.slotPrefab = Add<UIWidget>(Prefab("SlotPrefab"), "Slot").gameObject.AddComponent<BaseNGUISlot>();
-            slots.slotContentPrefab = Add<ShopSlotContent>(Prefab("ContentPrefab"), "Content");
+            var content = Add<ShopSlotContent>(Prefab("ContentPrefab"), "Content");
+            content.slotLock = TestEnv.Fill(Add<ShopSlotLock>(content.gameObject, "Lock"));
+            slots.slotContentPrefab = content;
             slots.visibleRowsCount = 3;
             slots.slotsInRow = 3;
             slots.contentBank = new GameObject("Bank");
@@ -463,23 +465,68 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGoldenItemOfAClosedShopOffersTheShopForItsGoldAndBuyingItOpensTheShop()
+        public void ABeautyShopItemAboveTheLevelIsBoughtForGoldOrWaitsForItsLevel()
         {
-            // The green eyes cost gold and belong to the second shop, which opens at level 2.
+            // Green eyes of level 8 for 5 gold, brows of level 8 for silver.
             using (var env = LoggedIn(s =>
             {
-                var eyes = s.Data["shop"]["items"].AsArray().First(i => (int)i["id"] == 7202);
+                var items = s.Data["shop"]["items"].AsArray();
+                var eyes = items.First(i => (int)i["id"] == 7202);
                 eyes["priceIngame"] = 0;
                 eyes["priceReal"] = 5;
-                eyes["minLevel"] = 2;
-                s.Gold = 5;
+                eyes["minLevel"] = 8;
+                items.First(i => (int)i["id"] == 7203)["minLevel"] = 8;
             }))
             {
-                Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.BuyClosedShopWindow, TestEnv.Fill(Prefab("BuyClosedShop").AddComponent<BuyClosedShopWindow>()));
                 var shop = Open<OrganShopPresenter>("appearance");
+                Assert.False(SlotOf(shop, 7202).slotLock.lockLabel.gameObject.activeSelf);
                 shop.OnSlotButtonClick(SlotOf(shop, 7202));
-                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyClosedShopWindow));
+                Assert.False(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyClosedShopWindow));
+                Settle();
+                Assert.Equal(15, env.Server.State.Gold);
+                Assert.Contains(7202, User.playerData.equipedItemsIds);
+
+                // The brows show the level lock, without a shop's icon.
+                Tab(shop, 1);
+                var brows = SlotOf(shop, 7203).slotLock;
+                Assert.True(brows.lockLabel.gameObject.activeSelf);
+                Assert.False(brows.lockShopIcon.gameObject.activeSelf);
+            }
+        }
+
+        /// <summary>The shop street: a door for each shop, whose button sends its index to the scene's logic.</summary>
+        static void OnShopStreet(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "ChooseShop") return;
+            var street = new GameObject("ChooseShop");
+            street.tag = "GameController";
+            var logic = street.AddComponent<ChooseShopSceneLogic>();
+            logic.Doors = Settings.shopsOpenLevels.Select((level, i) =>
+            {
+                var button = Add<UIButton>(street, "Door" + i);
+                button.onClick.Add(new EventDelegate(() => logic.OnDoorClick(i)));
+                return new ChooseShopSceneLogic.Door { dragCameraObj = button.transform, doorCollider = button.gameObject.AddComponent<BoxCollider>(), unlockLevel = level };
+            }).ToArray();
+        }
+
+        [Fact]
+        public void TheShopStreetsClosedDoorOffersItsShopWhichOnceBoughtLeadsInWithItsItems()
+        {
+            using (var env = LoggedIn(s => s.Gold = 5))
+            {
+                Resources.Add(WinManager.WINDOWS_RESOURCE_PATH + BaseWindow.EType.BuyClosedShopWindow, TestEnv.Fill(Prefab("BuyClosedShop").AddComponent<BuyClosedShopWindow>()));
+                SceneManager.sceneLoaded += OnShopStreet;
+                try
+                {
+                    Singleton<SceneTeleporter>.instance.GoByShortcut("ChooseShop");
+                    Assert.True(EngineLoop.RunUntil(() => Singleton<SceneTeleporter>.instance.IsCurrentScene("ChooseShop") && !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f));
+                }
+                finally { SceneManager.sceneLoaded -= OnShopStreet; }
+                // Level 1: the second shop opens at level 2, or for 10 gold.
+                var door = UnityEngine.Object.FindObjectOfType<ChooseShopSceneLogic>().Doors[1].doorCollider.gameObject;
+                door.SendMessage("OnClick");
                 var window = (BuyClosedShopWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.BuyClosedShopWindow);
+                Assert.True(Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyClosedShopWindow));
                 Assert.Equal("10", window.priceLabel.text);
                 Assert.EndsWith("/shops/2_f.png", ((BuyClosedShopWindowInfo)window.GetInfo()).imgUrl);
                 Assert.True(EngineLoop.RunUntil(() => window.image.mainTexture != null, 5f), "no picture");
@@ -494,8 +541,17 @@ namespace Game.Tests
                 window.OnBuyClick();
                 Settle();
                 Assert.Equal(15, env.Server.State.Gold);
-                Assert.True(Cloth(7005).isUnlockedInShop);
                 Assert.True(EngineLoop.RunUntil(() => !Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.BuyClosedShopWindow), 2f));
+                Singleton<WinManager>.instance.Restart();
+
+                // The door leads into the cloth shop, which lists the bought shop's level-2 dress.
+                sPresenter = typeof(ShopPresenter);
+                SceneManager.sceneLoaded += OnShopScene;
+                door.SendMessage("OnClick");
+                Assert.True(EngineLoop.RunUntil(() => sShop != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f), "shop not loaded");
+                Settle();
+                Tab(sShop, 2);
+                Assert.Contains(Shown(sShop.slotsGrid), c => c.GetItem() != null && c.GetItem().id == 7005);
             }
         }
 

@@ -53,7 +53,9 @@ namespace Slots
                     mLockInited = true;
                 }
                 slotLock.HideLockLabels();
-                slotLock.UpdateBuyStateLock(mData);
+                // Only cloth is sold by the shops of the street; the beauty shop's items have the level lock.
+                if (mData.item.isCloth()) slotLock.UpdateBuyStateLock(mData);
+                else slotLock.UpdateOrganShopLock(mData);
             }
             if (ownMark != null) ownMark.SetActive(mData.isOwn);
             if (closeButton != null) closeButton.SetActive(mData.presenter.GetNeedShowCloseButton() && mData.isSelected);

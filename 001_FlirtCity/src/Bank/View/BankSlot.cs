@@ -29,11 +29,24 @@ namespace Bank.View
 				priceLabel.text = string.IsNullOrEmpty(card.realPrice) ? card.systemPrice.ToString() : card.realPrice;
 		}
 
+		/// <summary>
+		/// A real-money card goes to the store; any other is exchanged for its price in gold
+		/// (exchangeReal), after the user's money check.
+		/// </summary>
 		public void OnBuyClick()
 		{
 			if (mCard == null)
 				return;
-			SingletonBehaviour<BankBehavior>.instance.BuyProduct(mCard.id, PurchaseData.ESourceName.bank, mCard.GetBuyingResources());
+			if (mCard.isRealMoney)
+			{
+				SingletonBehaviour<BankBehavior>.instance.BuyProduct(mCard.id, PurchaseData.ESourceName.bank, mCard.GetBuyingResources());
+				return;
+			}
+			RequestFormat request = new RequestFormat(RequestBehaviour.Requests.exchangeReal, new object[] { mCard.id });
+			if (Singleton<User>.instance.CheckMoney(mCard.systemPrice, 0, request))
+			{
+				SingletonBehaviour<RequestBehaviour>.instance.SendReadyRequest(null, request);
+			}
 		}
 
 		/// <summary>
