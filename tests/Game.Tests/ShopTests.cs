@@ -85,11 +85,17 @@ namespace Game.Tests
         /// <summary>Goes to a shop by the game's shortcut; the loaded scene holds the presenter of type P.</summary>
         static P Open<P>(string shortcut) where P : ShopPresenter
         {
+            return Open<P>(() => Singleton<SceneTeleporter>.instance.GoByShortcut(shortcut));
+        }
+
+        /// <summary>Goes to a shop the way the given action leads there (a shortcut, a door); the loaded scene holds the presenter of type P.</summary>
+        static P Open<P>(Action go) where P : ShopPresenter
+        {
             sPresenter = typeof(P);
             sShop = null;
             SceneManager.sceneLoaded -= OnShopScene;
             SceneManager.sceneLoaded += OnShopScene;
-            Singleton<SceneTeleporter>.instance.GoByShortcut(shortcut);
+            go();
             Assert.True(EngineLoop.RunUntil(() => sShop != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f), "shop not loaded");
             Settle();
             return (P)sShop;
@@ -545,13 +551,9 @@ namespace Game.Tests
                 Singleton<WinManager>.instance.Restart();
 
                 // The door leads into the cloth shop, which lists the bought shop's level-2 dress.
-                sPresenter = typeof(ShopPresenter);
-                SceneManager.sceneLoaded += OnShopScene;
-                door.SendMessage("OnClick");
-                Assert.True(EngineLoop.RunUntil(() => sShop != null && !Singleton<SceneTeleporter>.instance.loadingInProgress, 20f), "shop not loaded");
-                Settle();
-                Tab(sShop, 2);
-                Assert.Contains(Shown(sShop.slotsGrid), c => c.GetItem() != null && c.GetItem().id == 7005);
+                var shop = Open<ShopPresenter>(() => door.SendMessage("OnClick"));
+                Tab(shop, 2);
+                Assert.Contains(Shown(shop.slotsGrid), c => c.GetItem() != null && c.GetItem().id == 7005);
             }
         }
 
