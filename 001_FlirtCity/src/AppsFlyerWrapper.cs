@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -59,9 +60,9 @@ public class AppsFlyerWrapper : IDisposable
 	{
 		var eventValue = new Dictionary<string, string>();
 		eventValue.Add(AFInAppEvents.CURRENCY, currencyCode);
-        // float ToString uses the current culture, so the decimal separator follows device
-        // settings.
-        eventValue.Add(AFInAppEvents.REVENUE, priceValue.ToString());
+        // The price is formatted with the invariant culture, so the decimal separator is always
+        // a dot.
+        eventValue.Add(AFInAppEvents.REVENUE, priceValue.ToString(CultureInfo.InvariantCulture));
         // Each purchase is reported as one unit at the given price.
         eventValue.Add(AFInAppEvents.QUANTITY, "1");
         AppsFlyer.trackRichEvent(AFInAppEvents.PURCHASE, eventValue);
