@@ -92,12 +92,18 @@ public class BaseSlotsController : MonoBehaviour
         mScroll.ResetPosition();
         mContentPool.Flush();
         mDragPanelController.Clear();
+
+        for (int i = 0; i < mSlots.Count; i++)
+        {
+            Destroy(mSlots[i].gameObject);
+        }
+        mSlots.Clear();
+
         mSlotsContainer.Reset();
 
         mData = data;
         IList<BaseNGUISlot> newSlots = mSlotsContainer.AddSlots(slotPrefab, mData);
-        // mSlots is not cleared before AddRange, so content from an earlier Show stays in the list
-        // unless Clear ran first.
+        // mSlots was emptied above, so it holds only the slots for the current data.
         mSlots.AddRange(newSlots);
 
         OnShowPreReposition();
