@@ -19,10 +19,12 @@ public class BuffPanelSlot : MonoBehaviour
 
     private User.Buff _buff;
     private Consumable _buffItem;
+    private int _ammo;
 
     public void SetData(User.Buff a_buff, int a_ammo)
     {
         _buff = a_buff;
+        _ammo = a_ammo;
 
         ammoLabel.text = "X" + a_ammo;
         // The count label is shown only for more than one stack.
@@ -61,7 +63,7 @@ public class BuffPanelSlot : MonoBehaviour
         }
         else
         {
-            hintInstance.Show(new BuffHintInfo(_buffItem, _buff.ammo, 5));
+            hintInstance.Show(new BuffHintInfo(_buffItem, _ammo, 5));
         }
     }
 }
