@@ -60,8 +60,9 @@ public class CameraScroller : MonoBehaviour
 	{
 		if (_onComplete != null)
 		{
-			_onComplete();
+			Action callbacks = _onComplete;
 			_onComplete = null;
+			callbacks();
 		}
 	}
 
