@@ -47,6 +47,9 @@ public class CollectionManager
             if (loadingColl.CancelSpriteLoading(sprite))
             {
                 sSpriteLoading.Remove(sprite);
+                CollectionData usingColl;
+                if (sSpriteUsing.TryGetValue(sprite, out usingColl) && usingColl != loadingColl)
+                    usingColl.ResetSprite(sprite);
                 sSpriteUsing.Remove(sprite);
 
                 // Deletion runs later through the dispatcher, not inside this call.
@@ -206,6 +209,9 @@ public class CollectionManager
             collection.ResetSprite(sprite);
 
             sSpriteLoading.Remove(sprite);
+            CollectionData usingColl;
+            if (sSpriteUsing.TryGetValue(sprite, out usingColl) && usingColl != collection)
+                usingColl.ResetSprite(sprite);
             sSpriteUsing.Remove(sprite);
             SingletonBehaviour<EventDispatcher>.instance.AddSingleCall(DeleteUnusedCollections, true);
             return true;
