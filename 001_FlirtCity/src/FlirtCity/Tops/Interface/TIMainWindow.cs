@@ -119,6 +119,11 @@ namespace FlirtCity.Tops.Interface
 				_presenter = null;
 			}
 
+			if (_waitCategoryPair != null)
+			{
+				_waitCategoryPair.OnCategoryLoaded -= OnCategoryLoaded;
+				_waitCategoryPair = null;
+			}
 		}
 
 		public void OnVisitButtonClick()
