@@ -97,6 +97,10 @@ public class FriendsPanel : SingleSceneBehaviour<FriendsPanel>
     void OnFriendListUpdated()
     {
         // Clear first, then rebuild with a freshly shuffled invite list.
+        if (_controller == null)
+        {
+            return;
+        }
         CleanupSlots();
         _controller.UpdateListOfFriendsToInvite();
         SetupSlots();
