@@ -95,9 +95,9 @@ namespace Hermit
 		{
 			ResetToDefaultText();
 			
-			// mLastShowedItems is set only in DrawAvatar; if no avatar was drawn this call meets a
-			// null set.
-			mLastShowedItems.Clear();
+			// mLastShowedItems is set only in DrawAvatar, so it is null if no avatar was drawn.
+			if (mLastShowedItems != null)
+				mLastShowedItems.Clear();
 			
 			mPresenter.OnStateUpdated -= OnPresenterUpdate;
 			mPresenter = null;
@@ -227,9 +227,9 @@ namespace Hermit
 
 		void OnChange()
 		{
-			// Trimming here means leading and trailing spaces count neither toward the length nor
-			// as a name.
-			nameInput.value = nameInput.value.Trim();
+			// Leading spaces are stripped here and trailing ones are trimmed on check and submit, so
+			// they count neither toward the length nor as a name.
+			nameInput.value = nameInput.value.TrimStart();
 			
 			submitButton.isEnabled = isValidName;
 		}
@@ -238,12 +238,12 @@ namespace Hermit
 		{
 			if (isValidName)
 			{
-				mPresenter.OnSubmitClick(nameInput.value);
+				mPresenter.OnSubmitClick(nameInput.value.Trim());
 			}
 		}
 
 		bool isValidName {
-			get { return nameInput.value.Length > 0 && nameInput.value.Length <= MAX_NAME_LEN; }
+			get { return nameInput.value.Trim().Length > 0 && nameInput.value.Trim().Length <= MAX_NAME_LEN; }
 		}
 	}
 }
