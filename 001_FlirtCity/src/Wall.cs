@@ -1,16 +1,16 @@
 using System;
 
 /// <summary>
-/// Wallpaper or floor. Colours are RGB float triples that default to white { 1, 1, 1 }.
+/// Wallpaper or floor. Colours are 0 to 255 RGB float triples that default to white { 255, 255, 255 }.
 /// </summary>
 [Serializable]
 public class Wall : Furniture
 {
-	public float[]	topColor	= { 1, 1, 1 };
-	public float[]	bottomColor	= { 1, 1, 1 };
+	public float[]	topColor	= { 255, 255, 255 };
+	public float[]	bottomColor	= { 255, 255, 255 };
 
 	public string		patternName		= string.Empty;
-	public float[]	patternColor	= { 1, 1, 1 };
+	public float[]	patternColor	= { 255, 255, 255 };
 
 	public Wall()
 	{

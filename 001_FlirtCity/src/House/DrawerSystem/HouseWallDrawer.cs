@@ -35,10 +35,10 @@ namespace House.DrawerSystem
                 return;
             }
 
-            // Color takes 0 to 1 floats, so colour values are passed as given; 253 is not scaled
-            // down to about 0.99.
-            materialInstance.SetColor("_TopColor", new Color(wall.topColor[0], wall.topColor[1], wall.topColor[2]));
-            materialInstance.SetColor("_BottomColor", new Color(wall.bottomColor[0], wall.bottomColor[1], wall.bottomColor[2]));
+            // Color takes 0 to 1 floats, so 0 to 255 colour values are scaled down; 253 becomes
+            // about 0.99.
+            materialInstance.SetColor("_TopColor", new Color(wall.topColor[0] / 255f, wall.topColor[1] / 255f, wall.topColor[2] / 255f));
+            materialInstance.SetColor("_BottomColor", new Color(wall.bottomColor[0] / 255f, wall.bottomColor[1] / 255f, wall.bottomColor[2] / 255f));
             
             // An empty or zero pattern name means no pattern, so the sprite stays hidden.
             if (StringUtils.IsEmptyOrZero(wall.patternName))
@@ -47,7 +47,7 @@ namespace House.DrawerSystem
             } else
             {
                 CollectionManager.DrawImage(patternSprite, wall.patternName, OnDrawEnd, false);
-                patternSprite.color = new Color(wall.patternColor[0], wall.patternColor[1], wall.patternColor[2]);
+                patternSprite.color = new Color(wall.patternColor[0] / 255f, wall.patternColor[1] / 255f, wall.patternColor[2] / 255f);
             }
         }
 
