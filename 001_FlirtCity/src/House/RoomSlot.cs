@@ -132,9 +132,9 @@ namespace House
 		{
 			if(mCraftButton != null)
 			{
-				// The craft button is shown only outside the shop, when the slot has an item and
+				// The craft button is shown only outside the shop, when the slot has a craftable item and
 				// crafts are allowed.
-				mCraftButton.gameObject.SetActive(mItem != null && mShowCraft && mPresenter.state == HSPresenter.EState.NotActive);
+				mCraftButton.gameObject.SetActive(mItem != null && !StringUtils.IsEmptyOrZero(mItem.craftType) && mShowCraft && mPresenter.state == HSPresenter.EState.NotActive);
 			}
 		}
 
