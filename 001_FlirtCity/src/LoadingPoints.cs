@@ -36,6 +36,8 @@ public class LoadingPoints : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		if (mPoints == null) return;
+		
 		float animT = Time.time - mStartTime;
 		float waveHalfLength = waveLength * 0.5f;
 		
