@@ -63,10 +63,9 @@ public class OrganShopTabSprite : UISprite
         this.m_TempPos[1].x = this.m_TempPos[0].x + vector2.x;
         this.m_TempPos[3].x = this.m_TempPos[4].x - vector2.z;
 
-        // This is the sum of the two inner border lines, not their average. It lands on the centre
-        // line only when the drawing rect is centred on the origin: for -50..50 with 20-pixel
-        // borders, -30 + 30 = 0.
-        this.m_TempPos[2].x = this.m_TempPos[1].x + this.m_TempPos[3].x;
+        // This is the average of the two inner border lines, so it lands on the centre line
+        // for any pivot: for -50..50 with 20-pixel borders, (-30 + 30) / 2 = 0.
+        this.m_TempPos[2].x = (this.m_TempPos[1].x + this.m_TempPos[3].x) / 2f;
 
         this.m_TempUVs[0].x = this.mOuterUV.xMin;
         this.m_TempUVs[1].x = this.mInnerUV.xMin;
@@ -77,7 +76,7 @@ public class OrganShopTabSprite : UISprite
         this.m_TempUVs[4].x = this.mOuterUV.xMax;
         this.m_TempPos[1].y = this.m_TempPos[0].y + vector2.y;
         this.m_TempPos[3].y = this.m_TempPos[4].y - vector2.w;
-        this.m_TempPos[2].y = this.m_TempPos[1].y + this.m_TempPos[3].y;
+        this.m_TempPos[2].y = (this.m_TempPos[1].y + this.m_TempPos[3].y) / 2f;
         this.m_TempUVs[0].y = this.mOuterUV.yMin;
         this.m_TempUVs[1].y = this.mInnerUV.yMin;
         this.m_TempUVs[2].y = this.mInnerUV.yMax - (this.mInnerUV.yMax - this.mInnerUV.yMin) / 2f;
