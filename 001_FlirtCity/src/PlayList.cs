@@ -74,6 +74,10 @@ public class PlayList
 
 		if(a_name == string.Empty)
 		{
+			if(_index >= clips.Length)
+			{
+				_index = 0;
+			}
 			_isPlaying = true;
 			_curentLength = clips[_index].length;
 			_time = 0;
@@ -136,7 +140,7 @@ public class PlayList
 		_index ++;
 		
 		// Without loop, playback stops after the last clip and the index stays past the end until
-		// Reset.
+		// Reset or the next Play.
 		if(_index >= clips.Length)
 		{
 			if(loop)
