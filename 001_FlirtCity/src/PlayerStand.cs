@@ -44,11 +44,11 @@ public class PlayerStand : MonoBehaviour
 	/// </summary>
 	public void SetPoints(int points)
 	{
-		if(points != mCurPoints)
+		if(points != mTargetPoints)
 		{
 			mTargetPoints = points;
 			mCurAnimValue = mCurPoints;
-			enabled = true;
+			enabled = mTargetPoints != mCurPoints;
 		}
 	}
 
