@@ -13,8 +13,10 @@ namespace QuestHelp
 		
 		public override GameObject GetWidget()
 		{
-			// Expects the active tab to be a bank tab.
+			// Returns null unless the active tab is a bank tab.
 			BankTab tab = winSystem.StorageWindow.instance.tabsLogic.activeTab as BankTab;
+			if ( tab == null )
+				return null;
 			Bank.View.BankSlot slot = tab.FindFreeSlot();
 			if ( slot == null )
 				return null;
