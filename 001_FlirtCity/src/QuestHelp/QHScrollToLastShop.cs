@@ -20,9 +20,9 @@ namespace QuestHelp
 			if ( !base.PreStart() )
 				return false;
 
-			// Passes false to get the door object itself rather than its collider object, whose
-			// name the camera scroll looks up.
-			GameObject lastOpenedShop = QHLastShop.GetLastOpenedShop( false );
+			// Passes true to get the door's collider object rather than the door object itself,
+			// since the camera scroll looks up the collider object's name.
+			GameObject lastOpenedShop = QHLastShop.GetLastOpenedShop( true );
 			( _baseCommand as ScrollToCameraObject ).SetObjectName( lastOpenedShop.name );
 			return true;
 		}
