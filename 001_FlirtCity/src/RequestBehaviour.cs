@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using SimpleJSON;
 using FlirtCity.Game;
@@ -518,8 +519,8 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         Settings.baseEnergy = body["baseEnergy"].AsInt;
         Settings.bonusCellsCount = body["bonusCellsCount"].AsInt;
         Settings.houseShopUnlockLevel = body["decorationLevelStart"].AsInt;
-        Settings.gold2silver = float.Parse(body["gold2silver"]);
-        Settings.itemSellCoeff = float.Parse(body["itemSellCoeff"]);
+        Settings.gold2silver = float.Parse(body["gold2silver"], CultureInfo.InvariantCulture);
+        Settings.itemSellCoeff = float.Parse(body["itemSellCoeff"], CultureInfo.InvariantCulture);
 
         //парсинг  поля levels
         string elem = body["levels"];
@@ -534,7 +535,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         }
 
         Settings.maxScore = body["maxScore"].AsInt;
-        Settings.money2gold = float.Parse(body["money2gold"]);
+        Settings.money2gold = float.Parse(body["money2gold"], CultureInfo.InvariantCulture);
         Settings.newDayTime = body["newDayTime"];
         Settings.newWeekDay = body["newWeekDay"];
         Settings.newWeekMoment = body["newWeekMoment"];
@@ -550,7 +551,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         Settings.showBonusesByType = new float[rating.Length];
         for (int i = 0; i < rating.Length; ++i)
         {
-            Settings.showBonusesByType[i] = float.Parse(rating[i]);
+            Settings.showBonusesByType[i] = float.Parse(rating[i], CultureInfo.InvariantCulture);
         }
 
         string[] param = body["showEnergyCost"].Value.Split(ch);
@@ -587,7 +588,7 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         }
 
         Settings.showWinExp = body["showWinExp"].AsInt;
-        Settings.showWinMoneyCoeff = float.Parse(body["showWinMoneyCoeff"]);
+        Settings.showWinMoneyCoeff = float.Parse(body["showWinMoneyCoeff"], CultureInfo.InvariantCulture);
         Settings.socProfileLinkCost = body["socProfileLinkCost"].AsInt;
         Settings.startEnergyCount = body["startEnergyCount"].AsInt;
         Settings.superEnergeticId = body["superEnergeticId"].AsInt;
