@@ -20,6 +20,10 @@ public class RequestFormat {
     }
 
     #region Private methods
+    private static string escapeJson(string value) {
+        return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
+    }
+
     private static string createRequestBody(string name, string paramsData) {
         return "{\"name\":\"" + name + "\", \"data\":" + paramsData + "}";
     }
@@ -34,7 +38,7 @@ public class RequestFormat {
                 data = "null";
             }
             else if (par.Length == 1) {
-                data = "\"" + par[0] + "\"";
+                data = "\"" + escapeJson(System.Convert.ToString(par[0])) + "\"";
             }
             else {
                 data = getParamsAsObject(par);
@@ -52,7 +56,7 @@ public class RequestFormat {
 				if (i > 0)
 					strPar += ',';
 				if (parameters[i] is string) {
-					strPar += "\"" + parameters[i].ToString() + "\"";
+					strPar += "\"" + escapeJson(parameters[i].ToString()) + "\"";
 				}
 				else {
 					strPar += parameters[i].ToString();
@@ -70,7 +74,7 @@ public class RequestFormat {
 			if (i > 0)
 				strPar += ',';
 			strPar += "\"" + parameters[i].ToString() + "\":";
-			strPar += "\"" + parameters[i + 1].ToString() + "\" ";
+			strPar += "\"" + escapeJson(parameters[i + 1].ToString()) + "\" ";
 		}
 		strPar += '}';
 		return strPar;
