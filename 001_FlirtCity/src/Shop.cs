@@ -76,6 +76,7 @@ public class Shop
 
 	public void RemoveClothById(int id) { RemoveFromCategories(mCloth, id); }
 	public void RemoveOrganById(int id) { RemoveFromCategories(mOrgans, id); }
+	public void RemoveConsumableById(int id) { mConsumables.Remove(id); }
 	public void RemoveSpecialItemById(int id) { mSpecialItems.Remove(id); }
 	public void RemoveHouseItemById(int id) { mHouseItems.Remove(id); }
 	public void RemoveRawById(int id) { mRaws.Remove(id); }

@@ -133,7 +133,7 @@ public class ShopParser
                         }
                         else
                         {
-                            Shop.Instance.RemoveOrganById(id);
+                            Shop.Instance.RemoveConsumableById(id);
                         }
                         consumable.ParseData(itemNode);
                     }
