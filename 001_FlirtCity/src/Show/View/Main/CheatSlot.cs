@@ -36,6 +36,8 @@ namespace Show.View.Main
         private FCAdsManager mAdsManager;
         private bool mIsAd;
         private bool mIsAdShowed;
+        private bool mIsDisabled;
+        private TK2DSpriteWidget.EShaderType mEnabledShaderType;
 
         public void Init(MainShowPresenter showPresenter)
         {
@@ -111,6 +113,12 @@ namespace Show.View.Main
             }
             else
             {
+                if (mIsDisabled)
+                {
+                    button.isEnabled = true;
+                    mIconWidget.shaderType = mEnabledShaderType;
+                    mIsDisabled = false;
+                }
                 bubbleIcon.SetActive(true);
                 greyBubble.SetActive(false);
             }
@@ -118,6 +126,11 @@ namespace Show.View.Main
 
         private void Disable()
         {
+            if (!mIsDisabled)
+            {
+                mEnabledShaderType = mIconWidget.shaderType;
+                mIsDisabled = true;
+            }
             button.isEnabled = false;
             mIconWidget.shaderType = TK2DSpriteWidget.EShaderType.Grey;
 
