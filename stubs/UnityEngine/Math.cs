@@ -301,6 +301,12 @@ namespace UnityEngine
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
+	/// <summary>Where a ray met a collider.</summary>
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+	}
+
 	public struct Plane
 	{
 		Vector3 m_Normal; float m_Distance;

@@ -25,6 +25,8 @@ public class UICamera : MonoBehaviour
 
 	public static Camera currentCamera;
 	public static MouseOrTouch currentTouch;
+	/// <summary>Where the last press met its object (here: the object's position).</summary>
+	public static RaycastHit lastHit;
 
 	public static VoidDelegate onClick;
 	public static BoolDelegate onPress;
@@ -54,6 +56,7 @@ public class UICamera : MonoBehaviour
 		if (go == null) return;
 		bool ownTouch = currentTouch == null, ownCamera = currentCamera == null;
 		if (ownTouch) currentTouch = new MouseOrTouch { pressed = go };
+		if (funcName == "OnPress" && obj is bool && (bool)obj) lastHit.point = go.transform.position;
 		if (ownCamera)
 		{
 			UICamera uc = FindCameraForLayer(go.layer);

@@ -63,6 +63,7 @@ namespace Show.View.Main {
 		void OnPress (bool pressed) {
 			if (pressed) {
 				Transform trans = UICamera.currentCamera.transform;
+				mLastPos = UICamera.lastHit.point;
 				mPlane = new Plane((mPanel != null ? mPanel.cachedTransform.rotation : trans.rotation) * Vector3.back, mLastPos);
 			}
 		}
