@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SkinLogic : Singleton<SkinLogic>{
 
@@ -90,10 +91,10 @@ public class SkinLogic : Singleton<SkinLogic>{
 	private static Color parseColor(string skinParams)
 	{
 		string[] parts = skinParams.Split(new char[] {','});
-        float brightness = float.Parse(parts[0]);
-        float contrast = float.Parse(parts[1]);
-        float hue = float.Parse(parts[2]);
-        float saturation = float.Parse(parts[3]);
+        float brightness = float.Parse(parts[0], CultureInfo.InvariantCulture);
+        float contrast = float.Parse(parts[1], CultureInfo.InvariantCulture);
+        float hue = float.Parse(parts[2], CultureInfo.InvariantCulture);
+        float saturation = float.Parse(parts[3], CultureInfo.InvariantCulture);
 		return ToShaderColor(brightness, contrast, hue, saturation);
 	}
 
