@@ -27,8 +27,10 @@ public class SuperAction : Consumable
     {
         foreach (var kv in json)
         {
-            if(StringUtils.TryParseEnum(kv.Key, out effect))
+            EEffect parsed;
+            if(StringUtils.TryParseEnum(kv.Key, out parsed))
             {
+                effect = parsed;
                 effectValue = kv.Value.Value;
             }
         }
