@@ -33,11 +33,12 @@ public class TVShowPointsAnimController : MonoBehaviour
     private void OnPointsAnimationEnd()
     {
         pointsTween.OnComplete -= OnPointsAnimationEnd;
-        // Clearing the callback after use keeps a repeated completion from calling it twice.
+        // Clearing the callback before calling it keeps a repeated completion from calling it twice.
         if (mOnPointsAnimationEnd != null)
         {
-            mOnPointsAnimationEnd.Call();
+            System.Action onPointsAnimationEnd = mOnPointsAnimationEnd;
             mOnPointsAnimationEnd = null;
+            onPointsAnimationEnd.Call();
         }
     }
 }
