@@ -70,11 +70,11 @@ public class UserEnergy
 
 	public void ParseBoost( JSONNode aJson )
 	{
+		var remaining = currentBoostEndTime;
 		mInitTimestamp = DateTime.UtcNow;
 		var boostTime = aJson["endIn"].AsInt;
-		// A shorter boost never replaces a longer one, but the timestamp is reset regardless.
-		if(boostEndIn < boostTime)
-			boostEndIn = boostTime;
+		// A shorter boost never replaces the time left on a longer one; the timestamp is reset regardless.
+		boostEndIn = Math.Max(remaining, boostTime);
 	}
 
 	private float getTimeForFullEnergy()
