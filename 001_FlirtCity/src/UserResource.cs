@@ -47,7 +47,7 @@ public struct UserResource
     public UserResource ConvertIntoPrize()
     {
         // A jackpot prize is paid out as gold of the same value.
-        return type == EType.Jackpot ? new UserResource(EType.Gold, value) : this;
+        return type == EType.Jackpot ? new UserResource { type = EType.Gold, value = value, delta = delta } : this;
     }
 
     public static EType FindType(string str)
