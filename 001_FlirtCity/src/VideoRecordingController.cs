@@ -144,7 +144,13 @@ public class VideoRecordingController : MonoBehaviour
     {
         GameObject recorderGO = null;
 
+#if UNITY_EDITOR
+        recorderGO = GameObjectUtils.AddChild(gameObject, editorRecorderPrefab, true, true);
+#elif UNITY_IOS
+        recorderGO = GameObjectUtils.AddChild(gameObject, iOsRecorderPrefab, true, true);
+#else
         recorderGO = GameObjectUtils.AddChild(gameObject, androidRecorderPrefab, true, true);
+#endif
 
         if (recorderGO == null)
         {
