@@ -119,6 +119,10 @@ public class ViralsInfo:Singleton<ViralsInfo>,IDataContainer {
 	}
 
 	private void OnError(ViralsInfoP info) {
+		if(0 < mInfoList.Count && mInfoList[0] != info && mInfoList.Remove(info)) {
+			if(null != info.callback) info.callback(false);
+			return;
+		}
 		OnSocialNetworkCallback(false);
 	}
 
