@@ -45,8 +45,8 @@ public class WheelOfFortuneSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// Snapshots every child widget with its current color as the base for shading; widgets added
-    /// later are not dimmed until this runs again.
+    /// Snapshots every child widget with its current color as the base for shading, keeping the stored
+    /// base of widgets already tracked; widgets added later are not dimmed until this runs again.
     /// </summary>
     private void FillSpritesLists()
     {
@@ -54,6 +54,7 @@ public class WheelOfFortuneSlot : MonoBehaviour
         {
             mTransf = transform;
         }
+        Dictionary<UIWidget, Color> oldSprites = mUiSprites;
         mUiSprites = new Dictionary<UIWidget, Color>();
         UIWidget[] widgets = mTransf.GetComponentsInChildren<UIWidget>();
         for (int i = 0; i < widgets.Length; i++)
@@ -63,7 +64,12 @@ public class WheelOfFortuneSlot : MonoBehaviour
             {
                 continue;
             }
-            mUiSprites.Add(widgets[i], widgets[i].color);
+            Color baseColor;
+            if (oldSprites == null || !oldSprites.TryGetValue(widgets[i], out baseColor))
+            {
+                baseColor = widgets[i].color;
+            }
+            mUiSprites.Add(widgets[i], baseColor);
         }
     }
 	
@@ -81,6 +87,7 @@ public class WheelOfFortuneSlot : MonoBehaviour
 		case UserResource.EType.Item:   
                     icon.gameObject.SetActive(false);
 			        ammoLabel.gameObject.SetActive(false);
+			        iconHolder.gameObject.SetActive(true);
 			        // Throws if the value is not an integer; only an id that parses but has no
 			        // shop item is logged.
 			        int itemID = int.Parse(slot.value.value);
