@@ -50,6 +50,9 @@ namespace guidance {
 
 			// Activate has to run again before any hide or step, as the component list is now
 			// null.
+			for (int i = 0; i < m_Components.Count; i++) {
+				Destroy( m_Components[i] );
+			}
 			m_Components.Clear();
 			m_Components			= null;
 		}
