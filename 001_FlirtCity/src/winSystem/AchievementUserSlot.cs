@@ -101,6 +101,7 @@ public class AchievementUserSlot : AchievementSlot
 		progressSection.SetActive(m_State == SlotStateE.inProgress);
 		finishedSection.SetActive(m_State == SlotStateE.finished);
 		rewardSection.SetActive(m_State == SlotStateE.hasReward);
+		rewardElement.SetActive(m_State != SlotStateE.finished);
 
 
 		// The timer runs only for unfinished daily achievements with a positive end time.
