@@ -63,6 +63,7 @@ namespace winSystem
                 else
                 {
                     slot = m_Slots[index];
+                    slot.gameObject.SetActive(true);
                 }
 
                 slot.SetData(data, progress, m_Player.sex);
