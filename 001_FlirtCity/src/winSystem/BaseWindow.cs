@@ -56,6 +56,7 @@ namespace winSystem
 
         private IOpenCloseAnimation mAnimation;
         private BaseWindowInfo mShowInfo = null;
+        private bool mIsClosing = false;
 
         /// <summary>
         /// -1 while the window is not shown.
@@ -85,6 +86,7 @@ namespace winSystem
             mAnimation = GetAnimationType();
 
             mShowInfo = info;
+            mIsClosing = false;
             gameObject.SetActive(true);
 
             onShow(info);
@@ -98,11 +100,12 @@ namespace winSystem
         public void Close()
         {
             // A second Close logs and returns, so OnWinStartClosing fires once per show.
-            if(isClosed)
+            if(isClosed || mIsClosing)
             {
                 Debug.LogException(new System.Exception("[winSystem.BaseWindow] window is already closed"));
                 return;
             }
+            mIsClosing = true;
             SaveCalls.Call(OnWinStartClosing, this);
 
             onClose();
@@ -136,6 +139,7 @@ namespace winSystem
             onClearState();
             gameObject.SetActive(false);
             mShowInfo = null;
+            mIsClosing = false;
         }
 
         public System.Action<BaseWindow> OnWinStartClosing;
