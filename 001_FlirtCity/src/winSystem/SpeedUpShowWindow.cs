@@ -82,6 +82,7 @@ namespace winSystem
         void Reset()
         {
             animator.SetBool("Started", false);
+            speedUpButton.isEnabled = true;
             // Both flags are cleared on close, so a reopened window waits for a new request and
             // animation.
             mAnimationFinished = false;
