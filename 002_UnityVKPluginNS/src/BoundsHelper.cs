@@ -26,7 +26,7 @@ public static class BoundsHelper
                         b.size.y);
     }
 
-    public static void ResetMinMax(this Bounds b) {
+    public static void ResetMinMax(this ref Bounds b) {
         b.SetMinMax(new Vector3(float.MaxValue, float.MaxValue), new Vector3(float.MinValue, float.MinValue));
     }
 
