@@ -22,10 +22,7 @@ public static class TransformUtils
     /// </summary>
     public static Bounds ConvertBounds(Bounds b, Transform fromTrans, Transform toTrans)
     {
-        var min = ConvertPoint(b.min, fromTrans, toTrans);
-        var max = ConvertPoint(b.max, fromTrans, toTrans);
-        b.SetMinMax(min, max);
-        return b;
+        return ConvertCorners(b, p => ConvertPoint(p, fromTrans, toTrans));
     }
 
     /// <summary>
@@ -33,8 +30,24 @@ public static class TransformUtils
     /// </summary>
     public static Bounds ConvertBounds(Bounds b, Transform toTrans)
     {
-        var min = toTrans.InverseTransformPoint(b.min);
-        var max = toTrans.InverseTransformPoint(b.max);
+        return ConvertCorners(b, toTrans.InverseTransformPoint);
+    }
+
+    /// <summary>
+    /// Bounds around all eight converted corners, so a rotation or a negative scale keeps min below
+    /// max.
+    /// </summary>
+    private static Bounds ConvertCorners(Bounds b, System.Func<Vector3, Vector3> convert)
+    {
+        var min = convert(b.min);
+        var max = min;
+        for (var i = 1; i < 8; i++)
+        {
+            var c = new Vector3((i & 1) != 0 ? b.max.x : b.min.x, (i & 2) != 0 ? b.max.y : b.min.y, (i & 4) != 0 ? b.max.z : b.min.z);
+            c = convert(c);
+            min = Vector3.Min(min, c);
+            max = Vector3.Max(max, c);
+        }
         b.SetMinMax(min, max);
         return b;
     }
