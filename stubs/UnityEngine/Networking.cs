@@ -136,6 +136,8 @@ namespace UnityEngine
 		public Texture2D texture { get { return new Texture2D(2, 2); } }
 		public override bool keepWaiting { get { return !m_Done; } }
 		public void Dispose() { if (!m_Done) m_Req.Abort(); }
+		/// <summary>Escapes a text for a URL: UTF-8, a space as '+'.</summary>
+		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
 	}
 
 }

@@ -29,7 +29,7 @@ namespace UnityVKPluginNS {
                 foreach( KeyValuePair<string, string> pair in parameters ) {
                     parametersBuilded.Append( pair.Key );
                     parametersBuilded.Append( '=' );
-                    parametersBuilded.Append( pair.Value );
+                    parametersBuilded.Append( WWW.EscapeURL( pair.Value ) );
                     parametersBuilded.Append( '&' );
                 }
             }
