@@ -156,6 +156,9 @@ public class AreaSplit {
 			if( !splitLine.isX ) {
                 splitIndex = findSplitIndex(m_CoordsY);
             }
+			if( splitIndex < 0 ) {
+				return;
+			}
             splitLine.coord = getSlitCoord(splitLine.isX ? m_CoordsX : m_CoordsY, splitIndex);
 			
 			Rect lArea = new Rect(m_Area );
