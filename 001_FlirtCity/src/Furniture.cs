@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -153,7 +154,7 @@ public class Furniture : Item
 			case "offset":
 				// Offset holds two values. float.Parse throws if x or y is missing or not a
 				// number.
-				housePart.offsetValues = new float[] { float.Parse(param["x"]), float.Parse(param["y"]) };
+				housePart.offsetValues = new float[] { float.Parse(param["x"], CultureInfo.InvariantCulture), float.Parse(param["y"], CultureInfo.InvariantCulture) };
 				break;
 		}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 using UnityEngine;
@@ -606,7 +607,7 @@ public class Item
                 break;
 
             case "iconRotation":
-                parsedPart.iconRotation = float.Parse(param.value);
+                parsedPart.iconRotation = float.Parse(param.value, CultureInfo.InvariantCulture);
                 break;
 
             case "iconSprite":
@@ -624,15 +625,15 @@ public class Item
             switch (param.name)
             {
                 case "x":
-                    values[0] = float.Parse(param.value);
+                    values[0] = float.Parse(param.value, CultureInfo.InvariantCulture);
                     break;
 
                 case "y":
-                    values[1] = float.Parse(param.value);
+                    values[1] = float.Parse(param.value, CultureInfo.InvariantCulture);
                     break;
 
                 case "z":
-                    values[2] = float.Parse(param.value);
+                    values[2] = float.Parse(param.value, CultureInfo.InvariantCulture);
                     break;
             }
         }
@@ -655,7 +656,7 @@ public class Item
 		mBaseSilverPrice = data["priceIngame"].AsInt;
 		mPriceRelatedTo = (string)data["priceRelatedTo"];
         goldPrice = data["priceReal"].AsInt;
-        unlock = float.Parse((string)data["unlock"]);
+        unlock = float.Parse((string)data["unlock"], CultureInfo.InvariantCulture);
 		group = (string)data["group"];
 		// The text "null" is treated as no group.
 		if (group == "null") {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Wallpaper or floor. Colours are 0 to 255 RGB float triples that default to white { 255, 255, 255 }.
@@ -17,8 +18,8 @@ public class Wall : Furniture
 	}
 
 	/// <summary>
-	/// Child names not listed here are ignored. float.Parse uses the current culture and throws on
-	/// a non-numeric component.
+	/// Child names not listed here are ignored. float.Parse reads a dot as the decimal separator
+	/// and throws on a non-numeric component.
 	/// </summary>
 	public override void ParseResources (ItemResourceData data)
 	{
@@ -27,10 +28,10 @@ public class Wall : Furniture
 			switch (child.name)
 			{
 			case "topColor":
-				topColor = new float[] { float.Parse(child["r"]), float.Parse(child["g"]), float.Parse(child["b"]) };
+				topColor = new float[] { float.Parse(child["r"], CultureInfo.InvariantCulture), float.Parse(child["g"], CultureInfo.InvariantCulture), float.Parse(child["b"], CultureInfo.InvariantCulture) };
 				break;
 			case "bottomColor":
-				bottomColor = new float[] { float.Parse(child["r"]), float.Parse(child["g"]), float.Parse(child["b"]) };
+				bottomColor = new float[] { float.Parse(child["r"], CultureInfo.InvariantCulture), float.Parse(child["g"], CultureInfo.InvariantCulture), float.Parse(child["b"], CultureInfo.InvariantCulture) };
 				break;
 			case "pattern":
 				foreach (var patternChild in child.IterateChilds())
@@ -41,7 +42,7 @@ public class Wall : Furniture
 						patternName = patternChild.value;
 						break;
 					case "color":
-						patternColor = new float[] { float.Parse(patternChild["r"]), float.Parse(patternChild["g"]), float.Parse(patternChild["b"]) };
+						patternColor = new float[] { float.Parse(patternChild["r"], CultureInfo.InvariantCulture), float.Parse(patternChild["g"], CultureInfo.InvariantCulture), float.Parse(patternChild["b"], CultureInfo.InvariantCulture) };
 						break;
 					}
 				}
