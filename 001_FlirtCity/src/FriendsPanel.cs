@@ -74,8 +74,9 @@ public class FriendsPanel : SingleSceneBehaviour<FriendsPanel>
     {
         if (_onScrollComplete != null)
         {
-            _onScrollComplete();
+            Action onScrollComplete = _onScrollComplete;
             _onScrollComplete = null;
+            onScrollComplete();
         }
     }
     

@@ -147,9 +147,11 @@ public class LoadingCarRoot : ResourceSingletonBehaviour<LoadingCarRoot>
 			UpdateSceneName();
 		}
 
-		// Cleared after the call so animationInProgress reports false afterwards.
-		m_OnAnimComplete();
+		// Cleared before the call so animationInProgress reports false afterwards, unless the
+		// callback starts another animation.
+		Action onAnimComplete = m_OnAnimComplete;
 		m_OnAnimComplete = null;
+		onAnimComplete();
     }
 
     /// <summary>

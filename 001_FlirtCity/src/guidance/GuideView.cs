@@ -162,9 +162,11 @@ namespace guidance {
 			}
 
 			if( m_OnHideComplete != null ) {
-				// Cleared after the call so a later animComplete cannot run it twice.
-				m_OnHideComplete();
+				// Cleared before the call so a later animComplete cannot run it twice, and a callback
+				// that starts the next step keeps its own.
+				System.Action onHideComplete = m_OnHideComplete;
 				m_OnHideComplete = null;
+				onHideComplete();
 			}
 		}
 
