@@ -365,6 +365,11 @@ namespace Game.Tests
                 Assert.Equal(ShowType.Classic, Show.type);
                 Assert.True(Show.GetTSPresenter().ChooseTarget(0));
                 Wait(() => Show.GetPresenter().state == TVShowPresenter.EState.Battle && Show.isUserTurn, "the new show's battle");
+
+                // The new show's speed-up window takes a tap again.
+                Show.ShowSpeedUpShowWindow();
+                Wait(() => Singleton<WinManager>.instance.IsWindowOpened(BaseWindow.EType.SpeedUpShowWindow), "the speed-up window again");
+                Assert.True(((SpeedUpShowWindow)Singleton<WinManager>.instance.GetWindow(BaseWindow.EType.SpeedUpShowWindow)).speedUpButton.isEnabled);
             }
         }
 

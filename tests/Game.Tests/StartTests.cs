@@ -91,6 +91,28 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>A device that writes decimals with a comma (as a Russian one does) reads the server's dot decimals.</summary>
+        [Fact]
+        public void ACommaDecimalDeviceReadsTheServersSettings()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                using (var env = new TestEnv(true))
+                {
+                    Start(env, returningHermit: true);
+                    Assert.True(EngineLoop.RunUntil(InCity, 30f));
+                    Assert.Equal(0.01f, Settings.money2gold);
+                    Assert.Equal(0.5f, Settings.itemSellCoeff);
+                }
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         /// <summary>The dialogs come before any data: in the current language (English here), from its shipped texts.</summary>
         [Theory]
         [InlineData(false, "No connection to the server. Check your network")]

@@ -72,6 +72,12 @@ namespace Game.Tests.Core
             EngineLoop.RunUntil(() => !panel.GetComponent<SpringPanel>().enabled, 5f);
             Assert.Equal(targetY, panel.transform.localPosition.y, 1);
             Assert.Equal(x, panel.transform.localPosition.x, 1);
+
+            // Shown again without a Clear (a tab's new list): only the new slots, each with its entry.
+            controller.Show(new List<BaseSlotData> { new TestSlotData("d"), new TestSlotData("e") }, null);
+            EngineLoop.Step();
+            Assert.Equal(2, grid.transform.childCount);
+            Assert.Equal("e", grid.transform.GetChild(1).GetComponentInChildren<TestSlotContent>().data.id);
         }
 
         [Fact]

@@ -59,9 +59,13 @@ namespace Game.Tests.Core
             Assert.True(animator.GetBool("Show"));
             dlg.SendMessage("OnOpenAnimationFinished");
 
+            int closing = 0;
+            dlg.OnWinStartClosing += w => closing++;
             dlg.button1.OnClick();
             dlg.button1.OnClick();
+            dlg.Close(); // closed again while its close animation plays
             Assert.Equal(1, clicks);
+            Assert.Equal(1, closing);
             Assert.True(animator.GetBool("Hide"));
             Assert.False(wm.IsWindowOpened(BaseWindow.EType.ModalDialog));
             Assert.Equal(0, closed);
