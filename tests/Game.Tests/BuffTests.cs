@@ -13,7 +13,7 @@ using static Game.Tests.TestEnv;
 namespace Game.Tests
 {
     /// <summary>
-    /// Buff shop, energy, storage, bank and offers (issue 7): a logged-in player (the user record, the shop,
+    /// Buff shop, energy, storage, bank and offers: a logged-in player (the user record, the shop,
     /// the bank cards and the promos asked through the real RequestBehaviour from the GameServer stand-in),
     /// and the area's screens built as their scene holds them.
     /// </summary>

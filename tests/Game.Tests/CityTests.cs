@@ -13,7 +13,7 @@ using Req = RequestBehaviour.Requests;
 namespace Game.Tests
 {
     /// <summary>
-    /// The city (issue 5): going places, the top panel, level up, the control panel and help buttons,
+    /// The city: going places, the top panel, level up, the control panel and help buttons,
     /// settings and language, the translation rating, the daily bonus and the inbox. A logged-in player (the real RequestBehaviour
     /// against the GameServer stand-in, seed data/city.json); the city scene's objects are built when
     /// the teleporter loads it, as the engine would, and joined as CitySceneLogic joins them.

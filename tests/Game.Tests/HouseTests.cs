@@ -16,7 +16,7 @@ using Req = RequestBehaviour.Requests;
 namespace Game.Tests
 {
     /// <summary>
-    /// The house (issue 9): rooms, house shop, crafting, drop items and a friend's house, through the
+    /// The house: rooms, house shop, crafting, drop items and a friend's house, through the
     /// real RequestBehaviour against the GameServer stand-in (seed: data/house.json). The house scene's
     /// objects are built as its prefabs would hold them and joined as HouseSceneLogic.Awake joins them.
     /// </summary>

@@ -15,7 +15,7 @@ using Res = UserResource.EType;
 namespace Game.Tests
 {
     /// <summary>
-    /// Achievements, daily bonus, wheel of fortune, office works, tops, news and virals (issue 11):
+    /// Achievements, daily bonus, wheel of fortune, office works, tops, news and virals:
     /// the real RequestBehaviour against the GameServer stand-in (data/progress.json), the panels and
     /// windows built as the scenes hold them, driven by the engine stand-in's frame loop.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Quests, quest help and guidance (issue 10; the tutorial's start is in StartTests): the real RequestBehaviour against the
+    /// Quests, quest help and guidance (the tutorial's start is in StartTests): the real RequestBehaviour against the
     /// GameServer stand-in (data/quests.json), the quest panel, windows and guide views built as the
     /// scene holds them, driven by the engine stand-in's frame loop.
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Cloth shop, basket, wardrobe and beauty shop (issue 6): a logged-in player (the real
+    /// Cloth shop, basket, wardrobe and beauty shop: a logged-in player (the real
     /// RequestBehaviour against the GameServer stand-in, data/shop.json), the shop configs downloaded
     /// as the bundles DataManager loads, and the shop scene built when the teleporter loads it, as the
     /// engine would. Items: 7001/7002 skirts (f), 7003 blouse, 7004 gold top, 7005 level-2 dress,

@@ -14,7 +14,7 @@ using static Game.Tests.TestEnv;
 namespace Game.Tests
 {
     /// <summary>
-    /// The TV show (issue 8): show type select, target select, the main show with skills and cheats, the quiz and the
+    /// The TV show: show type select, target select, the main show with skills and cheats, the quiz and the
     /// show room, through the real RequestBehaviour against the GameServer stand-in (data/show.json), with the scene's
     /// objects built as the scene holds them. The animation views' part (an animation ends, the view calls the
     /// presenter back) is played by ShowViews, one callback a frame.

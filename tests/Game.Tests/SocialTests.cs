@@ -11,7 +11,7 @@ using St = FriendSlot.SData.EState;
 
 namespace Game.Tests
 {
-    /// <summary>Friends, photos, ads, statistics, notifications, video recording, support (issue 12): the real
+    /// <summary>Friends, photos, ads, statistics, notifications, video recording, support: the real
     /// RequestBehaviour against the GameServer stand-in (data/social.json), VK through the plug-in's mock.</summary>
     [Collection("Engine")]
     public class SocialTests : IDisposable

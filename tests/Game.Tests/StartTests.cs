@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The start (issue 4): the host's start scene against the GameServer stand-in, through the game's
+    /// The start: the host's start scene against the GameServer stand-in, through the game's
     /// own classes. Each test begins with the game's own restart (GameModel.RestartGame resets the data
     /// containers and reloads GameStart, whose contents the host creates), as after a logout.
     /// </summary>
