@@ -159,14 +159,14 @@ public class HelpButton : BaseHelpButton
 
     private Vector3[] GeneratePath(Vector3 a_from, Vector3 a_to)
     {
-        Vector3[] tmp = new Vector3[3];
-        tmp[0] = a_from;
-        tmp[2] = a_to;
+        Vector3[] path = new Vector3[3];
+        path[0] = a_from;
+        path[2] = a_to;
         // The middle control point lies 19% to 81% of the way along each axis, picked
         // independently per axis. Its z stays 0.
-        tmp[1].x = Mathf.Lerp(tmp[0].x, tmp[2].x, Random.Range(MIDDLE_START_COEF, MIDDLE_END_COEF));
-        tmp[1].y = Mathf.Lerp(tmp[0].y, tmp[2].y, Random.Range(MIDDLE_START_COEF, MIDDLE_END_COEF));
+        path[1].x = Mathf.Lerp(path[0].x, path[2].x, Random.Range(MIDDLE_START_COEF, MIDDLE_END_COEF));
+        path[1].y = Mathf.Lerp(path[0].y, path[2].y, Random.Range(MIDDLE_START_COEF, MIDDLE_END_COEF));
 
-        return tmp;
+        return path;
     }
 }

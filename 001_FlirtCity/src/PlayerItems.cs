@@ -208,16 +208,16 @@ public abstract class PlayerItems
 	{
 		if (item.isFurniture())
 		{
-			var tmpItem = item as Furniture;
+			var furniture = item as Furniture;
 			for (int i = 0; i < Settings.defaultItems.Count; i++)
 			{
-				var tmp = Shop.Instance.GetItemById(Settings.defaultItems[i]);
-				if (tmp.isFurniture())
+				var defaultItem = Shop.Instance.GetItemById(Settings.defaultItems[i]);
+				if (defaultItem.isFurniture())
 				{
-					var tmp1 = tmp as Furniture;
-					if (tmpItem.slot == tmp1.slot)
+					var defaultFurniture = defaultItem as Furniture;
+					if (furniture.slot == defaultFurniture.slot)
 					{
-						return tmp;
+						return defaultItem;
 					}
 				}
 			}
@@ -295,13 +295,13 @@ public abstract class PlayerItems
 	/// </summary>
 	private void AddToEquiped(Item item)
 	{
-		//first remove missleading items
-		IList<Item> missleading = GetConflictedItems(mEquipedItems, item);
-		for (int i = 0; i < missleading.Count; i++)
+		//first remove conflicted items
+		IList<Item> conflicted = GetConflictedItems(mEquipedItems, item);
+		for (int i = 0; i < conflicted.Count; i++)
 		{
-			mDisplayedItems.Remove(missleading[i]);
-			bool result = mEquipedItems.Remove(missleading[i]);
-			mInventoryItems.Add(missleading[i]);
+			mDisplayedItems.Remove(conflicted[i]);
+			mEquipedItems.Remove(conflicted[i]);
+			mInventoryItems.Add(conflicted[i]);
 		}
 		mDisplayedItems.Add(item);
 		mEquipedItems.Add(item);

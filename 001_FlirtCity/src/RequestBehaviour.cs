@@ -545,9 +545,9 @@ public class RequestBehaviour : SingletonBehaviour<RequestBehaviour>, IDataConta
         Settings.pinNoteCost = body["pinNoteCost"].AsInt;
 
         //рейтинг бонусов за показ в разных информационных мероприятиях
-        string kek = body["showBonusesByType"].Value;
+        string showBonuses = body["showBonusesByType"].Value;
         char[] ch = new char[1] { ',' };
-        string[] rating = kek.Split(ch);
+        string[] rating = showBonuses.Split(ch);
         Settings.showBonusesByType = new float[rating.Length];
         for (int i = 0; i < rating.Length; ++i)
         {
