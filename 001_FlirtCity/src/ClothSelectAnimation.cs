@@ -133,7 +133,7 @@ public class ClothSelectAnimation : MonoBehaviour
             // the path end.
             while (interp <= 1.05f)
             {            
-                var go = Instantiate(spritePrefab) as GameObject;
+                var go = Instantiate(spritePrefab);
                 go.transform.parent = this.transform;
                 go.layer = this.gameObject.layer;
                 go.name = "animParticle";

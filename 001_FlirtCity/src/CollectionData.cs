@@ -139,11 +139,11 @@ public class CollectionData : dlc.ILoadingBundleClient
     {
         if (isLoadingInProgress)
         {
-            bool removed = CancelSpriteLoading(sprite);
+            CancelSpriteLoading(sprite);
         }
         else
         {
-            var removed = mUsedSprites.Remove(sprite);
+            mUsedSprites.Remove(sprite);
         }
     }
 
@@ -151,7 +151,7 @@ public class CollectionData : dlc.ILoadingBundleClient
     {
         if (mWaitingSprites != null)
         {
-            var removed = mWaitingSprites.Remove(sprite);
+            mWaitingSprites.Remove(sprite);
             return true;
         }
 

@@ -59,7 +59,7 @@ public class DailyNotification : Singleton<DailyNotification>, INotificationGene
         NotificationData notifDailyData = null;
 
         Int32 delay = Mathf.RoundToInt(_realEndTime - Time.realtimeSinceStartup);
-        notifDailyData = FCNotificationManager.instance.GenerateOneNotification(type, (Int32)delay);
+        notifDailyData = FCNotificationManager.instance.GenerateOneNotification(type, delay);
 
         if (notifDailyData != null)
         {

@@ -110,7 +110,7 @@ public class Office : Singleton<Office>, IDataContainer
 		{
 			// The server sends the seconds remaining. Without "endIn" the job counts as ready at
 			// once.
-			mFinishWorkRealTime = (float)a_json["endIn"].AsInt + Time.realtimeSinceStartup;
+			mFinishWorkRealTime = a_json["endIn"].AsInt + Time.realtimeSinceStartup;
 		}
 		else
 		{
@@ -122,7 +122,7 @@ public class Office : Singleton<Office>, IDataContainer
 	{
 		activeWorkId = a_job.id;
 		// Job time is in minutes and is converted to seconds here.
-		mFinishWorkRealTime = (float)(a_job.time * 60) + Time.realtimeSinceStartup;
+		mFinishWorkRealTime = a_job.time * 60 + Time.realtimeSinceStartup;
 		ResourceSingletonBehaviour<PermanentWindows>.instance.notificationHint.ShowMessage(NotificationMessageComposer(a_job.name));
 	}
 

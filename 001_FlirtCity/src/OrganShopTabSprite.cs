@@ -52,8 +52,8 @@ public class OrganShopTabSprite : UISprite
         {
             return;
         }
-        this.mOuterUV.Set((float)mSprite.x, (float)mSprite.y, (float)mSprite.width, (float)mSprite.height);
-        this.mInnerUV.Set((float)(mSprite.x + mSprite.borderLeft), (float)(mSprite.y + mSprite.borderTop), (float)((mSprite.width - mSprite.borderLeft) - mSprite.borderRight), (float)((mSprite.height - mSprite.borderBottom) - mSprite.borderTop));
+        this.mOuterUV.Set(mSprite.x, mSprite.y, mSprite.width, mSprite.height);
+        this.mInnerUV.Set(mSprite.x + mSprite.borderLeft, mSprite.y + mSprite.borderTop, (mSprite.width - mSprite.borderLeft) - mSprite.borderRight, (mSprite.height - mSprite.borderBottom) - mSprite.borderTop);
         this.mOuterUV = NGUIMath.ConvertToTexCoords(this.mOuterUV, mainTexture.width, mainTexture.height);
         this.mInnerUV = NGUIMath.ConvertToTexCoords(this.mInnerUV, mainTexture.width, mainTexture.height);
         this.m_TempPos[0].x = v.x;
@@ -126,26 +126,26 @@ public class OrganShopTabSprite : UISprite
                     switch (j)
                     {
                         case 0:
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[(int)j].y));
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[z].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[j].y));
                             break;
                         case 1:
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[(int)j].y));
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[z].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[j].y));
                             break;
                         case 2:
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[(int)j].y));
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[z].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset, m_TempPos[j].y));
                             break;
                         case 3:
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[(int)j].y));
-                            verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[z].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[j].y));
                             break;
@@ -156,25 +156,25 @@ public class OrganShopTabSprite : UISprite
                     switch (j)
                     {
                         case 0:
-                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[(int)j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[j].y));
                             verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset * centerWeight, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[z].y));
-                            verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[(int)j].y));
+                            verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[j].y));
                             break;
                         case 1:
-                            verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset * centerWeight, m_TempPos[(int)j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset * centerWeight, m_TempPos[j].y));
                             verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[j].y));
                             break;
                         case 2:
-                            verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset, m_TempPos[(int)j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset, m_TempPos[j].y));
                             verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset * centerWeight, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset, m_TempPos[j].y));
                             break;
                         case 3:
-                            verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset * centerWeight, m_TempPos[(int)j].y));
+                            verts.Add(new Vector3(m_TempPos[i].x + rightCenterOffset * centerWeight, m_TempPos[j].y));
                             verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[z].y));
                             verts.Add(new Vector3(m_TempPos[y].x + rightCenterOffset * centerWeight, m_TempPos[j].y));
@@ -183,18 +183,18 @@ public class OrganShopTabSprite : UISprite
                 }
                 else
                 {
-                    verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[(int)j].y));
-                    verts.Add(new Vector3(m_TempPos[(int)i].x, m_TempPos[z].y));
+                    verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[j].y));
+                    verts.Add(new Vector3(m_TempPos[i].x, m_TempPos[z].y));
                     verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[z].y));
-                    verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[(int)j].y));
+                    verts.Add(new Vector3(m_TempPos[y].x, m_TempPos[j].y));
                 }
 
                 
 
-                uvs.Add(new Vector2(this.m_TempUVs[(int)i].x, this.m_TempUVs[(int)j].y));
-                uvs.Add(new Vector2(this.m_TempUVs[(int)i].x, this.m_TempUVs[z].y));
+                uvs.Add(new Vector2(this.m_TempUVs[i].x, this.m_TempUVs[j].y));
+                uvs.Add(new Vector2(this.m_TempUVs[i].x, this.m_TempUVs[z].y));
                 uvs.Add(new Vector2(this.m_TempUVs[y].x, this.m_TempUVs[z].y));
-                uvs.Add(new Vector2(this.m_TempUVs[y].x, this.m_TempUVs[(int)j].y));
+                uvs.Add(new Vector2(this.m_TempUVs[y].x, this.m_TempUVs[j].y));
                 cols.Add(col);
                 cols.Add(col);
                 cols.Add(col);

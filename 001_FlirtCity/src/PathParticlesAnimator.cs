@@ -44,7 +44,7 @@ public class PathParticlesAnimator
 
 		while (mParticles.Count < activeCount)
 		{
-			Transform particle = Object.Instantiate(mPrefab) as Transform;
+			Transform particle = Object.Instantiate(mPrefab);
 			particle.parent = mParent;
 			PathAnimator animator = new PathAnimator(particle.gameObject, mRandDiapasones, mUseRandom);
 			animator.StartAnimation(mPath);

@@ -98,7 +98,7 @@ public abstract class PlayerItems
 
 	public IList<Item> UntryItem(Item item)
 	{
-		bool result = mDisplayedItems.Remove(item);
+		mDisplayedItems.Remove(item);
 		UpdateDisplayView();
 		return new List<Item>(mDisplayedItems);
 	}
@@ -283,7 +283,7 @@ public abstract class PlayerItems
 	/// </summary>
 	private IList<Item> UseDropItem(Item item, HashSet<Item> from, string errorMessage, System.Action<Item> addFunction)
 	{
-		bool result = from.Remove(item);
+		from.Remove(item);
 		SaveCalls.Call(addFunction, item);
 		UpdateDisplayView();
 		return new List<Item>(mDisplayedItems);

@@ -11,7 +11,7 @@ public class SceneBehavior : MonoBehaviour
 
     private float _backPressStart = -1f;
 
-    private static readonly Color32 BACKGROUND_COLOR = new Color32((byte)24, (byte)61, (byte) 90, 255);
+    private static readonly Color32 BACKGROUND_COLOR = new Color32(24, 61, 90, 255);
 
     public static bool dontWaitForDoublePress { private get; set; }
     public static bool ignoreBackButton { private get; set; }

@@ -31,7 +31,7 @@ public class SkillAnimation : MonoBehaviour
         mPointsAnimEnded = false;
         mOnEndCalled = false;
         // The instance is parented here and its transform reset so it lines up with this object.
-        mSkillAnim = Instantiate(skillAnimPrefab) as SkillAnim;
+        mSkillAnim = Instantiate(skillAnimPrefab);
         mSkillAnim.transform.parent = transform;
         mSkillAnim.transform.Reset();
         mSkillAnim.Init();

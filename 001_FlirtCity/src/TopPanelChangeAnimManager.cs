@@ -194,7 +194,7 @@ public class TopPanelChangeAnimManager : ResourceSingletonBehaviour<TopPanelChan
             }
         }
 
-        bool res = mViews.Remove(view.type);
+        mViews.Remove(view.type);
     }
 
     /// <summary>

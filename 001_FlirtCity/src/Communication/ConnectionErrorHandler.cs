@@ -50,7 +50,7 @@ namespace Communication
             // Error info is stored before the prompt opens. The action offered with ET_REBOOT
             // restarts the game.
             RestartErrorKeeper.AddRestartErrorInfo(mErrorData);
-            winSystem.WinHelper.ShowInfoMessageWithAction(locTag, "ET_REBOOT", (System.Action)GameModel.RestartGame, string.Empty, null, true);
+            winSystem.WinHelper.ShowInfoMessageWithAction(locTag, "ET_REBOOT", GameModel.RestartGame, string.Empty, null, true);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Hermit
             // The drawer is created once and reused, so onLoaded is subscribed only once.
             if (mFaceDrawer == null)
             {
-                mFaceDrawer = GameObjectUtils.AddChild(drawerParent, faceDrawerPrefab) as FaceBotDrawer;
+                mFaceDrawer = GameObjectUtils.AddChild(drawerParent, faceDrawerPrefab);
                 mFaceDrawer.onLoaded += onDrawComplete;
             }
 

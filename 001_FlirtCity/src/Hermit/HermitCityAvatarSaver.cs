@@ -31,7 +31,7 @@ namespace Hermit
 				return;
 			}
 
-			mAvatarGenerator = Instantiate(avatarGeneratorPrefab) as HermitAvatarGenerator;
+			mAvatarGenerator = Instantiate(avatarGeneratorPrefab);
 			
 			mAvatarGenerator.MakeAvatar(Singleton<User>.instance.playerData.equipedItemsIds,
 			                             Singleton<User>.instance.playerData.sex,

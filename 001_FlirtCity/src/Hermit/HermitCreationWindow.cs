@@ -72,7 +72,7 @@ namespace Hermit
 
 			if (mAvatarGenerator == null)
 			{
-				mAvatarGenerator = Instantiate(avatarGeneratorPrefab) as HermitAvatarGenerator;
+				mAvatarGenerator = Instantiate(avatarGeneratorPrefab);
 			}
 			
 			if (mLoadAnim == null)

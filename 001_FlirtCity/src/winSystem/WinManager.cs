@@ -321,7 +321,7 @@ namespace winSystem
 			BaseWindow prefab = Resources.Load<BaseWindow>(WINDOWS_RESOURCE_PATH + type);
 			if (prefab != null)
 			{
-				window = (BaseWindow)Object.Instantiate(prefab);
+				window = Object.Instantiate(prefab);
 			}
 			else
 			{

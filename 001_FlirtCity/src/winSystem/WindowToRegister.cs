@@ -25,7 +25,7 @@ namespace winSystem
 			if (prefab == null)
 				return null;
 
-			mWindowInstance = (BaseWindow)Instantiate(prefab);
+			mWindowInstance = Instantiate(prefab);
 			Transform windowTransform = mWindowInstance.transform;
 			windowTransform.parent = transform;
 			if (resetTransform)

@@ -18,7 +18,7 @@ public abstract class ResourceSingletonBehaviour<T> : MonoBehaviour where T : Re
 				T prefab = Resources.Load<T>(typeof(T).Name);
 				if (prefab != null)
 				{
-					T created = (T)Object.Instantiate(prefab);
+					T created = Object.Instantiate(prefab);
 					created.name = typeof(T).Name;
 					created.Register();
 				}

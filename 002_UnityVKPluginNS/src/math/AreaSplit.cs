@@ -172,8 +172,8 @@ public class AreaSplit {
 				rArea.yMin = splitLine.coord;
 			}
 			
-			int lPieces = createNewRegion(lArea);
-			int rPieces = createNewRegion(rArea);
+			createNewRegion(lArea);
+			createNewRegion(rArea);
 		}
 		
 		private int createNewRegion(Rect area) {
