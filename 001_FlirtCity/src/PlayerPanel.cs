@@ -87,7 +87,7 @@ public class PlayerPanel : MonoBehaviour
 
 		// Builds exactly three bars, one per StatType.EMain value 0..2, stacked downward by
 		// StatBarStep (0, -22, -44 with the default step).
-		for (int a = 0; a < 3; a++)
+		for (int a = 0; a < StatType.COUNT; a++)
 		{
 			localPos.y = StatBarStep * a;
 			PlayerStatBar bar = GameObjectUtils.AddChild(StatContainer, StatBarPrefab, true, false);
