@@ -35,10 +35,8 @@ namespace House.DrawerSystem
                 return;
             }
 
-            // Color takes 0 to 1 floats, so 0 to 255 colour values are scaled down; 253 becomes
-            // about 0.99.
-            materialInstance.SetColor("_TopColor", new Color(wall.topColor[0] / 255f, wall.topColor[1] / 255f, wall.topColor[2] / 255f));
-            materialInstance.SetColor("_BottomColor", new Color(wall.bottomColor[0] / 255f, wall.bottomColor[1] / 255f, wall.bottomColor[2] / 255f));
+            materialInstance.SetColor("_TopColor", ToColor(wall.topColor));
+            materialInstance.SetColor("_BottomColor", ToColor(wall.bottomColor));
             
             // An empty or zero pattern name means no pattern, so the sprite stays hidden.
             if (StringUtils.IsEmptyOrZero(wall.patternName))
@@ -47,8 +45,17 @@ namespace House.DrawerSystem
             } else
             {
                 CollectionManager.DrawImage(patternSprite, wall.patternName, OnDrawEnd, false);
-                patternSprite.color = new Color(wall.patternColor[0] / 255f, wall.patternColor[1] / 255f, wall.patternColor[2] / 255f);
+                patternSprite.color = ToColor(wall.patternColor);
             }
+        }
+
+        /// <summary>
+        /// Color takes 0 to 1 floats, so 0 to 255 colour values are scaled down; 253 becomes about
+        /// 0.99.
+        /// </summary>
+        static Color ToColor(float[] rgb)
+        {
+            return new Color(rgb[0] / 255f, rgb[1] / 255f, rgb[2] / 255f);
         }
 
         void OnDrawEnd(tk2dBaseSprite sprite)
