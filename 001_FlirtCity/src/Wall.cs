@@ -28,10 +28,10 @@ public class Wall : Furniture
 			switch (child.name)
 			{
 			case "topColor":
-				topColor = new float[] { float.Parse(child["r"], CultureInfo.InvariantCulture), float.Parse(child["g"], CultureInfo.InvariantCulture), float.Parse(child["b"], CultureInfo.InvariantCulture) };
+				topColor = ParseColor(child);
 				break;
 			case "bottomColor":
-				bottomColor = new float[] { float.Parse(child["r"], CultureInfo.InvariantCulture), float.Parse(child["g"], CultureInfo.InvariantCulture), float.Parse(child["b"], CultureInfo.InvariantCulture) };
+				bottomColor = ParseColor(child);
 				break;
 			case "pattern":
 				foreach (var patternChild in child.IterateChilds())
@@ -42,7 +42,7 @@ public class Wall : Furniture
 						patternName = patternChild.value;
 						break;
 					case "color":
-						patternColor = new float[] { float.Parse(patternChild["r"], CultureInfo.InvariantCulture), float.Parse(patternChild["g"], CultureInfo.InvariantCulture), float.Parse(patternChild["b"], CultureInfo.InvariantCulture) };
+						patternColor = ParseColor(patternChild);
 						break;
 					}
 				}
@@ -54,5 +54,10 @@ public class Wall : Furniture
 				break;
 			}
 		}
+	}
+
+	private static float[] ParseColor(ItemResourceData data)
+	{
+		return new float[] { float.Parse(data["r"], CultureInfo.InvariantCulture), float.Parse(data["g"], CultureInfo.InvariantCulture), float.Parse(data["b"], CultureInfo.InvariantCulture) };
 	}
 }
