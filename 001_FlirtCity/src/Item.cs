@@ -673,7 +673,7 @@ public class Item
         stats[2] = (string)data["skill3Bonus"];
         stats[3] = (string)data["energyBonus"];
         stats[4] = (string)data["expBonus"];
-        stats[5] = (string)data["expBonus"];
+        stats[5] = string.Empty;
 
         // The arrays are reused when the length matches, so a re-parse overwrites them in place.
         int c = data["colors"].Count;

@@ -176,7 +176,8 @@ namespace Game.Tests
         [Fact]
         public void BuffShopTabsListWhatCanBeBoughtAndBuyingStoresIt()
         {
-            using (var env = LoggedIn())
+            // The beauty buff gives experience too: a row each, then its hours.
+            using (var env = LoggedIn(s => s.Data["shop"]["items"].AsArray().First(i => (int)i["id"] == Buff)["expBonus"] = "3"))
             {
                 // The top panel's energy button leads here: the scene starts its tabs on the one the shortcut names.
                 BuffShopSceneLogic scene = BuffShop("BuffShop/energy");
@@ -198,6 +199,8 @@ namespace Game.Tests
                 int silver = Player.coin;
                 shop.ScrollTo(1, true);
                 var bought = (BuffSlot)buffs.FindSlot(Buff);
+                Assert.Equal(new[] { "liter-K_phone", "heart-red_phone", "icon_clock" }, bought.slotContent.GetComponentsInChildren<BuffParameter>()
+                    .Select(p => p.icon.spriteName));
                 Assert.False(bought.ammoLabel.gameObject.activeSelf);
                 bought.OnBuyClick();
                 Settle();
