@@ -119,9 +119,19 @@ namespace Game.Tests
             Assert.True(Has(server["appearance"], 5002) && Has(server["inventory"], 5001));
             Assert.Equal(5002, house.presenter.model.GetDisplayedFurnitureForSlot(RoomSlots.WallHall).id);
 
-            // The plain wall, back in the inventory, is put on again.
+            // The plain wall, back in the inventory, is put on again; its slot's drawer tells when its one part is drawn.
+            bool icons = false;
+            CollectionManager.Init(() => icons = true);
+            Assert.True(EngineLoop.RunUntil(() => icons, 10f));
+            Furniture plain = Shop.Instance.GetHouseItemById(5001);
+            ItemPartInfo[] parts = plain.resourse.parts;
+            plain.resourse.parts = new ItemPartInfo[] { new HouseItemPartInfo("0") { clip = "wall_plain_0" } };
+            int drawn = 0;
+            house.Slot(Rooms.Hall, RoomSlots.WallHall).drawer.OnDrawFinished += () => drawn++;
             house.ShopSlot("wall_plain").OnClick();
             Settle();
+            plain.resourse.parts = parts;
+            Assert.Equal(1, drawn);
             Assert.True(Has(server["appearance"], 5001) && Has(server["inventory"], 5002));
             Assert.True(house.ShopSlot("wall_plain").checkIcon.activeSelf);
 
@@ -400,7 +410,10 @@ namespace Game.Tests
                     GameObject go = Child(pair.room.gameObject, s.ToString());
                     RoomSlot slot = go.AddComponent<RoomSlot>();
                     slot.roomSlotType = s;
-                    slot.drawer = Fill(Child(go, "Drawer").AddComponent<House.DrawerSystem.HouseItemDrawer>());
+                    var drawer = Child(go, "Drawer").AddComponent<House.DrawerSystem.HouseItemDrawer>();
+                    // The parts' sprite is a prefab of its own, not a child that a redraw clears.
+                    drawer.spritePrefab = Prefab("Part").AddComponent<tk2dSprite>();
+                    slot.drawer = Fill(drawer);
                     return Fill(slot);
                 }).ToArray();
                 pair.preview = Fill(Child(rooms.gameObject, type + "Preview").AddComponent<RoomPreview>());

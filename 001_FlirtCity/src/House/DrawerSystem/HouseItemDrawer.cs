@@ -9,7 +9,7 @@ namespace House.DrawerSystem
     {
         public tk2dSprite spritePrefab;
 
-        public event System.Action OnDrawFinished;
+        public override event System.Action OnDrawFinished;
 
         /// <summary>
         /// Negative step brings higher-numbered parts closer to the camera; part "3" sits at z =

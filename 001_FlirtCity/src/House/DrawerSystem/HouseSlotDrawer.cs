@@ -8,7 +8,7 @@ namespace House.DrawerSystem
 	/// </summary>
 	public abstract class HouseSlotDrawer : MonoBehaviour
 	{
-		public event System.Action OnDrawFinished;
+		public abstract event System.Action OnDrawFinished;
 
 		public abstract void Init();
 		public abstract void Draw(Furniture item);

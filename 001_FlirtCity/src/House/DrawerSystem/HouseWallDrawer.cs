@@ -10,7 +10,7 @@ namespace House.DrawerSystem
         public MeshRenderer meshRenderer;
         public tk2dBaseSprite patternSprite;
 
-        public event System.Action OnDrawFinished;
+        public override event System.Action OnDrawFinished;
 
         Material materialInstance;
 
