@@ -13,6 +13,9 @@ namespace ADS
 		event System.Action<bool, string> OnAdsFinished;
 		
 		bool    showingInProgress {get;}
+		/// <summary>
+		/// Zones are named by string; check availability before calling ShowAds.
+		/// </summary>
 		bool    IsAdsAvailable(string zoneName);
 		bool    ShowAds(string zoneName);
 	}
